@@ -1,0 +1,35 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Timers;
+
+namespace Common
+{
+    /// <summary>
+    /// A timer that runs an action on each tick, and subclasses can override Action to change what
+    /// runs.
+    /// </summary>
+    public class ActionTimer : Timer
+    {
+        private readonly Action _action;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ActionTimer Launch()
+        {
+            Start();
+            return this;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public virtual void Action()
+        {
+            // With no action set, a tick does nothing.
+            _action?.Invoke();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnTimedEvent(object obj, ElapsedEventArgs e)
+        {
+            Action();
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Reflection;
+
+namespace Common
+{
+    public class WeakDelegate
+    {
+        WeakReference weakRef;
+        MethodInfo method;
+
+        public object Invoke(params object[] args)
+        {
+            object target = weakRef.Target;
+            if (target != null)
+                return method.Invoke(target, args);
+            return null;
+        }
+        public object Invoke(out bool isAlive, params object[] args)
+        {
+            object target = weakRef.Target;
+
+            isAlive = target != null;
+
+            if (target != null)
+                return method.Invoke(target, args);
+
+            return null;
+        }
+    }
+}

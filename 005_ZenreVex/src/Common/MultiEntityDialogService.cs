@@ -1,0 +1,6 @@
+namespace ZenreVex.Common
+{
+    public partial class MultiEntityDialogService : IMultiEntityDialogService
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using CalsaLiaLive;
+using System.Runtime.CompilerServices;
+using Common;
+
+namespace ZenreVex.Common
+{
+    public partial class ProgressView : UserControl
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace ZenreVex.Common
+{
+    public partial class ShutDownWindow : Window
+    {
+        
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace ZenreVex.Common
+{
+	/// <summary>
+	/// Interaction logic for ThemeSwitcherView.xaml
+	/// </summary>
+	public partial class ThemeSwitcherView : UserControl
+	{
+	}
+}

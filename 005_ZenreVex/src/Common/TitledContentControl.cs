@@ -1,0 +1,23 @@
+using System.Windows;
+using System.Windows.Controls;
+using Hand2Note.LiveRangeViewer;
+
+namespace ZenreVex.Common
+{
+    /// <summary>
+    /// Content control with a Title property that a template can show with the content.
+    /// </summary>
+    public class TitledContentControl : ContentControl
+    {
+        public static readonly DependencyProperty TitleProperty =
+            DependencyProperty.Register("Title", typeof(string),
+                                        typeof(TitledContentControl),
+                                        new PropertyMetadata(null));
+
+        public string Title
+        {
+            get => (string) GetValue(TitleProperty);
+            set => SetValue(TitleProperty, value);
+        }
+    }
+}

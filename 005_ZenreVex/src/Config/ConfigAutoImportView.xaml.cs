@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace ZenreVex.Config
+{
+	public partial class ConfigAutoImportView : UserControl
+	{
+	}
+}

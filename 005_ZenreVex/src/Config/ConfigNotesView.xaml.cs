@@ -1,0 +1,9 @@
+namespace ZenreVex.Config
+{
+    /// <summary>
+    /// Interaction logic for ConfigNotesView.xaml
+    /// </summary>
+    public partial class ConfigNotesView
+    {
+    }
+}

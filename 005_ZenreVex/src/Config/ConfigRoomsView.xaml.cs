@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace ZenreVex.Config
+{
+    /// <summary>
+    /// Interaction logic for ConfigRoomsView.xaml
+    /// </summary>
+    public partial class ConfigRoomsView : UserControl
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace ZenreVex.Config
+{
+    /// <summary>
+    ///     Interaction logic for ConfigStreetGroupsView.xaml
+    /// </summary>
+    public partial class ConfigStreetGroupsView : System.Windows.Controls.UserControl
+    {
+        /// <summary>
+        /// Visual content comes entirely from the XAML.
+        /// </summary>
+        public ConfigStreetGroupsView()
+        {
+            InitializeComponent();
+        }
+    }
+}

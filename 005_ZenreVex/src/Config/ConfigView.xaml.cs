@@ -1,0 +1,11 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using ZenreVex.Common;
+
+namespace ZenreVex.Config
+{
+    public partial class ConfigView : UserControl
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using Common;
+using ZenreVex.Common;
+using ZenreVex.Common.UndoRedo.Zenmenia;
+
+namespace ZenreVex.Config
+{
+	public class FoldersListViewModel : ListViewModel<FolderModel, FolderViewModel>
+	{
+		public override void OnAddNewItemExecute()
+		{
+			// A null path adds nothing. Duplicate paths are not checked here.
+			string path = Workflow.Get<IFileDialogs>().ChooseDirectory(null);
+			if (path == null)
+			{
+				return;
+			}
+			this.AddItem(new FolderViewModel(new FolderModel { Path = path }, true, null));
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using Common;
+using ZenreVex.Common;
+
+namespace ZenreVex.Config
+{
+    public class RoomsOptionsListViewModel : ListViewModel<RoomOptions, RoomOptionsViewModel>
+    {
+        public override void RemoveItem(RoomOptionsViewModel itemToRemove)
+        {
+            // Removing PokerStars marks the user as aware, which stops Load from re-adding
+            // PokerStars and Pacific.
+            if (itemToRemove.Room == Poker.Rooms.PokerStars)
+            {
+                ConfigRoomsRestrictions.IsAware = true;
+            }
+            base.RemoveItem(itemToRemove);
+        }
+    }
+}

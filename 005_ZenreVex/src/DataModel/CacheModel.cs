@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.Linq;
+using Common;
+using ZenreVex.Model;
+using ZenreVex.Poker;
+using ZenreVex.Poker.Entities;
+using ProtoBuf;
+
+namespace ZenreVex.DataModel
+{
+    /// <summary>
+    /// Protobuf field numbers 1 and 2 define the stored form. Renumbering them breaks data that is
+    /// already serialized.
+    /// </summary>
+    [ProtoContract]
+    public struct GameTypeStatDataKey
+    {
+        [ProtoMember(1)] 
+        public int GameTypeOptionId;
+        [ProtoMember(2)] 
+        public NicknameRoom? Hero;
+
+        public GameTypeStatDataKey(int gameTypeOptionId, NicknameRoom? hero)
+        {
+            GameTypeOptionId = gameTypeOptionId;
+            Hero = hero;
+        }
+    
+    }
+    
+    /// <summary>
+    /// Caches hero statistics per game type. A type that has subtypes combines its own data with
+    /// the data gathered across all of its nested subtypes.
+    /// </summary>
+    public class HerosGameTypeStatDataCache : KeyValueCache<HerosGameTypeDataKey, GameTypeStatData>
+    {
+        public PlayerStatisticsData Psd { get; set; }
+
+        GameTypeStatData CacheCalculator(HerosGameTypeDataKey cacheKey) =>  CacheGameTypeStatValueCalculator(null, ConfigGameTypes.I.FindGameType(cacheKey.GameTypeOptionId), cacheKey);
+
+        GameTypeStatData CacheGameTypeStatValueCalculator(GameTypeStatData prevResult, GameTypeOption rootGameType, HerosGameTypeDataKey cacheKey)
+        {
+            // An unknown game type id yields prevResult, which is null on the first call.
+            if (rootGameType == null)
+                return prevResult;
+            
+            if (prevResult == null)
+                prevResult = new GameTypeStatData();
+            
+            var result = Psd.GetHerosGameTypeData(cacheKey);
+            
+            List<GameTypeOption> subGameTypes = ConfigGameTypes.I.GetSubtypes(rootGameType).ToList();
+            // A type with no subtypes returns its own data as is, and that data can be null.
+            // Nothing is added to prevResult.
+            if (subGameTypes.Count == 0)
+                return result;
+
+            if (result != null)
+                prevResult.CombineWith(result);
+            
+            foreach (GameTypeOption subGameType in subGameTypes)
+            {
+                // Recursion adds into the shared prevResult. The returned value is not used.
+                CacheGameTypeStatValueCalculator(prevResult, subGameType, cacheKey);
+            }
+
+            return prevResult;
+        }
+    }
+}

@@ -1,0 +1,95 @@
+using System;
+using System.Windows;
+using Common;
+using ZenreVex.Common;
+using ZenreVex.Database;
+using ZenreVex.DataModel;
+using ZenreVex.Model;
+using ZenreVex.Poker;
+
+namespace ZenreVex.DataView
+{
+	public partial class BlindsToStealBbSbViewLogical : FrameworkElementLogical
+	{
+		private PsdCache m_PsdCache;
+
+		public FontOptions Font;
+		public FontOptions VsHeroFont;
+		public string StatValueString;
+		public bool ShowOpportunities;
+		public int Opportunities;
+		public FontOptions OpportunitiesFontOptions;
+		public bool ShowVsHeroStatValue;
+		public bool SubstituteByVsHero;
+		public bool ShowVsHeroOpportunities;
+		public string StatValueStringVsHero;
+		public int OpportunitiesVsHero;
+
+		private StatisticsViewData m_Data;
+		private StatisticsViewContext m_Context;
+
+		private double Opacity;
+
+		private double FontOpacity;
+
+		/// <summary>
+		/// Builds the blinds-versus-steal value from both the SB and the BB statistics. A hand with
+		/// no player in either blind leaves the fields unchanged.
+		/// </summary>
+		public void Update(BlindsVsStealCellContent cellContent, StatisticsViewData data, StatisticsViewContext context)
+		{
+			if (data.CurrentHand == null)
+			{
+				// Both blind seats are looked up from the current hand, so it is required.
+				throw new InvalidOperationException("CurrentHand can't be null");
+			}
+
+			NicknameRoom? sb = data.CurrentHand.FindPlayer(Positions.SB)?.Nickname.ToNicknameRoom(data.CurrentHand.Room);
+
+			NicknameRoom? bb = data.CurrentHand.FindPlayer(Positions.BB)?.Nickname.ToNicknameRoom(data.CurrentHand.Room);
+
+			if (sb == null || bb == null)
+				return;
+
+			// The player the view is already showing reuses the supplied statistics instead of a
+			// cache lookup.
+			PlayerStatisticsData sbPsd = object.Equals(sb.Value, data.Player) ? data.Psd : m_PsdCache.GetPsd(sb.Value);
+			PlayerStatisticsData bbPsd = object.Equals(bb.Value, data.Player) ? data.Psd : m_PsdCache.GetPsd(bb.Value);
+
+			DataModel.StatData sbPsdStat = sbPsd.GetGameTypeData(data.GameTypeOption.Id).GetRequiredStatData(RequiredStatsHelper.GetBlindsVsStealSbStat(cellContent.ActionType));
+			DataModel.StatData bbPsdStat = bbPsd.GetGameTypeData(data.GameTypeOption.Id).GetRequiredStatData(RequiredStatsHelper.GetBlindsVsStealBbStat(cellContent.ActionType));
+
+			DataModel.GameTypeStatData sbPsdGameTypeData = sbPsd.GetGameTypeData(data.GameTypeOption.Id);
+			DataModel.GameTypeStatData bbPsdGameTypeData = bbPsd.GetGameTypeData(data.GameTypeOption.Id);
+
+			double? value = null;
+
+			switch (cellContent.ActionType)
+			{
+				case ActionTypes.Fold:
+					// A missing stat value on either side is passed on as null, so the calculation
+					// sees no data instead of an exception.
+					value = CalculateFold(bbPsdStat?.StatValue?.Value, sbPsdStat?.StatValue?.Value);
+					break;
+				case ActionTypes.Call:
+					// A call is estimated from the fold-to-steal stats against the BTN together
+					// with the action stats of both blinds.
+					value = CalculateCall(bbPsdGameTypeData?.GetRequiredStatData(RequiredStats.FoldToStealBBvsBTN)?.StatValue?.Value,
+						sbPsdGameTypeData?.GetRequiredStatData(RequiredStats.FoldToStealSBvsBTN)?.StatValue?.Value,
+						bbPsdStat?.StatValue?.Value,
+						sbPsdStat?.StatValue?.Value);
+					break;
+				case ActionTypes.Raise:
+					value = CalculateRaise(bbPsdStat?.StatValue?.Value, sbPsdStat?.StatValue?.Value);
+					break;
+			}
+
+			if(value != null)
+			{
+				// Opportunities is the smaller sample of the two blinds, e.g. 40 for the SB and 25
+				// for the BB gives 25.
+				Opportunities = Math.Min(sbPsdStat.Opportunities, bbPsdStat.Opportunities);
+			}
+		}
+	}
+}

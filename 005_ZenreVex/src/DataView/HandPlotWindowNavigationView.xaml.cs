@@ -1,0 +1,12 @@
+#region
+
+using System.Windows.Controls;
+
+#endregion
+
+namespace ZenreVex.DataView
+{
+    public partial class HandPlotWindowNavigationView : UserControl
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows;
+using ObteTia;
+
+namespace ZenreVex.Database
+{
+	/// <summary>
+	/// DatabaseDialogWindow.xaml
+	/// </summary>
+	public partial class DatabaseDialogWindow : MaterialWindow
+	{
+	}
+}

@@ -1,0 +1,14 @@
+using ZenreVex.Model;
+
+namespace ZenreVex.Database
+{
+  /// <summary>
+  /// Mutable fields with no checks, so publishers must set all three.
+  /// </summary>
+  public class PlayersBadgeEventArgs
+  {
+    public PlayerAliasKey PlayerAliasKey;
+    public int BadgeId;
+    public GameTypeOption GameTypeOption;
+  }
+}

@@ -1,0 +1,12 @@
+using ZenreVex.Model;
+using Microsoft.Practices.Prism.Events;
+
+namespace ZenreVex.Database
+{
+  /// <summary>
+  /// Prism event typed object, so its payload carries no declared shape.
+  /// </summary>
+  public class StatisticsCleared : CompositePresentationEvent<object>
+  {
+  }
+}

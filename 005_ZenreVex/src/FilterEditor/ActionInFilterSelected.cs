@@ -1,0 +1,10 @@
+using ZenreVex.FilterEditor;
+using Microsoft.Practices.Prism.Events;
+
+namespace ZenreVex.FilterEditor
+{
+    /// <summary>
+    /// Prism event carrying the action-in-filter view model that became selected.
+    /// </summary>
+    public class ActionInFilterSelected : CompositePresentationEvent<ActionInFilterViewModel> { }
+}

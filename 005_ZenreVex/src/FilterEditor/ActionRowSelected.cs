@@ -1,0 +1,11 @@
+using Microsoft.Practices.Prism.Events;
+
+namespace ZenreVex.FilterEditor
+{
+    /// <summary>
+    /// Событие нажатия карточки действия.
+    /// </summary>
+    public class ActionRowSelected : CompositePresentationEvent<ActionRowViewModel>
+    {
+    }
+}

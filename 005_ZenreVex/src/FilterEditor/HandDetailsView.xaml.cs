@@ -1,0 +1,7 @@
+using System.Windows.Controls;
+namespace ZenreVex.FilterEditor
+{
+    public partial class HandDetailsView: UserControl
+    {
+    }
+}

@@ -1,0 +1,34 @@
+using ZenreVex.Common;
+
+namespace ZenreVex.Hud
+{
+    /// <summary>
+    /// Helper programs that run next to a poker client; the names are used as they stand.
+    /// </summary>
+    public enum SideSoftware
+    {
+        StarsHelper,
+
+        PartyCaption,
+
+        IPokerTools,
+
+        PacificCaption,
+
+        PacificCaption2,
+
+        FullTiltCaption,
+
+        SessionLord,
+
+        StarsCaption,
+
+        WPNTools,
+
+        MPNTools,
+
+        TableOptimizer,
+
+        TableTamer
+    }
+}

@@ -1,0 +1,23 @@
+using Hand2NoteLive;
+using PacketDotNet;
+
+using ZenreVex.Properties;
+
+using System.Runtime.CompilerServices;
+
+namespace ZenreVex.Live
+{
+	/// <summary>
+	/// Pairs a player with the pocket cards shown for that player.
+	/// </summary>
+	public class PlayerShowdownLive
+	{
+		public PlayerInfo Player;
+		public IPocketCards PocketCards;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public PlayerShowdownLive()
+		{
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace ZenreVex.Model
+{
+    public class CircularDependencyHelper
+    {
+    }
+}

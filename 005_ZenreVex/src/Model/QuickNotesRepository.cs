@@ -1,0 +1,19 @@
+using System;
+using Common;
+
+namespace ZenreVex.Model
+{
+    public class QuickNote
+    {
+        public string Text;
+        public string DefaultNoteGroup;
+        public int NoteGroupId;
+    }
+
+    /// <summary>
+    /// Holds NoteGroupQuickNotes values keyed by Guid.
+    /// </summary>
+    public class QuickNotesRepository : KeyValueRepository<Guid, NoteGroupQuickNotes>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace ZenreVex.NewsFeed
+{
+	/// <summary>
+	/// Interaction logic for NewsFeedPanel.xaml
+	/// </summary>
+	public partial class NewsFeedPanel : UserControl
+	{
+	}
+}

@@ -1,0 +1,18 @@
+using ZenreVex.Data;
+using ZenreVex.Data.Hand;
+using ZenreVex.Data.FileDescriptor;
+
+namespace ZenreVex.ParseAndProcess
+{
+    /// <summary>
+    /// Mutable holder; amounts default to zero and Player to null.
+    /// </summary>
+    public class CurrentActionData
+    {
+        public double UncalledBet;
+        public double BetAmount;
+        public double Stacksize;
+        public double InitialStacksizeOnStreet;
+        public PlayerInHand Player;
+    }
+}

@@ -1,0 +1,10 @@
+using ZenreVex.Common;
+
+namespace ZenreVex.Poker
+{
+    public enum PokerGames
+    {
+        TexasHoldem,
+        Omaha
+    }
+}

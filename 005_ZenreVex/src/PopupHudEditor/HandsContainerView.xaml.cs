@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace ZenreVex.PopupHudEditor
+{
+    /// <summary>
+    /// Interaction logic for HandsContainerView.xaml
+    /// </summary>
+    public partial class HandsContainerView : UserControl
+    {
+    }
+}
