@@ -21,6 +21,14 @@ namespace ClientServerCommon
 		private Guid _sessionId;
 		private byte[] _key;
 
+		public EncryptedMessageSender(MessageSenderClient client, Session session, ClientPacketHeader header, TelemetryClient telemetry)
+		{
+			_client = client;
+			_session = session;
+			Header = header;
+			_telemetry = telemetry;
+		}
+
 		public RSACryptoServiceProvider Decryptor
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]

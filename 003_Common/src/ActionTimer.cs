@@ -12,6 +12,16 @@ namespace Common
     {
         private readonly Action _action;
 
+        /// <summary>
+        /// Ticks every intervalMs once launched; each tick runs Action, which by default runs the
+        /// given action.
+        /// </summary>
+        public ActionTimer(double intervalMs, Action action = null) : base(intervalMs)
+        {
+            _action = action;
+            Elapsed += OnTimedEvent;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ActionTimer Launch()
         {

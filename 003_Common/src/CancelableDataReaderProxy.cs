@@ -14,6 +14,12 @@ namespace Common
         public readonly NpgsqlDataReader Dr;
         private readonly NpgsqlCommand _cmd;
 
+        public CancelableDataReaderProxy(NpgsqlDataReader dr, NpgsqlCommand cmd)
+        {
+            Dr = dr;
+            _cmd = cmd;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
         {

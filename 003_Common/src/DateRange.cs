@@ -14,6 +14,12 @@ namespace Common
         {
         }
 
+        public DateRange(DateTime startDate, DateTime endDate)
+        {
+            StartDate = startDate;
+            EndDate = endDate;
+        }
+
         #region Public
 
         /// <summary>

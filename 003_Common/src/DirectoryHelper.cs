@@ -102,6 +102,19 @@ namespace Common
       return Path.GetDirectoryName(path);
     }
 
+    /// <summary>
+    /// True when name can be used as one folder name: not blank, not "." or "..", and free of the
+    /// characters a file name may not hold (such as \ / : * ? " &lt; &gt; |).
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static bool VerifyFolderName(string name)
+    {
+      if (string.IsNullOrWhiteSpace(name) || name == "." || name == "..")
+        return false;
+
+      return name.IndexOfAny(Path.GetInvalidFileNameChars()) < 0 && name.IndexOfAny(new[] { '\\', '/', ':', '*', '?', '"', '<', '>', '|' }) < 0;
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static string GetLastFolderName(string path)
     {

@@ -14,6 +14,18 @@ namespace Common
         private FileSystemWatcher _fileSystemWatcher;
 
         /// <summary>
+        /// Watches files matching filesFilter in dirPath; nothing is reported until Start.
+        /// </summary>
+        public DirectoryWatcher(string dirPath, string filesFilter)
+        {
+            _fileSystemWatcher = new FileSystemWatcher(dirPath, filesFilter);
+            _fileSystemWatcher.Changed += OnChanged;
+            _fileSystemWatcher.Created += OnChanged;
+            _fileSystemWatcher.Deleted += OnChanged;
+            _fileSystemWatcher.Renamed += OnChanged;
+        }
+
+        /// <summary>
         /// Creates and starts watching at once; the default filter takes every file.
         /// </summary>
         public static DirectoryWatcher StartNew(string dirPath, string filesFilter = "*.*")

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Common.LinqCalculatorDemo.AdvancedDal.Helpers;
 using ProtoBuf;
 
 namespace Common

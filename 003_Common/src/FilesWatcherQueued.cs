@@ -25,6 +25,26 @@ namespace Common
 
         private readonly Timer _timer;
 
+        /// <summary>
+        /// Starts watching every directory at once for files ending in one of filters (all files
+        /// when none is given) and hands over the collected paths every intervalMs.
+        /// </summary>
+        public FilesWatcherQueued(IEnumerable<string> directories, int intervalMs, SessionAdvanced session, params string[] filters)
+        {
+            _session = session;
+            _filters = filters;
+            _lockObj = new object();
+            _changedFiles = new List<string>();
+            _filesWatchers = new List<FilesWatcher>();
+
+            foreach (var dir in directories)
+                AddDirectoryToMonitor(dir);
+
+            _timer = new Timer(intervalMs);
+            _timer.Elapsed += TimerOnElapsed;
+            _timer.Start();
+        }
+
         public bool Enabled
         {
             set

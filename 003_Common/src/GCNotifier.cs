@@ -14,6 +14,29 @@ namespace Common
 
         public bool IsEnabled;
 
+        /// <summary>
+        /// Registers for full-collection notifications and watches for them on a background
+        /// thread, pausing sleepTimeMs after each collection. The runtime refuses the registration
+        /// while concurrent GC is on; then nothing is watched and IsEnabled stays false.
+        /// </summary>
+        public GCNotifier(IGCNotifierObserver observer, int sleepTimeMs)
+        {
+            _observer = observer;
+            _sleepTime = sleepTimeMs;
+
+            try
+            {
+                GC.RegisterForFullGCNotification(10, 10);
+            }
+            catch (InvalidOperationException)
+            {
+                return;
+            }
+
+            IsEnabled = true;
+            new Thread(Notify) { IsBackground = true, Name = "GCNotifier" }.Start();
+        }
+
         private void Notify()
         {
             while (IsEnabled)

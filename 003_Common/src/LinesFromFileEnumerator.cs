@@ -16,6 +16,11 @@ namespace Common
         private FileStream _fileStream;
         private StreamReader _streamReader;
 
+        public LinesFromFileEnumerator(string filePath)
+        {
+            _filePath = filePath;
+        }
+
         public void Dispose()
         {
             _streamReader?.Dispose();

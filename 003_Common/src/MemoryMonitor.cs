@@ -23,6 +23,20 @@ namespace Common
 
         private Timer _timer;
 
+        /// <summary>
+        /// Checks memory every checkIntervalMs once started; session, when given, logs each time
+        /// the limit is reached.
+        /// </summary>
+        public MemoryMonitor(IMemoryLimitReachedPolicy memLimitPolicy, int checkIntervalMs, Session session = null)
+        {
+            _memLimitPolicy = memLimitPolicy;
+            _session = session;
+            MemoryProvider = new MemoryProvider(session);
+
+            _timer = new Timer(checkIntervalMs);
+            _timer.Elapsed += TimerOnElapsed;
+        }
+
         public MemoryMonitor Start()
         {
             _timer.Start();

@@ -13,6 +13,24 @@ namespace Common
             
         }
 
+        /// <summary>
+        /// Reads free memory from the "Memory / Available MBytes" performance counter; when the
+        /// counter cannot be opened, free memory reads as unknown.
+        /// </summary>
+        public MemoryProvider(Session session)
+        {
+            _session = session;
+
+            try
+            {
+                _ramCounter = new PerformanceCounter("Memory", "Available MBytes");
+            }
+            catch (Exception e)
+            {
+                Logger.Main.LogException("in MemoryProvider: Available MBytes counter is not available", e);
+            }
+        }
+
         private readonly Session _session;
 
         [MethodImpl(MethodImplOptions.NoInlining)]

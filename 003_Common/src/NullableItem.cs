@@ -57,6 +57,11 @@ namespace Common
     {
         public readonly object Value;
 
+        public NullableContainer(object value)
+        {
+            Value = value;
+        }
+
         public bool IsNull => Value == null;
 
         public bool Equals(NullableContainer other)

@@ -15,6 +15,17 @@ namespace Common
         bool _cancel = false;
         private int _n = 0;
 
+        /// <summary>
+        /// command is the COPY ... FROM STDIN (FORMAT BINARY) statement run on database db of the
+        /// server; nothing connects before the first Write.
+        /// </summary>
+        protected PgCopyIn(ServerConnection serverConnection, string db, string command)
+        {
+            _getConnectionString = serverConnection;
+            _db = db;
+            _command = command;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnOpen()
         {
@@ -57,8 +68,10 @@ namespace Common
                 try
                 {
                     // Cancelling discards all rows sent so far in this copy before the original
-                    // error is rethrown.
-                    _writer.Cancel();
+                    // error is rethrown. Npgsql 4 cancels an import that is disposed before
+                    // Complete; _cancel keeps Dispose from completing it afterwards.
+                    _cancel = true;
+                    _writer.Dispose();
                 }
                 catch (ObjectDisposedException)
                 {
@@ -82,7 +95,12 @@ namespace Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
         {
+            var cancelledAfterError = _cancel;
             _cancel = true;
+
+            // Npgsql 4 writes the rows only on Complete; Close without it would cancel the copy.
+            if (!cancelledAfterError)
+                _writer?.Complete();
 
             // Close commits the copied rows; it runs before the connection is closed because the
             // import needs the open connection.

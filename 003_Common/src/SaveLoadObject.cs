@@ -96,6 +96,18 @@ namespace Common
         public RuntimeTypeModel Model { get; set; }
         private object _writeLoadMutex = new object();
 
+        public SaveLoadObjectProto()
+        {
+        }
+
+        /// <summary>
+        /// Loads with the given type model, e.g. one describing an older file layout.
+        /// </summary>
+        public SaveLoadObjectProto(RuntimeTypeModel model)
+        {
+            Model = model;
+        }
+
         public override T LoadObject<T>(string path)
         {
             lock (_writeLoadMutex)

@@ -10,5 +10,10 @@ namespace Common
     public class ViewModelAttribute : Attribute
     {
         public Type Type;
+
+        public ViewModelAttribute(Type type)
+        {
+            Type = type;
+        }
     }
 }

@@ -8,6 +8,15 @@ namespace Common
         WeakReference weakRef;
         MethodInfo method;
 
+        /// <summary>
+        /// Keeps the delegate's target only weakly, so subscribing does not keep the target alive.
+        /// </summary>
+        public WeakDelegate(Delegate action)
+        {
+            weakRef = new WeakReference(action.Target);
+            method = action.Method;
+        }
+
         public object Invoke(params object[] args)
         {
             object target = weakRef.Target;

@@ -18,6 +18,7 @@ namespace ObteTia
   protected override void OnInitialized(EventArgs e)
   {
    base.OnInitialized(e);
+   Opened += HandleOpened;
    // slideTransform has not been created yet at this point, so this assigns null.
    Child.RenderTransform = slideTransform;
   }

@@ -447,7 +447,7 @@ namespace ObteTia
         public void MoveItem(int fromIndex, int toIndex, Rect finalSlotBounds)
         {
             areTabsMoving = true;
-            MoveItem(fromIndex, toIndex, finalSlotBounds);
+            ItemsControlExentensions.MoveItem(this, fromIndex, toIndex, finalSlotBounds);
             areTabsMoving = false;
         }
 

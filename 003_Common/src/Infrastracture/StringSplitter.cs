@@ -14,6 +14,14 @@ namespace Common.Infrastracture
     {
         private readonly string[] m_Buf;
 
+        /// <summary>
+        /// bufferSize is the most parts one Split can return.
+        /// </summary>
+        public StringSplitter(int bufferSize)
+        {
+            m_Buf = new string[bufferSize];
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SplittedStringArray Split(string str, char separator)
         {
@@ -49,6 +57,16 @@ namespace Common.Infrastracture
         private readonly string[] m_Buf;
         private readonly int m_Length;
         private readonly bool m_IsReadOnly;
+
+        /// <summary>
+        /// A read-only view of the first length entries of buf; the array is shared, not copied.
+        /// </summary>
+        public SplittedStringArray(string[] buf, int length)
+        {
+            m_Buf = buf;
+            m_Length = length;
+            m_IsReadOnly = true;
+        }
 
 
         public int Count

@@ -1,0 +1,7 @@
+namespace Common
+{
+    public interface IConverter<TIn, TOut>
+    {
+        TOut Convert(TIn obj);
+    }
+}

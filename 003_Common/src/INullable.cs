@@ -1,0 +1,7 @@
+namespace Common
+{
+    public interface INullable
+    {
+        bool IsNull { get; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Common
+{
+    /// <summary>
+    /// A view model over a model of type T.
+    /// </summary>
+    public interface IViewModel<T>
+    {
+        T Model { get; }
+
+        void SetModel(T model);
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for Prism's Microsoft.Practices.Prism collection helpers: adding a sequence of items to any collection.
+using System.Collections.Generic;
+
+namespace Microsoft.Practices.Prism
+{
+	public static class CollectionExtensions
+	{
+		/// <summary>
+		/// Adds the items one by one in order, so an observable collection raises one change per item.
+		/// </summary>
+		public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+		{
+			foreach (T item in items)
+				collection.Add(item);
+		}
+	}
+}
