@@ -61,5 +61,66 @@ namespace Common
 
             return true;
         }
-    }
+    
+        /// <summary>
+        /// Appends value to the key's list, creating the list for a new key.
+        /// </summary>
+        public static void AddOrAddToList<TKey, TValue>(this IDictionary<TKey, List<TValue>> dict, TKey key, TValue value)
+        {
+            if (!dict.TryGetValue(key, out var list))
+                dict[key] = list = new List<TValue>();
+            list.Add(value);
+        }
+
+        /// <summary>
+        /// Inserts value at index in the key's list, creating the list for a new key.
+        /// </summary>
+        public static void AddOrInsertToList<TKey, TValue>(this IDictionary<TKey, List<TValue>> dict, TKey key, int index, TValue value)
+        {
+            if (!dict.TryGetValue(key, out var list))
+                dict[key] = list = new List<TValue>();
+            list.Insert(index, value);
+        }
+
+        /// <summary>
+        /// Appends text to the key's string, or adds the key with text.
+        /// </summary>
+        public static void AddOrAddToStr<TKey>(this IDictionary<TKey, string> dict, TKey key, string text)
+        {
+            dict[key] = dict.TryGetValue(key, out var current) ? current + text : text;
+        }
+
+        public static void AddOrIncrement<TKey>(this IDictionary<TKey, int> dict, TKey key, int by)
+        {
+            dict[key] = dict.TryGetValue(key, out var current) ? current + by : by;
+        }
+
+        public static void AddOrIncrement<TKey>(this IDictionary<TKey, double> dict, TKey key, double by)
+        {
+            dict[key] = dict.TryGetValue(key, out var current) ? current + by : by;
+        }
+
+        /// <summary>
+        /// The key's value; a new TValue is added for a missing key and returned.
+        /// </summary>
+        public static TValue GetOrCreate<TKey, TValue>(this IDictionary<TKey, TValue> dict, TKey key) where TValue : new()
+        {
+            if (!dict.TryGetValue(key, out var value))
+                dict[key] = value = new TValue();
+            return value;
+        }
+
+        /// <summary>
+        /// Removes the first entry holding value; false when there is none.
+        /// </summary>
+        public static bool RemoveFirstValue<TKey, TValue>(this IDictionary<TKey, TValue> dict, TValue value)
+        {
+            foreach (var entry in dict)
+            {
+                if (EqualityComparer<TValue>.Default.Equals(entry.Value, value))
+                    return dict.Remove(entry.Key);
+            }
+            return false;
+        }
+}
 }

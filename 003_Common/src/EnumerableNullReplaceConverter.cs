@@ -11,7 +11,7 @@ namespace Common
         {
             // Returns a new array with each null element replaced by parameter; a null collection
             // throws.
-            return ((IEnumerable)value).Cast<object>().Select(x => x ?? parameter).ToArray();
+            return Enumerable.Cast<object>((IEnumerable)value).Select(x => x ?? parameter).ToArray();
         }
     }
 }

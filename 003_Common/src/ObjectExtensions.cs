@@ -1,19 +1,34 @@
-namespace System
+using System;
+using ProtoBuf;
+
+namespace Common
 {
-    /// <summary>
-    /// Plain cast usable in a call chain, e.g. d.Cast&lt;Window&gt;(). It lives in namespace System
-    /// so that it is imported by the same "using System" that sits beside "using System.Linq":
-    /// both Cast methods are then weighed together and LINQ's Cast still wins for sequences. Declared
-    /// in namespace Common it would hide LINQ's Cast for all code in Common.
-    /// </summary>
     public static class ObjectExtensions
     {
         /// <summary>
-        /// Throws InvalidCastException when obj is not a T.
+        /// Plain cast usable in a call chain, e.g. d.Cast&lt;Window&gt;(). Throws
+        /// InvalidCastException when obj is not a T. For sequences LINQ's Cast is the better match
+        /// wherever System.Linq is imported beside Common.
         /// </summary>
         public static T Cast<T>(this object obj)
         {
             return (T)obj;
+        }
+
+        /// <summary>
+        /// Convert.ToInt32, e.g. for data reader cells.
+        /// </summary>
+        public static int ToInt(this object obj)
+        {
+            return Convert.ToInt32(obj);
+        }
+
+        /// <summary>
+        /// Deep copy through protobuf-net; the type must be a [ProtoContract].
+        /// </summary>
+        public static T CloneByProto<T>(this T obj)
+        {
+            return Serializer.DeepClone(obj);
         }
     }
 }

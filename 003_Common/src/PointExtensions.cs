@@ -27,5 +27,22 @@ namespace Common
             var dy = point.Y - other.Y;
             return Math.Sqrt(dx * dx + dy * dy);
         }
-    }
+    
+        /// <summary>
+        /// Multiplies X and Y by their factors, e.g. a relative position by an area's size.
+        /// </summary>
+        public static Point Scale(this Point point, double scaleX, double scaleY)
+        {
+            return new Point(point.X * scaleX, point.Y * scaleY);
+        }
+
+        /// <summary>
+        /// Divides X by the width and Y by the height, e.g. to make a position relative to an
+        /// area.
+        /// </summary>
+        public static Point Divide(this Point point, Size size)
+        {
+            return new Point(point.X / size.Width, point.Y / size.Height);
+        }
+}
 }

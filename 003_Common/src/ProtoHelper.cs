@@ -17,7 +17,7 @@ namespace Common
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string SerializeToString(object obj)
+        public static string SerializeToString(this object obj)
         {
             using (var ms = new MemoryStream())
             {
@@ -40,7 +40,7 @@ namespace Common
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static byte[] SerializeToBytes(object obj)
+        public static byte[] SerializeToBytes(this object obj)
         {
             using (var ms = new MemoryStream())
             {
@@ -61,7 +61,7 @@ namespace Common
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static T Deserialize<T>(byte[] bytes)
+        public static T Deserialize<T>(this byte[] bytes)
         {
             using (var ms = new MemoryStream(bytes))
                 return Serializer.Deserialize<T>(ms);

@@ -19,9 +19,9 @@ namespace Common
     [ProtoMember(4)]
     public string Password;
 
-    public string Timeout;
-    public string CommandTimeout;
-    public int PoolSize;
+    public string Timeout = "15";
+    public string CommandTimeout = "300";
+    public int PoolSize = 100;
 
     #region IEquatable Methods
 

@@ -9,7 +9,7 @@ namespace Common
     /// The file is registered with SingleFileObjectManager on first Load or Save, so saving also
     /// publishes SingletonChanged&lt;T&gt;.
     /// </summary>
-    public class SingleFileObject<T> where T : SingleFileObject<T>, new()
+    public class SingleFileObject<T> : ICloneable<T> where T : SingleFileObject<T>, new()
     {
         private static readonly object RegisterLock = new object();
         private static bool _isRegistered;
@@ -58,5 +58,23 @@ namespace Common
 
             SingleFileObjectManager.Save<T>((T)this);
         }
-    }
+    
+        /// <summary>
+        /// A deep copy made through the same serializer the settings are saved with: protobuf-net
+        /// for [ProtoContract] types, an XML round trip otherwise.
+        /// </summary>
+        public virtual T Clone()
+        {
+            if (AttributesHelper.HasProtoContract(typeof(T)))
+                return ProtoBuf.Serializer.DeepClone((T)this);
+
+            var serializer = new System.Xml.Serialization.XmlSerializer(typeof(T));
+            using (var stream = new MemoryStream())
+            {
+                serializer.Serialize(stream, this);
+                stream.Position = 0;
+                return (T)serializer.Deserialize(stream);
+            }
+        }
+}
 }

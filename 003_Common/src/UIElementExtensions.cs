@@ -118,5 +118,75 @@ namespace Common
         {
             el.Margin = el.Margin.Shift(dx, dy);
         }
-    }
+    
+        /// <summary>
+        /// Children in the visual tree, or in the logical tree while the element has no visual
+        /// children yet (e.g. before it is shown).
+        /// </summary>
+        private static System.Collections.Generic.IEnumerable<DependencyObject> GetChildren(DependencyObject d)
+        {
+            var count = d is Visual || d is Visual3D ? VisualTreeHelper.GetChildrenCount(d) : 0;
+            if (count > 0)
+            {
+                for (var i = 0; i < count; i++)
+                    yield return VisualTreeHelper.GetChild(d, i);
+                yield break;
+            }
+
+            foreach (var child in LogicalTreeHelper.GetChildren(d))
+            {
+                if (child is DependencyObject dependencyObject)
+                    yield return dependencyObject;
+            }
+        }
+
+        /// <summary>
+        /// Nearest descendant (breadth first) matching the predicate; null when there is none.
+        /// </summary>
+        private static DependencyObject FindChild(DependencyObject d, Func<DependencyObject, bool> predicate)
+        {
+            var queue = new System.Collections.Generic.Queue<DependencyObject>(GetChildren(d));
+            while (queue.Count > 0)
+            {
+                var child = queue.Dequeue();
+                if (predicate(child))
+                    return child;
+
+                foreach (var grandChild in GetChildren(child))
+                    queue.Enqueue(grandChild);
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Nearest descendant with the given Name; null when there is none.
+        /// </summary>
+        public static FrameworkElement FindChild(this DependencyObject d, string name)
+        {
+            return (FrameworkElement)FindChild(d, x => x is FrameworkElement element && element.Name == name);
+        }
+
+        /// <summary>
+        /// Nearest descendant of type T; null when there is none.
+        /// </summary>
+        public static T FindChild<T>(this DependencyObject d) where T : DependencyObject
+        {
+            return (T)FindChild(d, x => x is T);
+        }
+
+        /// <summary>
+        /// The ancestors (nearest first) whose DataContext is a T.
+        /// </summary>
+        public static System.Collections.Generic.IEnumerable<FrameworkElement> FindParentsWithDataContext<T>(this DependencyObject d)
+        {
+            var parent = GetParent(d);
+            while (parent != null)
+            {
+                if (parent is FrameworkElement element && element.DataContext is T)
+                    yield return element;
+                parent = GetParent(parent);
+            }
+        }
+}
 }

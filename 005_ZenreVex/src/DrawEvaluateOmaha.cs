@@ -239,7 +239,7 @@ public class DrawEvaluateOmaha
         }
 
         // Keeps only the combinations that use three board ranks and two pocket ranks.
-        straights = combos.ToList(CheckHandIsStraight);
+        straights = combos.Where(CheckHandIsStraight).ToList();
 
         return straights.Count > 0;
     }
@@ -366,8 +366,8 @@ public class DrawEvaluateOmaha
     private class RankCombo
     {
         public int Rank;
-        public List<Card> Pocket;
-        public List<Card> Board;
+        public List<Card> Pocket = [];
+        public List<Card> Board = [];
 
         public List<Card> All
         {

@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Runtime.CompilerServices;
+using ZenreVex.DataModel;
 using ZenreVex.Model;
 
 namespace ZenreVex
@@ -7,9 +8,31 @@ namespace ZenreVex
     public class HandStrengthAnalyzer
     {
         private readonly System.Collections.Generic.Dictionary<string, HandHsMask> handMasks;
+
+        /// <summary>
+        /// Works out the hand strength of every player whose cards are known, street by street;
+        /// streets the board does not reach keep None.
+        /// </summary>
+        public HandStrengthAnalyzer(ZenreVex.ParseAndProcess.Hand hand)
+        {
+            handMasks = new System.Collections.Generic.Dictionary<string, HandHsMask>();
+            var board = new Board(hand.Board);
+            foreach (var player in hand.Players.Where(x => x.IsCardsKnown))
+            {
+                handMasks[player.Nickname] = new HandHsMask
+                {
+                    FlopHandValueMask = GetHandValues(ZenreVex.Poker.Streets.Flop, player, board, hand.IsOmaha),
+                    TurnHandValueMask = GetHandValues(ZenreVex.Poker.Streets.Turn, player, board, hand.IsOmaha),
+                    RiverHandValueMask = GetHandValues(ZenreVex.Poker.Streets.River, player, board, hand.IsOmaha),
+                    FlopBoardMask = BoardToMaskConverter.GetFlopMask(board),
+                    TurnBoardMask = BoardToMaskConverter.GetTurnMask(board),
+                    RiverBoardMask = BoardToMaskConverter.GetRiverMask(board)
+                };
+            }
+        }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public CaseOpp CheckHandForFilter(HandStrengthProxy hsProxy, string nickname)
+        public HitCaseOpp CheckHandForFilter(HandStrengthProxy hsProxy, string nickname)
         {
             // The indexer throws KeyNotFoundException for a nickname with no mask; HitsCase guards
             // this case and this method does not.
@@ -35,7 +58,7 @@ namespace ZenreVex
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static CaseOpp Compare(HandStrengthProxy hsProxy, HandHsMask handMask)
+        public static HitCaseOpp Compare(HandStrengthProxy hsProxy, HandHsMask handMask)
         {
             // Each cell key is replaced textually by its result, so a key that is a substring of
             // another key or of an operator name would corrupt the expression.
@@ -66,7 +89,7 @@ namespace ZenreVex
             // opportunity.
             exOpp = exOpp.Replace("!True", "True"); 
             // Opp is true whenever Case is true, so a hit always counts as an opportunity.
-            return new CaseOpp { Case = res, Opp = res || HandStrengthExpressionHelper.Evaluate(exOpp) };
+            return new HitCaseOpp { Case = res, Opp = res || HandStrengthExpressionHelper.Evaluate(exOpp) };
         }
 
         
@@ -119,7 +142,7 @@ namespace ZenreVex
 
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static CaseOpp Compare(HandStrengthCardCell filterCellMask, HandHsMask handMask)
+        public static HitCaseOpp Compare(HandStrengthCardCell filterCellMask, HandHsMask handMask)
         {
             bool hit;
             // Same street checks as HitCase, merged into one condition so Compare and HitCase
@@ -135,7 +158,7 @@ namespace ZenreVex
                 hit = CompareBoard(filterCellMask, handMask);
             }
 
-            return new CaseOpp
+            return new HitCaseOpp
             {
                 Case = hit,
                 Opp = hit ||

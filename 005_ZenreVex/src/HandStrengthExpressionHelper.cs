@@ -58,7 +58,7 @@ namespace ZenreVex
                         // differently cased inputs get separate entries. NCalc's own cache is off
                         // because results are cached here. A result that cannot convert to bool
                         // throws, and nothing is cached.
-                        value = System.Convert.ToBoolean(new Expression(expression.ToLower(), EvaluateOptions.NoCache).Evaluate());
+                        value = System.Convert.ToBoolean(new Expression(expression.ToLower(), ExpressionOptions.NoCache).Evaluate());
                         LongCache.Add(expression, value);
                     }
 
@@ -76,7 +76,7 @@ namespace ZenreVex
                 {
                     if (!ShortCache.ContainsKey(expression))
                     {
-                        value = System.Convert.ToBoolean(new Expression(expression.ToLower(), EvaluateOptions.NoCache).Evaluate());
+                        value = System.Convert.ToBoolean(new Expression(expression.ToLower(), ExpressionOptions.NoCache).Evaluate());
                         ShortCache.Add(expression, value);
                     }
 

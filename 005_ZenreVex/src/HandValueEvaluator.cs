@@ -111,37 +111,37 @@ namespace ZenreVex
             // no draw pair of flags is set.
             return (Model.HandValues)(0
                     | (overCards.IsHighCard || pocketCardsInHand.Count == 0
-                           ? (ulong)Model.HandValues.NoPairBoard
+                           ? (ulong)Model.HandValues.Air
                            : 0)
                     | (hasAir && overCards.IsHighCard && overCards.HighCard.Rank == 14
-                           ? (ulong)Model.HandValues.Ace
+                           ? (ulong)Model.HandValues.Ahigh
                            : 0)
                     | (hasAir && overCards.IsHighCard && overCards.HighCard.Rank == 13
-                           ? (ulong)Model.HandValues.King
+                           ? (ulong)Model.HandValues.Khigh
                            : 0)
                     | (hasAir && overCards.IsHighCard && overCards.HighCard.Rank == 12
-                           ? (ulong)Model.HandValues.Queen
+                           ? (ulong)Model.HandValues.Qhigh
                            : 0)
                     | (hasAir && overCards.IsHighCard && overCards.HighCard.Rank < 12
-                           ? (ulong)Model.HandValues.RiverWhenMissedOvercards
+                           ? (ulong)Model.HandValues.J2High
                            : 0)
                     | (hasAir && overCards.TwoOvercards
-                           ? (ulong)Model.HandValues.MissedDrawWhenBothRankLessThenAllBoardCards
+                           ? (ulong)Model.HandValues.AirWithTwoOvercards
                            : 0)
                     | (hasAir && overCards.OneOvercards
-                           ? (ulong)Model.HandValues.MissedDrawWhenOneRankLessThenBoardPairOr2Cards
+                           ? (ulong)Model.HandValues.AirWithOneOvercard
                            : 0)
                     | (hasAir && overCards.NoOvercards
-                           ? (ulong)Model.HandValues.MissedDrawWhenHaveHighCard
+                           ? (ulong)Model.HandValues.AirWithNoOvercards
                            : 0)
                     | (hasPair && pairType == PairTypes.TopPair
-                           ? (ulong)Model.HandValues.ThirdPairTop
+                           ? (ulong)Model.HandValues.TopPair
                            : 0)
                     | (hasPair && pairType == PairTypes.MiddlePair
-                           ? (ulong)Model.HandValues.ThirdPairMiddle
+                           ? (ulong)Model.HandValues.MiddlePair
                            : 0)
                     | (hasPair && pairType == PairTypes.LowPair
-                           ? (ulong)Model.HandValues.ThirdPairLow
+                           ? (ulong)Model.HandValues.LowPair
                            : 0)
                     | (hasPair && pairType == PairTypes.OverPair
                            ? (ulong)Model.HandValues.OverPair
@@ -153,44 +153,44 @@ namespace ZenreVex
                            ? (ulong)Model.HandValues.PocketLowPair
                            : 0)
                     | (hasPair && pairType == PairTypes.TopPair && kickerIndex == 1
-                           ? (ulong)Model.HandValues.KickerNumberTop1
+                           ? (ulong)Model.HandValues.TopPairTopKicker
                            : 0)
                     | (hasPair && pairType == PairTypes.TopPair && kickerIndex == 2
-                           ? (ulong)Model.HandValues.KickerNumberTop2
+                           ? (ulong)Model.HandValues.TopPairSecondKicker
                            : 0)
                     | (hasPair && pairType == PairTypes.TopPair && kickerIndex >= 3
-                           ? (ulong)Model.HandValues.KickerNumberTop34
+                           ? (ulong)Model.HandValues.TopPairThirdOrLessKicker
                            : 0)
                     | (hasPair && pairType == PairTypes.MiddlePair && kickerIndex == 1
-                           ? (ulong)Model.HandValues.KickerNumberOther1
+                           ? (ulong)Model.HandValues.MiddlePairTopKicker
                            : 0)
                     | (heroBest5CardsType == PokerHands.TwoPairs && !hasAir && !hasPair
-                           ? (ulong)Model.HandValues.TwoPairBoard
+                           ? (ulong)Model.HandValues.TwoPairs
                            : 0)
                     | (heroBest5CardsType == PokerHands.ThreeOfAKind && !hasAir && !hasPair
                        && herocards[0].Rank != herocards[1].Rank
-                           ? (ulong)Model.HandValues.SetSuited
+                           ? (ulong)Model.HandValues.Trips
                            : 0)
                     | (heroBest5CardsType == PokerHands.ThreeOfAKind && herocards[0].Rank == herocards[1].Rank
-                           ? (ulong)Model.HandValues.SetUnsuited
+                           ? (ulong)Model.HandValues.Set
                            : 0)
                     | (
                           heroBest5CardsType == PokerHands.Straight && pocketCardsInHand.Count > 0
-                              ? (ulong)Model.HandValues.NutStraight
+                              ? (ulong)Model.HandValues.Straight
                               : 0)
                     | (heroBest5CardsType == PokerHands.Flush && pocketCardsInHand.Count > 0
-                           ? (ulong)Model.HandValues.NutFlush
+                           ? (ulong)Model.HandValues.Flush
                            : 0)
                     | ((heroBest5CardsType == PokerHands.Quads || heroBest5CardsType == PokerHands.FullHouse
                                                                || heroBest5CardsType == PokerHands.StraightFlush)
                        && (pocketCardsInHand.Count > 0 && !hasPair && !hasAir)
-                           ? (ulong)Model.HandValues.SetOnBoardRiverNuts
+                           ? (ulong)Model.HandValues.FullHouseOrQuads
                            : 0)
                     | ((draw.FlushDraw || draw.StraightDraw) && hasPair
-                           ? (ulong)Model.HandValues.CommitTwoPair
+                           ? (ulong)Model.HandValues.ComboDrawWithPair
                            : 0)
                     | (((draw.FlushDraw && (draw.Gutshot || draw.StraightDraw)) || (draw.StraightOuts >= 10 && draw.FlushOuts >= 12)) && !hasPair
-                           ? (ulong)Model.HandValues.BothDrawsWithoutMadeHand
+                           ? (ulong)Model.HandValues.ComboDrawWithoutPair
                            : 0)
                     | (heroBest5CardsType.LessThen(PokerHands.Flush) && draw.FlushDraw
                            ? (ulong)Model.HandValues.FlushDraw
@@ -199,13 +199,13 @@ namespace ZenreVex
                            ? (ulong)Model.HandValues.StraightDraw
                            : 0)
                     | (heroBest5CardsType.LessThen(PokerHands.Flush) && draw.FlushDraw && draw.AhighInFDro
-                           ? (ulong)Model.HandValues.NutFlushDraw
+                           ? (ulong)Model.HandValues.AhighFlushDraw
                            : 0)
                     | (heroBest5CardsType.LessThen(PokerHands.Flush) && draw.Backdoor
-                           ? (ulong)Model.HandValues.FlushBackdoor
+                           ? (ulong)Model.HandValues.BackdoorFlushDraw
                            : 0)
                     | (heroBest5CardsType.LessThen(PokerHands.Straight) && draw.Gutshot
-                           ? (ulong)Model.HandValues.GutShot
+                           ? (ulong)Model.HandValues.Gutshot
                            : 0));
         }
 

@@ -48,6 +48,9 @@ public class OvercardsEvalutateOmaha
                     return overcardsEvalRes;
                 }
             }
+            // A high-card hand is judged as high cards too.
+            if (pokerHand.Type == PokerHands.HighCard)
+                overcardsEvalRes.IsHighCard = true;
             overcardsEvalRes.HighCard = contributedCards.WithMaxValue(x => x.Rank);
             HightCardEvaluate.EvaluateOvercards(maxBoardValue, contributedCards, overcardsEvalRes);
             return overcardsEvalRes;

@@ -13,8 +13,8 @@ namespace ZenreVex
         public bool IsLastStreet;
         public bool HasAction;
         public StreetDetails StreetDetails;
-        public List<ActionInFilterRow> ActionsCase;
-        public List<ActionInFilterRow> ActionsOpp;
+        public List<ActionRow> ActionsCase;
+        public List<ActionRow> ActionsOpp;
         public List<string> HitActionHashes;
         public List<string> OppActionHashes;
         public bool CheckOppsIsNotRequired;

@@ -93,7 +93,7 @@ namespace ZenreVex
 		public int FifthCardNmb;
 	}
 
-	public class PokerHandEvaluator
+	public static class PokerHandEvaluator
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static PokerHand GetBest5(List<Card> cards)
@@ -138,7 +138,7 @@ namespace ZenreVex
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static uint EvaluateRankOmaha(List<ulong> pocketCardsMasks, List<ulong> boardCardsMasks)
+		public static uint EvaluateRankOmaha(this List<ulong> pocketCardsMasks, List<ulong> boardCardsMasks)
 		{
 			// Higher evaluator values are stronger hands. The result stays 0 when no
 			// two-plus-three combination exists.
@@ -210,7 +210,7 @@ namespace ZenreVex
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static ulong ToHoldemHandCardsMasks(IEnumerable<Card> cards)
+		public static ulong ToHoldemHandCardsMasks(this IEnumerable<Card> cards)
 		{
 			ulong num = 0UL;
 			// A null sequence gives an empty mask (0).

@@ -4,7 +4,7 @@ using System.Windows.Media.Animation;
 
 namespace ObteTia
 {
-    public static class UIElementExtensions
+    internal static class UIElementExtensions
     {
         /// <summary>
         /// Animates the element's opacity from one value to another over the given time.

@@ -17,5 +17,11 @@ namespace ZenreVex.Common
 		/// Horizontal alignment
 		/// </summary>
 		public HorizontalAlignment HorizontalAlignment;
+
+		public AlignmentDialogChangedEventArgs(VerticalAlignment verticalAlignment, HorizontalAlignment horizontalAlignment)
+		{
+			VerticalAlignment = verticalAlignment;
+			HorizontalAlignment = horizontalAlignment;
+		}
 	}
 }

@@ -55,7 +55,7 @@ namespace ZenreVex.Common
             IsAllItemsSelected = model.Count == allItems.Count;
         }
 
-        public override List<T> GetModel()
+        public override List<T> GetModel(List<T> model)
         {
             return Items.Where(x => x.IsChecked).Select(x => x.Item).ToList();
         }

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using Common;
-using CalsaLiaLive;
 
 namespace ZenreVex.Common
 {
@@ -25,6 +25,18 @@ namespace ZenreVex.Common
         private ObservableCollection<string> _lastColors;
         private string _selectedColor;
         private RelayCommand<string> _selectColorCommand;
+
+        /// <summary>
+        /// The palette offered: the named WPF colours, from the last chosen ones kept in
+        /// ConfigColorPicker.
+        /// </summary>
+        public ColorPickerDialogViewModel()
+        {
+            AvailableColors = typeof(System.Windows.Media.Colors).GetProperties().Select(x => x.Name).ToList();
+            LastColors = new ObservableCollection<string>(ConfigColorPicker.I.LastSelectedColors);
+            CreateCommands();
+            CreateColorCanvas();
+        }
 
         public List<string> AvailableColors { get; set; }
         public ColorCanvas ColorCanvas { get; set; }

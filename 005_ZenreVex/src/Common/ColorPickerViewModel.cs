@@ -16,6 +16,15 @@ namespace ZenreVex.Common
 		private string _selectedColor;
 		private ICommand _closeCommand;
 
+		private ColorPickerViewModel()
+		{
+			ColorPickerDialog = new ColorPickerDialogViewModel();
+			ColorPickerDialog.SelectedColorChanged += OnSelectedColorChanged;
+			ColorPickerDialog.Closing += ColorPickerDialogOnClosing;
+			ColorPickerDialog.PropertyChanged += ColorPickerDialog_OnPropertyChanged;
+			CloseCommand = new RelayCommand(Close);
+		}
+
 		public ColorPickerViewModel(string selectedColor) : this()
 		{
 			// Null, empty or whitespace-only input falls back to "Gray".

@@ -1,5 +1,5 @@
 using Common;
-using Common.Workflow;
+using static Common.Workflow;
 using ZenreVex.Model;
 using ZenreVex.Poker;
 using System.Collections.ObjectModel;

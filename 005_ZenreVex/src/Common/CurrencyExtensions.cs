@@ -2,7 +2,7 @@ using ZenreVex;
 using ZenreVex.Config;
 using ZenreVex.DataView;
 using ZenreVex.Poker;
-using Hand2NoteLive;
+using CalsaLiaLive;
 using System;
 using System.Runtime.CompilerServices;
 using ZenreVex.Common;

@@ -10,6 +10,14 @@ namespace ZenreVex.Common
 		public double Width;
 		public double Height;
 
+		public DeltaSize(double x, double y, double width, double height)
+		{
+			X = x;
+			Y = y;
+			Width = width;
+			Height = height;
+		}
+
 		/// <summary>
 		/// Returns a new instance with all four components scaled by the same factor; this instance
 		/// is left unchanged.

@@ -27,7 +27,7 @@ namespace ZenreVex.Common
         private void Purchase()
         {
             // An English UI opens the default page; every other language opens the localized path.
-            WebBrowserHelper.OpenUrl(Config.ConfigLanguage.I.Language == Config.ConfigLanguage.Languages.English ? "http://www.vendor.example/processing?id=4" : "http://www.vendor.example/ru/processing?id=4", LogSessions.Main);
+            WebBrowserHelper.OpenUrl(Config.ConfigLanguage.I.Language == Languages.English ? "http://www.vendor.example/processing?id=4" : "http://www.vendor.example/ru/processing?id=4", LogSessions.Main);
         }
     }
 }

@@ -48,6 +48,19 @@ namespace ZenreVex.Common
         
         #endregion
 
+        #region Constructors
+
+        public FolderTreeItem(string folderName, FolderTreeItem parentFolder, UndoRedoManager undoRedoManager, ITreeObserver observer)
+        {
+            _folderName = folderName;
+            _parentFolder = parentFolder;
+            UndoRedoManager = undoRedoManager;
+            _observer = observer;
+            InitializeCommands();
+        }
+
+        #endregion
+
         #region Public Properties
         
         public ObservableCollection<ITreeItem> Children
@@ -267,6 +280,11 @@ namespace ZenreVex.Common
 
             if (toNotifyObserver)
                 Observer.OnItemMoved(item, originFolder, this);
+        }
+
+        public string GetAbsolutePath()
+        {
+            return TreeHelper.GetAbsolutePath(this);
         }
 
         public virtual string GetPartialPath()

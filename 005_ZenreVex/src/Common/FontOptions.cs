@@ -33,6 +33,16 @@ namespace ZenreVex.Common
         [ProtoBuf.ProtoMember(6)]
         public double UnderlineOpacity;
 
+        public FontOptions()
+        {
+        }
+
+        public FontOptions(string foreground, double fontSize)
+        {
+            Foreground = foreground;
+            FontSize = fontSize;
+        }
+
 
         /// <summary>
         /// Attach a FontOptionsViewModel to a TextBlock or TextBox. Other element types ignore it.

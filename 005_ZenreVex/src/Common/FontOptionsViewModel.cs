@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Common;
-using NSCore;
 
 namespace ZenreVex.Common
 {

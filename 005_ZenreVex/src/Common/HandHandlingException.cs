@@ -10,6 +10,12 @@ namespace ZenreVex.Common
 		}
 
 
+		public HandHandlingException( string message, Hand hand, Exception inner ) : base( message, inner )
+		{
+			Hand = hand;
+		}
+
+
 		public override string ToString()
 		{
 			// Layout: message, the hand's HH text, stack trace, then the inner exception,

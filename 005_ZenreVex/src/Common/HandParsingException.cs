@@ -12,6 +12,18 @@ namespace ZenreVex.Common
 		}
 
 
+		public HandParsingException( string message, string hh, Exception inner ) : base( message, inner )
+		{
+			Hh = hh;
+		}
+
+
+		public HandParsingException( string message, string hh ) : base( message )
+		{
+			Hh = hh;
+		}
+
+
 		public override string ToString()
 		{
 			return string.Format( "{0}\nHh\n{1}\n\nStackTrace\n{2}\n\nInnerStackTrace\n{3}", Message, Hh, StackTrace, InnerException );

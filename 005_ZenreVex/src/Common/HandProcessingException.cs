@@ -21,6 +21,13 @@ namespace ZenreVex.Common
 		}
 
 
+		public HandProcessingException( Hand hand, Exception inner ) : base( "Exception in hand processing", inner )
+		{
+			Hand = hand;
+			Hh = hand?.HHString;
+		}
+
+
 		public override string ToString()
 		{
 			// Falls back to the hand's dynamic message as JSON when Hh is unset; if both are null,

@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
-using NSCore;
 
 namespace ZenreVex.Common
 {

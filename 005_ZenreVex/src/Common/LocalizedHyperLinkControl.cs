@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Documents;
 using System.Diagnostics;
-using GUI.Config;
 using ZenreVex.Config;
 
 namespace ZenreVex.Common

@@ -4,12 +4,12 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using Common;
 using Common.CompositeEvents;
-using Common.Workflow;
+using static Common.Workflow;
 using Gurock.SmartInspect;
-using Hand2Note.PokerMasterCore.Services;
+using CalsaLia.PokerMasterCore.Services;
 using ZenreVex.Config;
 using ZenreVex.Poker;
-using Hand2NoteLive;
+using CalsaLiaLive;
 
 namespace ZenreVex.Common
 {

@@ -29,7 +29,7 @@ namespace ZenreVex.Common
 	[ProtoContract]
 	[ProtoInclude(17, typeof(TemplatedBackground))]
 	[ProtoInclude(14, typeof(PopupProfile))]
-	public class MultiEntity : ProtoObject, IComparable<MultiEntity>, IHasId
+	public class MultiEntity : ProtoObject, IComparable<MultiEntity>, IHasId<int>
 	{
 		private int id;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Input;
 using Common;
+using ZenreVex.Common.UndoRedo.Zenmenia;
 
 namespace ZenreVex.Common
 {
@@ -13,7 +14,30 @@ namespace ZenreVex.Common
         /// Looks up a resource named after the entity type plus "sEditor"; for type Badge that is
         /// "BadgesEditor". A missing resource makes GetProperty return null and this throws.
         /// </summary>
-        public string EditorsTitle => (string)typeof(Language.Resources).GetProperty(typeof(T).Name + "sEditor").GetValue(null);
+        public string EditorsTitle => (string)typeof(Properties.Common).GetProperty(typeof(T).Name + "sEditor").GetValue(null);
+
+        /// <summary>
+        /// The editor opens with the entity's tree item and view model selected; picking another
+        /// entity in the tree shows its view model.
+        /// </summary>
+        public MultiEntityEditorViewModel(T entity, Func<T, TViewModel> viewModelContructor)
+        {
+            this.viewModelContructor = viewModelContructor;
+
+            NavigationMenu = new NavigationMenuViewModel(EditorsTitle);
+            EntitiesPool = new ViewModelsPool<T, TViewModel>(viewModelContructor);
+            EntitiesTree = new MultiEntityRootFolder<T>(EditorsTitle, new UndoRedoManager());
+            EntitiesTree.SelectedEntityChanged += EntitiesPool.SelectModel;
+
+            if (entity == null)
+                return;
+
+            var treeItem = EntitiesTree.GetTreeItem(entity);
+            if (treeItem != null)
+                EntitiesTree.Select(treeItem);
+
+            EntitiesPool.SelectModel(entity);
+        }
 
         private bool isInDialogMode;
         public bool IsInDialogMode

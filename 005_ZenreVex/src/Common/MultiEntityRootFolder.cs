@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Common;
+using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Model;
 
 namespace ZenreVex.Common
@@ -47,6 +48,78 @@ namespace ZenreVex.Common
 
 		private readonly HashSet<int> isEditDialogOpened = new HashSet<int>();
 		private T selectedEntity;
+
+
+		/// <summary>
+		/// Builds the tree from the type's directory: a folder for each subdirectory and an item
+		/// for each stored entity not hidden in the editor, placed by its PathDirectory. Moves and
+		/// folder changes are mirrored on disk, and entities created, cloned, saved or deleted
+		/// elsewhere show up in the tree.
+		/// </summary>
+		public MultiEntityRootFolder( string name, UndoRedoManager undoRedoManager )
+			: this( name, undoRedoManager, new TreesFilesSyncManager<T> { RootDirectory = PathsProvider.GetAbsoluteDir<T>() } )
+		{
+		}
+
+
+		private MultiEntityRootFolder( string name, UndoRedoManager undoRedoManager, ITreeObserver observer )
+			: base( name, PathsProvider.GetAbsoluteDir<T>(), undoRedoManager, observer )
+		{
+			Observer = observer;
+
+			DirectoryHelper.CreateIfNotExists( GetFullPath() );
+			AddSubfolders( this );
+
+			foreach ( var entity in Workflow.Get<Repository<T>>().ListObjects.Where( x => !x.IsHiddenInEditor ) )
+			{
+				AddEntity( entity );
+			}
+
+			SubscribeCommands();
+			SelectedItemChanged += OnSelectedItemChanged;
+
+			Workflow.EventAggregator.GetEvent<MultiEntityCreated<T>>().Subscribe( x => AddEntity( x ) );
+			Workflow.EventAggregator.GetEvent<MultiEntityCloned<T>>().Subscribe( x => OnMultiEntityItemCloned( AddEntity( x.Clon ) ) );
+			Workflow.EventAggregator.GetEvent<MultiEntitySaved<T>>().Subscribe( OnEntityRenamed );
+			Workflow.EventAggregator.GetEvent<MultiEntityDeleted<T>>().Subscribe( OnEntityDeleted );
+		}
+
+
+		private void AddSubfolders( FolderTreeItem folder )
+		{
+			foreach ( var directory in Directory.GetDirectories( folder.GetFullPath() ).OrderBy( x => x ) )
+			{
+				var subfolder = new FolderTreeItem( Path.GetFileName( directory ), folder, UndoRedoManager, base.Observer );
+				folder.AddItem( subfolder, false );
+				AddSubfolders( subfolder );
+			}
+		}
+
+
+		/// <summary>
+		/// Adds an item for the entity to the folder of its PathDirectory (the root when no folder
+		/// matches); an entity already in the tree keeps its item.
+		/// </summary>
+		private MultiEntityTreeItem<T> AddEntity( T entity )
+		{
+			var treeItem = GetTreeItem( entity );
+			if ( treeItem != null )
+			{
+				return treeItem;
+			}
+
+			var folder = ( entity.PathDirectory == null ? null : FindFolder( entity.PathDirectory ) ) ?? this;
+			treeItem = new MultiEntityTreeItem<T>( entity, folder, UndoRedoManager, base.Observer );
+			folder.AddItem( treeItem, false );
+			return treeItem;
+		}
+
+
+		private void OnEntityDeleted( T entity )
+		{
+			var treeItem = GetTreeItem( entity );
+			treeItem?.ParentFolder.RemoveItem( treeItem, false );
+		}
 
 
 		private void SubscribeCommands()
@@ -150,7 +223,7 @@ namespace ZenreVex.Common
 		{
 			if ( item == null || item is MultiEntityTreeItem<T> )
 			{
-				SelectedEntity = item.Cast<MultiEntityTreeItem<T>>().Entity;
+				SelectedEntity = item.Cast<MultiEntityTreeItem<T>>()?.Entity;
 			}
 		}
 

@@ -16,6 +16,14 @@ namespace ZenreVex.Common
     {
         private bool _isChanged;
 
+        public PlayerAliasViewModel(PlayerAlias model)
+            : base(model)
+        {
+            Title = ToString();
+            PropertyChanged += OnPropertyChanged;
+            Players.CollectionChanged += PlayersOnCollectionChanged;
+        }
+
         public bool IsChanged
         {
             get { return _isChanged; }

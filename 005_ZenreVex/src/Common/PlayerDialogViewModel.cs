@@ -29,6 +29,19 @@ namespace ZenreVex.Common
 		private bool _isOpened;
 		private ImportStateProvider _importStateProvider => Workflow.Get<ImportStateProvider>();
 
+		/// <summary>
+		/// Offers the stored aliases and the recently chosen players; nothing is selected until the
+		/// user picks, and each pick is reported to the observer.
+		/// </summary>
+		public PlayerDialogViewModel(IPlayerDialogObserver observer)
+		{
+			_observer = observer;
+			_aliases = Workflow.Get<Repository<PlayerAlias>>().ListObjects
+				.Select(x => new PlayerAliasViewModel(x))
+				.ToObservableCollection();
+			UpdateLastSelectedPlayers();
+		}
+
 		public ObservableCollection<PlayerAliasViewModel> Aliases
 		{
 			get => _aliases;

@@ -38,6 +38,22 @@ namespace ZenreVex.Common
                 SetValue(EnableRootScrollViewerProperty, value);
             }
         }
+        /// <summary>
+        /// A borderless window placed offsetX, offsetY from the mouse pointer.
+        /// </summary>
+        public PopupWindow(double offsetX, double offsetY)
+        {
+            WindowStyle = WindowStyle.None;
+            ResizeMode = ResizeMode.NoResize;
+            SizeToContent = SizeToContent.WidthAndHeight;
+            ShowInTaskbar = false;
+            WindowStartupLocation = WindowStartupLocation.Manual;
+
+            var mouse = MousePositionProvider.GetMousePositionOnScreen();
+            Left = mouse.X + offsetX;
+            Top = mouse.Y + offsetY;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static PopupWindow CreateHandsListPopup(UIElement handListView)
         {

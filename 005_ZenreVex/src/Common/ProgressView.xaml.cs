@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using CalsaLiaLive;
 using System.Runtime.CompilerServices;
 using Common;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Threading;
 using Common;
-using CalsaLia;
-using CalsaLiaLive;
 using System.Runtime.CompilerServices;
 
 namespace ZenreVex.Common
@@ -25,6 +23,22 @@ namespace ZenreVex.Common
         private double progressPercents;
         private bool performingProgresslessOperation;
         private bool isWorking;
+
+        /// <summary>
+        /// Polls the provider while its work runs: from its Started to its Completed event.
+        /// </summary>
+        public ProgressViewModel(IProgressProvider progressProvider)
+        {
+            IProgressProvider = progressProvider;
+            timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(timerInterval) };
+            timer.Tick += (s, e) => UpdateProgress();
+            progressProvider.Started += () => DispatcherHelper.Invoke(OnWorkStarted);
+            progressProvider.Completed += () => DispatcherHelper.Invoke(() =>
+            {
+                UpdateProgress();
+                OnWorkStopped();
+            });
+        }
         /// <summary>
         /// Assigning a provider raises no change notification. The bound properties only change on
         /// the next UpdateProgress.

@@ -174,6 +174,23 @@ namespace ZenreVex.Common
         [ProtoMember(5)]
         public DataGridLengthUnitType WidthType;
 
+        public ColumnInfo()
+        {
+        }
+
+        /// <summary>
+        /// Takes the column's id (SavableDataGrid.ColumnInfoId), sort direction, position and
+        /// width.
+        /// </summary>
+        public ColumnInfo(DataGridColumn column)
+        {
+            ColumnId = SavableDataGrid.GetColumnInfoId(column);
+            SortDirection = column.SortDirection;
+            DisplayIndex = column.DisplayIndex;
+            WidthValue = column.Width.Value;
+            WidthType = column.Width.UnitType;
+        }
+
         /// <summary>
         /// Writes width, sort direction and position to the column, each only where the column
         /// allows the user to change it.

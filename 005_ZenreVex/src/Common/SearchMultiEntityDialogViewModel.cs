@@ -20,6 +20,28 @@ namespace ZenreVex.Common
         private ObservableCollection<MultiEntityViewModel<T>> m_searchResults;
         private MultiEntityViewModel<T> m_selectedItem;
 
+        /// <summary>
+        /// Lists the entities by name with the first one selected; typing in the search box
+        /// narrows the list, keeping a matching selection.
+        /// </summary>
+        public SearchMultiEntityDialogViewModel(IEnumerable<T> entities)
+        {
+            ItemsToSearch = new ObservableCollection<MultiEntityViewModel<T>>(
+                entities.OrderBy(x => x.Name).Select(x => new MultiEntityViewModel<T>(x)));
+            Items = ItemsToSearch;
+            SearchResults = new ObservableCollection<MultiEntityViewModel<T>>(Items);
+            ShowItems = true;
+
+            m_searchController = new SearchController(this, results =>
+            {
+                OnSearchResultsUpdate(results);
+                UpdateSelection(SearchBox?.SearchedText);
+            });
+            SearchBox = new SearchBoxViewModel(m_searchController);
+
+            SelectedItem = Items.FirstOrDefault();
+        }
+
         public bool ShowItems { get; set; }
 
         public ObservableCollection<MultiEntityViewModel<T>> ItemsToSearch { get; set; }

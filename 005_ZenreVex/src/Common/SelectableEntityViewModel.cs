@@ -1,4 +1,3 @@
-using GUI.Common;
 
 namespace ZenreVex.Common {
 

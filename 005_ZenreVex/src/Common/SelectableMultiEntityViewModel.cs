@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 
 using Common;
-using Common.Annotations;
 
 namespace ZenreVex.Common
 {

@@ -30,6 +30,14 @@ namespace ZenreVex.Common
 		/// <summary>
 		/// Uses one value for every edge, so 2 gives 2,2,2,2.
 		/// </summary>
+		public SerializableThickness(double left, double top, double right, double bottom)
+		{
+			Left = left;
+			Top = top;
+			Right = right;
+			Bottom = bottom;
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public SerializableThickness(double edge)
 			: this(edge, edge, edge, edge)

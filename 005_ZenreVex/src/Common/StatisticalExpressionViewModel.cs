@@ -105,7 +105,7 @@ namespace ZenreVex.Common
 
         public void OpenHelpExecute()
         {
-            string url = ZenreVex.Config.ConfigLanguage.I.Language == ConfigLanguageType.English
+            string url = ZenreVex.Config.ConfigLanguage.I.Language == Languages.English
                 ? "http://help.example/Help/Index/ExpressionSyntax"
                 : "http://help.example/Help/Index/ExpressionSyntax";
             UrlHelper.OpenUrl(url, LogSessions.Main);

@@ -44,6 +44,12 @@ namespace ZenreVex.Common
 		/// <summary>
 		/// Value equality on Rows and Columns; a null argument gives false.
 		/// </summary>
+		public TableSize(int columns, int rows)
+		{
+			this.columns = columns;
+			this.rows = rows;
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool Equals(TableSize other)
 		{

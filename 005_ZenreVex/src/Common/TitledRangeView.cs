@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Hand2Note.LiveRangeViewer;
 
 namespace ZenreVex.Common
 {

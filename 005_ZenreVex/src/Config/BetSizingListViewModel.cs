@@ -14,6 +14,10 @@ namespace ZenreVex.Config
 	/// </summary>
 	public class BetSizingListViewModel : Common.ListViewModel<BetSizingOption, BetSizingOptionViewModel>
 	{
+		public BetSizingListViewModel(List<BetSizingOption> model, UndoRedoManager undoRedoManager = null) : base(model, undoRedoManager)
+		{
+		}
+
 		/// <summary>
 		/// Adding is blocked once 63 items exist, the same cap enforced on save and paste.
 		/// </summary>

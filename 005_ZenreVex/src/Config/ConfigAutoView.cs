@@ -143,9 +143,9 @@ namespace ZenreVex.Config
                 panel.Children.Add(tb);
                 return panel;
             }
-            // Brush fields need both the SolidColorBrush type and a "Brush" suffix; a string field
-            // named "...Brush" falls through and throws.
-            if (fieldInfo.FieldType == typeof(System.Windows.Media.SolidColorBrush) && fieldInfo.Name.EndsWith("Brush"))
+            // Colour fields are strings with a "Brush" suffix; the view model holds a
+            // ColorPickerViewModel under the same name.
+            if (fieldInfo.FieldType == typeof(string) && fieldInfo.Name.EndsWith("Brush"))
             {
                 ZenreVex.Common.ColorPickerView colorPickerView = new ZenreVex.Common.ColorPickerView().AlignRightCenter()
                         .WithMargin(20, 0, 0, 0).WithDock(System.Windows.Controls.Dock.Right);
@@ -161,13 +161,13 @@ namespace ZenreVex.Config
 
         private System.Windows.FrameworkElement BuildLabelField(string fieldName)
         {
-            // Label text comes from a static property with the same name as the field; a missing
-            // property makes GetProperty return null and throws.
-            System.Windows.Controls.TextBlock textBlock = new System.Windows.Controls.TextBlock { Text = (string)ConfigType.GetProperty(fieldName).GetValue(null), MaxWidth = 450, TextWrapping = System.Windows.TextWrapping.Wrap };
+            // Label text comes from the Config resource string with the same name as the field; a
+            // missing string makes GetProperty return null and throws.
+            System.Windows.Controls.TextBlock textBlock = new System.Windows.Controls.TextBlock { Text = (string)typeof(Properties.Config).GetProperty(fieldName).GetValue(null), MaxWidth = 450, TextWrapping = System.Windows.TextWrapping.Wrap };
 
-            // An optional static "<Field>Description" property adds a help tooltip next to the
+            // An optional "<Field>Description" resource string adds a help tooltip next to the
             // label.
-            PropertyInfo descriptionProperty = ConfigType.GetProperty(fieldName + "Description");
+            PropertyInfo descriptionProperty = typeof(Properties.Config).GetProperty(fieldName + "Description");
             if (descriptionProperty != null)
                 return new System.Windows.Controls.StackPanel
                 {

@@ -14,6 +14,10 @@ namespace ZenreVex.Config
     /// </summary>
     public class ConfigBoardGroupsViewModel : ConfigViewModelBase<ConfigBoardGroups>
     {
+        public ConfigBoardGroupsViewModel(ConfigBoardGroups model, bool setModel = true, object parent = null) : base(model, setModel, parent)
+        {
+        }
+
         private AvailableFilterGroupsViewModel availableGroups;
 
         private SelectedFilterGroupsViewModel flopGroups;

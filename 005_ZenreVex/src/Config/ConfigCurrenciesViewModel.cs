@@ -9,6 +9,10 @@ namespace ZenreVex.Config
     /// </summary>
     public class ConfigCurrenciesViewModel : ConfigViewModelBase<ConfigCurrencies>
     {
+        public ConfigCurrenciesViewModel(ConfigCurrencies model, bool setModel = true, object parent = null) : base(model, setModel, parent)
+        {
+        }
+
 	    private List<Currencies> availableCurrencieses;
 	    private double euroToUsdRatio;
 	    private double pountToUsdRatio;

@@ -47,7 +47,7 @@ namespace ZenreVex.Config
         public double OppsFontSize;
 
         /// <summary>
-        /// A string, not a SolidColorBrush, so ConfigAutoView finds no editor for it and throws.
+        /// A colour string; ConfigAutoView gives it a colour picker for its "Brush" suffix.
         /// </summary>
         [ProtoMember(5)]
         public string OppsForegroundBrush;

@@ -31,6 +31,26 @@ namespace ZenreVex.Config
         private ICommand changeDatabaseClusterCommand;
         private ICommand openDatabaseClusterFolderCommand;
 
+        /// <summary>
+        /// Shows the saved database settings; call Load to list the bundled server's databases.
+        /// </summary>
+        public ConfigDatabasesViewModel()
+        {
+            isInit = true;
+            IsCustomPgServer = ConfigDbServer.I.IsUsingCustomServer;
+            CustomServerDatabaseName = ConfigDbServer.I.CustomServerDatabaseName;
+            DatabaseClusterPath = ConfigDbServer.I.DataDirectory;
+            isInit = false;
+
+            RemoveDatabaseCommand = new RelayCommand<DatabaseViewModel>(RemoveDatabaseExecute);
+            ActivateDatabaseCommand = new RelayCommand<DatabaseViewModel>(ActivateDatabaseExecute);
+            CreateDatabaseCommand = new RelayCommand(CreateDatabaseExecute, DatabaseChoosenIsNotValid);
+            ConnectToCustomServerCommand = new RelayCommand(ConnectToCustomServerExecute);
+            OpenPgAdminCommand = new RelayCommand(OpenPgAdminExecute);
+            ChangeDatabaseClusterCommand = new RelayCommand(ChangeDatabaseClusterExecute);
+            OpenDatabaseClusterFolderCommand = new RelayCommand(OpenDatabaseClusterFolderExecute);
+        }
+
         public DatabaseViewModel SelectedDatabase
         {
             get => selectedDatabase;

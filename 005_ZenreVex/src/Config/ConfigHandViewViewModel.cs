@@ -18,6 +18,10 @@ namespace ZenreVex.Config
   /// </summary>
   public class ConfigHandViewViewModel : ConfigViewModelBase<ConfigHandView>
   {
+    public ConfigHandViewViewModel(ConfigHandView model, bool setModel = true, object parent = null) : base(model, setModel, parent)
+    {
+    }
+
     /// <summary>
     /// This list and AvailableCardSizes raise no change notification, so a binding sees a new list
     /// only if it is assigned before the binding reads it.

@@ -10,6 +10,10 @@ namespace ZenreVex.Config
 	/// </summary>
 	public class ConfigHudGeneralViewModel : ConfigViewModelBase<ConfigHudGeneral>
 	{
+		public ConfigHudGeneralViewModel(ConfigHudGeneral model, bool setModel = true, object parent = null) : base(model, setModel, parent)
+		{
+		}
+
 		/// <summary>
 		/// Never copied to or from the model, and its setter raises no change notification.
 		/// </summary>

@@ -1,6 +1,5 @@
 using System;
 using Common;
-using Common.Annotations;
 using ProtoBuf;
 
 namespace ZenreVex.Config

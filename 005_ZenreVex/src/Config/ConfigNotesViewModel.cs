@@ -12,6 +12,10 @@ namespace ZenreVex.Config
     /// </summary>
     public class ConfigNotesViewModel : ConfigViewModelBase<ConfigNotes>
     {
+        public ConfigNotesViewModel(ConfigNotes model, bool setModel = true, object parent = null) : base(model, setModel, parent)
+        {
+        }
+
         private List<double> _availableFontSizes;
         private double _notesFontSize;
         private ColorPickerViewModel _notesForeground;

@@ -17,6 +17,10 @@ namespace ZenreVex.Config
 	/// </summary>
 	public class ConfigPostflopDiagramViewModel : ConfigViewModelBase<ConfigPostflopDiagram>
 	{
+		public ConfigPostflopDiagramViewModel(ConfigPostflopDiagram model, bool setModel = true, object parent = null) : base(model, setModel, parent)
+		{
+		}
+
 		private bool _isVertical;
 
 		private bool _showPercents;

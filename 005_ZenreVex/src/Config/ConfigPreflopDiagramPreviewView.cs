@@ -8,7 +8,6 @@ using Common;
 using ZenreVex.Common;
 using ZenreVex.Model;
 using ZenreVex.Poker;
-using ZenreVex.Resources;
 
 namespace ZenreVex.Config
 {

@@ -11,6 +11,10 @@ namespace ZenreVex.Config
     /// </summary>
     public class ConfigPreflopDiagramViewModel : ConfigViewModelBase<ConfigPreflopDiagram>
     {
+        public ConfigPreflopDiagramViewModel(ConfigPreflopDiagram model, bool setModel = true, object parent = null) : base(model, setModel, parent)
+        {
+        }
+
         private bool m_displayAlternativeRangeInHUD;
         private bool m_displayAlternativeRangeInPopups;
         private bool m_displayAlternativeRangeInStatInfo;

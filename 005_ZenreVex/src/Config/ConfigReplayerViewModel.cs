@@ -1,5 +1,4 @@
 using Common;
-using Common.Annotations;
 
 namespace ZenreVex.Config
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Common;
-using Common.Annotations;
 using ZenreVex.DataView;
 using ZenreVex.DataView.Reports;
 using ZenreVex.Poker;

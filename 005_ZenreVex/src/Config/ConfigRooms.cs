@@ -1,7 +1,6 @@
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Poker;
-using ZenreVex.Poker.Converter;
 using ProtoBuf;
 using System;
 using System.Collections.Generic;

@@ -1,10 +1,13 @@
 using System.Collections.Generic;
-using ZenreVex.Poker.Stats;
 
 namespace ZenreVex.Config
 {
     public class ConfigStatsBuildingViewModel: ConfigViewModelBase<ConfigStatsBuilding>
     {
+        public ConfigStatsBuildingViewModel(ConfigStatsBuilding model, bool setModel = true, object parent = null) : base(model, setModel, parent)
+        {
+        }
+
         /// <summary>
         /// Copies the three settings into bindable properties, and each assignment raises its own
         /// change notification.

@@ -12,5 +12,10 @@ namespace ZenreVex.Config
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// The groups chosen in the list of all groups, as the streets' add commands take them.
+        /// </summary>
+        public System.Collections.IList SelectedGroups => AvailableFilterGroupsView.SelectedItems;
     }
 }

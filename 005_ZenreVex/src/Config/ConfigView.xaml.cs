@@ -7,5 +7,9 @@ namespace ZenreVex.Config
 {
     public partial class ConfigView : UserControl
     {
+        public ConfigView()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -1,5 +1,4 @@
 using Common;
-using Common.Annotations;
 
 namespace ZenreVex.Config
 {
@@ -8,6 +7,12 @@ namespace ZenreVex.Config
     /// </summary>
     public class DatabaseViewModel : ObservableObject
     {
+        public DatabaseViewModel(string name, string sizeString = null)
+        {
+            Name = name;
+            SizeString = sizeString;
+        }
+
         private string name;
 
         public string Name

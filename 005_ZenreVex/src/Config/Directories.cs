@@ -14,13 +14,13 @@ public class Directories
     public static string Config
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        get { return Root + "\\Config"; }
+        get { return System.IO.Path.Combine(Root, "Config"); }
     }
 
     public static string Images
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        get { return Config + "\\Images"; }
+        get { return System.IO.Path.Combine(Config, "Images"); }
     }
 
 

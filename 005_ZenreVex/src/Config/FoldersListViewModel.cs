@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
@@ -6,6 +7,10 @@ namespace ZenreVex.Config
 {
 	public class FoldersListViewModel : ListViewModel<FolderModel, FolderViewModel>
 	{
+		public FoldersListViewModel(List<FolderModel> model, UndoRedoManager undoRedoManager = null) : base(model, undoRedoManager)
+		{
+		}
+
 		public override void OnAddNewItemExecute()
 		{
 			// A null path adds nothing. Duplicate paths are not checked here.

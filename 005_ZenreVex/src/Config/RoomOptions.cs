@@ -15,6 +15,16 @@ public class PreferedSeatOption
     public int TableSize;
     [ProtoMember(2)]
     public int PreferedSeat;
+
+    public PreferedSeatOption()
+    {
+    }
+
+    public PreferedSeatOption(int tableSize, int preferedSeat)
+    {
+        TableSize = tableSize;
+        PreferedSeat = preferedSeat;
+    }
 }
 
 [ProtoContract]

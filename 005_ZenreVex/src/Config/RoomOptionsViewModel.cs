@@ -14,6 +14,10 @@ namespace ZenreVex.Config
 	/// </summary>
 	public class RoomOptionsViewModel : ViewModelBase<RoomOptions>
 	{
+		public RoomOptionsViewModel(RoomOptions model, bool setModel = true, object parent = null) : base(model, setModel, parent)
+		{
+		}
+
 		public override void SetModel(RoomOptions model)
 		{
 			Room = model.Room;

@@ -15,6 +15,20 @@ namespace ZenreVex.DataView
 		private StatisticsViewContext Context;
 		private readonly StatisticsViewData data;
 
+		/// <summary>
+		/// The badge shows while it is active for the player in the game type.
+		/// </summary>
+		public BadgeCellContentViewLogical(BadgeCellContent content, PlayerAliasKey playerAliasKey, GameTypeOption gameTypeOption,
+			StatisticsViewContext context, StatisticsViewData data)
+		{
+			this.content = content;
+			this.data = data;
+			Context = context;
+			VerticalAlignment = content.VerticalAlignment;
+			HorizontalAlignment = content.HorizontalAlignment;
+			IsVisible = content.Badge != null && badgesCache != null && badgesCache.IsBadgeActive(content.Badge.Id, playerAliasKey, gameTypeOption?.Id ?? 0);
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void OnBadgeDeactivated()
 		{

@@ -17,6 +17,11 @@ namespace ZenreVex.DataView
 		public static ImageCache ImageCache = Workflow.Get<ImageCache>();
 		public bool DisplayTooltip;
 
+		public BadgeViewLogical(Badge badge)
+		{
+			this.badge = badge;
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override FrameworkElement GetRootView()
 		{

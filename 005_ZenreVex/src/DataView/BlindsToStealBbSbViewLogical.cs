@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using System.Windows.Controls;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Database;
@@ -31,6 +32,29 @@ namespace ZenreVex.DataView
 		private double Opacity;
 
 		private double FontOpacity;
+
+		public BlindsToStealBbSbViewLogical(BlindsVsStealCellContent cellContent, StatisticsViewData data, StatisticsViewContext context)
+		{
+			m_PsdCache = Workflow.Get<PsdCache>();
+			m_Data = data;
+			m_Context = context;
+			Font = (cellContent.FontOptions ?? FontOptions.Default).Clone();
+			Opacity = 1;
+			FontOpacity = 1;
+			StatValueString = "--";
+			Update(cellContent, data, context);
+		}
+
+		/// <summary>
+		/// The value, followed by the smaller blind sample when it is small enough to show.
+		/// </summary>
+		public override FrameworkElement GetRootView()
+		{
+			var view = new TextBlock { Text = StatValueString, Opacity = Opacity }.WithFontOptions(Font);
+			if (ShowOpportunities && OpportunitiesFontOptions != null)
+				view.Inlines.Add(new System.Windows.Documents.Run(Opportunities.ToString(System.Globalization.CultureInfo.InvariantCulture)).WithFontOptions(OpportunitiesFontOptions));
+			return SetProperties(view);
+		}
 
 		/// <summary>
 		/// Builds the blinds-versus-steal value from both the SB and the BB statistics. A hand with
@@ -89,6 +113,7 @@ namespace ZenreVex.DataView
 				// Opportunities is the smaller sample of the two blinds, e.g. 40 for the SB and 25
 				// for the BB gives 25.
 				Opportunities = Math.Min(sbPsdStat.Opportunities, bbPsdStat.Opportunities);
+				StatValueString = Math.Round(value.Value).ToString(System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 	}

@@ -20,6 +20,15 @@ namespace ZenreVex.DataView
         {
         }
 
+        /// <summary>
+        /// A border around one logical child; a null child leaves the border empty.
+        /// </summary>
+        public BorderLogical(FrameworkElementLogical child)
+        {
+            if (child != null)
+                AddLogicalChild(child);
+        }
+
         public override FrameworkElement GetRootView()
         {
             return UpdateView(new Border());

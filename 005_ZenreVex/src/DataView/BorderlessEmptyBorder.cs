@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Common;
-using Common.Annotations;
+using JetBrains.Annotations;
 
 namespace ZenreVex.DataView
 {

@@ -22,6 +22,21 @@ namespace ZenreVex.DataView
         private List<ReportHandData> onlyLastYearGraphData;
 
         /// <summary>
+        /// One win graph tab per period with cash hands: all time, six months, three months and
+        /// the last month.
+        /// </summary>
+        public CashGraphsByPeriods(PlayerReportData graphData)
+        {
+            allTimesGraphData = new List<ReportHandData>();
+            onlyLast3MonthsGraphData = new List<ReportHandData>();
+            onlyLastMonthGraphData = new List<ReportHandData>();
+            onlyLastYearGraphData = new List<ReportHandData>();
+
+            SplitGraphDatasByPeriod(graphData);
+            AddTabItems();
+        }
+
+        /// <summary>
         /// The four lists must already exist. Each hand goes into every period it fits, so one hand
         /// can appear in all four lists. The shared data is locked so CashDatas cannot change
         /// during the loop.

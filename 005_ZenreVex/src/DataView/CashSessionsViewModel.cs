@@ -1,5 +1,4 @@
 using Common;
-using CalsaLia.Components;
 using ZenreVex.Common;
 using ZenreVex.DataModel;
 using ZenreVex.ParseAndProcess;
@@ -10,6 +9,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using ZenreVex.Database;
 using ZenreVex.Poker;
+using ZenreVex.Import;
 using Gurock.SmartInspect;
 
 namespace ZenreVex.DataView
@@ -18,6 +18,15 @@ namespace ZenreVex.DataView
 	{
 		public IPlayersProvider Players;
         PlayersBaseStatsRepository _repository;
+
+        /// <summary>
+        /// Hands imported while the list is shown are added to their session as they come.
+        /// </summary>
+        public CashSessionsViewModel()
+        {
+            _repository = Workflow.Get<PlayersBaseStatsRepository>();
+            Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(HandAddedDbGlobalHandler);
+        }
 
         /// <summary>
         /// Returns only sessions whose hands fall in ReportDateRange, newest first. With no cash
@@ -44,7 +53,7 @@ namespace ZenreVex.DataView
 					return SessionsHelper.GetSessions(psd.ReportData.CashDatas
 														.Where(a => ReportDateRange.Hits(a.Date)),
 													  out summary)
-											.Select(x => new CashSessionViewModel(x, Players))
+											.Select(x => CreateSessionViewModel(x))
 											.ToList()
 											.SortBy(a => -a.DateStarts.Ticks);
 				}
@@ -99,7 +108,7 @@ namespace ZenreVex.DataView
                         {
                             DispatcherHelper.Invoke(() =>
                             {
-                                Sessions.Add(new CashSessionViewModel(new CashSession(ReportHandData.FromHand(hand, hand.FindPlayer(player.Nickname), hand.IdInDatabase, _repository)), Players));
+                                Sessions.Add(CreateSessionViewModel(new CashSession(ReportHandData.FromHand(hand, hand.FindPlayer(player.Nickname), hand.IdInDatabase, _repository))));
                             }, System.Windows.Threading.DispatcherPriority.Background);
                         }
                         else if (ses.CashSession != null)
@@ -136,6 +145,13 @@ namespace ZenreVex.DataView
             // Runs off the calling thread, which would otherwise block on WaitWhileLoading and the
             // lock.
             Task.Run(() => HandAutoImportedGlobalHandler(a));
+        }
+
+        private CashSessionViewModel CreateSessionViewModel(CashSession cashSession)
+        {
+            var viewModel = new CashSessionViewModel(cashSession, Players);
+            viewModel.CashSessionChanged += cashSession_CashSessionChanged;
+            return viewModel;
         }
 
         private void cashSession_CashSessionChanged(CashSessionViewModel a)

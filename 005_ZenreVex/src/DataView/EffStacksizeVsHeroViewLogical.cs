@@ -1,4 +1,4 @@
-using Common.Annotations;
+using JetBrains.Annotations;
 using ZenreVex.Model;
 
 namespace ZenreVex.DataView

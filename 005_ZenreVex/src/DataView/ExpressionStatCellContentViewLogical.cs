@@ -26,6 +26,16 @@ public class ExpressionStatCellContentViewLogical : TextBlockLogical
 
 	private ExpressionStat _expressionStat;
 
+	public ExpressionStatCellContentViewLogical(StatCellContent<ExpressionStat> statCell, StatisticsViewData statisticsViewData, StatisticsViewContext statsViewCtx)
+	{
+		_statCell = statCell;
+		_statisticsViewData = statisticsViewData;
+		_statsViewCtx = statsViewCtx;
+		VerticalAlignment = statCell.VerticalAlignment;
+		HorizontalAlignment = statCell.HorizontalAlignment;
+		Update();
+	}
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void OnColoraDependancyFilterDataChanged()
 	{

@@ -38,6 +38,24 @@ namespace ZenreVex.DataView
         private double _opacity, _opacityVsHero;
         private bool _dependsOnBoardOrHoleCards;
 
+        /// <summary>
+        /// Value of the cell's filter stat for the player. The opportunity limits of the stat note
+        /// marker are the configured ones.
+        /// </summary>
+        public FilterCellContentViewLogical(StatCellContent statCellContent, StatisticsViewData data, StatisticsViewContext context,
+            int column, int row, int columnSpan, int rowSpan)
+        {
+            _filterConstraint = statCellContent.EntityId.GetEntity<Filter>();
+            MaxOppsStat = ConfigDataViewGeneral.I.MaxOppsToShowOpps;
+            MaxOppsVsHero = ConfigDataViewGeneral.I.MaxOppsToShowOpps;
+            MaxOppsStatForAutoVsHero = context.IsHud ? ConfigHudDataView.I.MinOppsToShowAutoVsHero : ConfigPopupDataView.I.MinOppsToShowAutoVsHero;
+            MaxOppsVsHeroForAutoVsHero = context.IsHud ? ConfigHudDataView.I.MinOppsToSubstituteByAutoVsHero : ConfigPopupDataView.I.MinOppsToSubstituteByAutoVsHero;
+            _opacity = 1;
+            _opacityVsHero = 1;
+            SetColumnRow(column, row, columnSpan, rowSpan);
+            Update(statCellContent, data, context);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Update(StatCellContent statCellContent, StatisticsViewData data, StatisticsViewContext context)
         {

@@ -12,6 +12,10 @@ namespace ZenreVex.DataView
     {
         private WinGraphReportViewModel winGraph;
 
+        public GraphReportViewModel(ReportTypes type, bool isTourney) : base(type, isTourney)
+        {
+        }
+
         public WinGraphReportViewModel WinGraph
         {
             get => winGraph;

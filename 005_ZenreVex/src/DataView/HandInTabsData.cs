@@ -1,4 +1,3 @@
-using ZenreVex.ParseAndProcess.Statistics.Postflop;
 
 namespace ZenreVex.DataView
 {
@@ -14,6 +13,22 @@ namespace ZenreVex.DataView
         private double evNetWon;
 
         private string heroname;
+
+        /// <summary>
+        /// Row of the hand shown for the given player, with that player's result in it.
+        /// </summary>
+        public HandInTabsData(ParseAndProcess.Hand hand, string heroname, IReplayerHandListProvider replayerHandListProvider)
+        {
+            HandViewProps = HandViewProps.Create(hand).Player(heroname).Build().WithReplayerHandListProvider(replayerHandListProvider);
+            Heroname = heroname;
+
+            var player = heroname != null ? hand.FindPlayer(heroname) : null;
+            if (player != null)
+            {
+                NetWon = player.AmountWonInHand;
+                EvNetWon = player.AmountWonInHand + player.AllInEvDiff;
+            }
+        }
 
         /// <summary>
         /// Hand for DataGrid

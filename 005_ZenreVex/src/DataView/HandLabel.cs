@@ -1,6 +1,5 @@
 using System.Windows.Media;
 using ZenreVex.Common;
-using ZenreVex.Common.Labels;
 
 namespace ZenreVex.DataView
 {

@@ -9,6 +9,13 @@ public class HandPlotCopyButton : Button
 {
   private readonly HandPlotInfo hand;
 
+  public HandPlotCopyButton(HandPlotInfo hand)
+  {
+    this.hand = hand;
+    this.Content = new TextBlock { Text = "COPY", FontSize = HandPlotView.ButtonsFont.FontSize };
+    this.Click += (s, e) => this.CopyHandHistory();
+  }
+
   public override void OnApplyTemplate() => base.OnApplyTemplate();
 
   private void CopyHandHistory() => ClipboardHelper.Copy(this.hand.HandHistory);

@@ -1,4 +1,3 @@
-using ZenreVex.Resources.Localization;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Config;
@@ -21,6 +20,13 @@ public class HandPlotHeaderView : Grid
   private readonly HandPlotInfo handPlotInfo;
   private readonly HandPlotOptions handPlotOptions;
   private readonly IHandPlotViewStateObserver? stateObserver;
+
+  public HandPlotHeaderView(HandPlotInfo handPlotInfo, HandPlotOptions handPlotOptions, IHandPlotViewStateObserver? stateObserver)
+  {
+    this.handPlotInfo = handPlotInfo;
+    this.handPlotOptions = handPlotOptions;
+    this.stateObserver = stateObserver;
+  }
 
   public void Populate()
   {

@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Common;
+using ZenreVex.Common;
 using ObteTia;
 using Common.Helpers;
 using ZenreVex.Properties;
@@ -18,6 +19,13 @@ namespace ZenreVex.DataView
         private readonly HandPlotInfo _hand;
         private Thickness _margin;
         private bool _isPosting;
+
+        public HandPlotLinkButton(HandPlotInfo hand)
+        {
+            _hand = hand;
+            IsPosting = false;
+            Click += (s, e) => GetLinkExecute();
+        }
         public bool IsPosting
         {
             get => _isPosting;

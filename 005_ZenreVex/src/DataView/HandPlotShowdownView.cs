@@ -17,6 +17,13 @@ namespace ZenreVex.DataView
         private readonly HandPlotOptions _options;
         private readonly IHandPlotViewStateObserver _stateObserver;
 
+        public HandPlotShowdownView(HandPlotInfo hand, HandPlotOptions options, IHandPlotViewStateObserver stateObserver)
+        {
+            _hand = hand;
+            _options = options;
+            _stateObserver = stateObserver;
+        }
+
         public void Populate()
         {
             this.Children.Add(new TextBlock()

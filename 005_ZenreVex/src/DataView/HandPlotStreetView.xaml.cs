@@ -1,4 +1,3 @@
-using ZenreVex.Resources.Localization;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Config;
@@ -22,6 +21,14 @@ public class HandPlotStreetView : StackPanel
   private readonly HandPlotOptions handPlotOptions;
   private readonly HandPlotInfo handPlotInfo;
   private readonly IHandPlotViewStateObserver? stateObserver;
+
+  public HandPlotStreetView(StreetHandPlotInfo streetHandPlotInfo, HandPlotOptions handPlotOptions, HandPlotInfo handPlotInfo, IHandPlotViewStateObserver? stateObserver)
+  {
+    this.streetHandPlotInfo = streetHandPlotInfo;
+    this.handPlotOptions = handPlotOptions;
+    this.handPlotInfo = handPlotInfo;
+    this.stateObserver = stateObserver;
+  }
 
   public void Populate()
   {
@@ -47,7 +54,7 @@ public class HandPlotStreetView : StackPanel
     string potText = handPlotOptions.AmountsInBigBlinds ? streetHandPlotInfo.PotInBb.RoundAmountInBb().ToInvariantString() : handPlotInfo.Currency.ToAbbreviation() + streetHandPlotInfo.Pot.Rounded(2).ToInvariantString();
     street.AddTextBlock(string.Format("{0} {1}{2}, {3}", streetHandPlotInfo.PlayersCount, HandPlotViewLocalizerExtensions.HandPlotViewLoc("player"), streetHandPlotInfo.PlayersCount.GetNumericSuffix(NumericStringKeys.Players, ConfigLanguage.I.Language), potText), HandPlotView.CaptionFont, 0, 1, 1, 1);
     // Preflop has no board, so that row shows the hero's hole cards and the logo instead.
-    if (streetHandPlotInfo.Street != Street.Preflop)
+    if (streetHandPlotInfo.Street != Streets.Preflop)
     {
       street.Add(HandPlotView.CreateCardsView(streetHandPlotInfo.Board).WithMargin<FrameworkElement>(32.0, 0.0, 0.0, 0.0), 1, 0, columnSpan: 2);
     }

@@ -13,6 +13,13 @@ namespace ZenreVex.DataView
     {
         private readonly HandPlotInfo _hand;
 
+        public HandPlotTextButton(HandPlotInfo hand)
+        {
+            _hand = hand;
+            Content = new TextBlock { Text = "TEXT", FontSize = HandPlotView.ButtonsFont.FontSize };
+            Click += (s, e) => OpenTextClickEvent();
+        }
+
         /// <summary>
         /// Shows the hand history text, then copies the same text to the clipboard.
         /// </summary>

@@ -47,6 +47,33 @@ namespace ZenreVex.DataView
         private HandPlotHeaderView Header;
         public bool IsExpandedView;
 
+        public HandPlotView(HandPlotInfo handPlotInfo, HandPlotOptions options)
+        {
+            this.handPlotInfo = handPlotInfo;
+            this.options = options;
+            IsExpandedView = options.IsExpandedView;
+            Redraw();
+        }
+
+        /// <summary>
+        /// The collapsed sections followed by the whole hand history text.
+        /// </summary>
+        public void PopuplateExpandedView()
+        {
+            PopuplateCollapsedView();
+
+            if (string.IsNullOrEmpty(handPlotInfo.HandHistory))
+                return;
+
+            this.AddRowAutoHeight();
+            var handHistory = new TextBlock
+            {
+                Text = handPlotInfo.HandHistory,
+                TextWrapping = TextWrapping.Wrap
+            }.WithFontOptions(SecondaryTextFont).WithMargin(20, 0, 20, 20);
+            this.AddChild(handHistory, 0, RowDefinitions.Count - 1);
+        }
+
         /// <summary>
         /// Rows and columns are cleared with the children because populating only appends rows and
         /// puts each section in the last one. Leftovers would push every section down.

@@ -1,4 +1,5 @@
 using Common;
+using ZenreVex.Common;
 
 namespace ZenreVex.DataView
 {

@@ -10,5 +10,9 @@ namespace ZenreVex.DataView
 {
     public partial class HandPlotWindow : MaterialWindow
     {
+        public HandPlotWindow()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -8,5 +8,9 @@ namespace ZenreVex.DataView
 {
     public partial class HandPlotWindowNavigationView : UserControl
     {
+        public HandPlotWindowNavigationView()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -25,6 +25,26 @@ namespace ZenreVex.DataView
 
         #endregion
 
+        public HandPlotWindowViewModel(Hand hand, IHandPlotNavigationProvider navigationProvider,
+            IHandNotesProvider handNotesProvider, IBaseStatsProvider baseStatsProvider, HandPlotOptions options)
+        {
+            _navigationProvider = navigationProvider;
+            _handNotesProvider = handNotesProvider;
+            _baseStatsProvider = baseStatsProvider;
+
+            Options = options;
+            ConfigHandPlot = new ConfigHandPlotViewModel(ZenreVex.ConfigHandPlot.I);
+            // A settings change saves them and redraws the hand with the new options; the
+            // highlighted player stays.
+            ConfigHandPlot.PropertyChanged += (s, e) =>
+            {
+                ConfigHandPlot.GetModel().Save();
+                UpdateFromConfig();
+            };
+
+            HandPlotInfo = HandPlotInfo.FromHand(hand, baseStatsProvider);
+        }
+
         /// <summary>
         /// Rebuilds Options from the config model and goes through the setter, so the view is told
         /// that Options changed.

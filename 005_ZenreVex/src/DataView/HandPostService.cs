@@ -14,16 +14,24 @@ namespace ZenreVex.DataView
         public static async Task<string> Post(string handHistory)
         {
             var client = new HttpClient();
+            var content = CreateForm(handHistory);
+
+            var response = await client.PostAsync("http://replayer.example/Hands/PostHand", content);
+
+            return response.RequestMessage.RequestUri.AbsoluteUri;
+        }
+
+        /// <summary>
+        /// The posted form: the hand history text and the source of the post.
+        /// </summary>
+        public static FormUrlEncodedContent CreateForm(string handHistory)
+        {
             var values = new Dictionary<string, string>
             {
                 {"HandHistory", handHistory},
                 {"PostHandSource", "1"}
             };
-            var content = new FormUrlEncodedContent(values);
-
-            var response = await client.PostAsync("http://replayer.example/Hands/PostHand", content);
-
-            return response.RequestMessage.RequestUri.AbsoluteUri;
+            return new FormUrlEncodedContent(values);
         }
     }
 }

@@ -54,6 +54,45 @@ namespace ZenreVex.DataView
 
         #endregion
 
+        #region Constructors
+
+        /// <summary>
+        /// Builds the whole row at once: columns, content, context menu, replayer button and quick
+        /// notes.
+        /// </summary>
+        public HandView(HandViewProps props)
+        {
+            this.props = props ?? throw new ArgumentNullException(nameof(props));
+            hand = props.Hand;
+            config = props.Options?.Config;
+            PlayrInFocus = props.ProvidePlayerInFocus();
+            FilterGroupAbbr = props.Group?.Abbreviation;
+
+            ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+
+            QuickNoteWithPosition = new StackPanel { Orientation = Orientation.Horizontal };
+            if (props.Options?.AssignReplayer ?? true)
+                AddPlaySwitcher();
+
+            isMarked = markedHandsProvider?.IsHandMarked(hand) ?? false;
+
+            UpdateView();
+            BuildMenu(hand);
+
+            var player = props.ProvidePlayerAliasKey();
+            if (player != null)
+                ShowQuickNoteMenu(props.NoteGroups, player.Value);
+        }
+
+        public HandView(Hand hand, string playerInFocus)
+            : this(HandViewProps.Create(hand).Player(playerInFocus).Build())
+        {
+        }
+
+        #endregion
+
         #region Properties
 
         public Hand Hand

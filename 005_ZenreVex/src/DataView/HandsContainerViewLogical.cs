@@ -23,6 +23,25 @@ namespace ZenreVex.DataView
 		private readonly List<int> pendingHandIds;
 		private const int HandsLimit = 500;
 
+		public static readonly Size DefaultMaxSize = new Size(600, 400);
+
+		/// <summary>
+		/// Hands of the player hit by the filter; handsSelection picks raise (true) or call (false)
+		/// hands of a preflop filter, null takes both.
+		/// </summary>
+		public HandsContainerViewLogical(StatisticsViewData statisticsData, StatisticsViewContext context, Filter filter, bool? handsSelection)
+		{
+			this.statisticsData = filter != null && statisticsData.StatData == null
+				? statisticsData.Clone().WithStatData(statisticsData.GameTypeStatData?.GetStatData(filter.Id))
+				: statisticsData;
+			this.context = context;
+			this.filter = filter;
+			this.handsSelection = handsSelection;
+			maxSize = DefaultMaxSize;
+			isPreflop = filter != null && filter.IsPreflopFilter();
+			pendingHandIds = new List<int>();
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void OnFilterStatDataChanged()
 		{

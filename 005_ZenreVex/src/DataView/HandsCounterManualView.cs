@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using ZenreVex.Common;
-using ZenreVex.Gui.Controls;
 using ZenreVex.Import;
 using ZenreVex.Model;
 using Common;
@@ -21,6 +20,28 @@ namespace ZenreVex.DataView
         private TextBlock radarText;
 
         private DateTime clickTime;
+
+        /// <summary>
+        /// Badge with the number of the player's hands that hit the counter's filter and were not
+        /// checked yet; a long press marks them checked.
+        /// </summary>
+        public HandsCounterManualView(HandsCounterCellContent handsCounter, StatisticsViewData data)
+        {
+            this.handsCounter = handsCounter;
+            this.data = data;
+            player = data.PlayerAliasKey;
+            _handsCounterDataProvider = Workflow.Get<HandsCounterDataProvider>();
+
+            radarText = new TextBlock().WithFontOptions(handsCounter.FontOptions);
+            Child = radarText;
+            Visibility = Visibility.Collapsed;
+
+            UpdateValue(_handsCounterDataProvider.GetUncheckedHandsCount(handsCounter.FilterId, player));
+
+            MouseLeftButtonDown += (s, e) => HandsCounterManualView_MouseDown();
+            MouseLeftButtonUp += (s, e) => HandsCounterManualView_MouseUp();
+            Workflow.EventAggregator.GetEvent<HandsCounterValueChanged>().Subscribe(_handsCounterDataProvider_CounterValueChanged);
+        }
 
         private void _handsCounterDataProvider_CounterValueChanged(HandsCounterValueChangedArgs args)
         {

@@ -11,6 +11,12 @@ namespace ZenreVex.DataView
         private bool _showdownsOnly;
         private HandList.HandListView _handListView;
 
+        public LastHandsDialogViewModel()
+        {
+            _showdownsOnly = ConfigNotesIcon.I.ToShowOnlyWithShowdown;
+            PropertyChanged += OnPropertyChanged;
+        }
+
         public bool ShowdownsOnly
         {
             get

@@ -14,6 +14,16 @@ namespace ZenreVex.DataView
     /// </summary>
     public class MainPopupLogical : PopupViewLogical
     {
+        public MainPopupLogical(StatisticsViewData data, StatisticsViewContext context, PopupProfile popupProfile)
+            : base(popupProfile.Popup, data, context)
+        {
+            Data = data;
+            Context = context;
+
+            // New hands of the player refresh the popup while it is open.
+            Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(OnAutoImportHandAdded);
+        }
+
         public StatisticsViewData Data { get; set; }
 
         public StatisticsViewContext Context { get; set; }

@@ -14,6 +14,17 @@ namespace ZenreVex.DataView
         private readonly StatisticsViewData _statisticsViewData;
         private readonly StatisticsViewContext _statisticsViewContext;
 
+        public NicknameCellContentViewLogical(NicknameCellContent nicknameCellContent, StatisticsViewData statisticsViewData, StatisticsViewContext statisticsViewContext)
+        {
+            _nicknameCellContent = nicknameCellContent;
+            _statisticsViewData = statisticsViewData;
+            _statisticsViewContext = statisticsViewContext;
+            Text = GetText(statisticsViewContext, statisticsViewData);
+            FontOptions = (nicknameCellContent.FontOptions ?? FontOptions.Default).Clone();
+            VerticalAlignment = nicknameCellContent.VerticalAlignment;
+            HorizontalAlignment = nicknameCellContent.HorizontalAlignment;
+        }
+
         /// <summary>
         /// Outside table stats mode, or when no player is set, the alias title is shown; otherwise
         /// the player's room nickname.

@@ -14,6 +14,11 @@ namespace ZenreVex.DataView
     {
         private readonly PlayerAliasKey _playerKey;
 
+        public NoteDocumentConverter(PlayerAliasKey playerKey)
+        {
+            _playerKey = playerKey;
+        }
+
         public FlowDocument Convert(NoteBoxData data)
         {
             if (data == null)

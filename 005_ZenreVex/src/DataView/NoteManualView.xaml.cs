@@ -14,6 +14,18 @@ namespace ZenreVex.DataView
         private Note _note;
         private PlayerAliasKey _noteGroupPlayer;
 
+        public NoteManualView(Note note, PlayerAliasKey player, double fontSize, double oneCharWidth)
+        {
+            InitializeComponent();
+            Note = note;
+            Player = player;
+
+            NoteBox.FontSize = fontSize;
+            NoteBox.MinWidth = oneCharWidth;
+            NoteBox.SetDocument(new NoteDocumentConverter(player).Convert(note.NoteBoxData));
+            TextBlockDate.Text = note.DateWritten.ToString("dd.MM.yyyy HH:mm");
+        }
+
         public Note Note
         {
             get { return this._note; }

@@ -17,7 +17,7 @@ namespace ZenreVex.DataView
 		///     Action must not contains references to target, because WeakReferences are used
 		///     because it will prevent target from being garbage collected.
 		/// </summary>
-		protected readonly System.Collections.Generic.Dictionary<DataKey, System.Collections.Generic.List<WeakDelegate>> Subscribers;
+		protected readonly System.Collections.Generic.Dictionary<DataKey, System.Collections.Generic.List<WeakDelegate>> Subscribers = new System.Collections.Generic.Dictionary<DataKey, System.Collections.Generic.List<WeakDelegate>>();
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Subscribe(int dataId, NicknameRoom player, GameType gameType, System.Action<T> action)

@@ -1,5 +1,5 @@
 using System;
-using Common.Annotations;
+using JetBrains.Annotations;
 using ZenreVex.Common;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;

@@ -2,6 +2,7 @@ namespace ZenreVex.DataView
 {
     using System.Windows;
 
+    using global::Common;
     using ZenreVex.Common;
 
     /// <summary>
@@ -19,6 +20,30 @@ namespace ZenreVex.DataView
         {
             get => (bool)GetValue(IsDescriptionVisibleProperty);
             set => SetValue(IsDescriptionVisibleProperty, value);
+        }
+
+        /// <summary>
+        /// The popup view with its show-description button, and beside it the description with its
+        /// hide button; the description shows as it was last left.
+        /// </summary>
+        public PopupWithDescriptionWindow(FrameworkElement popupView, FrameworkElement descriptionView)
+        {
+            InitializeComponent();
+
+            var showButton = PopupViewBorder.Child;
+            PopupViewBorder.Child = new System.Windows.Controls.StackPanel().WithChildren(popupView, showButton);
+
+            var hideButton = DescriptionViewBorder.Child;
+            DescriptionViewBorder.Child = new System.Windows.Controls.StackPanel().WithChildren(descriptionView, hideButton);
+            DescriptionViewBorder.SetBinding(VisibilityProperty, new System.Windows.Data.Binding(nameof(IsDescriptionVisible))
+            {
+                Source = this,
+                Converter = new System.Windows.Controls.BooleanToVisibilityConverter()
+            });
+
+            IsDescriptionVisible = ConfigPopupsOnStats.I.IsDescriptionVisible && descriptionView != null;
+            SizeToContent = SizeToContent.WidthAndHeight;
+            WindowStyle = WindowStyle.None;
         }
 
         /// <summary>

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
+using System.Windows.Documents;
 using System.Windows.Controls;
 using System.Windows.Media;
 using ZenreVex.Common;
@@ -33,5 +36,45 @@ namespace ZenreVex.DataView
 
         private static double _diagramParentWidth;
         private static double _diagramParentMinHeight;
+
+        /// <summary>
+        /// The share of each filter group of the hands as a bar above the list of the hands.
+        /// </summary>
+        public PostflopDiagramLargeView(PostflopDiagramDataProxy data, IFocusedPlayerProvider focusedPlayerProvider,
+            List<NoteGroup> noteGroups, StatisticsViewContext context, int filterId, IEnumerable<HandViewProps> hands)
+        {
+            RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+
+            var groups = new TextBlock { TextWrapping = TextWrapping.Wrap }.WithFontOptions(_fontOptions);
+            foreach (var cell in data.ListCellDataProxies.Where(x => x.HitedHandsCount > 0))
+            {
+                var percent = data.TotalHands == 0 ? 0 : System.Math.Round(cell.HitedHandsCount * 100.0 / data.TotalHands);
+                groups.Inlines.Add(new Run($"{cell.FilterGroup?.Abbreviation} {percent}% ({cell.HitedHandsCount})   "));
+            }
+
+            var diagramParent = new Border
+            {
+                Background = _diagramParentColor,
+                Width = _diagramParentWidth,
+                MinHeight = _diagramParentMinHeight,
+                Child = groups
+            };
+            this.AddChild(diagramParent, 0, 0);
+
+            var handsList = (hands ?? Enumerable.Empty<HandViewProps>()).ToList();
+            foreach (var hand in handsList)
+            {
+                if (hand.Context.IFocusedPlayerProvider == null)
+                    hand.Context.IFocusedPlayerProvider = focusedPlayerProvider;
+                if (hand.NoteGroups == null)
+                    hand.NoteGroups = noteGroups;
+                if (hand.Context.FilterId == 0)
+                    hand.Context.FilterId = filterId;
+            }
+
+            if (handsList.Count > 0)
+                this.AddChild(HandListView.Create(handsList).RestrictHeight(), 0, 1).WithMargin(0, 8, 0, 0);
+        }
     }
 }

@@ -52,6 +52,21 @@ public class PostflopDiagramViewLogical : FrameworkElementLogical
 
 	private readonly Brush bracketsBrush;
 
+	public PostflopDiagramViewLogical(PostflopDiagramCellContent dataProvider, StatisticsViewData statsViewData, StatisticsViewContext statsViewLoadedData,
+		bool isRestricted, int betSizingFilter = 0, int boardGroupFilter = 0)
+	{
+		DataProvider = dataProvider;
+		StatsViewData = statsViewData;
+		StatsViewLoadedData = statsViewLoadedData;
+		IsRestricted = isRestricted;
+		BetSizingFilter = betSizingFilter;
+		BoardGroupFilter = boardGroupFilter;
+		DetectHeroBasedOnFilter = statsViewLoadedData.IsRangeResearchReport;
+		bracketsBrush = "#80FFFFFF".ToBrush();
+		Cells = new List<PostflopDiagramCellRenderData>();
+		UpdateData();
+	}
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void UpdateCells()
 	{

@@ -4,10 +4,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Common;
-using ZenreVex.Cache;
 using ZenreVex.Common;
 using ZenreVex.Config;
-using ZenreVex.Helpers;
+using ZenreVex.Common.Controls.AttachedEvents;
 
 namespace ZenreVex.DataView
 {
@@ -20,6 +19,13 @@ namespace ZenreVex.DataView
 		private readonly PostflopDiagramViewLogical logic;
 
 		private readonly BrushCache brushCache;
+
+		public PostflopDiagramViewRendered(PostflopDiagramViewLogical logic, BrushCache brushCache)
+		{
+			this.logic = logic;
+			this.brushCache = brushCache;
+			Background = System.Windows.Media.Brushes.Transparent;
+		}
 
 		protected override void OnRender(DrawingContext dc)
 		{

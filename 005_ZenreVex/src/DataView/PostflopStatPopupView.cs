@@ -19,6 +19,23 @@ namespace ZenreVex.DataView
 		private readonly bool showResidualsAsProfitability;
 		private readonly int heroHitsAllSizingsWithScreenerId;
 
+		/// <summary>
+		/// Frequency, the postflop diagram, the bet sizing and board group details and the final
+		/// stats of a postflop filter.
+		/// </summary>
+		public PostflopStatPopupView(int filterId, StatisticsViewData data, StatisticsViewContext context)
+			: base(filterId, data, context)
+		{
+			if (Data.StatData == null || Filter == null)
+				return;
+
+			AddFrequency();
+			this.AddChild(CreatePostflopDetailsGrid()).WithMargin(top: 8);
+			CreateBetSizingPostflopDetails();
+			CreateBoardGroupPostflopDetails();
+			AddFinalStats().WithMargin(top: 8);
+		}
+
 		private Grid AddActionProfitDetails(List<FilterGroup> weakPostflopFilterGroupIds, Func<PostflopDiagramDataProxy> getPostlopDiagramDataProxy, Func<Grid> createGrid, int betSizingsCount = 0)
 		{
 			return this.AddActionProfitDetails(weakPostflopFilterGroupIds, getPostlopDiagramDataProxy.Invoke(), createGrid.Invoke(), betSizingsCount);

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Common.Annotations;
+using JetBrains.Annotations;
 
 namespace ZenreVex.DataView
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using ZenreVex.Config;
-using ZenreVex.Helpers;
 using ZenreVex.Model;
 using ZenreVex.Poker;
 
@@ -51,6 +50,46 @@ namespace ZenreVex.DataView
 		}
 
 		public bool HasDataToExport;
+
+		/// <summary>
+		/// Cell cellNmb with the raise and call hands found in it. raiseValue and callValue (0 to
+		/// 100) pick the colours from the configured colour ranges; a cell holding both kinds in a
+		/// double diagram is drawn split.
+		/// </summary>
+		public PreflopDiagramCellRenderData(byte cellNmb, List<int> raiseHands, List<int> callHands, double raiseValue, double callValue,
+			bool? isRaiseFilter, NicknameRoom player, bool isDoubleDiagram, PreflopDiagramSize size, ConfigPreflopDiagram config)
+		{
+			this.isRaiseFilter = isRaiseFilter;
+			RaiseHands = raiseHands;
+			CallHands = callHands;
+			Player = player;
+			Size = size;
+			CellEdge = size.Edge / 13d;
+			Row = cellNmb / 13;
+			Column = cellNmb % 13;
+
+			var raiseCount = raiseHands?.Count ?? 0;
+			var callCount = callHands?.Count ?? 0;
+			IsDoubleCell = isDoubleDiagram && raiseCount > 0 && callCount > 0;
+			IsRaiseOnlyCell = raiseCount > 0 && !IsDoubleCell && (callCount == 0 || isRaiseFilter == true);
+			IsCallOnlyCell = callCount > 0 && !IsDoubleCell && !IsRaiseOnlyCell;
+
+			RaiseColor = ColorRangesHelper.GetColor(config.RaiseColorRanges, raiseValue) ?? "#e53e3e";
+			CallColor = ColorRangesHelper.GetColor(config.CallColorRanges, callValue) ?? "#3c9ff4";
+
+			// Large diagrams show exact counts up to 9999; smaller ones round at 1000.
+			var rounded = size.Edge < 390;
+			RaiseHandsCountString = GetCellString(raiseCount, rounded);
+			CallHandsCountString = GetCellString(callCount, rounded);
+			RaiseHandsCountBrush = raiseHandsTextColor;
+			CallHandsCountBrush = callHandsTextColor;
+
+			var fontSize = size.HandsCountFontSizeReduced > 0 ? size.HandsCountFontSizeReduced : CellEdge * 0.35;
+			RaiseHandsCountFontSize = fontSize;
+			CallHandsCountFontSize = fontSize;
+
+			HasDataToExport = raiseCount > 0 || callCount > 0;
+		}
 
 		/// <summary>
 		/// A null filter counts both lists but returns 0 if either list is null, whereas a set

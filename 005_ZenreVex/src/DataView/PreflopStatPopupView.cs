@@ -15,6 +15,21 @@ namespace ZenreVex.DataView
     /// </summary>
     public class PreflopStatPopupView : StatPopupView
     {
+        /// <summary>
+        /// Frequency, the preflop range of the filter, the bet sizings and the final stats.
+        /// </summary>
+        public PreflopStatPopupView(int filterId, StatisticsViewData data, StatisticsViewContext context)
+            : base(filterId, data, context)
+        {
+            if (Data.StatData == null || Filter == null)
+                return;
+
+            AddFrequency();
+            CreateRootView();
+            AddBetSizing();
+            AddFinalStats().WithMargin(top: 8);
+        }
+
         private FrameworkElement CreateRootView()
         {
             var options0 = new PreflopDiagramOptions { SizeId = PreflopDiagramAllowedSizes.GetMaxSize().Id, FilterId = FilterId };

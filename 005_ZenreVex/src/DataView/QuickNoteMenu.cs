@@ -57,8 +57,13 @@ namespace ZenreVex.DataView
 
         public MenuItem RootItem { get; set; }
 
+        public QuickNoteMenu()
+        {
+        }
+
         public QuickNoteMenu(IEnumerable<NoteGroup> noteGroups, PlayerAliasKey player, Hand hand) : this()
         {
+            this.noteGroups = noteGroups;
             this.Player = player;
             this.Hand = hand;
             this.NoteGroups = noteGroups;

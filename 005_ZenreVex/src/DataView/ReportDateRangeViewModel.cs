@@ -476,6 +476,7 @@ namespace ZenreVex.DataView
 
         public ReportDateRangeViewModel()
         {
+            PropertyChanged += HandlePropertyChanged;
         }
 
         private void ApplyRange()

@@ -17,6 +17,13 @@ namespace ZenreVex.DataView
         [ProtoMember(3)]
         public Range RebuysRange;
 
+        public ReportFilter()
+        {
+            ReportHandDataFilter = new ReportHandDataFilter();
+            TournamentInfoFilter = new TournamentInfoFilter();
+            RebuysRange = Range.ZeroToInf;
+        }
+
         /// <summary>
         /// The rebuys range counts as default when it overlaps Range.ZeroToInf within a tolerance
         /// of 0.00001.
@@ -44,7 +51,8 @@ namespace ZenreVex.DataView
             if (ReferenceEquals(this, other)) return true;
 
             // Equality uses the same three fields as GetHashCode, so equal filters hash the same.
-            return Equals(ReportHandDataFilter, other.ReportHandDataFilter) && Equals(TournamentInfoFilter, other.TournamentInfoFilter)
+            return (ReportHandDataFilter == null ? other.ReportHandDataFilter == null : other.ReportHandDataFilter != null && ReportHandDataFilter.Equals(other.ReportHandDataFilter))
+                && (TournamentInfoFilter == null ? other.TournamentInfoFilter == null : other.TournamentInfoFilter != null && TournamentInfoFilter.Equals(other.TournamentInfoFilter))
                 && RebuysRange.Equals(other.RebuysRange);
         }
 

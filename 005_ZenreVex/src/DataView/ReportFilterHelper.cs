@@ -1,4 +1,5 @@
 using System;
+using Common;
 using ZenreVex.Database;
 using ZenreVex.DataModel;
 using ZenreVex.Poker;
@@ -70,12 +71,19 @@ namespace ZenreVex.DataView
                        this.currentSessionLength.TotalMinutes, 0.00001);
         }
 
-        public ReportFilterHelper(bool isSingleSession, ReportFilter filter, PlayerStatisticsData playerStatisticsData)
+        public ReportFilterHelper(ReportFilter filter, bool isSingleSession, PlayerStatisticsData playerStatisticsData)
         {
             this.isSingleSession = isSingleSession;
             this.playerStatisticsData = playerStatisticsData;
 
             this.ReportFilter = filter;
+
+            // Checks that cannot reject anything are skipped, and the session clock is only kept
+            // when the session-length range narrows something.
+            skipRebuysCheck = filter.IsRebuysRangeDefault;
+            skipZoomCapCheck = filter.TournamentInfoFilter.HitsAllHands();
+            IsSRL = filter.ReportHandDataFilter.CurrentSessionLengthMinutes.Overlaps(Range.Infinite, 0.00001);
+            tournamentInfoRepository = Workflow.Get<TournamentInfoRepository>();
         }
     }
 }

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Common;
-using CalsaLia;
 using ZenreVex.DataView.Reports;
 using ZenreVex.Poker;
 using Microsoft.Practices.Prism;
@@ -37,6 +36,40 @@ namespace ZenreVex.DataView
 		private bool mIsPopupOpened;
 		private RelayCommand<ReportFilterCellViewModel> mRemoveFilterCellCommand;
 		private ReportFilter mActiveFilter;
+
+		/// <summary>
+		/// Wires the file and recent-files dialogs, then restores the saved state: the recent
+		/// files, and either the active file or the custom filter. The listener is told about the
+		/// restored filter like about any other change.
+		/// </summary>
+		public ReportFilterStateViewModel(IReportFiltersStateChangedObserver reportFiltersStateListener, ReportFiltersState state)
+		{
+			mReportFiltersStateListener = reportFiltersStateListener;
+
+			FilterCells = new ObservableCollection<ReportFilterCellViewModel>();
+			RemoveFilterCellCommand = new RelayCommand<ReportFilterCellViewModel>(OnRemoveFilterCellCommand);
+
+			FileDialog = new ReportFilterFileDialogViewModel(this);
+			FileDialog.FilterSaved += OnFilterFileUpdated;
+			FileDialog.FilterSavedAs += OnFilterSavedAs;
+			FileDialog.FiltersLoaded += OnLastFiltersFilesListLoaded;
+
+			LastFiltersDialog = new ReportLastFiltersDialogViewModel();
+			LastFiltersDialog.UserChangedSelectedFilter += OnApplyFilePath;
+
+			ReportFilter = new ReportFilterViewModel(new ReportFilter(), true);
+
+			if (state == null)
+				return;
+
+			if (state.LastFilters != null && state.LastFilters.Count > 0)
+				LastFiltersDialog.HandleFiltersLoaded(state.LastFilters);
+
+			if (state.ActiveFileFilter != null)
+				SetLastFilterFromFile(state.ActiveFileFilter);
+			else if (state.CustomFilter != null)
+				SetCustomFileFilter(state.CustomFilter);
+		}
 		
 		/// <summary>
 		/// True when no saved file is active, so the applied filter is a custom one.

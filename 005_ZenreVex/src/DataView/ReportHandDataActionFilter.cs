@@ -4,7 +4,6 @@ using System.Linq;
 using ZenreVex.Poker;
 using ZenreVex.DataModel;
 using Common;
-using ZenreVex.GUI.DataExport;
 using ProtoBuf;
 
 namespace ZenreVex.DataView
@@ -19,27 +18,27 @@ namespace ZenreVex.DataView
         /// Действия предфлопа для фильтра.
         /// </summary>
         [ProtoMember(1)]
-        public List<PreflopActionRows> PreflopActionRows;
+        public List<PreflopActionRows> PreflopActionRows = new List<PreflopActionRows>();
         /// <summary>
         /// Действия флопа для фильтра.
         /// </summary>
         [ProtoMember(2)]
-        public List<PostflopActionRows> FlopActionRows;
+        public List<PostflopActionRows> FlopActionRows = new List<PostflopActionRows>();
         /// <summary>
         /// Действия тёрна для фильтра.
         /// </summary>
         [ProtoMember(3)]
-        public List<PostflopActionRows> TurnActionRows;
+        public List<PostflopActionRows> TurnActionRows = new List<PostflopActionRows>();
         /// <summary>
         /// Действия ривера для фильтра.
         /// </summary>
         [ProtoMember(4)]
-        public List<PostflopActionRows> RiverActionRows;
+        public List<PostflopActionRows> RiverActionRows = new List<PostflopActionRows>();
         /// <summary>
         /// Действия оппонентов предфлопа для фильтра.
         /// </summary>
         [ProtoMember(5)]
-        public List<PreflopActionFacing> PreflopActionFacing;
+        public List<PreflopActionFacing> PreflopActionFacing = new List<PreflopActionFacing>();
         /// <summary>
         /// Улица, на которой был All-In для фильтра.
         /// </summary>

@@ -1,4 +1,5 @@
 using Common;
+using ZenreVex.Common;
 using ZenreVex.Poker;
 using System;
 using System.Collections.Generic;
@@ -18,15 +19,20 @@ namespace ZenreVex.DataView
         private Streets? _LastStreet;
         private PlayersCountOnFlop? _PlayersCountOnFlop;
         private List<PreflopActionRowViewModel> _PreflopActionRows;
-        private List<PostflopActionRowViewModel> _FlopActionRows;
-        private List<PostflopActionRowViewModel> _TurnActionRows;
-        private List<PostflopActionRowViewModel> _RiverActionRows;
+        private List<PostflopActionRowViewModel> _FlopActionRows = new List<PostflopActionRowViewModel>();
+        private List<PostflopActionRowViewModel> _TurnActionRows = new List<PostflopActionRowViewModel>();
+        private List<PostflopActionRowViewModel> _RiverActionRows = new List<PostflopActionRowViewModel>();
         private List<PreflopActionFacingViewModel> _PreflopActionFacing;
         private bool _IsLastPlayersActionOnStreetPreflop;
         private bool _IsLastPlayersActionOnStreetFlop;
         private bool _IsLastPlayersActionOnStreetTurn;
         private bool _IsLastPlayersActionOnStreetRiver;
         #endregion
+        public ReportHandDataActionFilterViewModel(ReportHandDataActionFilter model, bool setModel, object parent)
+            : base(model, setModel, parent)
+        {
+        }
+
         public override void SetModel(ReportHandDataActionFilter model)
         {
             // Only values in the helper lists get a checkbox, so "Other" facing types are never

@@ -52,6 +52,17 @@ namespace ZenreVex.DataView
 
         public event Action<ReportHandDataFilter> FilterChanged;
 
+        public ReportHandDataFilterViewModel(ReportHandDataFilter model, IReportHandDataFilterChangedObserver observer)
+            : base(model, false)
+        {
+            reportHandDataFilterChangedObserver = observer;
+            AvailableDistancesToFish = Enumerable.Range(-5, 11).Where(x => x != 0).ToList();
+            AvailableDaytimeHours = Enumerable.Range(0, 24).ToList();
+            AvailableRooms = new List<Rooms?> { null }.Concat(Enum.GetValues(typeof(Rooms)).Cast<Rooms>().Select(x => (Rooms?)x)).ToList();
+            SetModel(model);
+            PropertyChanged += OnPropertyChanged;
+        }
+
         public override void SetModel(ReportHandDataFilter model)
         {
             // Set before any property is assigned and cleared only at the end; an exception in

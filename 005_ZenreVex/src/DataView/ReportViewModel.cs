@@ -1,14 +1,10 @@
 using Common;
-using CalsaLia;
-using ZenreVex.Base;
 using ZenreVex.Common;
-using ZenreVex.ConstValues;
 using ZenreVex.Config;
 using ZenreVex.DataModel;
 using ZenreVex.DataView.Reports;
 using ZenreVex.Poker;
 using ZenreVex.Properties;
-using ZenreVex.Utils;
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -94,6 +90,30 @@ namespace ZenreVex.DataView
 	/// </summary>
 	public abstract class ReportViewModel : ObservableObject, IReportFiltersStateChangedObserver
 	{
+		protected ReportViewModel()
+		{
+		}
+
+		/// <summary>
+		/// Restores the date range and the filters last used for this report type and game kind,
+		/// and listens to date range changes.
+		/// </summary>
+		protected ReportViewModel(ReportTypes type, bool isTourney)
+		{
+			Type = type;
+			IsTourney = isTourney;
+			Name = type.GetName();
+
+			DateRangeDialog = new ReportDateRangeViewModel();
+			var dateRange = ConfigReports.I.GetDateRange(type, isTourney);
+			DateRangeDialog.SetModel(dateRange);
+			DateRangeDialog.LastAppliedDateRange = dateRange;
+			DateRangeDialog.DateRangeChanged += OnDatesChanged;
+
+			FilterState = new ReportFilterStateViewModel(this,
+				ReportFiltersState.Load(ConfigReports.I.GetLastFiltersInfo(type, isTourney)));
+		}
+
 		public ReportTypes Type { get; set; }
 
 		public ReportDateRangeViewModel DateRangeDialog { get; set; }

@@ -3,19 +3,17 @@ using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.Database;
 using ZenreVex.DataModel;
-using ZenreVex.EventSystem.Signals;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
 using ZenreVex.Properties;
-using Prism.Events;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using System.Windows.Threading;
-using ZenreVex.Common.HandHistories;
 using ZenreVex.Model;
+using ZenreVex.Import;
 
 namespace ZenreVex.DataView
 {
@@ -23,6 +21,58 @@ namespace ZenreVex.DataView
     {
         private readonly TournamentInfoRepository _tournamentInfoRepository;
         private readonly PlayersRepository _playersRepository = PlayersRepository.Instance;
+
+        public ReportsWindowViewModel()
+        {
+            _tournamentInfoRepository = Workflow.Get<TournamentInfoRepository>();
+
+            PlayerDialog = new PlayerDialogViewModel(this);
+
+            CashReports = new ObservableCollection<ReportViewModel>(CreateReports(false));
+            TournamentReports = new ObservableCollection<ReportViewModel>(CreateReports(true));
+
+            // The last chosen tab is restored without loading anything: no player is chosen yet.
+            _isCashReportsSelected = ConfigReports.I.IsCashReportsSelected;
+            _selectedCashReport = CashReports.First();
+            _selectedTournamentReport = TournamentReports.First();
+            _selectedReport = _isCashReportsSelected ? _selectedCashReport : _selectedTournamentReport;
+
+            RefreshCommand = new RelayCommand<object>(RefreshCommandInternal, x => IsRefreshRequiredPredicate());
+
+            Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(OnHandChanged);
+        }
+
+        /// <summary>
+        /// The reports of one tab, in the order they are listed.
+        /// </summary>
+        private IEnumerable<ReportViewModel> CreateReports(bool isTourney)
+        {
+            var players = (IPlayersProvider)PlayerDialog;
+
+            if (!isTourney)
+            {
+                yield return new WinningsReportViewModel(ReportTypes.Results, new ResultsReportPolicy(), null, false, players, null, new ResultsReportSorter());
+                yield return new GraphReportViewModel(ReportTypes.Graphs, false);
+                yield return new WinningsReportViewModel(ReportTypes.Positions, new PositionsReportPolicy(), null, false, players, null, new PositionsReportSorter());
+                yield return new WinningsReportViewModel(ReportTypes.PositionsFullRing, new PositionsFullRingReportPolicy(), null, false, players, null, new PositionsReportSorter());
+                yield return new WinningsReportViewModel(ReportTypes.StackSizes, new Reports.Policies.StackSizesReportPolicy(Reports.Policies.StackSizesReportPolicy.CashReportStacksizes), null, false, players, new StacksizeReportRowTitleConverter(), new StacksizeReportSorter());
+                yield return new WinningsReportViewModel(ReportTypes.BbAmount, new BbAmountReportPolicy(), null, false, players, null, null);
+                yield return new WinningsReportViewModel(ReportTypes.Rooms, new RoomsReportPolicy(), null, false, players, null, null);
+                yield return new WinningsReportViewModel(ReportTypes.FishCount, new FishCountReportPolicy(), null, false, players, null, new FishCountReportSorter());
+                yield return new MultiTableReportViewModel(false, players);
+            }
+            else
+            {
+                yield return new WinningsReportViewModel(ReportTypes.TournamentsResults, null, new TournamentTypeReportGroupPolicy(), true, players, null, new TournamentTypeSorter());
+                yield return new TournamentsGraphReportViewModel(ReportTypes.Graphs, true);
+                yield return new WinningsReportViewModel(ReportTypes.LastTournaments, null, null, true, players, null, null);
+                yield return new WinningsReportViewModel(ReportTypes.BuyIns, null, new BuyInGroupPolicy(), true, players, new BuyinsReportRowTitleConverter(), new BuyinReportSorter());
+                yield return new WinningsReportViewModel(ReportTypes.Rooms, null, new RoomsTournamentsReportGroupPolicy(), true, players, null, null);
+                yield return new WinningsReportViewModel(ReportTypes.Positions, new PositionsReportPolicy(), null, true, players, null, new PositionsReportSorter());
+                yield return new WinningsReportViewModel(ReportTypes.StackSizes, new Reports.Policies.StackSizesReportPolicy(Reports.Policies.StackSizesReportPolicy.TourneysReportStacksizes), null, true, players, new StacksizeReportRowTitleConverter(), new StacksizeReportSorter());
+                yield return new MultiTableReportViewModel(true, players);
+            }
+        }
 
         public PlayerDialogViewModel PlayerDialog { get; set; }
 

@@ -37,6 +37,12 @@ public partial class SaveNotesInWindowHelper
     public Window? Wnd { get; set; }
     private readonly List<NotesContainerManualView> _notesContainers = new();
 
+    public SaveNotesInWindowHelper(Window wnd)
+    {
+        Wnd = wnd;
+        wnd.Closing += WindowClosing;
+    }
+
     public static SaveNotesInWindowHelper GetInstance(DependencyObject obj)
     {
         return (SaveNotesInWindowHelper)obj.GetValue(InstanceProperty);

@@ -1,7 +1,6 @@
 using Common;
 using ZenreVex.Common;
 using ZenreVex.DataModel;
-using Hand2NoteLive;
 using Microsoft.ApplicationInsights;
 using Microsoft.ApplicationInsights.DataContracts;
 using System;
@@ -11,7 +10,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Data;
-using ZenreVex.Language;
 
 namespace ZenreVex.DataView
 {
@@ -34,6 +32,15 @@ namespace ZenreVex.DataView
         private TSummary _summary;
         private PlayerStatisticsData _psd;
         private ReportDateRange _reportDateRange;
+
+        /// <summary>
+        /// Starts empty and not loading, so WaitWhileLoading returns at once until a load starts.
+        /// </summary>
+        protected SessionsViewModel()
+        {
+            Loaded = new ManualResetEvent(true);
+            _Sessions = new ObservableCollection<TViewModel>();
+        }
 
         public ObservableCollection<TViewModel> Sessions {
             get => _Sessions;

@@ -28,6 +28,34 @@ namespace ZenreVex.DataView
 		bool _isLoading;
 		bool _isTourneysMode;
 
+		#region Constructor
+
+		/// <summary>
+		/// Restores the saved date range and mode; nothing loads until a player is chosen.
+		/// </summary>
+		public SessionsWindowViewModel()
+		{
+			_playersRepository = PlayersRepository.Instance;
+
+			var dateRange = ConfigSessions.I.DateRange ?? new ReportDateRange { AllTime = true };
+			DateRange = new ReportDateRangeViewModel();
+			DateRange.SetModel(dateRange);
+			DateRange.LastAppliedDateRange = dateRange;
+			DateRange.DateRangeChanged += DateRange_DateRangeChanged;
+
+			CashSessions = new CashSessionsViewModel { ReportDateRange = dateRange };
+			TournamentSessions = new TournamentSessionsViewModel { ReportDateRange = dateRange };
+
+			PlayerDialog = new PlayerDialogViewModel(this);
+			NavigationMenu = new NavigationMenuViewModel(Properties.Common.Sessions);
+
+			_isTourneysMode = ConfigSessions.I.IsTourniesSessionsSelected;
+		}
+
+		#endregion
+
+		//________________________________________________________________________________________
+
 		#endregion
 
 		//________________________________________________________________________________________

@@ -1,8 +1,10 @@
 using System;
 using System.Globalization;
 using Common;
-using Common.Annotations;
+using JetBrains.Annotations;
+using ZenreVex.Common;
 using ZenreVex.Model;
+using ZenreVex.Poker;
 using ZenreVex.ParseAndProcess;
 
 namespace ZenreVex.DataView
@@ -11,6 +13,24 @@ namespace ZenreVex.DataView
     {
         [NotNull] private readonly SystemStatCellContent _statCellContent;
         [NotNull] private readonly StatisticsViewContext _context;
+
+        /// <summary>
+        /// The stack of the player in the current hand; it follows the player's stack changes
+        /// published on the context.
+        /// </summary>
+        public StacksizeViewLogical([NotNull] SystemStatCellContent statCellContent, [NotNull] StatisticsViewData data,
+            [NotNull] StatisticsViewContext context)
+        {
+            _statCellContent = statCellContent;
+            _context = context;
+            VerticalAlignment = statCellContent.VerticalAlignment;
+            HorizontalAlignment = statCellContent.HorizontalAlignment;
+            Update(statCellContent, data, context);
+
+            if (data.PlayerInHand != null && data.CurrentHand != null)
+                context.PlayerStacksizeDataChangedEventAggregator?.Subscribe(
+                    data.PlayerInHand.Nickname.ToNicknameRoom(data.CurrentHand.Room), OnStacksizeDataChanged);
+        }
 
         /// <summary>
         /// Keeps the alias key, swaps in the new player and re-runs Update.

@@ -5,6 +5,7 @@ using System.Windows.Shapes;
 using Common;
 using ZenreVex.Config;
 using ZenreVex.DataModel;
+using ZenreVex.Model;
 using ZenreVex.Poker;
 
 namespace ZenreVex.DataView
@@ -30,7 +31,7 @@ namespace ZenreVex.DataView
 			SetProperties(rect);
 			// Shows the marker only while some note for this player still has this filter id;
 			// notes saved for other stats or players leave it unchanged.
-			Workflow.EventAggregator.GetEvent<NotesOnStatSaved>().Subscribe(x => { if((x.FilterId == FilterId) && Equals(x.Player, Player)) rect.Visibility = x.PlayerNotes.Notes.Any(y => y.FilterId == FilterId) ? Visibility.Visible : Visibility.Collapsed; });
+			Workflow.EventAggregator.GetEvent<NotesOnStatSaved>().Subscribe(x => { if((x.FilterId == FilterId) && Equals(x.Player, PlayerAliasKey.FromSinglePlayer(Player))) rect.Visibility = x.PlayerNotes.Notes.Any(y => y.FilterId == FilterId) ? Visibility.Visible : Visibility.Collapsed; });
 			return rect;
 		}
 	}

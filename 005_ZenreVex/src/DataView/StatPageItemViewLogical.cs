@@ -41,6 +41,42 @@ namespace ZenreVex.DataView
 		/// <summary> Identifies player, ex. "note by nickname" or "note by referencenick" </summary>
 		public PlayerAliasKey PlayerAliasKey { get; set; }
 
+		/// <summary>
+		/// The item's content becomes the child: a stats table, a preflop diagram or a hands list.
+		/// </summary>
+		public StatPageItemViewLogical(StatPageItem statPageItem, StatisticsViewData data, StatisticsViewContext context, HudDeltaParams hudDeltaParams)
+		{
+			StatPageItem = statPageItem;
+			Data = data;
+			Context = context;
+			HudDeltaParams = hudDeltaParams;
+			PlayerAliasKey = data.PlayerAliasKey;
+			if (data.Psd != null)
+				Player = data.Player;
+
+			var content = GetContentLogicalView(statPageItem.Content, data, context);
+			if (content != null)
+				AddLogicalChild(content);
+
+			if (context.IsHud)
+				Workflow.EventAggregator.GetEvent<StatPageItemMovedInHud>().Subscribe(OnStatPageItemMovedInHud);
+		}
+
+		private static FrameworkElementLogical GetContentLogicalView(object content, StatisticsViewData data, StatisticsViewContext context)
+		{
+			switch (content)
+			{
+				case StatsTable statsTable:
+					return new StatsTableViewLogical(statsTable, data, context);
+				case PreflopDiagramOptions preflopDiagramOptions:
+					return new PreflopDiagramViewLogical(preflopDiagramOptions, data, context);
+				case HandsContainer handsContainer:
+					return new HandsContainerViewLogical(data, context, handsContainer.FilterId.GetEntity<Filter>(), null);
+				default:
+					return null;
+			}
+		}
+
 		/// <summary> Get root UI-element for the logical view. </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override FrameworkElement GetRootView()

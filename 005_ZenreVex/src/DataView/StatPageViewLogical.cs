@@ -18,6 +18,17 @@ namespace ZenreVex.DataView
 		/// <summary> Header text </summary>
 		public string Header;
 
+		public StatPageViewLogical(StatPage statPage, StatisticsViewData data, StatisticsViewContext context)
+		{
+			StatPage = statPage;
+			Header = statPage.Title;
+
+			foreach (var statPageItem in statPage.StatPageItems)
+				AddLogicalChild(new StatPageItemViewLogical(statPageItem, data, context, null));
+		}
+
+		public StatPage StatPage { get; }
+
 		/// <summary> Get root UI-element for the logical view </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override FrameworkElement GetRootView()

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using Common;
 using ZenreVex.Common;
-using ZenreVex.Common.DataModel;
 using ZenreVex.Config;
 using ZenreVex.DataModel;
 using ZenreVex.Model;
@@ -31,6 +30,23 @@ namespace ZenreVex.DataView
         public FontOptions AmountWonPositiveFontOptions;
         public FontOptions AmountWonNegativeFontOptions;
         public FontOptions HeaderFontOptions;
+
+        /// <summary>
+        /// Details of one filter stat of the player; derived views add their sections.
+        /// </summary>
+        public StatPopupView(int filterId, StatisticsViewData data, StatisticsViewContext context)
+        {
+            FilterId = filterId;
+            Filter = filterId.GetEntity<Filter>();
+            Data = data;
+            Context = context;
+
+            StatValueFontOptions = new FontOptions { FontSize = 14, Foreground = "White" };
+            StatTitleFontOptions = new FontOptions { FontSize = 14, Foreground = "#80FFFFFF" };
+            AmountWonPositiveFontOptions = new FontOptions { FontSize = 14, Foreground = "#31c95a" };
+            AmountWonNegativeFontOptions = new FontOptions { FontSize = 14, Foreground = "#ff1616" };
+            HeaderFontOptions = new FontOptions { FontSize = 12, Foreground = "#80FFFFFF", IsBold = true };
+        }
 
         #region AddFinalStats
 

@@ -40,6 +40,39 @@ namespace ZenreVex.DataView
 		public bool		HasRemovedCellsDueToPlayerFold {get; private set;} = false;
 
 		/// <summary>
+		/// One child per cell to show: cells whose display options don't hit the player's data now
+		/// wait in NotShownCells until their dynamic options do.
+		/// </summary>
+		public StatsTableViewLogical(StatsTable statsTable, StatisticsViewData data, StatisticsViewContext context)
+		{
+			this.data = data;
+			this.context = context;
+			StatTable = statsTable;
+
+			ShownCells = new Dictionary<StatsTableCell, FrameworkElementLogical>();
+			NotShownCells = new List<StatsTableCell>();
+
+			Columns = Enumerable.Range(0, statsTable.ColumnCount).Select(x => new ColumnDefinitionLogical { GridUnitType = GridUnitType.Auto }).ToList();
+			Rows = Enumerable.Range(0, statsTable.RowCount).Select(x => new RowDefinitionLogical { GridUnitType = GridUnitType.Auto }).ToList();
+
+			var cellsToShow = new List<StatsTableCell>();
+			foreach (var cell in statsTable.Cells)
+			{
+				if (cell.DisplayOptions != null
+					&& (data.CurrentHand != null && !DisplayOptionsHelper.HitsInitialOptions(data.CurrentHand, data.PlayerInHand, data.CurrentHand.HeroPlayer, cell.DisplayOptions, data.HandsCount, !data.IsReg, data.GameTypeStatData, cell.ContentFilterId ?? 0)
+						|| data.PlayerDynamicDisplayData != null && !DisplayOptionsHelper.HitsDynamicOptions(cell.DisplayOptions, data.PlayerDynamicDisplayData)))
+				{
+					NotShownCells.Add(cell);
+					continue;
+				}
+
+				cellsToShow.Add(cell);
+			}
+
+			ProcessCellsToShow(cellsToShow, statsTable, AddStatTableCellView, x => NotShownCells.Add(x));
+		}
+
+		/// <summary>
 		/// Both callbacks run only for cells inside RowCount x ColumnCount; cells outside that
 		/// range are neither shown nor removed. handleCellToShow may be null, handleCellToRemove
 		/// may not.

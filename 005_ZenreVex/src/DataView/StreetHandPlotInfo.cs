@@ -40,7 +40,8 @@ namespace ZenreVex.DataView
                 Pot = streetData.InitialPot,
                 PotInBb = streetData.InitialPotInBB,
                 PlayersCount = streetData.ActivePlayersCount + streetData.PlayersInAllinCount,
-                Board = streetData.BoardCards?.AggregateToStr(c => c.Abbreviation)
+                Board = streetData.BoardCards?.AggregateToStr(c => c.Abbreviation),
+                Actions = new List<IActionHandPlotInfo>()
             };
 
             var foldsCount = 0;

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Common;
-using Common.Annotations;
+using JetBrains.Annotations;
 using ZenreVex.Common;
 using ZenreVex.Model;
 

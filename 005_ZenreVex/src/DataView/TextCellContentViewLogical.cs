@@ -13,6 +13,20 @@ namespace ZenreVex.DataView
         protected readonly StatisticsViewContext Context;
         protected double Opacity = 1;
 
+        public TextCellContentViewLogical(Model.TextCellContent textCellContent, StatisticsViewData data, StatisticsViewContext context)
+        {
+            _textCellContent = textCellContent;
+            Data = data;
+            Context = context;
+            Text = textCellContent.Text;
+            FontOptions = (textCellContent.FontOptions ?? ZenreVex.Common.FontOptions.Default).Clone();
+            VerticalAlignment = textCellContent.VerticalAlignment;
+            HorizontalAlignment = textCellContent.HorizontalAlignment;
+
+            if (textCellContent.ColorRanges != null && textCellContent.ColorRanges.Count > 0)
+                OnColorDependancyFilterDataChanged();
+        }
+
 
         public void OnColorDependancyFilterDataChanged()
         {

@@ -26,6 +26,17 @@ namespace ZenreVex.DataView
         public Common.Range TotalPlayers;
 
         /// <summary>
+        /// Starts with nothing narrowed, so a new filter hits every tournament.
+        /// </summary>
+        public TournamentInfoFilter()
+        {
+            BuyIn = Range.ZeroToInf;
+            InitialStacksizeInBb = Range.ZeroToInf;
+            TableSize = new Range(2, 10);
+            TotalPlayers = Range.ZeroToInf;
+        }
+
+        /// <summary>
         /// True when nothing is narrowed: open ranges, no bounty or room demand, table sizes
         /// covering 2 to 10.
         /// </summary>

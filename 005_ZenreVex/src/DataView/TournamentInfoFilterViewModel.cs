@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using Common;
 using ZenreVex.Common;
@@ -19,6 +20,15 @@ namespace ZenreVex.DataView
         private List<Rooms?> availableRooms;
 
         private bool isSettingModel;
+
+        public TournamentInfoFilterViewModel(TournamentInfoFilter model, ITournamentFilterChangedObserver observer)
+            : base(model, false)
+        {
+            filterChangedObserver = observer;
+            AvailableRooms = new List<Rooms?> { null }.Concat(Enum.GetValues(typeof(Rooms)).Cast<Rooms>().Select(x => (Rooms?)x)).ToList();
+            SetModel(model);
+            PropertyChanged += TournamentInfoFilter_PropertyChanged;
+        }
 
         public List<Rooms?> AvailableRooms
         {

@@ -3,7 +3,6 @@ using System.Linq;
 using Common;
 using ZenreVex.DataModel;
 using ZenreVex.Poker;
-using ZenreVex.Tournaments;
 using NCalc;
 
 namespace ZenreVex.DataView

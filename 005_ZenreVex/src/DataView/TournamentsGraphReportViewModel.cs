@@ -1,5 +1,6 @@
 using ZenreVex.DataModel;
-using ZenreVex.Poker.TournamentStructures;
+using Common;
+using ZenreVex.Config;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -17,6 +18,12 @@ namespace ZenreVex.DataView
 		private readonly Currencies m_Currencies;
 		private TournamentsWinGraphViewModel graph;
 		private TournamentInfoRepository tournamentInfoRepository;
+
+		public TournamentsGraphReportViewModel(ReportTypes type, bool isTourney) : base(type, isTourney)
+		{
+			tournamentInfoRepository = Workflow.Get<TournamentInfoRepository>();
+			m_Currencies = ConfigCurrencies.I.MainCurrency;
+		}
 
 		public TournamentsWinGraphViewModel Graph
 		{

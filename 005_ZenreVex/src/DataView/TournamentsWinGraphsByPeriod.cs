@@ -30,6 +30,28 @@ namespace ZenreVex.DataView
         private List<ReportHandData> lastSixMonthHands;
 
         /// <summary>
+        /// One tournament results tab per period with tournaments: all time, six months, three
+        /// months and the last month.
+        /// </summary>
+        public TournamentsWinGraphsByPeriod(PlayerTournamentSummaries playerTournamentSummaries, PlayerReportData playerReportData)
+        {
+            _playerReportData = playerReportData;
+            ManualPopupStyle = new System.Lazy<Style>(() => (Style)Application.Current.FindResource("ManualPopupStyle"));
+
+            allTimeTournaments = new List<PlayerTournamentSummary>();
+            lastSixMonthTournaments = new List<PlayerTournamentSummary>();
+            lastThreeMonthTournaments = new List<PlayerTournamentSummary>();
+            lastMonthTournaments = new List<PlayerTournamentSummary>();
+            allTimeHands = new List<ReportHandData>();
+            lastSixMonthHands = new List<ReportHandData>();
+            lastThreeMonthHands = new List<ReportHandData>();
+            lastMonthHands = new List<ReportHandData>();
+
+            PrepareTournamentGroups(playerTournamentSummaries);
+            PrepareTabs();
+        }
+
+        /// <summary>
         /// Sorts tournaments and tourney hands into nested periods by age in days: all time, under
         /// 182, under 92 and under 31. Each shorter period is a subset of the longer one. All eight
         /// lists must exist before this runs.

@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
 using Common;
+using ZenreVex.Common;
+using ZenreVex.Config;
 
 namespace ZenreVex.DataView
 {
@@ -14,6 +17,24 @@ namespace ZenreVex.DataView
 		private bool _isWonAtSdShown;
 		private bool _isAllinEvShown;
 		private AmountUnits _amountUnits;
+
+		/// <summary>
+		/// Tournament graphs offer chips, big blinds and the main currency; cash graphs offer big
+		/// blinds and every currency.
+		/// </summary>
+		public WinGraphOptionsViewModel(WinGraphOptions model, bool isTourneyGraphOptions) : base(model)
+		{
+			IsTourneyGraphOptions = isTourneyGraphOptions;
+			PossibleAmountUnits = isTourneyGraphOptions
+				? new List<AmountUnits> { AmountUnits.Chip, AmountUnits.BigBlind, ConfigCurrencies.I.MainCurrency.ToAmountUnits() }
+				: new List<AmountUnits> { AmountUnits.USD, AmountUnits.EUR, AmountUnits.GBP, AmountUnits.RMB, AmountUnits.INR, AmountUnits.BigBlind };
+			PropertyChanged += (s, e) => GraphOptionsChanged?.Invoke();
+		}
+
+		/// <summary>
+		/// Raised after any option changed.
+		/// </summary>
+		public event Action GraphOptionsChanged;
 
 		/// <summary>
 		/// Copies all five settings, so a model change shows up only after calling this again.

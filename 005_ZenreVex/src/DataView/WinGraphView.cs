@@ -6,6 +6,11 @@ namespace ZenreVex.DataView
 {
 	public partial class WinGraphView : UserControl
 	{
+		public WinGraphView()
+		{
+			InitializeComponent();
+		}
+
 		private WinGraphViewModel VM()
 		{
 			return (WinGraphViewModel)DataContext;

@@ -1,5 +1,6 @@
 using Common;
 using ZenreVex.Common;
+using ZenreVex.Config;
 using ZenreVex.DataModel;
 using ZenreVex.Poker;
 using System;
@@ -32,6 +33,24 @@ namespace ZenreVex.DataView
 
 		public AmountUnits AmountUnits { get; set; }
 		public Currencies Currency { get; set; }
+
+		/// <summary>
+		/// Empty totals; tournament totals are kept in chips, cash totals in the given currency.
+		/// </summary>
+		public WinningsData(bool isTourney, Currencies currency)
+		{
+			Currency = currency;
+			AmountUnits = isTourney ? AmountUnits.Chip : currency.ToAmountUnits();
+		}
+
+		/// <summary>
+		/// Totals holding one hand; cash amounts are kept in the main currency.
+		/// </summary>
+		public WinningsData(ReportHandData reportHandData)
+			: this(reportHandData.IsTourney, ConfigCurrencies.I.MainCurrency)
+		{
+			Add(reportHandData);
+		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public WinningsData Add(ReportHandData reportHandData)

@@ -1,5 +1,4 @@
 using Common;
-using ZenreVex.Common.Extentions;
 using ZenreVex.Model;
 
 namespace ZenreVex.Database
@@ -9,5 +8,17 @@ namespace ZenreVex.Database
     /// </summary>
     public class AliasColorMarkersRepository : KeyValueRepository<int, AliasColorMarker>
     {
+        /// <summary>
+        /// One file per alias, named by its id.
+        /// </summary>
+        public AliasColorMarkersRepository()
+            : base(new KeyValueRepositorSaveLoad<int, AliasColorMarker>(
+                    PathsProvider.GetAbsoluteDir<AliasColorMarker>(),
+                    PathsProvider.GetExtension<AliasColorMarker>(),
+                    new SaveLoadObjectProto(),
+                    aliasId => aliasId.ToString()),
+                marker => marker.AliasId)
+        {
+        }
     }
 }

@@ -1,9 +1,6 @@
 using System;
 using Common;
-using Common.HelpersAndExtensions;
-using Common.Log;
-using Common.Workflow;
-using Common.Workflow.Events;
+using static Common.Workflow;
 using ZenreVex.Common;
 using ZenreVex.DataModel;
 using ZenreVex.DataView;
@@ -19,6 +16,14 @@ namespace ZenreVex.Database
     {
         private readonly PlayerNotesProvider _playerNotesProvider;
         private readonly AliasNotesSaveLoad _aliasNotesSaveLoad;
+
+        public AliasNotesProvider() : base((Func<int, PlayerNotes>)null)
+        {
+            _playerNotesProvider = Workflow.Get<PlayerNotesProvider>();
+            _aliasNotesSaveLoad = new AliasNotesSaveLoad();
+
+            AliasHelper.SubscribeOnAliasChange(AliasOnAliasMerged);
+        }
 
         /// <summary>
         /// Notes saved for the alias take precedence; only when none load are they merged from the

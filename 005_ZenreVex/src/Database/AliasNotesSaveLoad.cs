@@ -1,5 +1,6 @@
 using Common;
 using ZenreVex.DataModel;
+using ZenreVex.Model;
 
 namespace ZenreVex.Database
 {
@@ -8,6 +9,17 @@ namespace ZenreVex.Database
         private readonly object saveLoadLock;
         private readonly string rootPath;
         private readonly string ext;
+
+        /// <summary>
+        /// Alias notes are kept beside the players' notes, in their own folder and with the same
+        /// extension.
+        /// </summary>
+        public AliasNotesSaveLoad()
+        {
+            saveLoadLock = new object();
+            rootPath = PathsProvider.GetAbsoluteDir<PlayerNotes>() + "\\Aliases";
+            ext = PathsProvider.GetExtension<PlayerNotes>();
+        }
 
         /// <summary>
         /// A null result means nothing was loaded, and the provider then merges the members' notes.

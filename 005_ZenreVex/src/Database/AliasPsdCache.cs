@@ -1,12 +1,10 @@
 using System.Linq;
 using Common;
-using Common.HelpersAndExtensions;
-using Common.Workflow;
-using Common.Workflow.Events;
-using ZenreVex.Cloud;
+using Common.CompositeEvents;
+using ZenreVex.Config;
+using static Common.Workflow;
 using ZenreVex.Common;
 using ZenreVex.DataModel;
-using ZenreVex.Helpers.Hud;
 using ZenreVex.Import;
 using ZenreVex.Model;
 using ZenreVex.Poker;
@@ -19,6 +17,24 @@ namespace ZenreVex.Database
     public class AliasPsdCache : KeyValueCache<int, PlayerStatisticsData>
     {
         private readonly PsdCache psdCache;
+
+        /// <summary>
+        /// Entries are merged from the members' statistics on first use, and dropped when an alias
+        /// changes, memory runs short, the statistics or game types change, or a manual import
+        /// stops.
+        /// </summary>
+        public AliasPsdCache() : base((System.Func<int, PlayerStatisticsData>)null)
+        {
+            psdCache = Workflow.Get<PsdCache>();
+
+            AliasHelper.SubscribeOnAliasChange(AliasOnAliasMerged);
+            var memoryMonitor = ObjectRepository.Get<MemoryMonitor>();
+            if (memoryMonitor != null)
+                memoryMonitor.MemoryLimitReached += OnPsdUpdated;
+            EventAggregator.GetEvent<StatisticsCleared>().Subscribe(OnSettingsChanged);
+            EventAggregator.GetEvent<SingletonChanged<ConfigGameTypes>>().Subscribe(OnConfigChanged);
+            ClearOnManualImportStopped = true;
+        }
 
         /// <summary>
         /// Write-only: true subscribes so the cache clears when a manual import stops; false does

@@ -28,6 +28,20 @@ namespace ZenreVex.Database
 			badgeDeactivatedEvent = Workflow.EventAggregator.GetEvent<PlayerBadgeDeactivated>();
 		}
 
+		/// <summary>
+		/// Entries are built by BadgesLoader on first use and dropped when badges, aliases or the
+		/// statistics change.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public BadgesCache() : base(new BadgesLoader())
+		{
+			Workflow.EventAggregator.GetEvent<MultiEntitySaved<Badge>>().Subscribe(Badge_Changed);
+			Workflow.EventAggregator.GetEvent<MultiEntityCreated<Badge>>().Subscribe(Badge_Inserted);
+			Workflow.EventAggregator.GetEvent<MultiEntityDeleted<Badge>>().Subscribe(Badge_Removed);
+			Workflow.EventAggregator.GetEvent<MultiEntityDeleted<PlayerAlias>>().Subscribe(PlayerAliasCache_Removed);
+			Workflow.EventAggregator.GetEvent<StatisticsCleared>().Subscribe(StatFilterCache_RemovedAll);
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool IsBadgeActive(int badgeId, PlayerAliasKey playerAliasKey, int gameTypeId)
 		{

@@ -1,4 +1,5 @@
 using ZenreVex.Model;
+using ZenreVex.Poker;
 
 namespace ZenreVex.Database
 {
@@ -10,5 +11,17 @@ namespace ZenreVex.Database
     public ColorMarker ColorMarker;
 
     public PlayerAliasKey PlayerAliasKey;
+
+    public ColorMarkerChangedEventArgs(int aliasId, ColorMarker colorMarker)
+    {
+      ColorMarker = colorMarker;
+      PlayerAliasKey = PlayerAliasKey.FromAlias(aliasId);
+    }
+
+    public ColorMarkerChangedEventArgs(NicknameRoom player, ColorMarker colorMarker)
+    {
+      ColorMarker = colorMarker;
+      PlayerAliasKey = PlayerAliasKey.FromSinglePlayer(player);
+    }
   }
 }

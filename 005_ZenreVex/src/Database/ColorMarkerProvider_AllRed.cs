@@ -9,6 +9,16 @@ namespace ZenreVex.Database
         public ColorMarker ColorMarker;
 
         public bool IsAutomated;
+
+        public ColorMarkerResult()
+        {
+        }
+
+        public ColorMarkerResult(ColorMarker colorMarker, bool isAutomated)
+        {
+            ColorMarker = colorMarker;
+            IsAutomated = isAutomated;
+        }
     }
 
     /// <summary>

@@ -1,6 +1,6 @@
 using Common;
-using Common.Workflow;
-using ZenreVex.Common.Extentions;
+using Common.CompositeEvents;
+using static Common.Workflow;
 using ZenreVex.Config;
 using ZenreVex.Model;
 using ZenreVex.Poker;
@@ -21,6 +21,23 @@ namespace ZenreVex.Database
         private IRegHelper regFishHelper;
         private ColorMarkersRepository repository;
         private readonly AliasColorMarkersRepository aliasColorMarkersRepository;
+
+        /// <summary>
+        /// Loads the saved markers and follows changes of the colour markers config.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ColorMarkersProvider(IRegHelper regFishHelper)
+        {
+            this.regFishHelper = regFishHelper;
+
+            repository = new ColorMarkersRepository();
+            repository.LoadAll();
+            aliasColorMarkersRepository = new AliasColorMarkersRepository();
+            aliasColorMarkersRepository.LoadAll();
+
+            ReloadRegFishMarkers(ConfigColorMarkers.I);
+            EventAggregator.GetEvent<SingletonChanged<ConfigColorMarkers>>().Subscribe(ConfigOnConfigChanged);
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetMarker(PlayerAliasKey playerAliasKey, ColorMarker marker)

@@ -1,5 +1,4 @@
 using Common;
-using ZenreVex.Common.Extentions;
 using ZenreVex.Model;
 using ZenreVex.Poker;
 
@@ -10,5 +9,17 @@ namespace ZenreVex.Database
     /// </summary>
     public class ColorMarkersRepository : KeyValueRepository<NicknameRoom, PlayerColorMarker>
     {
+        /// <summary>
+        /// One file per player, named by nickname and room abbreviation.
+        /// </summary>
+        public ColorMarkersRepository()
+            : base(new KeyValueRepositorSaveLoad<NicknameRoom, PlayerColorMarker>(
+                    PathsProvider.GetAbsoluteDir<PlayerColorMarker>(),
+                    PathsProvider.GetExtension<PlayerColorMarker>(),
+                    new SaveLoadObjectProto(),
+                    player => player.Nickname + "," + player.Room.ToAbbreviation()),
+                marker => marker.Player)
+        {
+        }
     }
 }

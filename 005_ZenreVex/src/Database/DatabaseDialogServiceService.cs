@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Windows;
 using Common;
-using ZenreVex.ClientServer.UI;
 using ZenreVex.PopupHudEditor;
 
 namespace ZenreVex.Database

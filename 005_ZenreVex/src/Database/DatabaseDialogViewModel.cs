@@ -16,6 +16,26 @@ namespace ZenreVex.Database
         public event Action DialogCanceled;
 
         /// <summary>
+        /// The database list is loaded each time the server connects; a server that is filled in
+        /// already is connected to at once.
+        /// </summary>
+        public DatabaseDialogViewModel(ServerConnection serverConnection, string initialDatabase, DatabaseTypes databaseType, bool allowDatabaseCreation, bool isStartUpDialog, IDatabaseFilter databaseFilter)
+        {
+            _databaseName = initialDatabase;
+            _databaseType = databaseType;
+            _allowDatabaseCreation = allowDatabaseCreation;
+            _databaseFilter = databaseFilter;
+            IsStartUpDialog = isStartUpDialog;
+            Databases = new ObservableCollection<string>();
+
+            ServerConnection = new ServerConnectionViewModel(serverConnection ?? new ServerConnection());
+            ServerConnection.Connected += RetrieveDatabases;
+
+            if (ServerConnection.ConnectCommand.CanExecute(null))
+                ServerConnection.ConnectCommand.Execute(null);
+        }
+
+        /// <summary>
         /// The result is built on each read from the current connection and name.
         /// </summary>
         public DatabaseDialogResult DialogResult => new DatabaseDialogResult

@@ -8,5 +8,9 @@ namespace ZenreVex.Database
 	/// </summary>
 	public partial class DatabaseDialogWindow : MaterialWindow
 	{
+		public DatabaseDialogWindow()
+		{
+			InitializeComponent();
+		}
 	}
 }

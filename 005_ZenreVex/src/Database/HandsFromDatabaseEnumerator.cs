@@ -1,6 +1,5 @@
 using Common;
 using ZenreVex.Common;
-using ZenreVex.Common.Extentions;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
 using Npgsql;

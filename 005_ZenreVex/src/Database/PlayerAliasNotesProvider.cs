@@ -1,4 +1,4 @@
-using Common.Workflow;
+using Common;
 using ZenreVex.DataModel;
 using ZenreVex.Model;
 

@@ -21,6 +21,11 @@ namespace ZenreVex.Database
         private bool _hasNotes;
         private ColorMarkerViewModel _colorMarker;
 
+        public PlayerInListViewModel(PlayerHandsData handsData, BaseStats baseStats, bool hasNotes)
+        {
+            Update(handsData, baseStats, hasNotes);
+        }
+
         /// <summary>
         /// handsData must not be null, because the key and title are read from it.
         /// </summary>

@@ -1,6 +1,5 @@
 using Common;
-using Common.Workflow;
-using ZenreVex.Common.Extentions;
+using static Common.Workflow;
 using ZenreVex.DataModel;
 using ZenreVex.DataView;
 using ZenreVex.Poker;
@@ -16,6 +15,13 @@ namespace ZenreVex.Database
     {
         private readonly KeyValueCache<NicknameRoom, PlayerNotes> cache;
         private readonly object lockObj;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public PlayerNotesProvider()
+        {
+            lockObj = new object();
+            cache = new KeyValueCache<NicknameRoom, PlayerNotes>(new PlayerNotesSaveLoad());
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public PlayerNotes GetNotes(NicknameRoom player)
@@ -41,7 +47,7 @@ namespace ZenreVex.Database
         {
             lock (lockObj)
             {
-                return cache.GetItem(player) == null;
+                return cache.GetItem(player) != null;
             }
         }
 

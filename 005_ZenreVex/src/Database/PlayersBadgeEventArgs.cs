@@ -10,5 +10,12 @@ namespace ZenreVex.Database
     public PlayerAliasKey PlayerAliasKey;
     public int BadgeId;
     public GameTypeOption GameTypeOption;
+
+    public PlayersBadgeEventArgs(PlayerAliasKey playerAliasKey, int badgeId, GameTypeOption gameTypeOption)
+    {
+      PlayerAliasKey = playerAliasKey;
+      BadgeId = badgeId;
+      GameTypeOption = gameTypeOption;
+    }
   }
 }

@@ -8,6 +8,12 @@ namespace ZenreVex.Database
 {
     public partial class PlayersListView : UserControl
     {
+        public PlayersListView()
+        {
+            InitializeComponent();
+            DataContext = new PlayersListViewModel();
+        }
+
         /// <summary>
         /// Shared by both grids. DataContext must be a PlayersListViewModel, and nothing happens
         /// when no row is selected.

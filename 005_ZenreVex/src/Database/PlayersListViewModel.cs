@@ -13,6 +13,7 @@ using ZenreVex.Common;
 using ZenreVex.Common.SearchDialog;
 using ZenreVex.DataModel;
 using ZenreVex.DataView;
+using ZenreVex.Import;
 using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.ParseAndProcess.Entities;
@@ -49,6 +50,40 @@ namespace ZenreVex.Database
 		private ICommand _openPlayersPopupCommand;
 		private ICommand _refreshCommand;
 		private SemaphoreSlim _updatePlayersSemaphore;
+
+		public PlayersListViewModel()
+		{
+			_playersRepository = Workflow.Get<PlayersRepository>();
+			_baseStatsRepository = Workflow.Get<PlayersBaseStatsRepository>();
+			_playerNotesProvider = Workflow.Get<PlayerNotesProvider>();
+			_repoPlayerAlias = Workflow.Get<Repository<PlayerAlias>>();
+			_updatePlayersSemaphore = new SemaphoreSlim(1, 1);
+
+			SearchBox = new SearchBoxViewModel(this);
+			CashFilter = new PlayersCashFilterViewModel(ConfigPlayersList.I.PlayersCashFilter);
+			CashFilter.FilterRequested += OnCashFilterRequested;
+			TournamentsFiter = new PlayersTournamentsFilterViewModel(ConfigPlayersList.I.PlayersTournamentsFilter);
+			TournamentsFiter.FilterRequested += OnTournamentsFilterRequested;
+			_isExpanded = ConfigPlayersList.I.IsExpanded;
+			RefreshCommand = new RelayCommand(RefreshExecute);
+
+			_playersRepository.PlayerUpdated += OnPlayerUpdated;
+			Workflow.EventAggregator.GetEvent<PlayersrRepositoryReloaded>().Subscribe(OnPlayersLoaded);
+			Workflow.EventAggregator.GetEvent<PlayerBaseStatsLoaded>().Subscribe(OnBaseStatsLoaded);
+			Workflow.EventAggregator.GetEvent<StatisticsCleared>().Subscribe(OnStatisticsCleared);
+			Workflow.EventAggregator.GetEvent<InitialAutoImportIterationCompleted>().Subscribe(OnHandsImported);
+			Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(OnHandProcessed);
+			Workflow.EventAggregator.GetEvent<TournamentSummaryAutoImported>().Subscribe(OnTournamentSummaryProcessed);
+			Workflow.EventAggregator.GetEvent<MultiEntityCreated<PlayerAlias>>().Subscribe(OnAliasAdded);
+			Workflow.EventAggregator.GetEvent<MultiEntitySaved<PlayerAlias>>().Subscribe(OnAliasUpdated);
+			Workflow.EventAggregator.GetEvent<MultiEntityDeleted<PlayerAlias>>().Subscribe(OnAliasRemoved);
+
+			// The repository may have finished loading before this list was created.
+			if (_playersRepository.IsLoaded)
+			{
+				OnPlayersLoaded(null);
+			}
+		}
 
 		public ObservableCollection<PlayerInListViewModel> FilteredPlayers
 		{

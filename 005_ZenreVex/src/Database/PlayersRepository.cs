@@ -8,6 +8,7 @@ using Gurock.SmartInspect;
 using ZenreVex.Common;
 using ZenreVex.DataModel;
 using ZenreVex.Hud;
+using ZenreVex.Import;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.ParseAndProcess.Entities;
 using ZenreVex.Poker;
@@ -59,6 +60,20 @@ namespace ZenreVex.Database
 		#endregion
 
 		#region Methods
+
+		public PlayersRepository()
+		{
+			Players = new List<PlayerHandsData>();
+			_players = new Dictionary<NicknameRoom, PlayerHandsData>();
+			_fulfilledSummaries = new HashSet<long>();
+			_tournamentPrizes = new Dictionary<long, Dictionary<string, PrizesInfo>>();
+			_psdCache = Workflow.Get<ProcessedSummariesProvider>();
+
+			Workflow.EventAggregator.GetEvent<StatisticsCleared>().Subscribe(OnStatisticsCleared);
+			Workflow.EventAggregator.GetEvent<ManualImportStopped>().Subscribe(OnDbReloaded);
+			Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(Process);
+			Workflow.EventAggregator.GetEvent<TournamentSummaryAutoImported>().Subscribe(Process);
+		}
 
 		/// <summary>
 		/// Read info about all players from DB and store it in cache.

@@ -13,6 +13,23 @@ namespace ZenreVex.Database
     public static class QueryExtensions
     {
         /// <summary>
+        /// Plain static form of Common.QueryExtensions.ExecuteNonQuery, for callers that name this
+        /// class; runs on a connection from ConnectionProvider.
+        /// </summary>
+        public static int ExecuteNonQuery(string query)
+        {
+            return global::Common.QueryExtensions.ExecuteNonQuery(query, (NpgsqlConnection)null);
+        }
+
+        /// <summary>
+        /// Plain static form of Common.QueryExtensions.ExecuteQuery; lazy in the same way.
+        /// </summary>
+        public static IEnumerable<T> ExecuteQuery<T>(string query, Func<NpgsqlDataReader, T> read)
+        {
+            return global::Common.QueryExtensions.ExecuteQuery(query, read);
+        }
+
+        /// <summary>
         /// Runs lazily: the query executes and the connection opens only when enumeration starts,
         /// and both stay open until enumeration ends or the enumerator is disposed.
         /// </summary>

@@ -1,9 +1,8 @@
-using Common.Workflow;
+using static Common.Workflow;
 using ZenreVex.DataModel;
 using ZenreVex.DataView;
 using ZenreVex.DataView.Controls;
 using ZenreVex.Model;
-using ZenreVex.Model.Style;
 using ZenreVex.ParseAndProcess;
 using System;
 using System.Windows.Documents;

@@ -4,9 +4,9 @@ using ZenreVex.Config;
 using ZenreVex.DataModel;
 using ZenreVex.Model;
 using ZenreVex.Poker;
-using ZenreVex.Statistic;
 using CalsaLiaLive.Common;
 using Common;
+using Common.CompositeEvents;
 
 namespace ZenreVex.Database
 {
@@ -25,6 +25,16 @@ namespace ZenreVex.Database
 
 
         public object _lockObject = new object();
+
+        /// <summary>
+        /// Cached answers are dropped when the game types config changes, and a player's or
+        /// alias's answer when its colour marker changes.
+        /// </summary>
+        public RegHelper()
+        {
+            global::Common.Workflow.EventAggregator.GetEvent<SingletonChanged<ConfigGameTypes>>().Subscribe(ConfigGameTypes_OnConfigClear);
+            global::Common.Workflow.EventAggregator.GetEvent<ColorMarkerChanged>().Subscribe(DatabaseViewFilterControl_OnColorMarkerUpdated);
+        }
 
         public bool IsReg(string nickname, Rooms room, GameTypeOption gameTypeOption)
         {

@@ -1,11 +1,13 @@
 using Common;
 using ZenreVex.Common;
-using ZenreVex.Common.LogSessions;
+using static ZenreVex.Common.LogSessions;
 using System;
+using System.Collections.Generic;
+using Npgsql;
 
 namespace ZenreVex.Database
 {
-  public class SideTrackersHelper
+  public static class SideTrackersHelper
   {
     /// <summary>
     /// Probes HM2, HM1, PT4, TELVAREL2 and TELVAREL3 in that order, and the first match wins. Returns null
@@ -111,7 +113,7 @@ namespace ZenreVex.Database
     /// <summary>
     /// Matches the exact runtime type, so a subclass throws. Null input returns null.
     /// </summary>
-    public static string GetSideTracker(ISideTrackerService iSideTrackerService)
+    public static string GetSideTracker(this ISideTrackerService iSideTrackerService)
     {
       SideTrackers sideTracker;
 
@@ -133,6 +135,26 @@ namespace ZenreVex.Database
       else throw new NotImplementedException();
 
       return sideTracker.ToString();
+    }
+
+    /// <summary>
+    /// Lazily reads the rows of a query on the side tracker's database; values are bound to
+    /// @p0, @p1, ... in order. The connection opens when enumeration starts and closes when it ends.
+    /// </summary>
+    internal static IEnumerable<T> Query<T>(ServerConnection sc, string databaseName, string query, Func<NpgsqlDataReader, T> read, params object[] values)
+    {
+      using (var conn = sc.Open(databaseName))
+      using (var cmd = new NpgsqlCommand(query, conn))
+      {
+        for (int i = 0; i < values.Length; i++)
+          cmd.Parameters.AddWithValue("p" + i, values[i]);
+
+        using (var dr = cmd.ExecuteReader())
+        {
+          while (dr.Read())
+            yield return read(dr);
+        }
+      }
     }
   }
 }

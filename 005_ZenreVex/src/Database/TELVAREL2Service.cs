@@ -15,6 +15,16 @@ namespace ZenreVex.Database
 
     public ServerConnection ServerConnection { get; set; }
 
+    public TELVAREL2Service()
+    {
+    }
+
+    public TELVAREL2Service(string databaseName, ServerConnection sc)
+    {
+      DatabaseName = databaseName;
+      ServerConnection = sc;
+    }
+
     public IEnumerable<string> GetNewHands()
     {
       throw new NotImplementedException();

@@ -18,6 +18,19 @@ namespace ZenreVex.Database
     public class TournamentInfoRepository : EntitiesToSingleBlob<TournamentInfo, long>
     {
         private readonly object _savingLock = new object();
+
+        /// <summary>
+        /// Stored in the large object registered under "tournament_infos"; cleared together with
+        /// the statistics.
+        /// </summary>
+        public TournamentInfoRepository()
+        {
+            EntityKey = "tournament_infos";
+            Entities = new System.Collections.Generic.Dictionary<long, TournamentInfo>();
+
+            Workflow.EventAggregator.GetEvent<StatisticsCleared>().Subscribe(WaitForLoading);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ImportHand(Hand hand)
         {

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Windows;
 using Common;
 using Gurock.SmartInspect;
 using ZenreVex.Import;
@@ -26,6 +28,26 @@ namespace ZenreVex.Hud
         
         private AutoImportWorker autoImportWorker;
         private object lockReceivedGameNumbers = new object();
+
+        /// <summary>
+        /// The indicator shown in the HUD hudId; it follows the dynamic hands HudManager publishes
+        /// and the hands auto-imported.
+        /// </summary>
+        public ActionHelperIndicatorViewModel(Guid hudId, Visibility visibility, double buttonsOpacity)
+        {
+            HudId = hudId;
+            Visibility = visibility;
+            ButtonsOpacity = buttonsOpacity;
+            autoImportWorker = Workflow.Get<AutoImportWorker>();
+            Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(OnHandAutoImported);
+            Workflow.EventAggregator.GetEvent<DynamicNewHandReceived>().Subscribe(OnDynamicMessagesSequenceProcessed);
+        }
+
+        public Guid HudId { get; }
+
+        public Visibility Visibility { get; }
+
+        public double ButtonsOpacity { get; }
 
         public bool IsActive
         {

@@ -23,7 +23,7 @@ namespace ZenreVex.Hud
         /// </summary>
         public static ConfigHudDeltas I => _instance ?? (_instance = new ConfigHudDeltas().Load());
 
-        public List<HudUserDelta> HudUserDeltas;
+        public List<HudUserDelta> HudUserDeltas = new List<HudUserDelta>();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Point GetDelta(HudDeltaParams pars)

@@ -3,7 +3,6 @@ using ClientServerCommon;
 
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
-using ZenreVex.StatCounters;
 using JetBrains.Annotations;
 
 namespace ZenreVex.Hud

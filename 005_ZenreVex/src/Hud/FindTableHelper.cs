@@ -79,14 +79,14 @@ namespace ZenreVex.Hud
             stringReader.SkipTo(num + tableName.Length);
             // Digits right after the name mean a different table. For example, name "Table 1" in
             // title "Table 12" is rejected.
-            if (stringReader.ReadIntFromCurrent(throwIfError: true).HasValue)
+            if (stringReader.ReadIntFromCurrent(true).HasValue)
             {
                 return false;
             }
             // For WPN, a number after the "- " separator also rejects the title.
             if (room == Rooms.WinningPokerNetwork && (stringReader.Next(" -") || stringReader.Next("-")))
             {
-                if (stringReader.SkipAfter("- ").ReadIntFromCurrent(throwIfError: true).HasValue)
+                if (stringReader.SkipAfter("- ").ReadIntFromCurrent(true).HasValue)
                 {
                     return false;
                 }
@@ -101,7 +101,7 @@ namespace ZenreVex.Hud
             // "Alpha", while "Alpha 250" or no number is accepted.
             if (stringReader2.Current == ' ')
             {
-                int? number = stringReader2.Skip(1).ReadIntFromCurrent(throwIfError: true);
+                int? number = stringReader2.Skip(1).ReadIntFromCurrent(true);
                 if (number < 100)
                 {
                     return false;

@@ -16,6 +16,16 @@ namespace ZenreVex.Hud
 		private readonly Rooms _room;
 		private List<string> _heroNames;
 
+		/// <summary>
+		/// Learns the hero names of the room from the hands auto-imported from then on.
+		/// </summary>
+		public HeroNameProviderByHh(Rooms room)
+		{
+			_room = room;
+			_heroNames = new List<string>();
+			Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(OnHandParsed);
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnHandParsed(Hand hand)
 		{

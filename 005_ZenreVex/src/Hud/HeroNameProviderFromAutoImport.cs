@@ -16,6 +16,15 @@ namespace ZenreVex.Hud
 		private Rooms _room;
 		private List<string> _heroNames;
 
+		/// <summary>
+		/// Learns the hero names of Room from the hands auto-imported from then on.
+		/// </summary>
+		public HeroNameProviderFromAutoImport()
+		{
+			_heroNames = new List<string>();
+			Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(OnHandParsed);
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnHandParsed(Hand hand)
 		{

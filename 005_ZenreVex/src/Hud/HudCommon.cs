@@ -60,15 +60,15 @@ namespace ZenreVex.Hud
 		public bool IsReplayer;
 		public bool IsShownCards;  
         
-		public HudDeltaParams(Rooms room, int tableSize, GameType gameType, int seatNmb, Guid elementGuid, bool isReplayer, bool isShownCards = false)
+		public HudDeltaParams(Rooms room, int tableSize, GameType gameType, int nameOffset, Guid statPageItemId, bool isReplayer, bool isShowdownBoard = false)
 		{
 			Room = room;
 			TableSize = tableSize;
 			GameType = gameType;
-			SeatNmb = seatNmb;
-			ElementGuid = elementGuid;
+			SeatNmb = nameOffset;
+			ElementGuid = statPageItemId;
 			IsReplayer = isReplayer;
-			IsShownCards = isShownCards;
+			IsShownCards = isShowdownBoard;
 		}
 
 		/// <summary>
@@ -185,7 +185,7 @@ namespace ZenreVex.Hud
 					// cut at lastAction's position in GetAllActions.
 					var processedHand = lastAction == null
 						? HandHelper.GetHandInInitialStateProcessed(hand)
-						: HandHelper.GetPartialHandProcessed(hand, hand.GetAllActions().IndexOf(lastAction), lastStreet);
+						: HandHelper.GetPartialHandProcessed(hand, hand.GetAllActions().ToList().IndexOf(lastAction), lastStreet);
 
 					processedHand.TableName = Name;
 					processedHand.TableHwnd = _tableHwnd;
@@ -325,6 +325,14 @@ namespace ZenreVex.Hud
 
 	public class DynamicHandData
 	{
+		public DynamicHandData(long gameNumber, Rooms room, IntPtr tableHwnd, SideSoftware sideSoftware)
+		{
+			GameNumber = gameNumber;
+			Room = room;
+			TableHwnd = tableHwnd;
+			SideSoftware = sideSoftware;
+		}
+
 		public long GameNumber;
 		public Rooms Room;
 		public IntPtr TableHwnd;

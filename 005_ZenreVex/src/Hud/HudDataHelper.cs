@@ -3,7 +3,6 @@ using ZenreVex.Model;
 using ZenreVex.Poker;
 using ZenreVex.Replayer;
 using ZenreVex.ParseAndProcess;
-using ZenreVex.ParseAndProcess.Hhmp;
 using ZenreVex.Database;
 using ZenreVex.Hud.Entities;
 using System;

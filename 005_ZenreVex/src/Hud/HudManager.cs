@@ -1,6 +1,6 @@
 using Common;
 using Common.Extensions;
-using Common.Workflow;
+using static Common.Workflow;
 using Gurock.SmartInspect;
 using ZenreVex.Common;
 using ZenreVex.Database;
@@ -8,8 +8,6 @@ using ZenreVex.Hud.Entities;
 using ZenreVex.Import;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
-using Microsoft.Practices.Prism.PubSubEvents;
-using Settings.ConfigurationProviders;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,6 +42,24 @@ namespace ZenreVex.Hud
         /// removed here.
         /// </summary>
         private readonly HashSet<long> handsProcessedByDynMsg = new HashSet<long>();
+
+        /// <summary>
+        /// tableFinder finds the window of an auto-imported hand. The manager takes the
+        /// auto-imported hands and the moves of HUD elements from the event aggregator.
+        /// </summary>
+        public HudManager(IFindTable tableFinder)
+        {
+            this.tableFinder = tableFinder;
+            TableHudManagers = new Dictionary<IntPtr, TableHudManager>();
+            _regTableFinder = Get<IRegHelper>();
+            psdCacheTables = Get<TablesPsdCache>() ?? new TablesPsdCache();
+
+            EventAggregator.GetEvent<HandAutoImported>().Subscribe(HandleHandAutoImported);
+            EventAggregator.GetEvent<StatPageItemMovedInHud>().Subscribe(OnStatPageItemMovedInHud);
+            EventAggregator.GetEvent<HudMenuMoved>().Subscribe(OnHudMenuMovedInHud);
+            EventAggregator.GetEvent<ShowdownSeatViewMoved>().Subscribe(OnShowdownViewMovedInHud);
+            EventAggregator.GetEvent<ShowdownBoardViewMoved>().Subscribe(OnShowdownBoardViewMovedInHud);
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void OnDynamicMessagesReceived(DynamicMessagesSequence msg)

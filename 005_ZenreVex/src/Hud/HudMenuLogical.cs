@@ -27,6 +27,16 @@ namespace ZenreVex.Hud
         private IntPtr __intptrBackingField;
         private bool __boolBackingField;
 
+        /// <summary>
+        /// The HUD menu of a table; it follows the moves of the menus of other tables with equal
+        /// HudDeltaParams.
+        /// </summary>
+        public HudMenuLogical(StatisticsViewContext statisticsViewContext)
+        {
+            __statisticsViewContextBackingField = statisticsViewContext;
+            Workflow.EventAggregator.GetEvent<HudMenuMoved>().Subscribe(OnHudMenuMovedEvent);
+        }
+
         public GameTypeOption GameType
         {
             get => __gameTypeOptionBackingField;
@@ -74,7 +84,7 @@ namespace ZenreVex.Hud
                     TableHwnd),
                 Background = "#01000000".ToBrush()
             };
-            MovingHelper.SetEnabled(instance, enabled: true);
+            MovingHelper.SetEnabled(instance, true);
             MovingHelper.SetContainerType(instance, MovingHelper.ContainerTypes.FindClosestParent);
             MovingHelper.SetMoveByLeftMouse(instance, value: true);
             MovingHelper.SetSubsribeOnPreviewEvents(instance, value: true);
@@ -118,7 +128,7 @@ namespace ZenreVex.Hud
                     });
                 }
             });
-            return instance;
+            return SetProperties(instance);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

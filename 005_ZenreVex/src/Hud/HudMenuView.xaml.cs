@@ -12,6 +12,11 @@ namespace ZenreVex.Hud
     {
         private bool ___contentLoadedBackingField;
 
+        public HudMenuView()
+        {
+            InitializeComponent();
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         [DebuggerNonUserCode]
         [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]

@@ -13,6 +13,7 @@ using ZenreVex.DataView;
 using ZenreVex.Import;
 using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
+using ZenreVex.Poker;
 
 namespace ZenreVex.Hud
 {
@@ -26,6 +27,17 @@ namespace ZenreVex.Hud
         private bool _boolBackingField;
         private bool _boolBackingField2;
         private SwitchGametypeProfileDialogViewModel<HudProfile> _switchGametypeProfileDialogViewModelBackingField;
+
+        /// <summary>
+        /// The menu of the HUD of a table, showing the game type and HUD profile in use.
+        /// </summary>
+        public HudMenuViewModel(GameTypeOption gameType, int hudProfileId, ISwitchProfileDialogObserver switchProfileDialogObserver, IntPtr tableHwnd)
+        {
+            _intPtrBackingField = tableHwnd;
+            _boolBackingField = ConfigHudGeneral.I.DisablePopups;
+            _boolBackingField2 = ConfigHudGeneral.I.IsHudLocked;
+            _switchGametypeProfileDialogViewModelBackingField = new SwitchGametypeProfileDialogViewModel<HudProfile>(gameType, hudProfileId, switchProfileDialogObserver);
+        }
 
         public IntPtr TableHwnd
         {
@@ -117,7 +129,7 @@ namespace ZenreVex.Hud
                 {
                     return true;
                 }
-                if (actionInHand.Type == ActionInHand.ActionType.Fold)
+                if (actionInHand.Type == ActionTypes.Fold)
                 {
                     continue;
                 }

@@ -1,8 +1,6 @@
 using ZenreVex.Config;
 using ZenreVex.DataModel;
-using ZenreVex.Hud.Elements;
 using ZenreVex.ParseAndProcess;
-using ZenreVex.Win32;
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows;

@@ -5,7 +5,6 @@ using System.Linq;
 using ZenreVex.Common;
 using ZenreVex.DataModel;
 using ZenreVex.DataView;
-using ZenreVex.Exceptions;
 using ZenreVex.Model;
 using ZenreVex.Poker;
 using System.Threading.Tasks;
@@ -51,6 +50,148 @@ namespace ZenreVex.Hud
 
         private HeroIdProvider _heroIdProvider;
         #endregion
+
+        /// <summary>
+        /// Builds the HUD of a hand: for every seated player the stat page items of the HUD profile
+        /// that apply to the player at this point of the hand, placed around the player's seat,
+        /// the HUD menu, and the last showdown when there is one.
+        /// </summary>
+        public HudViewLogical(HudData hudData, HudTableArea hudArea, ISwitchProfileDialogObserver iSwitchProfileDialogObserver)
+        {
+            if (hudData == null)
+                throw new ArgumentNullException(nameof(hudData));
+
+            Columns = new List<ColumnDefinitionLogical>();
+            Rows = new List<RowDefinitionLogical>();
+
+            _data = hudData;
+            _previousData = hudData;
+            _hudArea = hudArea;
+            _log = hudData.TableHudManager?.Log ?? LogSessions.Hud;
+            _tablesPsdCache = Workflow.Get<TablesPsdCache>();
+            _playerNotesProvider = Workflow.Get<PlayerNotesProvider>();
+            _preflopChartsDetectionManager = Workflow.Get<PreflopChartsDetectionManager>();
+            _heroIdProvider = new HeroIdProvider();
+
+            DisplayDataChangedEventAggregator = new DisplayDataChangedEventAggregator();
+            PlayerStacksizeDataChangedEventAggregator = new PlayerStacksizeDataChangedEventAggregator();
+
+            var hand = hudData.Hand;
+            var isReplayer = hudData.HandSource == HandSources.Replayer;
+            var hero = hudData.PlayerOnPrefferedSeat;
+
+            // The hero's seat is turned to the preferred seat of the room, and every other seat
+            // with it.
+            var preferedSeat = ConfigRooms.I.GetPreferedSeat(hand.TableSize, hand.Room);
+            Offset = hero != null && preferedSeat > 0 ? hero.SeatNmb - preferedSeat : 0;
+
+            _statisticsViewContext = new StatisticsViewContext
+            {
+                HudViewLogical = this,
+                TableHudManager = hudData.TableHudManager,
+                IsHud = true,
+                HudProfile = hudData.HudProfile,
+                PopupProfile = hudData.MainPopupProfile,
+                IsEditorsPreview = hudData.IsEditorsPreview,
+                IsReplayer = isReplayer,
+                IsAnonimousTable = hand.IsAnonimousTable,
+                IsLive = hand.IsLive || hand.IsLiveUnverified,
+                ISwitchProfileDialogObserver = iSwitchProfileDialogObserver,
+                PlayerOnPrefferedSeat = hero,
+                HeroPlayer = hero != null ? hero.Nickname.ToNicknameRoom(hand.Room) : default,
+                HeroId = hero != null ? HeroIdProvider.GetHeroId(hero.Nickname, hand.Room) : (byte)0,
+                DisplayDataEventAggregator = DisplayDataChangedEventAggregator,
+                PlayerStacksizeDataChangedEventAggregator = PlayerStacksizeDataChangedEventAggregator,
+                FilterStatDataEventAggregator = new FiltersDataChangedEventAggregator(),
+                BadgeActivatedEventAggregator = new PlayerBadgeActivatedEventAggregator(),
+                BadgeDeactivatedEventAggregator = new PlayerBadgeDeactivatedEventAggregator(),
+                ExpressionEventAggregator = new ExpressionStatChangedEventAggregator(),
+                IsDynamicHudEnabled = true,
+                IsPositionalHudEnabled = true,
+            };
+            _noteGroups = _statisticsViewContext.NoteGroups;
+
+            try
+            {
+                foreach (var player in hand.Players)
+                    AddPlayersStatPageItems(player, hudData);
+
+                if (!hudData.IsEditorsPreview && hudArea != null)
+                {
+                    var menuDeltaParams = new HudDeltaParams(hand.Room, hand.TableSize, hudData.GameType, 0, Guid.Empty, isReplayer);
+                    var menuPoint = HudDeltaHelper.GetPosition(menuDeltaParams, hudArea.PrescaledClientAreaSize, hudArea.PrescaledGapX, hudArea.PrescaledGapY);
+                    AddLogicalChild(new HudMenuLogical(_statisticsViewContext)
+                        {
+                            GameType = hudData.GameTypeOption,
+                            HudProfileId = hudData.HudProfile.Id,
+                            ISwitchProfileDialogObserver = iSwitchProfileDialogObserver,
+                            HudDeltaParams = menuDeltaParams,
+                            TableHwnd = hudData.TableHwnd,
+                            IsReplayer = isReplayer
+                        }
+                        .WithMargin(menuPoint.X, menuPoint.Y, 0, 0)
+                        .AlignTopLeft());
+                }
+
+                if (hudData.ShowdownHudInfo != null && ConfigHudGeneral.I.ShowLastShowdown && hudArea != null)
+                    FindAndShowShowdownCellsInHud(hudData.ShowdownHudInfo, hudData, hudArea);
+            }
+            catch (Exception exception)
+            {
+                LogSessions.Hud.LogExceptionUnique("in HudViewLogical..ctor", exception);
+            }
+        }
+
+        /// <summary>
+        /// Adds the stat page items of the HUD profile that apply to the player: the hero gets only
+        /// the items meant for the hero, and items with display options only when the options hit
+        /// at this point of the hand.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void AddPlayersStatPageItems(PlayerInHand player, HudData hudData)
+        {
+            var isHero = player.Nickname == hudData.PlayerOnPrefferedSeat?.Nickname;
+            var nicknameRoom = player.Nickname.ToNicknameRoom(hudData.Hand.Room);
+            var context = _statisticsViewContext.Clone().WithPlayer(nicknameRoom)
+                .TableStatsMode(hudData.IsInTableStatsMode(player.Nickname));
+            var data = GetStatisticsViewData(player, hudData, context.IsTableStatsMode);
+            var displayData = hudData.PlayerDynamicDisplayDatas?.FirstOrDefault(x => x.Player.Nickname == player.Nickname);
+
+            // Folded players get no panels when the HUD hides them.
+            if (displayData != null && (displayData.IsFolded && ConfigHudGeneral.I.HideHudIfFolded ||
+                                        displayData.IsHeroFolded && ConfigHudGeneral.I.HideHudIfHeroFolded && !_statisticsViewContext.IsReplayer))
+                return;
+
+            foreach (var statPageItem in hudData.HudProfile.Popup.StatPages.SelectMany(x => x.StatPageItems))
+            {
+                if (isHero && (!statPageItem.ShowOnHero() || _statisticsViewContext.IsReplayer) ||
+                    context.IsStatisticsProhibited && !statPageItem.ShouldBeShownIfStatisticsProhibited)
+                    continue;
+
+                if (statPageItem.DisplayOptions != null)
+                {
+                    if (hudData.IsInitialHandState || hudData.Hand.IsInInitialState)
+                    {
+                        if (!DisplayOptionsHelper.HitsOnHandStart(hudData.Hand, player, hudData.PlayerOnPrefferedSeat,
+                                statPageItem.DisplayOptions, data.HandsCount, !data.IsReg, data.GameTypeStatData,
+                                statPageItem.ContentFilterId ?? 0))
+                            continue;
+                    }
+                    else
+                    {
+                        if (!DisplayOptionsHelper.HitsInitialOptions(hudData.Hand, player, hudData.PlayerOnPrefferedSeat,
+                                statPageItem.DisplayOptions, data.HandsCount, !data.IsReg, data.GameTypeStatData,
+                                statPageItem.ContentFilterId ?? 0))
+                            continue;
+
+                        if (displayData != null && !DisplayOptionsHelper.HitsDynamicOptions(statPageItem.DisplayOptions, displayData))
+                            continue;
+                    }
+                }
+
+                AddStatPageItem(statPageItem, player, hudData, data, context);
+            }
+        }
 
         public static async Task<HudViewLogical> InitAsync(
             HudData hudData,

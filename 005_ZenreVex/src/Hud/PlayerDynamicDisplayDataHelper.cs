@@ -1,11 +1,9 @@
 using Common;
 using ZenreVex.Common;
 using ZenreVex.DataModel;
-using ZenreVex.Hud.Blocks;
 using ZenreVex.Hud.Entities;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
-using ZenreVex.Win32;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;

@@ -10,6 +10,12 @@ namespace ZenreVex.Hud
 		private readonly Dictionary<string, TableTitleData> _data;
 		private readonly object _lock;
 
+		public RemoteTableTitleDataHelperPs()
+		{
+			_data = new Dictionary<string, TableTitleData>();
+			_lock = new object();
+		}
+
 		public TableTitleData GetData(string tableTitle)
 		{
 			TableTitleData data = null;

@@ -8,6 +8,11 @@ namespace ZenreVex.Hud
 		private readonly object _lock;
 		private TableTitleData _titleData;
 
+		public RemoteTitleHelperPSSingle()
+		{
+			_lock = new object();
+		}
+
 
 		public TableTitleData GetData(string tableTitle)
 		{

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using ZenreVex.ParseAndProcess.Dynamic;
 using JetBrains.Annotations;
 
 namespace ZenreVex.Hud
@@ -11,6 +10,16 @@ namespace ZenreVex.Hud
 	{
 		private readonly Dictionary<IntPtr, HashSet<long>> _data;
 		private readonly object _lock;
+
+		/// <summary>
+		/// Records the game numbers of the dynamic hands published by HudManager.
+		/// </summary>
+		public TableByGamenumberProvider()
+		{
+			_data = new Dictionary<IntPtr, HashSet<long>>();
+			_lock = new object();
+			global::Common.Workflow.EventAggregator.GetEvent<DynamicNewHandReceived>().Subscribe(OnDynamicHandProcessed);
+		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		[CanBeNull]

@@ -47,6 +47,24 @@ namespace ZenreVex.Hud
         private long _lastProcessedMessageGameNumber;
         private long? _lastAutoImportedGameNumber;
 
+        /// <summary>
+        /// The manager of the HUD of one table window. isReplayer is set for the replayer's own
+        /// window.
+        /// </summary>
+        public TableHudManager(nint tableHwnd, Rooms room, bool isReplayer)
+        {
+            TableHwnd = tableHwnd;
+            Room = room;
+            IsReplayer = isReplayer;
+
+            _regHelper = Workflow.Get<IRegHelper>() ?? new RegHelper_EveryoneFish();
+            _tableDynamicHandsFlow = new TableDynamicHandsFlow();
+            _heroneamesProviders = new Dictionary<SideSoftware, HandFromMessageManager>();
+            _tablesPsdCache = Workflow.Get<TablesPsdCache>() ?? new TablesPsdCache();
+            _nicknamesInTableStatsMode = new List<string>();
+            Log = LogSessions.GetTableSession(tableHwnd);
+        }
+
         public void HandleDynamicMsg(DynamicMessagesSequence msg)
         {
             // This is checked early to avoid parsing a hand for a disposed window. It is checked
@@ -179,14 +197,14 @@ namespace ZenreVex.Hud
                                 hand.HeroPlayer, 
                                 Log, 
                                 _nicknamesInTableStatsMode.ToList(),  
-                                player: null) :
+                                hudProfile: null) :
                             HudDataHelper.GetHudDataOnActionInHand(
                                 hand, 
                                 HandSources.Dynamic, 
                                 hand.HeroPlayer, 
                                 Log, 
                                 _nicknamesInTableStatsMode.ToList(),  
-                                player: null);
+                                hudProfile: null);
                         hudData.TableHudManager = this;
                         if (false == IsHudCreated)
                             CreateHud(hudData);
@@ -209,7 +227,7 @@ namespace ZenreVex.Hud
                         hand.HeroPlayer,
                         Log,
                         _nicknamesInTableStatsMode.ToList(),
-                        player: null);
+                        hudProfile: null);
                     if (hudData == null)
                         return;
 
@@ -265,7 +283,7 @@ namespace ZenreVex.Hud
                     hand.HeroPlayer, 
                     Log, 
                     _nicknamesInTableStatsMode.ToList(), 
-                    player: null);
+                    hudProfile: null);
                 if (hudData == null)
                 {
                     Log.LeaveMethod("TableHudManager.OnHandAutoImported");
@@ -560,7 +578,7 @@ namespace ZenreVex.Hud
                         sideSoftware,
                         HeronameProviderFactory.GetHeronameProvider(this.Room),
                         TableTitleDataHelperFactory.GeTableTitleDataHelper(this.Room),
-                        VerifyTableTitleFactory.GetVerifyTableTitle(this.Room));
+                        VerifyTableTitleProvider.Get(this.Room));
 
                 _heroneamesProviders.Add(sideSoftware, threadFromMessageProvider);
                 return threadFromMessageProvider;
@@ -666,9 +684,9 @@ namespace ZenreVex.Hud
         {
             HudData hudData;
             if (CurrentHudData.IsInitialHandState)
-                hudData = HudDataHelper.GetHudDataOnHandStart(CurrentHudData.Hand, CurrentHudData.HandSource, CurrentHudData.PlayerOnPrefferedSeat, Log, _nicknamesInTableStatsMode.ToList(), player: null, replayerViewModel: CurrentHudData.ReplayerViewModel);
+                hudData = HudDataHelper.GetHudDataOnHandStart(CurrentHudData.Hand, CurrentHudData.HandSource, CurrentHudData.PlayerOnPrefferedSeat, Log, _nicknamesInTableStatsMode.ToList(), hudProfile: null, replayerHandViewModel: CurrentHudData.ReplayerViewModel);
             else
-                hudData = HudDataHelper.GetHudDataOnActionInHand(CurrentHudData.Hand, CurrentHudData.HandSource, CurrentHudData.PlayerOnPrefferedSeat, Log, _nicknamesInTableStatsMode.ToList(), player: null, replayerViewModel: CurrentHudData.ReplayerViewModel);
+                hudData = HudDataHelper.GetHudDataOnActionInHand(CurrentHudData.Hand, CurrentHudData.HandSource, CurrentHudData.PlayerOnPrefferedSeat, Log, _nicknamesInTableStatsMode.ToList(), hudProfile: null, replayerHandViewModel: CurrentHudData.ReplayerViewModel);
             if (hudData == null)
                 return;
 

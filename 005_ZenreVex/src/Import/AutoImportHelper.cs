@@ -2,6 +2,7 @@ using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.Database;
 using ZenreVex.ParseAndProcess;
+using ZenreVex.Import.Providers.HandsFromFiles;
 using ZenreVex.ParseAndProcess.Entities;
 using ZenreVex.ParseAndProcess.Helpers;
 using System;
@@ -24,6 +25,17 @@ namespace ZenreVex.Import
 		private readonly IRegHelper reg;
 		private readonly PlayersBaseStatsRepository stat;
 		private readonly PsdCache psd;
+
+		/// <summary>
+		/// Works with the registered reg helper, the players' base counts and the shared
+		/// statistics cache.
+		/// </summary>
+		public AutoImportHelper()
+		{
+			reg = Workflow.Get<IRegHelper>() ?? new RegHelper_EveryoneFish();
+			stat = PlayersBaseStatsRepository.Instance;
+			psd = Workflow.Get<PsdCache>();
+		}
 
 		static AutoImportHelper()
 		{

@@ -13,6 +13,7 @@ using ZenreVex.ParseAndProcess.Helpers;
 using ZenreVex.Telemetry;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
+using Common.CompositeEvents;
 using ZenreVex.Import.Providers.HandsFromFiles;
 
 namespace ZenreVex.Import
@@ -30,6 +31,39 @@ namespace ZenreVex.Import
 		readonly AutoImportHelper _autoImportHelper;
 		readonly object _locker = new object();
 		bool _isImportingFreahFiles;
+
+		/// <summary>
+		/// How often configured folders that did not exist at start are looked for.
+		/// </summary>
+		const int RecheckFoldersIntervalMs = 10000;
+
+		/// <summary>
+		/// How often players changed by the side tracker import are saved.
+		/// </summary>
+		const int SavePlayersIntervalMs = 60000;
+
+		/// <summary>
+		/// The timers run their handlers on pool threads; a change of the auto import settings
+		/// restarts a started worker.
+		/// </summary>
+		public AutoImportWorker()
+		{
+			_autoImportHelper = new AutoImportHelper();
+
+			_recheckFoldersTimer = new Timer(RecheckFoldersIntervalMs) { AutoReset = true };
+			_recheckFoldersTimer.Elapsed += (s, e) => OnRecheckFoldersTimerEllapsed();
+
+			_checkHandsTimer = new Timer(ConfigAutoImport.I.MonitorNewHandsIntervalMs) { AutoReset = true };
+			_checkHandsTimer.Elapsed += (s, e) => OnCheckHandsTimerEllapsed();
+
+			_savePlayersTimer = new Timer(SavePlayersIntervalMs) { AutoReset = true };
+			_savePlayersTimer.Elapsed += (s, e) => OnSavePlayersTimerEllapsed();
+
+			_archiveHandsTimer = new Timer(ConfigAutoImport.I.ArchiveHandsIntervalMs) { AutoReset = true };
+			_archiveHandsTimer.Elapsed += (s, e) => OnArchiveTimerEllapsed();
+
+			Workflow.EventAggregator.GetEvent<SingletonChanged<ConfigAutoImport>>().Subscribe(x => OnConfigAutoImportChanged());
+		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void Start()

@@ -9,6 +9,15 @@ namespace ZenreVex.Import
 	{
 		private ExpirableDictionary<Int64, IntPtr> _gameNumberToTableHwnd;
 
+		/// <summary>
+		/// Learns the table window of each dynamic hand from the hands HudManager publishes.
+		/// </summary>
+		public FindTableDynamic()
+		{
+			_gameNumberToTableHwnd = new ExpirableDictionary<Int64, IntPtr>();
+			Workflow.EventAggregator.GetEvent<DynamicNewHandReceived>().Subscribe(OnDynamicMessagesSequenceProcessed);
+		}
+
 		public void OnDynamicMessagesSequenceProcessed(DynamicHandData msg)
 		{
 			lock (_gameNumberToTableHwnd)

@@ -15,6 +15,15 @@ namespace ZenreVex.Import
 		private readonly object _lock = new object();
 		private IFindTable _findTable;
 
+		/// <summary>
+		/// Keeps every auto-imported hand under the table window it was played at.
+		/// </summary>
+		public HandsOnTableProvider()
+		{
+			_lastHandsOnTable = new Dictionary<IntPtr, List<Hand>>();
+			global::Common.Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(TryLoadTableHwnd);
+		}
+
 		private IFindTable _FindTable
 		{
 			get {

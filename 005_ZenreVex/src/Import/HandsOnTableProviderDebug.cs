@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZenreVex.ParseAndProcess;
+using ZenreVex.Import.Providers.HandsFromFiles;
 
 namespace ZenreVex.Import
 {

@@ -16,6 +16,16 @@ namespace ZenreVex.Import
         private readonly string _filePath;
         private IEnumerator<string> _fileLinesEnumerator;
 
+        /// <summary>
+        /// Reads the file's lines while other programs may still write to it.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public HhFromFileEnumerator(string filePath)
+        {
+            _filePath = filePath;
+            _fileLinesEnumerator = FileHelper.GetLinesEnumeratorShared(filePath);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
         {

@@ -6,7 +6,6 @@ using System.Windows.Media.Animation;
 using System.Linq;
 using System.Windows.Media.Imaging;
 using Common;
-using HandEvaluator.HandRange;
 
 namespace ZenreVex.Import
 {
@@ -51,15 +50,15 @@ namespace ZenreVex.Import
                     AnimateX(-50, transform1, EasingMode.EaseInOut, durationMs / 2);
                     AnimateY(-80, transform2, EasingMode.EaseInOut, durationMs / 2);
                     AnimateX(-25, transform2, EasingMode.EaseInOut, durationMs / 2);
-                    GetShadow(2).AnimateOpacity(1, durationMs / 2, new ExponentialEase { EasingMode = EasingMode.EaseInOut }, FillBehavior.HoldEnd, beginTime: 0);
-                    GetShadow(4).AnimateOpacity(1, durationMs / 2, new ExponentialEase { EasingMode = EasingMode.EaseInOut }, FillBehavior.HoldEnd, beginTime: 0);
+                    GetShadow(2).AnimateOpacity(1, durationMs / 2, new ExponentialEase { EasingMode = EasingMode.EaseInOut }, FillBehavior.HoldEnd, delayMs: 0);
+                    GetShadow(4).AnimateOpacity(1, durationMs / 2, new ExponentialEase { EasingMode = EasingMode.EaseInOut }, FillBehavior.HoldEnd, delayMs: 0);
                 });
                 AnimateY(0, transform2, EasingMode.EaseOut, durationMs);
                 AnimateY(0, transform3, EasingMode.EaseOut, durationMs);
                 shadow.Opacity = 0;
                 // The ground shadow fades in over the second half of the drop, from 250 ms to 500
                 // ms with durationMs = 500.
-                shadow.AnimateOpacity(1, durationMs / 2, null, FillBehavior.HoldEnd, beginTime: durationMs / 2);
+                shadow.AnimateOpacity(1, durationMs / 2, null, FillBehavior.HoldEnd, delayMs: durationMs / 2);
             }
         }
 
@@ -204,7 +203,7 @@ namespace ZenreVex.Import
             RootGrid.Children.Clear();
 
             var img = AddShadow();
-            img.AnimateOpacity(1, durationMs / 2, new ExponentialEase { EasingMode = EasingMode.EaseOut}, FillBehavior.HoldEnd, beginTime: durationMs / 2);
+            img.AnimateOpacity(1, durationMs / 2, new ExponentialEase { EasingMode = EasingMode.EaseOut}, FillBehavior.HoldEnd, delayMs: durationMs / 2);
             var cardHvTransform = MoveCard(4);
             AnimateY(0, cardHvTransform, EasingMode.EaseInOut, durationMs);
         }
@@ -231,7 +230,7 @@ namespace ZenreVex.Import
             RootGrid.Children.Clear();
 
             var img = AddShadow();
-            img.AnimateOpacity(1, durationMs / 2, new ExponentialEase { EasingMode = EasingMode.EaseOut}, FillBehavior.HoldEnd, beginTime: durationMs / 2);
+            img.AnimateOpacity(1, durationMs / 2, new ExponentialEase { EasingMode = EasingMode.EaseOut}, FillBehavior.HoldEnd, delayMs: durationMs / 2);
 
             // The layout is rebuilt from scratch: shadow at 0, card3 at 1, card3_shadow at 2.
             var cardHv = MoveCard(3);
@@ -268,7 +267,7 @@ namespace ZenreVex.Import
             // In the three-child layout, index 2 is card4_shadow, fading in while card3 drops on
             // top.
             var shadow = GetShadow(2);
-            shadow.AnimateOpacity(1, durationMs, new ExponentialEase { EasingMode = EasingMode.EaseOut}, FillBehavior.HoldEnd, beginTime: 0);
+            shadow.AnimateOpacity(1, durationMs, new ExponentialEase { EasingMode = EasingMode.EaseOut}, FillBehavior.HoldEnd, delayMs: 0);
         }
 
         void AnimateCardHv()
@@ -283,7 +282,7 @@ namespace ZenreVex.Import
             });
 
             var img = GetShadow(6);
-            img.AnimateOpacity(1, durationMs, new ExponentialEase { EasingMode = EasingMode.EaseOut}, FillBehavior.HoldEnd, beginTime: 0);
+            img.AnimateOpacity(1, durationMs, new ExponentialEase { EasingMode = EasingMode.EaseOut}, FillBehavior.HoldEnd, delayMs: 0);
         }
 
         void AnimateCardHvAfterNonFirstLightImport()
@@ -298,7 +297,7 @@ namespace ZenreVex.Import
             });
 
             var img = GetShadow(8);
-            img.AnimateOpacity(1, durationMs, new ExponentialEase { EasingMode = EasingMode.EaseOut}, FillBehavior.HoldEnd, beginTime: 0);
+            img.AnimateOpacity(1, durationMs, new ExponentialEase { EasingMode = EasingMode.EaseOut}, FillBehavior.HoldEnd, delayMs: 0);
         }
     }
 }

@@ -13,8 +13,6 @@ using ZenreVex.Common;
 using ZenreVex.Database;
 using ZenreVex.Import.Entities;
 using ZenreVex.ParseAndProcess;
-using PokerNetworkXmlSchema;
-using CompositeFormat = Gurock.SmartInspect.CompositeFormat;
 using File = System.IO.File;
 
 namespace ZenreVex.Import

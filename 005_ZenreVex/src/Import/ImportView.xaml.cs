@@ -5,6 +5,11 @@ namespace ZenreVex.Import
 {
     public partial class ImportView : UserControl
     {
+        public ImportView()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Wired to NotFirstImportButton's Click, so that button opens and closes the import menu.
         /// </summary>

@@ -9,10 +9,10 @@ using System.Windows.Input;
 using Common;
 using Gurock.SmartInspect;
 using ZenreVex.Common;
-using ZenreVex.Common.Extensions;
 using ZenreVex.Config;
 using ZenreVex.Database;
 using ZenreVex.ParseAndProcess;
+using ZenreVex.Import.Providers.HandsFromFiles;
 using ZenreVex.ParseAndProcess.Entities;
 using ZenreVex.Telemetry;
 
@@ -63,6 +63,33 @@ namespace ZenreVex.Import
 			}
 		}
 		#endregion
+
+		/// <summary>
+		/// Longest period, in months, offered for the import.
+		/// </summary>
+		private const int MaxImportPeriodMonths = 12;
+
+		/// <summary>
+		/// The list index of a period is its number of months, index 0 meaning the whole
+		/// history. The saved period is selected without being saved again.
+		/// </summary>
+		public ImportViewModel()
+		{
+			SubscribeCommands();
+
+			var periods = new List<string> { global::ZenreVex.Properties.Common.AllTime };
+			for (int months = 1; months <= MaxImportPeriodMonths; months++)
+				periods.Add(GetImportPeriodName(months));
+			AvailableImportPeriods = periods;
+
+			_suppressImportPeriodSave = true;
+			int saved = ConfigImport.I.LastMonthsToImport;
+			ImportPeriod = AvailableImportPeriods[saved >= 0 && saved < AvailableImportPeriods.Count ? saved : 0];
+			_suppressImportPeriodSave = false;
+
+			AllowStopCommand = true;
+			CorrectEnablingAfterProcess();
+		}
 
 		private string GetImportPeriodName(int months)
 		{
@@ -735,7 +762,7 @@ namespace ZenreVex.Import
 				BuildStatsProgressResult = string.Format("{0}: {1} {2}, {3} {4}, {5}", global::ZenreVex.Properties.MainWindow.BuildingStatistics, observer.HandsProcessedCount, global::ZenreVex.Properties.MainWindow.Hands, (observer.Speed).Rounded(), global::ZenreVex.Properties.MainWindow.HandsPerSecond, observer.ElapsedTime.ToString(@"hh\:mm\:ss"));
 
 				if (observer.TournamentSummariesBuilt > 0)
-					BuildStatsProgressResult += $"\n{observer.TournamentSummariesBuilt} {global::ZenreVex.Properties.MainWindow.TournamentSummariesProcessed}";
+					BuildStatsProgressResult += $"\n{observer.TournamentSummariesBuilt} {(global::ZenreVex.Properties.MainWindow.TournamentSummariesProcessed)}";
 
 				IsBuildingStatistics = false;
 				IsImporting = false;

@@ -17,6 +17,14 @@ namespace ZenreVex.Import
     {
         public Dictionary<long, LastHandProxy> LastHands = new Dictionary<long, LastHandProxy>();
 
+        /// <summary>
+        /// Keeps every auto-imported hand of the hero's tables.
+        /// </summary>
+        public LastHandsProvider()
+        {
+            Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(AddHand);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IEnumerable<Hand> GetLastHands(PlayerAliasKey playerAliasKey, int limit = int.MaxValue)
         {

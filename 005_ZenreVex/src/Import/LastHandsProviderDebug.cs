@@ -5,6 +5,7 @@ using Common;
 using ZenreVex.Common;
 using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
+using ZenreVex.Import.Providers.HandsFromFiles;
 using ZenreVex.Poker;
 
 namespace ZenreVex.Import

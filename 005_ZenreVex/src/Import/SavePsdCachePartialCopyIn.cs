@@ -3,12 +3,20 @@ using ZenreVex.DataModel;
 using ZenreVex.Database;
 using Npgsql;
 using NpgsqlTypes;
-using HandEvaluator;
 
 namespace ZenreVex.Import
 {
 	public class SavePsdCachePartialCopyIn : PgCopyIn<PlayerStatisticsData>
 	{
+		/// <summary>
+		/// Adds rows to player_pdi; a player may get several rows, which are merged when read.
+		/// </summary>
+		public SavePsdCachePartialCopyIn()
+			: base(ConnectionProvider.IConnectionProvider.ServerConnection, ConnectionProvider.IConnectionProvider.DatabaseName,
+				"COPY player_pdi (room_id, nickname, pdi, pdi_map, winnings_summary, hands_count) FROM STDIN (FORMAT BINARY)")
+		{
+		}
+
 		/// <summary>
 		/// Write order must match the COPY column list: room, nickname, serialized stats, stat map,
 		/// winnings summary, hand count.

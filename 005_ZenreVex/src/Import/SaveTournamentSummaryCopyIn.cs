@@ -7,7 +7,18 @@ namespace ZenreVex.Import
 {
 	public class SaveTournamentSummaryCopyIn : PgCopyIn<TournamentSummarySaveData>
 	{
-		private readonly string _normalizeTourneyNumber;
+		private readonly int _normalizeTourneyNumber;
+
+		/// <summary>
+		/// importNumber goes into last_import_nmb: the current import number marks the summaries
+		/// built.
+		/// </summary>
+		public SaveTournamentSummaryCopyIn(int importNumber)
+			: base(ConnectionProvider.IConnectionProvider.ServerConnection, ConnectionProvider.IConnectionProvider.DatabaseName,
+				"COPY tournament_summaries (tournament_id, room_id, summary, data, last_import_nmb) FROM STDIN (FORMAT BINARY)")
+		{
+			_normalizeTourneyNumber = importNumber;
+		}
 
 		/// <summary>
 		/// Write order and types must match the COPY column list: id, room, text, serialized parse

@@ -16,10 +16,11 @@ namespace ZenreVex.Import
 {
     public class UnbuiltHandsProvider : IUnbuiltHandsProvider
     {
-        protected object LockObject;
+        protected object LockObject = new object();
         protected int CountBuiltFromLastSave;
 
-        private int hhIdOfLastBuiltHand;
+        // -1 until the stored value is read.
+        private int hhIdOfLastBuiltHand = -1;
         protected int HhIdOfLastBuiltHand
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -157,7 +158,7 @@ string.Format(@"SELECT count(hh_id)
                 if (CountBuiltFromLastSave > 0)
 $@"
 UPDATE key_value SET value = {HhIdOfLastBuiltHand} WHERE key = 'hh_id_of_last_built_hand';
-UPDATE key_value SET value = value + {CountBuiltFromLastSave} WHERE key = 'built_hands_count'".ExecuteNonQuery();
+UPDATE key_value SET value = value::int + {CountBuiltFromLastSave} WHERE key = 'built_hands_count'".ExecuteNonQuery();
                 CountBuiltFromLastSave = 0;
             }
         }

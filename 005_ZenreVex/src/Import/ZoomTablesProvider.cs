@@ -15,6 +15,16 @@ namespace ZenreVex.Import
 		[NotNull]
 		private readonly Dictionary<IntPtr, bool> _data;
 
+		/// <summary>
+		/// Remembers the windows of the zoom hands auto-imported from then on.
+		/// </summary>
+		public ZoomTablesProvider()
+		{
+			_findTable = Workflow.Get<IFindTable>();
+			_data = new Dictionary<IntPtr, bool>();
+			Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(OnHandParsed);
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnHandParsed([NotNull] Hand hand)
 		{

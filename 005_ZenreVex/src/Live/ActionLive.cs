@@ -3,7 +3,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using Common;
-using ZenreVex.Guesstimator;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
 using CalsaLiaLive;

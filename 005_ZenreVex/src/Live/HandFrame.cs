@@ -1,5 +1,5 @@
 using ZenreVex.ParseAndProcess;
-using Hand2NoteLive.Common;
+using CalsaLiaLive.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using ZenreVex.Common;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
-using Hand2NoteLive;
+using CalsaLiaLive;
 
 namespace ZenreVex.Live
 {

@@ -1,14 +1,12 @@
 using Common;
 using Gurock.SmartInspect;
 using ZenreVex.Common;
-using ZenreVex.Log;
 using ZenreVex.Live.Entities;
 using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.ParseAndProcess.Helpers;
-using ZenreVex.PokerRoom.Parser.Base.SplittedHand;
 using ZenreVex.Poker;
-using Hand2NoteLive;
+using CalsaLiaLive;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -74,6 +72,8 @@ namespace ZenreVex.Live
             {
                 Info = handFrame.HandInfo.Clone(),
                 PlayersStatesSet = PlayersStatesSetLive.FromInitialHandFrame(handFrame),
+                BoardState = new BoardStateLive(),
+                FramesSet = new HandStateFramesSet { Frames = new List<HandStateFrame>() },
                 Log = log
             };
         }
@@ -100,7 +100,7 @@ namespace ZenreVex.Live
 
             int extractedActionsCount = 0;
             if (StreetStatesSet == null)
-                StreetStatesSet = new StreetStatesSet();
+                StreetStatesSet = new StreetStatesSet { StreetActionsSets = new List<StreetState> { new StreetState { Street = Street } } };
 
             if (PotState == null)
                 PotState = PotStateLive.FromHandFrame(handFrame); //Pot set to initial value
@@ -179,7 +179,7 @@ namespace ZenreVex.Live
         public class ExtractLiveActionResult
         {
             public PossibleHandActionsSet PossibleActionsSet;
-            public Hand2NoteLive.ActionLive ActionLive;
+            public CalsaLiaLive.ActionLive ActionLive;
             public DealLive DealLive;
             public List<ShowedCardsLive> ShowedCardsLive;
             public SummaryLive SummaryLive;
@@ -248,7 +248,7 @@ namespace ZenreVex.Live
 
             PlayerFrame playerFrame = handFrame.GetPlayerFrame(nextPlayerState.PlayerInfo.Nickname);
 
-            Hand2NoteLive.ActionLive actionLive = possibleHandActionsSet.GetDefinedAction();
+            CalsaLiaLive.ActionLive actionLive = possibleHandActionsSet.GetDefinedAction();
 
             // ReSharper disable once PossibleInvalidOperationException
             if (playerFrame.LastAction.ActionType != actionLive.Type.Value.ToActionTypes() &&
@@ -455,7 +455,7 @@ namespace ZenreVex.Live
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HandleAction(Hand2NoteLive.ActionLive action)
+        private void HandleAction(CalsaLiaLive.ActionLive action)
         {
             Log?.LogMessage($"ACTION {action} ({Info.GameNumber})");
             // The street and player states are updated with the action first; the pot is synced

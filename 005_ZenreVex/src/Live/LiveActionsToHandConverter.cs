@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
-using Hand2NoteLive;
-using Hand2NoteLive.LiveActions;
+using CalsaLiaLive;
+using CalsaLiaLive.LiveActions;
 using Common;
 using ZenreVex.Database;
 using ZenreVex.DataView;
@@ -11,7 +11,7 @@ using ZenreVex.Common;
 
 namespace ZenreVex.Live
 {
-  public class LiveActionsToHandConverter: ILiveHandActionsConverter, IConverter<Hand2NoteLive.LiveActions.LiveHandActions, ZenreVex.ParseAndProcess.Hand>
+  public class LiveActionsToHandConverter: ILiveHandActionsConverter, IConverter<CalsaLiaLive.LiveActions.LiveHandActions, ZenreVex.ParseAndProcess.Hand>
   {
     [MethodImpl(MethodImplOptions.NoInlining)]
     public Hand Convert(LiveHandActions liveHandActions)
@@ -28,7 +28,7 @@ namespace ZenreVex.Live
 
       foreach (var action in liveHandActions.Actions)
       {
-        if (action is Hand2NoteLive.DealLive)
+        if (action is CalsaLiaLive.DealLive)
         {
           var dealLive = (DealLive)action;
           street = new StreetData
@@ -38,7 +38,7 @@ namespace ZenreVex.Live
           };
           result.StreetDatas.Add(street);
         }
-        else if (action is Hand2NoteLive.ActionLive)
+        else if (action is CalsaLiaLive.ActionLive)
         {
           var liveAction = (ActionLive)action;
           if (liveAction.Type == null)
@@ -52,12 +52,12 @@ namespace ZenreVex.Live
             Street = street.Street
           });
         }
-        else if (action is Hand2NoteLive.ShowedCardsLive)
+        else if (action is CalsaLiaLive.ShowedCardsLive)
         {
           var shown = (ShowedCardsLive)action;
           result.GetPlayer(shown.SeatNmb).PocketCards = shown.PoketCards.TryParsePocketCards();
         }
-        else if (action is Hand2NoteLive.SummaryLive)
+        else if (action is CalsaLiaLive.SummaryLive)
         {
           foreach (var summaryPlayer in ((SummaryLive)action).SummaryPlayerInfos)
           {

@@ -19,6 +19,15 @@ namespace ZenreVex.Live
 
 		private object sync;
 
+		public LiveHhHelper(IHandToHhConverter converter, ILiveHandsSaver liveHandsSaver, LiveAutoImportService liveAutoImportService, Session session)
+		{
+			this.converter = converter;
+			this.liveHandsSaver = liveHandsSaver;
+			this._liveAutoImportService = liveAutoImportService;
+			this.session = session;
+			this.sync = new object();
+		}
+
 		/// <summary>
 		/// Converts a finished hand to text, then logs, saves and imports it in that order. The
 		/// lock stops concurrent hands from interleaving these steps. Failures are logged and not

@@ -1,5 +1,5 @@
 using System;
-using Hand2NoteLive.LiveActions;
+using CalsaLiaLive.LiveActions;
 using System.IO;
 using Common;
 using ZenreVex.ParseAndProcess;

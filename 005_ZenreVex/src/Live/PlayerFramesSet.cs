@@ -1,7 +1,6 @@
-using Hand2NoteLive;
+using CalsaLiaLive;
 using PacketDotNet;
 
-using ZenreVex.Properties;
 
 using System;
 using System.Collections.Generic;
@@ -13,7 +12,7 @@ namespace ZenreVex.Live
 {
 	public class PlayerFramesSet
 	{
-		public List<PlayerFrame> PlayerFrames;
+		public List<PlayerFrame> PlayerFrames = new List<PlayerFrame>();
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public PlayerFrame FindPlayerFrame(int seatNmb)

@@ -77,9 +77,9 @@ namespace ZenreVex.Live
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public Hand2NoteLive.PlayerSeatInfoLive ToPlayerSeatInfoLive()
+        public CalsaLiaLive.PlayerSeatInfoLive ToPlayerSeatInfoLive()
         {
-            return new Hand2NoteLive.PlayerSeatInfoLive
+            return new CalsaLiaLive.PlayerSeatInfoLive
             {
                 SeatNmb = SeatNmb, 
                 Nickname = Nickname, 

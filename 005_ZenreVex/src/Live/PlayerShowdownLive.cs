@@ -1,7 +1,7 @@
-using Hand2NoteLive;
+using CalsaLiaLive;
 using PacketDotNet;
+using ZenreVex.Poker;
 
-using ZenreVex.Properties;
 
 using System.Runtime.CompilerServices;
 

@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Common;
-using ZenreVex.Model.Cash.HandDatabaseResORM;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.ParseAndProcess.Helpers;
 using ZenreVex.Poker;
-using Hand2NoteLive.Common;
+using CalsaLiaLive.Common;
 
 namespace ZenreVex.Live
 {

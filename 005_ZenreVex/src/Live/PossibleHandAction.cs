@@ -11,8 +11,8 @@ namespace ZenreVex.Live
     public class PossibleHandAction
     {
         public PlayerInfo PlayerInfo;
-        public Range AmountToRange;
-        public Range AmountOnRange;
+        public Range AmountToRange = Range.FromPoint(0.0);
+        public Range AmountOnRange = Range.FromPoint(0.0);
         public ActionTypes Type;
 
         [MethodImpl(MethodImplOptions.NoInlining)]

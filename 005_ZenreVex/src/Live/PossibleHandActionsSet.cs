@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Hand2NoteLive;
+using CalsaLiaLive;
 using Common;
 using ZenreVex.Poker;
 using ZenreVex.ParseAndProcess.Helpers;
@@ -15,7 +15,7 @@ namespace ZenreVex.Live
 {
   public class PossibleHandActionsSet
   {
-    public List<PossibleHandAction> PossibleActions;
+    public List<PossibleHandAction> PossibleActions = new List<PossibleHandAction>();
 
     public bool IsDefined { 
       [MethodImpl(MethodImplOptions.NoInlining)]

@@ -14,7 +14,7 @@ namespace ZenreVex.Live
 	public class StreetState
 	{
 		public Streets Street;
-		public List<ActionLive> Actions;
+		public List<ActionLive> Actions = new List<ActionLive>();
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void AddAction(ActionLive actionLive)
@@ -41,7 +41,7 @@ namespace ZenreVex.Live
 				Actions = this.Actions.ToList((ActionLive x) => x.ToActionInHand()),
 				BoardCards = ((this.Street != Streets.Preflop) ? boardState.GetBoardCards(this.Street) : null),
 				StreetBoardCards = ((this.Street != Streets.Preflop) ? boardState.GetStreetCards(this.Street) : null),
-				BoardStreetCard = ((this.Street <= Streets.River) ? null : boardState.Board.GetBoardLastCard(this.Street))
+				BoardStreetCard = ((this.Street <= Streets.Flop) ? null : boardState.Board.GetBoardLastCard(this.Street))
 			};
 		}
 

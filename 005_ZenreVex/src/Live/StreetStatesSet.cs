@@ -6,7 +6,7 @@ using Common;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.ParseAndProcess.Helpers;
 using ZenreVex.Poker;
-using Hand2NoteLive;
+using CalsaLiaLive;
 
 namespace ZenreVex.Live
 {

@@ -5,9 +5,9 @@ using System.Linq;
 using System.Text;
 using Common;
 using ZenreVex.Common;
-using Hand2NoteLive.HandHistoryConverter;
-using Hand2NoteLive.LiveActions;
-using Hand2NoteLive;
+using CalsaLiaLive.HandHistoryConverter;
+using CalsaLiaLive.LiveActions;
+using CalsaLiaLive;
 
 namespace ZenreVex.Live
 {
@@ -94,11 +94,11 @@ namespace ZenreVex.Live
 				{
 					boardStreet = dealLive.Street;
 					String boardCardsStr = String.Format("*** {0} ***", boardStreet.ToString().ToUpper());
-					if (boardStreet == Street.FLOP)
+					if (boardStreet == Street.Flop)
 					{
 						boardCardsStr += String.Format(": [{0}]", dealLive.Board.SplitCards(" "));
 					}
-					else if (boardStreet == Street.TURN)
+					else if (boardStreet == Street.Turn)
 					{
 						boardCardsStr += String.Format(": [{0}] [{1}]", dealLive.FlopBoard.SplitCards(" "), dealLive.StreetCards);
 					}

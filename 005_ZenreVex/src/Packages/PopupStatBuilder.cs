@@ -33,6 +33,18 @@ namespace ZenreVex.Packages
 		private Dictionary<StatsTableCell, List<CellBuildMarkers>> _markers;
 
 		/// <summary>
+		/// Builds stats into the context's table, starting with the cursor on its first cell.
+		/// </summary>
+		public PopupStatBuilder(StatBuilderContext context)
+		{
+			this.context = context;
+			Cursor = new StatsTableCursor { Table = context.Table, Cell = context.Table.GetCell(0, 0) };
+			_statChangesBuilder = new StatChangesBuilder(context.Table);
+			_statCloner = Workflow.Get<Factory<Filter>>();
+			_markers = new Dictionary<StatsTableCell, List<CellBuildMarkers>>();
+		}
+
+		/// <summary>
 		/// Returns the filter most recently placed by SetStat.
 		/// </summary>
 		public Filter GetLastFilterOrThrow()

@@ -12,6 +12,14 @@ namespace ZenreVex.ParseAndProcess
 
         private readonly StringReader _reader;
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ActionStrokeReader(PlayerParsedData player, StringReader reader)
+        {
+            Player = player;
+            _reader = reader;
+            Action = new ActionParsedData { Nickname = player.Nickname };
+        }
+
         public StringReader Reader
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

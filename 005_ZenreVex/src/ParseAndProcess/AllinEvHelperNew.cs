@@ -44,7 +44,7 @@ namespace ZenreVex.ParseAndProcess
 
 				// A higher Evaluate value is a stronger hand, so Max picks the winner. The results
 				// follow the order of playerCards.
-				var playersHandValues = playerCardsMasks.Select(x => Hand.Evaluate(randomHand | x)).ToList();
+				var playersHandValues = playerCardsMasks.Select(x => HoldemHand.Hand.Evaluate(randomHand | x)).ToList();
 				var maxHandValue = playersHandValues.Max();
 				var countMax = playersHandValues.Count(x => x == maxHandValue);
 
@@ -128,7 +128,7 @@ namespace ZenreVex.ParseAndProcess
 			var all_players_CardsNum = 0UL;
 			foreach(var x in playerDatas)
 			{
-				x.CardsNum = Hand.ParseHand(x.Cards.AbbreviationAhJs);
+				x.CardsNum = HoldemHand.Hand.ParseHand(x.Cards.AbbreviationAhJs);
                 all_players_CardsNum |= x.CardsNum;
 			}
 
@@ -136,7 +136,7 @@ namespace ZenreVex.ParseAndProcess
             // through the per-pot loop.
             if (playerDatas.Count == 2 && potDatas.Count == 1) // heads up
 			{
-				var b = potDatas[0].Board != null ? Hand.ParseHand(potDatas[0].Board) : 0;
+				var b = potDatas[0].Board != null ? HoldemHand.Hand.ParseHand(potDatas[0].Board) : 0;
 				var p1 = playerDatas[0];
 				var p2 = playerDatas[1];
 				var p1win = 0.0;
@@ -150,8 +150,8 @@ namespace ZenreVex.ParseAndProcess
 				foreach (var randomHand in CalculateHands(((ulong)b | all_players_CardsNum), potDatas[0].BoardCards, HoldemIterationsCount))
 				{
 					handCount++;
-					var p1HandValue = Hand.Evaluate(p1.CardsNum | randomHand);
-					var p2HandValue = Hand.Evaluate(p2.CardsNum | randomHand);
+					var p1HandValue = HoldemHand.Hand.Evaluate(p1.CardsNum | randomHand);
+					var p2HandValue = HoldemHand.Hand.Evaluate(p2.CardsNum | randomHand);
 
 					if (p1HandValue > p2HandValue)
 						p1win++;
@@ -188,7 +188,7 @@ namespace ZenreVex.ParseAndProcess
                         continue;
 					}
 
-					var b = potData.Board != null ? Hand.ParseHand(potData.Board) : 0;
+					var b = potData.Board != null ? HoldemHand.Hand.ParseHand(potData.Board) : 0;
 
 					var winCount = new double[potData.Pretenders.Count];
 					var drawCount = new double[potData.Pretenders.Count];
@@ -201,7 +201,7 @@ namespace ZenreVex.ParseAndProcess
 					foreach (var randomHand in CalculateHands(((ulong)b | all_players_CardsNum), potData.BoardCards, HoldemIterationsCount))
 					{
 						totalCount++;
-						var playersHandValues = pretenders.Select(x => Hand.Evaluate(x.CardsNum | randomHand)).ToList();
+						var playersHandValues = pretenders.Select(x => HoldemHand.Hand.Evaluate(x.CardsNum | randomHand)).ToList();
 						var maxHandValue = playersHandValues.Max();
 						var countMax = playersHandValues.Count(x => x == maxHandValue);
 
@@ -239,13 +239,13 @@ namespace ZenreVex.ParseAndProcess
 			var all_players_CardsNum = 0UL;
 			foreach (var x in playerDatas)
 			{
-				x.CardsNum = Hand.ParseHand(x.Cards.AbbreviationAhJs);
+				x.CardsNum = HoldemHand.Hand.ParseHand(x.Cards.AbbreviationAhJs);
 				all_players_CardsNum |= x.CardsNum;
 			}
 
 			if (playerDatas.Count == 2 && potDatas.Count == 1) // heads up
 			{
-				var b = potDatas[0].Board != null ? Hand.ParseHand(potDatas[0].Board) : 0;
+				var b = potDatas[0].Board != null ? HoldemHand.Hand.ParseHand(potDatas[0].Board) : 0;
 				var p1 = playerDatas[0];
 				var p2 = playerDatas[1];
 
@@ -295,7 +295,7 @@ namespace ZenreVex.ParseAndProcess
                         continue;
 					}
 
-					var b = potData.Board != null ? Hand.ParseHand(potData.Board) : 0;
+					var b = potData.Board != null ? HoldemHand.Hand.ParseHand(potData.Board) : 0;
 
 					var winCount = new double[potData.Pretenders.Count];
 					var drawCount = new double[potData.Pretenders.Count];
@@ -467,7 +467,7 @@ namespace ZenreVex.ParseAndProcess
 		private static IEnumerable<ulong> CalculateHandsAlgorithm3(ulong boardNum, ulong deadCards, int count)
 		{
 			// Samples `count` 5-card boards that contain boardNum and avoid deadCards.
-			return Hand.RandomHands(boardNum, deadCards, 5, count);
+			return HoldemHand.Hand.RandomHands(boardNum, deadCards, 5, count);
 		}
 
 		#endregion HelperMethods

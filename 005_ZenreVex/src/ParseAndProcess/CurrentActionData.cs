@@ -1,7 +1,3 @@
-using ZenreVex.Data;
-using ZenreVex.Data.Hand;
-using ZenreVex.Data.FileDescriptor;
-
 namespace ZenreVex.ParseAndProcess
 {
     /// <summary>
@@ -14,5 +10,7 @@ namespace ZenreVex.ParseAndProcess
         public double Stacksize;
         public double InitialStacksizeOnStreet;
         public PlayerInHand Player;
+
+        public string Nickname => Player?.Nickname;
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using DynamicAttribute = ZenreVex.Common.DynamicAttribute;
 using Common;
 using ZenreVex;
 using ZenreVex.Common;
@@ -37,7 +38,7 @@ namespace ZenreVex.ParseAndProcess
 				this.Ante = r.Ante ?? 0.0;
 				// Tournament hands always get MTT. Cash hands fall back to USD when the currency
 				// is missing or UnKnown.
-				this.Currency = ((r.IsTourney != true) ? ((r.Currency.HasValue && (r.Currency.Value != Currencies.UnKnown)) ? r.Currency.Value : Currencies.USD) : Currencies.MTT);
+				this.Currency = ((r.IsTourney != true) ? ((r.Currency.HasValue && (r.Currency.Value != Currencies.Undefined)) ? r.Currency.Value : Currencies.Dollar) : Currencies.Chips);
 				// A TableSize missing from the parse is estimated from the parse data.
 				this.TableSize = r.TableSize ?? this.EstimateTableSize(r);
 				this.TableName = r.TableName;

@@ -6,6 +6,7 @@ using ZenreVex.Common;
 using ZenreVex.Database;
 using ZenreVex.Model;
 using ZenreVex.Poker;
+using JetBrains.Annotations;
 
 namespace ZenreVex.ParseAndProcess
 {

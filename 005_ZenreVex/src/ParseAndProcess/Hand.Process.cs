@@ -13,7 +13,6 @@ namespace ZenreVex.ParseAndProcess {
 
     using ZenreVex.Common;
     using ZenreVex.Config;
-    using ZenreVex.HandTreeCore;
     using ZenreVex.Hud;
     using ZenreVex.Poker;
 
@@ -1243,7 +1242,7 @@ namespace ZenreVex.ParseAndProcess {
 
                         var showdownPlayers = this.Players.Where(p => p.IsWinner || p.IsLooser).ToList();
 
-                        if (showdownPlayers.All(p => p.PocketCardsHoldem.Count > 0)) {
+                        if (showdownPlayers.All(p => p.PocketCards != null && p.PocketCards.Cards.Count > 0)) {
                             var sidePots = new List<SidePotData>();
 
                             var postedBlindsOutOfQueue = this.Players.Sum(p => p.PostedBlindAmount);

@@ -52,6 +52,16 @@ namespace ZenreVex.ParseAndProcess
         public List<PlayerParsedData> PlayersParseData = new List<PlayerParsedData>();
         public List<StreetParsedData> StreetsParseData = new List<StreetParsedData>();
 
+        /// <summary>
+        /// The text format is taken to be the room's own until a parser finds otherwise.
+        /// </summary>
+        public HandParseResult(Rooms room, StringBuilder hh)
+        {
+            _room = room;
+            _hhFormatRoom = room;
+            _hh = hh;
+        }
+
         public StringBuilder Hh { get => _hh; set => _hh = value; }
         public Rooms Room { get => _room; set => _room = value; }
         public DateTime? DatePlayed { get => _datePlayed; set => _datePlayed = value; }

@@ -65,7 +65,7 @@ namespace ZenreVex.ParseAndProcess
                     else
                     {
                         // Currency, buy-in and rake are read in this order from one cursor.
-                        data.Currency = stroke.SkipSpaces().ReadCurrencyFromStart() ?? Currencies.Unknown;
+                        data.Currency = stroke.SkipSpaces().ReadCurrencyFromStart() ?? Currencies.Undefined;
                         data.BuyIn = stroke.SkipSpaces().ReadDouble();
                         data.Rake = stroke.SkipSpaces().ReadDouble();
                     }

@@ -2,16 +2,79 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using DynamicAttribute = ZenreVex.Common.DynamicAttribute;
 using Gurock.SmartInspect;
 using ZenreVex.Common;
 using ZenreVex.DataModel;
 using ZenreVex.Poker;
-using Hand2NoteLive;
+using CalsaLiaLive;
 
 namespace ZenreVex.ParseAndProcess
 {
     public partial class PlayerInHand : IEquatable<string>
     {
+        /// <summary>
+        /// Pass null for an empty player; parsed data fill the seat, stack, cards, blinds posted
+        /// and results read from the hand history.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public PlayerInHand(PlayerParsedData data)
+        {
+            if (data == null)
+                return;
+
+            Nickname = data.Nickname;
+            InitialStacksize = data.Stacksize;
+            SeatNmb = data.SeatNmb;
+            PocketCards = data.PocketCards;
+            IsHero = data.IsHero;
+            ReturnedBet = data.ReturnedBet ?? 0;
+            IsSittingOut = data.IsSittingOut ?? false;
+            PostedSmallBlindFirst = data.PostedSmallBlind ?? false;
+            PostedBigBlindFirst = data.PostedBigBlind ?? false;
+            PostedBigBlindOutOfQueue = data.PostedBigBlindOutOfQueue ?? false;
+            PostedSmallBlindOutOfQueue = data.PostedSmallBlindOutOfQueue ?? false;
+            PostedStraddle = data.PostedStraddle;
+            PotWonAtSd = data.PotWonAtSd ?? 0;
+            TournamentInfo = PlayerHandTournamentInfo.FromParsedData(data.TournamentInfo);
+            AmountWonInHand = data.AmountWon ?? 0;
+        }
+
+        public string Name => Nickname;
+
+        public bool IsSmallBlind => Position == Positions.SB;
+
+        public bool IsBigBlind => Position == Positions.BB;
+
+        public bool IsStraddle => Position == Positions.Straddle;
+
+        /// <summary>
+        /// The user's own player is the hero of the hand.
+        /// </summary>
+        public bool IsUser => IsHero;
+
+        public double IntialStacksize => InitialStacksize;
+
+        /// <summary>
+        /// Went to showdown and ended the hand with less than it started with.
+        /// </summary>
+        public bool IsLooser => WentToSd && !IsWinner;
+
+        /// <summary>
+        /// Dead blind money this player posted out of queue.
+        /// </summary>
+        public double PostedBlindAmount { get; set; }
+
+        /// <summary>
+        /// A player whose share of the pot is decided by equity: all-in, at showdown, with known
+        /// cards.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool IsXPercenter()
+        {
+            return WentToSd && AllinStreet != null && IsCardsKnown;
+        }
+
         [Initial]
         public string Nickname { get; set; }
 
@@ -94,7 +157,7 @@ namespace ZenreVex.ParseAndProcess
         /// Chips still behind at this point; it assumes InvestmentInHand already includes posted
         /// blinds and antes.
         /// </summary>
-        public double StacksizeDynamic => this.InitialStacksize - this.InvestmentInHand;
+        public double StacksizeDynamic { get; set; }
 
         [Dynamic]
         public double StacksizeInBBDynamic;
@@ -406,13 +469,13 @@ namespace ZenreVex.ParseAndProcess
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void LogInitialState(Session ses)
         {
-            ses.LogObjectByAttrtibutes(Nickname + "[Initial]", this, typeof(Initial));
+            ses.LogObjectByAttrtibutes(Nickname + "[Initial]", this, typeof(InitialAttribute));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void LogDynamicState(Session ses)
         {
-            ses.LogObjectByAttrtibutes(Nickname, this, typeof(Dynamic));
+            ses.LogObjectByAttrtibutes(Nickname, this, typeof(DynamicAttribute));
         }
 
         /// <summary>
@@ -421,7 +484,7 @@ namespace ZenreVex.ParseAndProcess
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void LogFinalState(Session ses)
         {
-            ses.LogObjectByAttrtibutes(Nickname, this, typeof(Final));
+            ses.LogObjectByAttrtibutes(Nickname, this, typeof(FinalAttribute));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -87,7 +87,7 @@ namespace ZenreVex.ParseAndProcess
                 {
                     // Without a currency symbol the buy-in defaults to USD, and 'F' or " SC" after
                     // the amount turns it into points.
-                    result.TournamentInfo.Currency = strokes.Current.Skip(2).ReadCurrencyFromStart() ?? Currencies.USD;
+                    result.TournamentInfo.Currency = strokes.Current.Skip(2).ReadCurrencyFromStart() ?? Currencies.Dollar;
                     result.TournamentInfo.BuyIn = strokes.Current.ReadDouble();
 
                     if (strokes.Current.Current == 'F' || strokes.Current.Next(" SC"))
@@ -127,7 +127,7 @@ namespace ZenreVex.ParseAndProcess
             }
             else
             {
-                result.Currency = strokes.Current.SkipAfter('(').ReadCurrencyFromStart() ?? Currencies.USD;
+                result.Currency = strokes.Current.SkipAfter('(').ReadCurrencyFromStart() ?? Currencies.Dollar;
                 result.SBAmount = strokes.Current.ReadDouble();
                 result.BBAmount = strokes.Current.ReadDouble();
 

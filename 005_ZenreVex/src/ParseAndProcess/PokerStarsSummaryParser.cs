@@ -66,7 +66,7 @@ namespace ZenreVex.ParseAndProcess
 
             // From here the line order is fixed: buy-in, player count, two skipped lines, an
             // optional target line, then the start time.
-            data.Currency = reader.Current.Skip("Buy-In: ".Length).ReadCurrencyFromStart() ?? Currencies.Unknown;
+            data.Currency = reader.Current.Skip("Buy-In: ".Length).ReadCurrencyFromStart() ?? Currencies.Undefined;
             data.BuyIn = reader.Current.ReadDouble();
             data.Rake = reader.Current.ReadDouble();
             data.TotalPlayers = reader.Next().ReadIntFromCurrent(true) ?? throw new InvalidOperationException($"Can't read total player from \"{reader.Current}\"");

@@ -19,6 +19,22 @@ namespace ZenreVex.ParseAndProcess
 		private Streets myRunItTwiceStreet;
 
 		/// <summary>
+		/// Splits the two final boards into the cards both share (those out on the all-in
+		/// street, two characters a card) and the cards run on each.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public RunItTwiceBoard(string firstBoard, string secondBoard, Streets runItTwiceStreet)
+		{
+			myRunItTwiceStreet = runItTwiceStreet;
+			firstBoard = firstBoard ?? string.Empty;
+			secondBoard = secondBoard ?? string.Empty;
+			int baseLength = System.Math.Min((int)runItTwiceStreet * 2, System.Math.Min(firstBoard.Length, secondBoard.Length));
+			myBaseBoard = firstBoard.Substring(0, baseLength);
+			myRunnedCards1 = firstBoard.Substring(baseLength);
+			myRunnedCards2 = secondBoard.Substring(baseLength);
+		}
+
+		/// <summary>
 		///     Cards that was at the table before all-in
 		/// </summary>
 		public string BaseBoard

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Common;
 using ZenreVex.ParseAndProcess.Parsers;
-using ZenreVex.ParseAndProcess.Strokes;
 
 namespace ZenreVex.ParseAndProcess
 {

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Common;
 using Common.CompositeEvents;
-using Common.Workflow;
+using static Common.Workflow;
 using ZenreVex.Config;
 using ZenreVex.Poker;
 
 namespace ZenreVex.ParseAndProcess
 {
-    public class TimeShiftHelper
+    public static class TimeShiftHelper
     {
         /// <summary>
         /// Hours per room, filled lazily and guarded by locking the dictionary itself.
@@ -36,7 +36,7 @@ namespace ZenreVex.ParseAndProcess
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static DateTime GetShifted(DateTime datePlayed, Rooms room)
+        public static DateTime GetShifted(this DateTime datePlayed, Rooms room)
         {
             int shift;
             lock (_shiftsCache)

@@ -33,7 +33,7 @@ namespace ZenreVex.Poker
                                                                                };
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static PreflopActionRows ToPreflopActionRow(string actionStamp)
+        public static PreflopActionRows ToPreflopActionRow(this string actionStamp)
         {
             // Null, empty or whitespace-only stamps map to None rather than throwing.
             if (string.IsNullOrWhiteSpace(actionStamp))
@@ -105,7 +105,7 @@ namespace ZenreVex.Poker
                                                                                };
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static PostflopActionRows ToPostflopActionRow(string actionStamp)
+        public static PostflopActionRows ToPostflopActionRow(this string actionStamp)
         {
             // Null, empty or whitespace-only stamps mean no action yet and map to None rather than
             // throwing.

@@ -11,6 +11,13 @@ namespace ZenreVex.Poker
         Call,
         Raise,
         Check,
-        Bet
+        Bet,
+
+        // The members below are compared against by hand processing, views and stat building;
+        // they come after the five basic actions so those keep their values.
+        Allin,
+        BigBlind,
+        Null,
+        Unknown
     }
 }

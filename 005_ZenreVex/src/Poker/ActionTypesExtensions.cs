@@ -240,19 +240,19 @@ namespace ZenreVex.Poker
 		/// NotImplementedException.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static ActionTypes ToActionTypes(this Hand2NoteLive.ActionType type)
+		public static ActionTypes ToActionTypes(this CalsaLiaLive.ActionType type)
 		{
 			switch (type)
 			{
-				case Hand2NoteLive.ActionType.Fold:
+				case CalsaLiaLive.ActionType.Fold:
 					return ActionTypes.Fold;
-				case Hand2NoteLive.ActionType.Call:
+				case CalsaLiaLive.ActionType.Call:
 					return ActionTypes.Call;
-				case Hand2NoteLive.ActionType.Bet:
+				case CalsaLiaLive.ActionType.Bet:
 					return ActionTypes.Bet;
-				case Hand2NoteLive.ActionType.Check:
+				case CalsaLiaLive.ActionType.Check:
 					return ActionTypes.Check;
-				case Hand2NoteLive.ActionType.Raise:
+				case CalsaLiaLive.ActionType.Raise:
 					return ActionTypes.Raise;
 				default:
 					throw new NotImplementedException();
@@ -264,20 +264,20 @@ namespace ZenreVex.Poker
 		/// five actions.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static Hand2NoteLive.ActionType ToActionType(this ActionTypes type)
+		public static CalsaLiaLive.ActionType ToActionType(this ActionTypes type)
 		{
 			switch (type)
 			{
 				case ActionTypes.Fold:
-					return Hand2NoteLive.ActionType.Fold;
+					return CalsaLiaLive.ActionType.Fold;
 				case ActionTypes.Call:
-					return Hand2NoteLive.ActionType.Call;
+					return CalsaLiaLive.ActionType.Call;
 				case ActionTypes.Bet:
-					return Hand2NoteLive.ActionType.Bet;
+					return CalsaLiaLive.ActionType.Bet;
 				case ActionTypes.Check:
-					return Hand2NoteLive.ActionType.Check;
+					return CalsaLiaLive.ActionType.Check;
 				case ActionTypes.Raise:
-					return Hand2NoteLive.ActionType.Raise;
+					return CalsaLiaLive.ActionType.Raise;
 				default:
 					throw new NotImplementedException();
 			}

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Common;
-using HandEvaluator;
 using JetBrains.Annotations;
 
 namespace ZenreVex.Poker

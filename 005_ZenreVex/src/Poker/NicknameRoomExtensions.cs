@@ -21,6 +21,14 @@ namespace ZenreVex.Poker
             return new NicknameRoom { Nickname = nickname, Room = room };
         }
 
+        /// <summary>
+        /// True for an unset player: no nickname and no room.
+        /// </summary>
+        public static bool IsDefault(this NicknameRoom nickRoom)
+        {
+            return nickRoom.Nickname == null && nickRoom.Room == default(Rooms);
+        }
+
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string ToStr(this NicknameRoom nickRoom)
         {

@@ -8,6 +8,13 @@ namespace ZenreVex.Poker
     [Flags]
     public enum Positions
     {
+        /// <summary>
+        /// No seat position known yet (no bit set).
+        /// </summary>
+        Unknown = 0,
+        UndefinedPos = Unknown,
+        Undefined = Unknown,
+
         Straddle = 1 << 10,
 
         UTG = 1 << 9,

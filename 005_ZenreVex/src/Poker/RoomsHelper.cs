@@ -40,7 +40,7 @@ namespace ZenreVex.Poker
         /// <param name="abbreviation"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Rooms RoomFromAbbreviation( string abbreviation )
+        public static Rooms RoomFromAbbreviation( this string abbreviation )
         {
             // A null abbreviation makes the dictionary lookup throw ArgumentNullException;
             // IsRoomAbbreviation returns false for null instead.
@@ -57,7 +57,7 @@ namespace ZenreVex.Poker
         /// <param name="abbreviation"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool IsRoomAbbreviation( string abbreviation )
+        public static bool IsRoomAbbreviation( this string abbreviation )
         {
             if( abbreviation == null )
                 return false;

@@ -1,4 +1,4 @@
-using Hand2NoteLive;
+using CalsaLiaLive;
 using System;
 using System.Runtime.CompilerServices;
 

@@ -1,5 +1,4 @@
 using Common;
-using ZenreVex.Exceptions;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;

@@ -1,10 +1,12 @@
 using Common;
-using Hand2Note.PokerMasterCore;
-using Hand2NoteLive.Traffic;
+using CalsaLia.PokerMasterCore;
+using CalsaLiaLive.Traffic;
 using ProtoBuf;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
+using ZenreVex.Hud;
 
 namespace ZenreVex.PokerMaster
 {
@@ -73,6 +75,18 @@ namespace ZenreVex.PokerMaster
         #endregion
 
         private static ConfigPokerMaster _i;
+
+        /// <summary>
+        /// Starts with no keys and no heronames. The HUD origins follow the layout used for the
+        /// other rooms, one list of seat origins for every table size from 2 to 9.
+        /// </summary>
+        public ConfigPokerMaster()
+        {
+            Keys = new Dictionary<long, byte[]>();
+            Heronames = new Dictionary<long, string>();
+            HudOrigins = Enumerable.Range(2, 8).ToDictionary(tableSize => tableSize,
+                tableSize => Enumerable.Range(1, tableSize).Select(seatNmb => HudOriginsProvider.GetOrigin(seatNmb, tableSize)).ToList());
+        }
 
         private static readonly Size DevelopmentScreenSize;
         private static readonly Point FirstSeatHudOriginHdSt2;

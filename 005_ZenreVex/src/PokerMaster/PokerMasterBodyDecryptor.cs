@@ -1,6 +1,6 @@
 using ZenreVex.Common;
-using Hand2Note.PokerMasterCore;
-using Hand2NoteLive.Traffic;
+using CalsaLia.PokerMasterCore;
+using CalsaLiaLive.Traffic;
 using System;
 using System.Collections.Generic;
 using System.IO;

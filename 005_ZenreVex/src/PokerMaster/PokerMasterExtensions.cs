@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using ZenreVex;
-using Hand2Note.PokerMasterCore.Packets;
+using CalsaLia.PokerMasterCore.Packets;
 using ZenreVex.Poker;
 using ZenreVex.Live;
 
@@ -89,7 +89,7 @@ namespace ZenreVex.PokerMaster
                     var action = scPlayerState.GameState.ToAction();
 
                     actionType = action != null
-                            ? (ActionTypes?)((Hand2NoteLive.ActionType)action).ToActionTypes()
+                            ? (ActionTypes?)((CalsaLiaLive.ActionType)action).ToActionTypes()
                             : null;
 
                     break;
@@ -126,7 +126,7 @@ namespace ZenreVex.PokerMaster
             // Past the NewBetting state the reported stack is already short by the ante and this
             // street's bet, so both are added back to recover the starting stack. Example: stack
             // 190, ante 2, bet 8 gives 200.
-            if (SCGameRoomStateChange.HandStateInfo.HandState > HandState.NewBetting)
+            if (SCGameRoomStateChange.HandStateInfo.HandState > HandStates.NewBetting)
                 // PM returns BetAmount of player before it resets,
                 // but hand2note posts debt after blinds
                 playerInfo.InitialStacksize +=

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Common;
-using Hand2Note.PokerMasterCore.Packets;
+using CalsaLia.PokerMasterCore.Packets;
 using ZenreVex.Live;
 using ZenreVex.ParseAndProcess;
 

@@ -37,7 +37,7 @@ namespace ZenreVex.PokerMaster
 					PlayerFrame playerFrame = handFrame.GetPlayerFrame(current.PlayerInfo.Nickname);
 					if (playerFrame.LastActionOnStreet.IsUndefinedAmongBetRaise)
 					{
-						if (handFrame.StreetFrame.Street == Street.Preflop)
+						if (handFrame.StreetFrame.Street == Streets.Preflop)
 						{
 							throw new InvalidHandLiveDataException("Uncertain action between bet or raise is not possible on preflop");
 						}
@@ -71,7 +71,7 @@ namespace ZenreVex.PokerMaster
 						}
 						else if (DoubleExtensions.IsAlmostEqual(playerFrame.BetAmount, current.BetAmount, 1E-06))
 						{
-							if (current.LastActionOnStreet.HasValue || handFrame.StreetFrame.Street == Street.Preflop)
+							if (current.LastActionOnStreet.HasValue || handFrame.StreetFrame.Street == Streets.Preflop)
 							{
 								playerFrame.LastActionOnStreetType = current.LastActionOnStreet;
 							}
@@ -84,7 +84,7 @@ namespace ZenreVex.PokerMaster
 																	  select handFrame.GetPlayerFrame(x.PlayerInfo.SeatNmb)).Any<PlayerFrame>(new Func<PlayerFrame, bool>((PlayerFrame x) => DoubleExtensions.IsGreaterZero(x.BetAmount, 1E-06))) ? new ActionTypes?(ActionTypes.Check) : null;
 							}
 						}
-						else if (handState.Street == Street.Preflop)
+						else if (handState.Street == Streets.Preflop)
 						{
 							// Preflop, putting in exactly the largest blind without having posted
 							// it is a call; any other changed amount is a raise.

@@ -4,8 +4,8 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Common;
 using ZenreVex.Poker;
-using Hand2NoteLive;
-using Hand2Note.PokerMasterCore.Packets;
+using CalsaLiaLive;
+using CalsaLia.PokerMasterCore.Packets;
 using ZenreVex.Common;
 using ZenreVex.Live;
 
@@ -17,6 +17,37 @@ namespace ZenreVex.PokerMaster
 		private List<string> knownPlayers;
 		private readonly List<HandFrame> frames;
 		private List<SCGameRoomStateChange> handledStates;
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public SCStateToHandFrameConverter(SCGameRoomStateChange scState)
+		{
+			// The initial frame holds every player taking part in the hand, numbered by seat in
+			// the order the state lists the seats. It is also the first recorded frame, which the
+			// following frames are copied from.
+			this.initialFrame = new HandFrame
+			{
+				HandInfo = scState.ExtractHandInfo(),
+				StreetFrame = new StreetFrame
+				{
+					Street = Streets.Preflop,
+					PlayerFramesSet = new PlayerFramesSet
+					{
+						PlayerFrames = scState.HandStateInfo.PlayerHandStateInfos
+							.Select((x, i) => new { State = x, SeatNmb = i + 1 })
+							.Where(x => x.State != null && x.State.IsPlaying)
+							.Select(x =>
+							{
+								PlayerFrame playerFrame = x.State.ExtractInitialPlayerFrame(scState);
+								playerFrame.Player.SeatNmb = x.SeatNmb;
+								return playerFrame;
+							})
+							.ToList()
+					}
+				}
+			};
+			this.knownPlayers = new List<string>();
+			this.frames = new List<HandFrame> { this.initialFrame };
+			this.handledStates = new List<SCGameRoomStateChange>();
+		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool IsSameHand(SCGameRoomStateChange scState)
 		{

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
-using Hand2NoteLive;
+using CalsaLiaLive;
 
 namespace ZenreVex.PokerMaster
 {

@@ -2,13 +2,18 @@ using System;
 using System.Runtime.CompilerServices;
 
 using Common;
-using Hand2NoteLive;
+using CalsaLiaLive;
 
 namespace ZenreVex.PokerMaster
 {
 	public abstract class TableHwndProvider : KeyValueCache<int, IntPtr>, ITableHwndByProcessProvider
 	{
 		private object _locker = new object();
+
+		// Each provider overrides LoadItem, so the cache needs no load function.
+		protected TableHwndProvider() : base((Func<int, IntPtr>)null)
+		{
+		}
 
 		public abstract bool CanProvide(int processId);
 

@@ -1,6 +1,5 @@
 using Common;
 using ZenreVex.Common;
-using ZenreVex.Parsers;
 using ZenreVex.ParseAndProcess;
 
 namespace ZenreVex.DataView.HandList

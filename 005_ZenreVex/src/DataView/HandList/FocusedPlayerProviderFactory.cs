@@ -1,6 +1,5 @@
 using Common;
 using ZenreVex.Model;
-using ZenreVex.Parsers;
 
 namespace ZenreVex.DataView.HandList
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ZenreVex.Common.Controls.ViewModels;
 using ZenreVex.DataView.Controls;
-using ZenreVex.DataView.Table;
 using ZenreVex.ParseAndProcess;
 
 namespace ZenreVex.DataView.HandList

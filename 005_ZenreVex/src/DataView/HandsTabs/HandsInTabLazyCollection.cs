@@ -20,6 +20,13 @@ namespace ZenreVex.DataView.HandsTabs
         private readonly List<ReportHandData> _reportHandDatas;
         private readonly IFocusedPlayerProvider _focusedPlayerProvider;
 
+        public HandsInTabLazyCollection(List<ReportHandData> reportHandDatas, IFocusedPlayerProvider focusedPlayerProvider)
+            : base(reportHandDatas)
+        {
+            _reportHandDatas = reportHandDatas;
+            _focusedPlayerProvider = focusedPlayerProvider;
+        }
+
         public IFocusedPlayerProvider _iFocusedPlayerProvider
         {
             get { return _focusedPlayerProvider; }

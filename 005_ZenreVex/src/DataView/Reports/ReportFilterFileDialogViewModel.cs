@@ -21,6 +21,15 @@ namespace ZenreVex.DataView.Reports
         private ICommand saveFilterAsCommand;
         private ICommand loadFiltersCommand;
 
+        public ReportFilterFileDialogViewModel(IActiveReportFilterProvider activeReportFilterProvider)
+        {
+            _activeReportFilterProvider = activeReportFilterProvider;
+
+            SaveFilterCommand = new RelayCommand(SaveFilter, CanSaveFilter);
+            SaveFilterAsCommand = new RelayCommand(SaveFilterAs, CanSaveFilter);
+            LoadFiltersCommand = new RelayCommand(LoadFilters);
+        }
+
         public event Action<ReportFilterFileInfo> FilterSaved
         {
             // Delegates are immutable, so the combined delegate is swapped in with

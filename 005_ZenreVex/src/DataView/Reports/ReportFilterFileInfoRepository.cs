@@ -11,6 +11,13 @@ namespace ZenreVex.DataView.Reports
         public Dictionary<string, ReportFilterFileInfo> FileInfos;
         private object locker;
 
+        public ReportFilterFileInfoRepository(IReportFilterSaveLoad reportFilterSaveLoad)
+        {
+            this.reportFilterSaveLoad = reportFilterSaveLoad;
+            FileInfos = new Dictionary<string, ReportFilterFileInfo>();
+            locker = new object();
+        }
+
         /// <summary>
         /// With ReportFilterSaveLoad this returns null for a missing or unreadable file.
         /// </summary>

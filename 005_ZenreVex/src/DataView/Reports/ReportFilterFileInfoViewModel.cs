@@ -8,6 +8,11 @@ namespace ZenreVex.DataView.Reports
         private string fileName;
         private bool isSelected;
 
+        public ReportFilterFileInfoViewModel(ReportFilterFileInfo model)
+        {
+            OnModelChanged(model);
+        }
+
         public ReportFilterFileInfo Model
         {
             get { return model; }

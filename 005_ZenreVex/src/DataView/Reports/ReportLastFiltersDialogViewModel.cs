@@ -121,6 +121,16 @@ namespace ZenreVex.DataView.Reports
 
 
 
+		public ReportLastFiltersDialogViewModel()
+		{
+			LastFilters = new ObservableCollection<ReportFilterFileInfoViewModel>();
+			LastFilters.CollectionChanged += LastFilters_CollectionChanged;
+
+			NextFilterCommand = new RelayCommand(OnNextFilterCommand, CanNavToPrevious);
+			PreviousFilterCommand = new RelayCommand(OnPreviousFilterCommand, CanNavToNext);
+			ActivateFilterCommand = new RelayCommand<ReportFilterFileInfoViewModel>(ActivateFilter);
+		}
+
 		#region Methods
 		/// <summary>
 		/// Set around user-driven changes so HandleActiveFilterSwitched ignores the switch

@@ -28,6 +28,10 @@ namespace ZenreVex.Database.Providers
                 this.TournamentId = tournamentId;
                 this.Room = room;
             }
+
+            public SummaryKey(TournamentSummaryParseData data) : this(data.TournamentId, data.Room)
+            {
+            }
         }
 
         /// <summary>

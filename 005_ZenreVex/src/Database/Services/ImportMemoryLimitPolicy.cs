@@ -12,6 +12,15 @@ namespace ZenreVex.Database.Services
     {
         private readonly float _usedMemoryLimit;
 
+        /// <summary>
+        /// usedMemoryLimit is the used memory, in megabytes, above which the limit is always
+        /// reached.
+        /// </summary>
+        public ImportMemoryLimitPolicy(float usedMemoryLimit)
+        {
+            this._usedMemoryLimit = usedMemoryLimit;
+        }
+
         public bool IsOutOfMemoryLimit(float availableMemoryMb, float usedMemoryMb)
         {
             if (usedMemoryMb > this._usedMemoryLimit)

@@ -4,8 +4,8 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using Common;
-using Common.MovingHelper;
-using Common.Workflow;
+using static Common.MovingHelper;
+using static Common.Workflow;
 using ZenreVex.Common;
 using ZenreVex.DataView;
 using ZenreVex.Hud.Helpers;
@@ -28,6 +28,18 @@ namespace ZenreVex.Hud.Controls
         public HudDeltaParams HudDeltaParams => _hudDeltaParams;
 
         readonly StatisticsViewContext _context;
+
+        /// <summary>
+        /// The board overlay of a table; it follows the moves of the board overlays of other
+        /// tables with equal HudDeltaParams.
+        /// </summary>
+        public ShowdownHudBoardViewLogical(string board, StatisticsViewContext context, HudDeltaParams hudDeltaParams)
+        {
+            _board = board;
+            _context = context;
+            _hudDeltaParams = hudDeltaParams;
+            EventAggregator.GetEvent<ShowdownBoardViewMoved>().Subscribe(OnShowdownBoradViewMoved);
+        }
 
         #region Events handling
 

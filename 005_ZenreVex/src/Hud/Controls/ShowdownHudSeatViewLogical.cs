@@ -2,12 +2,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Common;
-using Common.MovingHelper;
-using Common.Workflow;
+using static Common.MovingHelper;
+using static Common.Workflow;
 using ZenreVex.Common;
 using ZenreVex.DataView;
 using ZenreVex.Hud.Entities;
 using ZenreVex.Hud.Helpers;
+using ZenreVex.Poker;
 using Brushes = System.Windows.Media.Brushes;
 using Rectangle = System.Windows.Shapes.Rectangle;
 
@@ -26,6 +27,19 @@ namespace ZenreVex.Hud.Controls
         readonly StatisticsViewContext _context;
 
         ShowdownSeatHudInfo _showdownSeatHudInfo;
+
+        /// <summary>
+        /// The overlay of the shown cards of one seat; it follows the moves of the seat overlays of
+        /// other tables with equal HudDeltaParams.
+        /// </summary>
+        public ShowdownHudSeatViewLogical(int seatNmb, StatisticsViewContext context, HudDeltaParams hudDeltaParams, ShowdownSeatHudInfo info)
+        {
+            SeatNmb = seatNmb;
+            _context = context;
+            HudDeltaParams = hudDeltaParams;
+            _showdownSeatHudInfo = info;
+            EventAggregator.GetEvent<ShowdownSeatViewMoved>().Subscribe(OnShowdownSeatViewMoved);
+        }
 
         #region Events handling
 

@@ -9,7 +9,7 @@ using static Common.MovingHelper;
 
 namespace ZenreVex.Hud.Helpers
 {
-    public class HudMovingHelper
+    public static class HudMovingHelper
     {
         /// <summary>
         /// Hooks up movement events
@@ -29,7 +29,7 @@ namespace ZenreVex.Hud.Helpers
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Point GetDeltaRelativeSize(Rect tableArea, Point delta)
+        public static Point GetDeltaRelativeSize(this Rect tableArea, Point delta)
         {
             return new Point
             (
@@ -39,7 +39,7 @@ namespace ZenreVex.Hud.Helpers
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool IsOutParentGrid(FrameworkElement el)
+        public static bool IsOutParentGrid(this FrameworkElement el)
         {
             var parentGrid = el.FindParent<Grid>();
             if (parentGrid == null) throw new InvalidOperationException("Parent grid can't be null");
@@ -56,7 +56,7 @@ namespace ZenreVex.Hud.Helpers
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Point ShiftToVisibleArea(FrameworkElement el, Rect tableArea)
+        public static Point ShiftToVisibleArea(this FrameworkElement el, Rect tableArea)
         {
             var parentGrid = el.FindParent<Grid>();
             if (parentGrid == null) throw new InvalidOperationException("Parent grid can't be null");

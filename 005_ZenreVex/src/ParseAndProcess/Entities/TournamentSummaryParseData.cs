@@ -33,7 +33,7 @@ namespace ZenreVex.ParseAndProcess.Entities
     /// Number 8 is skipped, and new members continue above 12.
     /// </summary>
     [ProtoMember(9)]
-    public List<PlayerTournamentSummaryParseData> PlayerDatas;
+    public List<PlayerTournamentSummaryParseData> PlayerDatas = new List<PlayerTournamentSummaryParseData>();
     [ProtoMember(10)]
     public bool IsImportedFromPT4 = false;
 
@@ -80,6 +80,12 @@ namespace ZenreVex.ParseAndProcess.Entities
 
   public class TournamentSummarySaveData
   {
+    public TournamentSummarySaveData(TournamentSummaryParseData parseData, string summaryText)
+    {
+      ParseData = parseData;
+      SummaryText = summaryText;
+    }
+
     [SuppressMessage("ReSharper", "InconsistentNaming")]
     public TournamentSummaryParseData ParseData;
 

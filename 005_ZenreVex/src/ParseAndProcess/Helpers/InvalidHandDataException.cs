@@ -5,6 +5,15 @@ namespace ZenreVex.ParseAndProcess.Helpers
   {
     readonly Hand _hand;
     public Hand Hand => _hand;
+
+    public InvalidHandDataException(string message) : base(message)
+    {
+    }
+
+    public InvalidHandDataException(string message, Hand hand) : base(message)
+    {
+      _hand = hand;
+    }
   }
 
   public class InvalidHandLiveDataException :System.Exception

@@ -11,6 +11,11 @@ namespace ZenreVex.ParseAndProcess.Helpers
   {
     readonly int _numberOfPlayers;
 
+    public PositionsPostflopComparer(int numberOfPlayers)
+    {
+      _numberOfPlayers = numberOfPlayers;
+    }
+
     [SuppressMessage("ReSharper", "UnusedMember.Local")]
     public int Compare(Positions x, Positions y)
     {

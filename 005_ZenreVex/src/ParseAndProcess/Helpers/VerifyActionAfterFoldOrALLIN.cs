@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using ZenreVex.Common;
+using ZenreVex.Poker;
 
 namespace ZenreVex.ParseAndProcess.Helpers
 {
@@ -21,7 +22,7 @@ namespace ZenreVex.ParseAndProcess.Helpers
 
         // All-in players are tracked with folded ones, so any later action by either rejects the
         // hand. Nicknames match case-sensitively.
-        if (c.Type == ActionType.Fold || c.IsAllin)
+        if (c.Type == ActionTypes.Fold || c.IsAllin)
           wereFolded.Add(c.Nickname);
       }
     }

@@ -31,12 +31,12 @@ namespace ZenreVex.ParseAndProcess.Helpers
 					throw new InvalidHandDataException($"Action {actionInHand} was out of order", hand);
 				}
 
-				if (actionInHand.IsAllin || actionInHand.Type == ActionInHandType.FOLD)
+				if (actionInHand.IsAllin || actionInHand.Type == ActionTypes.Fold)
 				{
 					nicknamesInHand.Remove(actionInHand.Nickname);
 				}
 
-				if (actionInHand.Type != ActionInHandType.FOLD)
+				if (actionInHand.Type != ActionTypes.Fold)
 				{
 					lastActionInHand = actionInHand;
 
@@ -61,7 +61,7 @@ namespace ZenreVex.ParseAndProcess.Helpers
 			            if (nicknamesInHand.Count != streetData.Actions.Select(x => x.Nickname).Distinct().Count())
 			            {
 			                ActionInHand first = streetData.Actions.FirstOrDefault();
-			                if (first == null || first.Type != ActionInHandType.FOLD)
+			                if (first == null || first.Type != ActionTypes.Fold)
 			                {
 			                    throw new InvalidHandDataException($"Wrong count of player involved in the actions on {streetData.Street}", hand);
 			                }
@@ -75,11 +75,11 @@ namespace ZenreVex.ParseAndProcess.Helpers
 				            throw new InvalidHandDataException($"Action {actionInHand} was out of order", hand);
 				        }
 
-                        if (actionInHand.IsAllin || actionInHand.Type == ActionInHandType.FOLD)
+                        if (actionInHand.IsAllin || actionInHand.Type == ActionTypes.Fold)
                         {
                             nicknamesInHand.Remove(actionInHand.Nickname);
 	                    }
-						if (actionInHand.Type != ActionInHandType.FOLD)
+						if (actionInHand.Type != ActionTypes.Fold)
 						{
 							lastActionInHand = actionInHand;
 						}

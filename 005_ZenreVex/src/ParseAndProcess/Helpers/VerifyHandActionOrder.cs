@@ -35,7 +35,7 @@ namespace ZenreVex.ParseAndProcess.Helpers
 				// VerifyWithEnumerator can still find that position in the list.
 				if (prevAction != null)
 				{
-					if (prevAction.IsAllin || prevAction.Type == ActionInHandType.FOLD)
+					if (prevAction.IsAllin || prevAction.Type == ActionTypes.Fold)
 					{
 						positionsLeftPreflop.Remove(prevAction.Position);
 					}
@@ -43,7 +43,7 @@ namespace ZenreVex.ParseAndProcess.Helpers
 
 				prevAction = action;
 
-				if (action.IsAllin || action.Type == ActionInHandType.FOLD)
+				if (action.IsAllin || action.Type == ActionTypes.Fold)
 				{
 					positions.Remove(action.Position);
 					positionsLeftPostflop.Remove(action.Position);
@@ -66,7 +66,7 @@ namespace ZenreVex.ParseAndProcess.Helpers
 
                     if (prevAction != null)
                     {
-                        if (prevAction.IsAllin || prevAction.Type == ActionInHandType.FOLD)
+                        if (prevAction.IsAllin || prevAction.Type == ActionTypes.Fold)
                         {
                             positionsLeft.Remove(prevAction.Position);
                         }
@@ -74,7 +74,7 @@ namespace ZenreVex.ParseAndProcess.Helpers
 
 					prevAction = action;
 
-                    if (action.IsAllin || action.Type == ActionInHandType.FOLD)
+                    if (action.IsAllin || action.Type == ActionTypes.Fold)
 					{
 						// This affects only later streets; the current street's list shrinks
 						// through prevAction.

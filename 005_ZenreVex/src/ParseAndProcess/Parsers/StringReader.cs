@@ -14,6 +14,13 @@ namespace ZenreVex.ParseAndProcess.Parsers
 
         public readonly HandParseResult HandParseResult;
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public StringReader(string stroke, HandParseResult handParseResult = null)
+        {
+            Stroke = stroke;
+            HandParseResult = handParseResult;
+        }
+
         public char Current
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

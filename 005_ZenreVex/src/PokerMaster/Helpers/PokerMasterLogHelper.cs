@@ -5,11 +5,11 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 
 using Common;
-using Hand2Note.PokerMasterCore.Packets;
+using CalsaLia.PokerMasterCore.Packets;
 
 using ZenreVex.Common;
 
-using Hand2NoteLive;
+using CalsaLiaLive;
 
 namespace ZenreVex.PokerMaster.Helpers
 {

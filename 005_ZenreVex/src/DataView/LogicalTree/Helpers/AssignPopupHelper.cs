@@ -12,6 +12,13 @@ namespace ZenreVex.DataView.LogicalTree.Helpers
 
         private readonly StatisticsViewContext _rootControlViewContext;
 
+        public AssignPopupHelper(IPopupAssignable iPopupAssignable, StatisticsViewData data, StatisticsViewContext rootControlViewContext)
+        {
+            _iPopupAssignable = iPopupAssignable;
+            _data = data;
+            _rootControlViewContext = rootControlViewContext;
+        }
+
         public void AssignPopup(System.Windows.FrameworkElement element)
         {
             // An id of 0 counts as no popup even when IsPopupAssigned is set, so nothing is

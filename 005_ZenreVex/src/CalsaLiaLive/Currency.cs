@@ -1,0 +1,16 @@
+namespace CalsaLiaLive
+{
+    /// <summary>
+    /// Currency of a live hand.
+    /// </summary>
+    public enum Currency
+    {
+        USD,
+        EUR,
+        GBP,
+        RMB,
+        INR,
+        Points,
+        Chips
+    }
+}

@@ -1,0 +1,4 @@
+namespace ZenreVex.Common.Controls.AttachedEvents
+{
+    public delegate void DrawnElementEventHandler(object sender, DrawnElementEventArgs e);
+}

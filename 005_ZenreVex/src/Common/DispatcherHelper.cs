@@ -1,0 +1,57 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Threading;
+
+namespace ZenreVex.Common
+{
+    /// <summary>
+    /// Runs code on the application's UI thread. Code already on that thread (or with no
+    /// application running) runs at once, so waiting on the returned task cannot deadlock.
+    /// </summary>
+    public static class DispatcherHelper
+    {
+        private static Dispatcher Dispatcher => Application.Current?.Dispatcher;
+
+        public static bool IsMainThread()
+        {
+            var dispatcher = Dispatcher;
+            return dispatcher == null || dispatcher.CheckAccess();
+        }
+
+        public static Task Invoke(Action action, DispatcherPriority priority = DispatcherPriority.Normal)
+        {
+            var dispatcher = Dispatcher;
+            if (dispatcher == null || dispatcher.CheckAccess())
+            {
+                action();
+                return Task.FromResult(true);
+            }
+
+            return dispatcher.InvokeAsync(action, priority).Task;
+        }
+
+        /// <summary>
+        /// On an STA thread the action runs at once and null is returned; otherwise it is queued
+        /// on the UI thread and the returned task completes when it has run.
+        /// </summary>
+        public static Task InvokeIfNotSTA(Action action, DispatcherPriority priority = DispatcherPriority.Normal)
+        {
+            if (Thread.CurrentThread.GetApartmentState() == ApartmentState.STA)
+            {
+                action();
+                return null;
+            }
+
+            var dispatcher = Dispatcher;
+            if (dispatcher == null)
+            {
+                action();
+                return null;
+            }
+
+            return dispatcher.InvokeAsync(action, priority).Task;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZenreVex.Common
+{
+    public interface IFocusable
+    {
+        bool IsFocused { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZenreVex.Common
+{
+    public interface ISelectable
+    {
+        bool IsSelected { get; set; }
+    }
+}

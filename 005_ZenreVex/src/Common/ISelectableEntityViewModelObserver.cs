@@ -1,0 +1,7 @@
+namespace ZenreVex.Common
+{
+    public interface ISelectableEntityViewModelObserver<T>
+    {
+        void OnSelectedChanged(SelectableEntityViewModel<T> item);
+    }
+}

@@ -1,0 +1,11 @@
+namespace ZenreVex.Common
+{
+    /// <summary>
+    /// Interface languages.
+    /// </summary>
+    public enum Languages
+    {
+        English,
+        Русский
+    }
+}

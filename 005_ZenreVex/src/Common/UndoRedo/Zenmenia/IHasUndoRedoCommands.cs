@@ -1,0 +1,11 @@
+using System.Windows.Input;
+
+namespace ZenreVex.Common.UndoRedo.Zenmenia
+{
+    public interface IHasUndoRedoCommands
+    {
+        ICommand UndoCommand { get; }
+
+        ICommand RedoCommand { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZenreVex.DataView
+{
+    public interface IHandPlotViewStateObserver
+    {
+        void OnPlayerHighlighted(string nickname);
+    }
+}

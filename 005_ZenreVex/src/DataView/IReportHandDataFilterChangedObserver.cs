@@ -1,0 +1,7 @@
+namespace ZenreVex.DataView
+{
+    public interface IReportHandDataFilterChangedObserver
+    {
+        void OnReportHandDataFilterChanged(ReportHandDataFilter filter);
+    }
+}

@@ -1,0 +1,18 @@
+namespace ZenreVex.DataView
+{
+    public enum ReportTypes
+    {
+        Positions,
+        PositionsFullRing,
+        MultiTable,
+        Rooms,
+        Results,
+        TournamentsResults,
+        FishCount,
+        StackSizes,
+        Graphs,
+        BbAmount,
+        BuyIns,
+        LastTournaments
+    }
+}

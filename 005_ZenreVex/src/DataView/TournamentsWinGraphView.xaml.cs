@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace ZenreVex.DataView
+{
+    /// <summary>
+    /// Shows a TournamentsWinGraphViewModel's graph.
+    /// </summary>
+    public partial class TournamentsWinGraphView : UserControl
+    {
+        public TournamentsWinGraphView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using ZenreVex.ParseAndProcess;
+
+namespace ZenreVex.Database
+{
+    /// <summary>
+    /// Remembers which hands the user marked; a hand is known by its room and game number.
+    /// </summary>
+    public interface IMarkedHandsProvider
+    {
+        void Mark(Hand hand);
+
+        void Unmark(Hand hand);
+
+        bool IsHandMarked(Hand hand);
+    }
+}

@@ -1,0 +1,53 @@
+using ProtoBuf;
+using ZenreVex.Common;
+
+namespace ZenreVex.Database
+{
+    /// <summary>
+    /// Ranges a player's cash results must fall in to be listed in the players list. The default
+    /// filter lets every player through.
+    /// </summary>
+    [ProtoContract]
+    public class PlayersCashFilter
+    {
+        [ProtoMember(1)]
+        public Range HandsRange = new Range(0, double.PositiveInfinity);
+
+        [ProtoMember(2)]
+        public Range VpipRange = new Range(0, 100);
+
+        [ProtoMember(3)]
+        public Range PfrRange = new Range(0, 100);
+
+        [ProtoMember(4)]
+        public Range WonRange = new Range(double.NegativeInfinity, double.PositiveInfinity);
+
+        [ProtoMember(5)]
+        public Range WonEvRange = new Range(double.NegativeInfinity, double.PositiveInfinity);
+
+        [ProtoMember(6)]
+        public Range WinRateRange = new Range(double.NegativeInfinity, double.PositiveInfinity);
+
+        [ProtoMember(7)]
+        public Range EvWinRateRange = new Range(double.NegativeInfinity, double.PositiveInfinity);
+
+        [ProtoMember(8)]
+        public Range WonFromHeroRange = new Range(double.NegativeInfinity, double.PositiveInfinity);
+
+        /// <summary>
+        /// True when every range still covers its whole default span.
+        /// </summary>
+        public bool IsDefault()
+        {
+            var def = new PlayersCashFilter();
+            return HandsRange.Contains(def.HandsRange)
+                   && VpipRange.Contains(def.VpipRange)
+                   && PfrRange.Contains(def.PfrRange)
+                   && WonRange.Contains(def.WonRange)
+                   && WonEvRange.Contains(def.WonEvRange)
+                   && WinRateRange.Contains(def.WinRateRange)
+                   && EvWinRateRange.Contains(def.EvWinRateRange)
+                   && WonFromHeroRange.Contains(def.WonFromHeroRange);
+        }
+    }
+}
