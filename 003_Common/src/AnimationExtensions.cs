@@ -51,5 +51,32 @@ namespace Common
 
       Animate(el, UIElement.OpacityProperty, anim, onCompleted);
     }
-  }
+  
+    /// <summary>
+    /// Slides the element from (fromX, fromY) to (toX, toY) through a TranslateTransform, each axis
+    /// with a cubic easing of the given mode, and fades it to opacityTo over the same time.
+    /// onCompleted runs when the slide ends.
+    /// </summary>
+    public static void AnimateTranslate(this UIElement el, double fromX, double fromY, double toX, double toY, EasingMode easingModeX, EasingMode easingModeY, double opacityTo, Action onCompleted, int durationMs, int delay = 0)
+    {
+      var transform = el.RenderTransform as System.Windows.Media.TranslateTransform;
+      if (transform == null)
+      {
+        transform = new System.Windows.Media.TranslateTransform();
+        el.RenderTransform = transform;
+      }
+
+      var duration = TimeSpan.FromMilliseconds(durationMs);
+      var begin = TimeSpan.FromMilliseconds(delay);
+
+      var animX = new DoubleAnimation(fromX, toX, duration) { EasingFunction = new CubicEase { EasingMode = easingModeX }, BeginTime = begin };
+      var animY = new DoubleAnimation(fromY, toY, duration) { EasingFunction = new CubicEase { EasingMode = easingModeY }, BeginTime = begin };
+      if (onCompleted != null)
+        animX.Completed += (s, e) => onCompleted();
+
+      transform.BeginAnimation(System.Windows.Media.TranslateTransform.XProperty, animX);
+      transform.BeginAnimation(System.Windows.Media.TranslateTransform.YProperty, animY);
+      el.AnimateOpacity(opacityTo, durationMs, delayMs: delay);
+    }
+}
 }

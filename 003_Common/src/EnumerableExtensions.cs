@@ -269,18 +269,6 @@ namespace Common
             }
         }
 
-        public static void AddIfNotContains<T>(this ICollection<T> collection, T item)
-        {
-            if (!collection.Contains(item))
-                collection.Add(item);
-        }
-
-        public static void RemoveIfExists<T>(this ICollection<T> collection, T item)
-        {
-            if (collection.Contains(item))
-                collection.Remove(item);
-        }
-
         /// <summary>
         /// Removes every item matching the predicate.
         /// </summary>
@@ -288,6 +276,22 @@ namespace Common
         {
             foreach (var item in collection.Where(predicate).ToList())
                 collection.Remove(item);
+        }
+
+        /// <summary>
+        /// True when any item matches the predicate.
+        /// </summary>
+        public static bool Contains<T>(this IEnumerable<T> items, Func<T, bool> predicate)
+        {
+            return items.Any(predicate);
+        }
+
+        /// <summary>
+        /// Removes every item matching the predicate.
+        /// </summary>
+        public static void Remove<T>(this ICollection<T> collection, Func<T, bool> predicate)
+        {
+            collection.RemoveAll(predicate);
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace Common
     /// Static helpers for moving, copying, finding, hashing and safely writing files. Paths are
     /// split on a backslash, so they assume Windows separators.
     /// </summary>
-    public class FileHelper
+    public static class FileHelper
     {
         private static object _writeLoadMutex = new object();
 
@@ -106,7 +106,7 @@ namespace Common
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string 
-            ReplaceRestrictedCharsInFileName(string filename)
+            ReplaceRestrictedCharsInFileName(this string filename)
         {
             // Null or blank names are returned as they are, not replaced.
             if(string.IsNullOrWhiteSpace(filename)) return filename;

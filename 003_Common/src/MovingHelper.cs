@@ -42,6 +42,14 @@ namespace Common
             Grid = 0,
             Canvas = 1,
             Desktop = 2,
+            /// <summary>
+            /// A window moved on the screen, kept within the area of all monitors.
+            /// </summary>
+            Screen = 3,
+            /// <summary>
+            /// Like Grid, with the margin moved inside whatever panel is the element's parent.
+            /// </summary>
+            FindClosestParent = 4,
         }
 
         public static readonly RoutedEvent MovedEvent;
@@ -334,6 +342,22 @@ namespace Common
 							container.Top += diffY;
 
 							break;
+                        case ContainerTypes.Screen:
+                            var window = (Window)el;
+
+                            window.Left = Math.Max(SystemParameters.VirtualScreenLeft,
+                                Math.Min(window.Left + diffX, SystemParameters.VirtualScreenLeft + SystemParameters.VirtualScreenWidth - window.ActualWidth));
+                            window.Top = Math.Max(SystemParameters.VirtualScreenTop,
+                                Math.Min(window.Top + diffY, SystemParameters.VirtualScreenTop + SystemParameters.VirtualScreenHeight - window.ActualHeight));
+                            break;
+                        case ContainerTypes.FindClosestParent:
+                            var parent = (el.Parent ?? System.Windows.Media.VisualTreeHelper.GetParent(el)) as System.Windows.Media.Visual;
+                            scale = parent?.GetScaleTransform();
+
+                            if (scale.HasValue)
+                                el.Margin = el.Margin.Shift(diffX / scale.Value.X, diffY / scale.Value.Y);
+                            else el.Margin = el.Margin.Shift(diffX, diffY);
+                            break;
 					}
                     
 					// The reported shift is in the container's unscaled units; example: diffX 30

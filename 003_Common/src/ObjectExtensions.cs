@@ -24,11 +24,12 @@ namespace Common
         }
 
         /// <summary>
-        /// Deep copy through protobuf-net; the type must be a [ProtoContract].
+        /// Deep copy through protobuf-net of the object's runtime type, which must be a
+        /// [ProtoContract] (or a registered subtype).
         /// </summary>
         public static T CloneByProto<T>(this T obj)
         {
-            return Serializer.DeepClone(obj);
+            return obj == null ? obj : (T)ProtoBuf.Meta.RuntimeTypeModel.Default.DeepClone(obj);
         }
     }
 }

@@ -123,5 +123,13 @@ namespace Common
 		{
 			return new Size(rect.Width, rect.Height);
 		}
-	}
+	
+		/// <summary>
+		/// True for the default rect: position and size all zero.
+		/// </summary>
+		public static bool IsDefault(this Rect rect)
+		{
+			return rect.Equals(default(Rect));
+		}
+}
 }

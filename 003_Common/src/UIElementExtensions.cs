@@ -188,5 +188,19 @@ namespace Common
                 parent = GetParent(parent);
             }
         }
+
+        /// <summary>
+        /// The element inside a scroll viewer that scrolls vertically when needed, and
+        /// horizontally only when asked for.
+        /// </summary>
+        public static ScrollViewer PackedIntoScrollViewer(this FrameworkElement el, bool horizontalScroll)
+        {
+            return new ScrollViewer
+            {
+                Content = el,
+                VerticalScrollBarVisibility = ScrollBarVisibility.Auto,
+                HorizontalScrollBarVisibility = horizontalScroll ? ScrollBarVisibility.Auto : ScrollBarVisibility.Disabled
+            };
+        }
 }
 }

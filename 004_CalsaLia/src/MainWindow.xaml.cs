@@ -15,19 +15,14 @@ using ZenreVex.Database;
 using ZenreVex.FilterEditor;
 using ZenreVex.Hud;
 using ZenreVex.Import;
-using ZenreVex.Loader;
+using static ZenreVex.Loader;
 using ZenreVex.NewsFeed;
 using ZenreVex.ParseAndProcess;
-using ZenreVex.Payment;
-using ZenreVex.Payment.LimitManager;
 using ZenreVex.PopupHudEditor;
 using ZenreVex.Properties;
-using ZenreVex.Sidebar;
-using ZenreVex.SmartInspect.SISharp;
 using ZenreVex.Telemetry;
 using ObteTia;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.Prism.Regions;
 
 namespace CalsaLia
 {
@@ -71,6 +66,21 @@ namespace CalsaLia
         private readonly Dictionary<IntPtr, DateTime> _activityTableHwndDictionary;
         
         #endregion
+
+        public MainWindow()
+        {
+            InitializeComponent();
+
+            _ipcBuffer = new byte[IPC_BUFFER_SIZE];
+            _activityTableHwndDictionary = new Dictionary<IntPtr, DateTime>();
+            _dynamicHandHelper = new DynamicHandHelperPartyCaption();
+            _regHelper = Workflow.Get<IRegHelper>();
+            _hudManager = Workflow.Get<HudManager>();
+
+            _timerTelemetry = new Timer(TimeSpan.FromMinutes(10).TotalMilliseconds);
+            _timerTelemetry.Elapsed += (s, e) => Telemetric.Main.TrackMetric(TeleMetrics.UsedMemoryMb, GC.GetTotalMemory(false) / (1024 * 1024));
+            _timerTelemetry.Start();
+        }
 
         private void Window_Closing(object sender, CancelEventArgs e)
         {

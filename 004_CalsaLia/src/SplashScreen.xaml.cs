@@ -4,13 +4,17 @@ namespace CalsaLia
 	using System.Windows.Controls;
 	using Common;
 	using ZenreVex.Common;
-	using ZenreVex.GUI.MainWindowModule;
 
 	/// <summary>
 	/// Interaction logic for SplashScreen.xaml
 	/// </summary>
 	public partial class SplashScreen : Window
 	{
+		public SplashScreen()
+		{
+			InitializeComponent();
+		}
+
 		/// <summary>
 		/// Quits the whole application, not just the splash window.
 		/// </summary>
@@ -23,5 +27,14 @@ namespace CalsaLia
 		{
             this.InitM();
         }
+
+		/// <summary>
+		/// The window is shown now: the model's IsVisible, which the window's visibility follows
+		/// (HideWindowHelper), starts from that.
+		/// </summary>
+		private void InitM()
+		{
+			((SplashScreenViewModel)DataContext).IsVisible = true;
+		}
 	}
 }

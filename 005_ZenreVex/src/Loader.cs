@@ -214,11 +214,11 @@ namespace ZenreVex
 			LogSessions.Enable();
 			LogSessions.OnStart();
 
-			new CommonModule().Initialize();
+			new global::Common.CommonModule().Initialize();
 
 			if (!PgBundledServerHelper.IsServerActive(ConfigDbServer.I.DataDirectory, LogSessions.Database))
 			{
-				PgBundledServerHelper.StartServer(ConfigDbServer.I.DataDirectory, ConfigDbServer.I.BundledServerConnection.Port);
+				PgBundledServerHelper.StartServer(ConfigDbServer.I.DataDirectory, ConfigDbServer.I.BundledServerConnection.Port, DatabaseLogFilesHelper.GetLogFileName());
 			}
 
 			ConnectionProvider.IConnectionProvider = ConfigDbServer.I;

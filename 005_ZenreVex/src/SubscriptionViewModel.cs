@@ -6,7 +6,6 @@ using ClientServerCommon;
 using Common;
 using Gurock.SmartInspect;
 using ZenreVex.Common;
-using LicenseProvider;
 
 namespace ZenreVex
 {
@@ -227,7 +226,7 @@ namespace ZenreVex
             {
                 // Failures are logged as warnings and swallowed, so the command shows no error to
                 // the user.
-                Process.Start("explorer.exe", LicenseInfoAnswer.ChangeSubscriptionPlanUrl);
+                Process.Start("explorer.exe", LicenseProvider.LicenseInfoAnswer.ChangeSubscriptionPlanUrl);
             }
             catch (Exception ex)
             {
@@ -240,7 +239,7 @@ namespace ZenreVex
         {
             try
             {
-                Process.Start("explorer.exe", LicenseInfoAnswer.ExtendSubscriptionUrl);
+                Process.Start("explorer.exe", LicenseProvider.LicenseInfoAnswer.ExtendSubscriptionUrl);
             }
             catch (Exception ex)
             {
@@ -253,7 +252,7 @@ namespace ZenreVex
         {
             try
             {
-                Process.Start("explorer.exe", TrialInfoAnswer.PurchaseUrl);
+                Process.Start("explorer.exe", LicenseProvider.TrialInfoAnswer.PurchaseUrl);
             }
             catch (Exception ex)
             {

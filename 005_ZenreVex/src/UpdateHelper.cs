@@ -1,5 +1,4 @@
 using Common;
-using Common.Providers;
 
 using ZenreVex.Common;
 

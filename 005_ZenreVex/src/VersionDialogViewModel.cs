@@ -1,6 +1,5 @@
 using Common;
 using Common.Helpers;
-using Common.Providers;
 
 using Gurock.SmartInspect;
 
@@ -109,6 +108,19 @@ namespace ZenreVex
 			await UpdateHelper.DownloadAndUpdate(observer);
 
 			IsDownloading = false;
+		}
+
+		/// <summary>
+		/// Hands over to the installer as an update does (UpdateHelper.DownloadAndUpdate), with a
+		/// request file asking it to go back to the previous version, and ends the program.
+		/// </summary>
+		void RollbackExecute()
+		{
+			FileHelper.CreateIfNotExists("rollbackrequested");
+
+			System.Diagnostics.Process.Start("installupdate.exe");
+
+			ApplicationHelper.ShutDown();
 		}
 
 		bool CanRollbackExecute()

@@ -15,7 +15,7 @@ namespace ZenreVex
 
 		static ClientVersionInfo version;
 
-		public static string VersionString => FileVersionInfo.GetVersionInfo(Environment.CurrentDirectory + "\\hand2note.exe").ProductVersion;
+		public static string VersionString => FileVersionInfo.GetVersionInfo(Environment.CurrentDirectory + "\\CalsaLia.exe").ProductVersion;
 		public static bool IsUpToDate => NewestVersion == null || VersionString == NewestVersion;
 		public static ClientVersionInfo Version => version ?? (version = ClientVersionInfo.Parse(VersionString));
 

@@ -63,12 +63,12 @@ namespace LockConfig
                 // A null limit adds no hand option, so the filter keeps whatever range it had.
                 if (options.MaxBb.HasValue)
                 {
-                    filter.HandOptions.Add(HandOptionParameters.MaximumBb, options.MaxBb.Value);
+                    filter.HandOptions.Add(HandOptionParameters.BBHiddenRight, options.MaxBb.Value);
                 }
 
                 if (options.MaxBuyIn.HasValue)
                 {
-                    filter.HandOptions.Add(HandOptionParameters.MaxBuyIn, options.MaxBuyIn.Value);
+                    filter.HandOptions.Add(HandOptionParameters.BuyInHiddenRight, options.MaxBuyIn.Value);
                 }
 
                 if (options.HideAutoDescriptions)

@@ -4,13 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Common;
-using ZenreVex.Active;
 using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.Model;
-using ZenreVex.NodeList;
 using ZenreVex.Poker;
-using ZenreVex.Setting;
 
 namespace ConvertFrom2_0Lib
 {
@@ -43,7 +40,7 @@ namespace ConvertFrom2_0Lib
                     // deleted after all filters are converted.
                     File.Delete(filterTreeMarker);
                     filterTreeMarker = filterTreeMarker.Remove(Environment.CurrentDirectory + @"\Config\Editor\FilterList").Remove(oldFilter.Name + ".f").Remove(@"%");
-                    filterTreeMarker.RemoveLast(1);
+                    filterTreeMarker = filterTreeMarker.RemoveLast(1);
 
                     if (filterTreeMarker.Length > 0)
                     {
@@ -97,7 +94,7 @@ namespace ConvertFrom2_0Lib
         public static Old.BuildStatRules ConvertBuildStatRules(Old.BuildStatRules oldRules)
         {
             // Serialized with the old protobuf model and read back as the same old type.
-            return oldRules.SerializeToString(Old.ProtobufOldModel.Model).Deserialize<Old.BuildStatRules>();
+            return ProtoHelper.Deserialize<Old.BuildStatRules>(ProtoHelper.SerializeToString(oldRules, Old.ProtobufOldModel.Model));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -106,7 +103,7 @@ namespace ConvertFrom2_0Lib
             return new ConfigBetSizing()
             {
                 DoNotCalculateBetSizingStats = oldConfigBetSizing.DoNotCalculateBetSizingStats,
-                BetSizingOptions = oldConfigBetSizing.BetSizingOptions.Select(x => x.SerializeToString(Old.ProtobufOldModel.Model).Deserialize<BetSizingOption>()).ToList()
+                BetSizingOptions = oldConfigBetSizing.BetSizingOptions.Select(x => ProtoHelper.Deserialize<BetSizingOption>(ProtoHelper.SerializeToString(x, Old.ProtobufOldModel.Model))).ToList()
             };
         }
 
@@ -156,11 +153,11 @@ namespace ConvertFrom2_0Lib
             switch (par)
             {
                 case Old.ActionParameters.IsFirstOnStreet:
-                    return ActionParameters.IsFirstOnStreet;
+                    return ActionParameters.IsFirstNonFoldActionOnStreet;
                 case Old.ActionParameters.IsLastOnStreet:
-                    return ActionParameters.IsLastOnStreet;
+                    return ActionParameters.IsLastNonFoldActionOnStreet;
                 case Old.ActionParameters.IsLastInRoundOnStreet:
-                    return ActionParameters.IsLastInRoundOnStreet;
+                    return ActionParameters.IsInPositionToEveryone;
                 case Old.ActionParameters.IsFirstHerosActionOnStreet:
                     return ActionParameters.IsFirstPlayersActionOnStreet;
                 case Old.ActionParameters.IsLastHerosActionOnStreet:
@@ -518,7 +515,7 @@ namespace ConvertFrom2_0Lib
 
             // Flags that share a name copy over. A combined old flag is split into its members:
             // TwoPairOrTrips sets TwoPair, ThreeOfAKind and Set.
-            foreach (Old.HandValues flag in mask.GetFlags())
+            foreach (Old.HandValues flag in EnumHelper.GetFlags(mask))
             {
                 HandValues converted;
 
@@ -528,8 +525,8 @@ namespace ConvertFrom2_0Lib
                 }
                 else if (flag == Old.HandValues.TwoPairOrTrips)
                 {
-                    result |= HandValues.TwoPair;
-                    result |= HandValues.ThreeOfAKind;
+                    result |= HandValues.TwoPairs;
+                    result |= HandValues.Trips;
                     result |= HandValues.Set;
                 }
                 else throw new NotImplementedException("Should convert " + flag);
@@ -544,7 +541,7 @@ namespace ConvertFrom2_0Lib
             // Starts with no flags, so an empty old mask converts to an empty mask.
             FlopBoard result = default(FlopBoard);
 
-            foreach (Old.FlopBoard flag in mask.GetFlags())
+            foreach (Old.FlopBoard flag in EnumHelper.GetFlags(mask))
             {
                 FlopBoard converted;
 
@@ -589,7 +586,7 @@ namespace ConvertFrom2_0Lib
         {
             TurnBoard result = default(TurnBoard);
 
-            foreach (Old.TurnBoard flag in mask.GetFlags())
+            foreach (Old.TurnBoard flag in EnumHelper.GetFlags(mask))
             {
                 TurnBoard converted;
 
@@ -602,9 +599,9 @@ namespace ConvertFrom2_0Lib
                 switch (flag)
                 {
                     // TLower expands into T plus all the Lower flags, and KJ into K, Q and J.
-                    case Old.TurnBoard.TLower: result |= TurnBoard.T; result |= TurnBoard.Lower; result |= TurnBoard.Lower9; result |= TurnBoard.Lower8; break;
-                    case Old.TurnBoard.KJ: result |= TurnBoard.K; result |= TurnBoard.Q; result |= TurnBoard.J; break;
-                    case Old.TurnBoard.A: result |= TurnBoard.Backdoor; break;
+                    case Old.TurnBoard.TLower: result |= TurnBoard.TurnCardT; result |= TurnBoard.TurnCard72; result |= TurnBoard.TurnCard9; result |= TurnBoard.TurnCard8; break;
+                    case Old.TurnBoard.KJ: result |= TurnBoard.TurnCardK; result |= TurnBoard.TurnCardQ; result |= TurnBoard.TurnCardJ; break;
+                    case Old.TurnBoard.A: result |= TurnBoard.TurnCardA; break;
                     default: throw new NotImplementedException("Should convert " + flag);
                 }
             }
@@ -617,7 +614,7 @@ namespace ConvertFrom2_0Lib
         {
             RiverBoard result = default(RiverBoard);
 
-            foreach (Old.RiverBoard flag in mask.GetFlags())
+            foreach (Old.RiverBoard flag in EnumHelper.GetFlags(mask))
             {
                 RiverBoard converted;
 
@@ -629,9 +626,9 @@ namespace ConvertFrom2_0Lib
 
                 switch (flag)
                 {
-                    case Old.RiverBoard.TLower: result |= RiverBoard.T; result |= RiverBoard.Lower; result |= RiverBoard.Lower9; result |= RiverBoard.Lower8; break;
-                    case Old.RiverBoard.KJ: result |= RiverBoard.K; result |= RiverBoard.Q; result |= RiverBoard.J; break;
-                    case Old.RiverBoard.A: result |= RiverBoard.A; break;
+                    case Old.RiverBoard.TLower: result |= RiverBoard.RiverCardT; result |= RiverBoard.RiverCard72; result |= RiverBoard.RiverCard9; result |= RiverBoard.RiverCard8; break;
+                    case Old.RiverBoard.KJ: result |= RiverBoard.RiverCardK; result |= RiverBoard.RiverCardQ; result |= RiverBoard.RiverCardJ; break;
+                    case Old.RiverBoard.A: result |= RiverBoard.RiverCardA; break;
                     default: throw new NotImplementedException("Should convert " + flag);
                 }
             }

@@ -110,6 +110,26 @@ namespace ZenreVex.Common
         private bool _isBottomСenter = false;
         private bool _isBottomRigth = false;
         //-------------------------------------------------
+        /// <summary>
+        /// Starts with no flag set.
+        /// </summary>
+        public AlignmentDialogViewModel()
+        {
+            PropertyChanged += AlignmentDialogViewModel_PropertyChanged;
+        }
+
+        /// <summary>
+        /// Starts with the flag of the given alignment set; from then on each flag the user sets
+        /// raises the preview and changed events.
+        /// </summary>
+        public AlignmentDialogViewModel(VerticalAlignment vertical, HorizontalAlignment horizontal)
+        {
+            Align(vertical, horizontal);
+            VerticalAlignment = vertical;
+            HorizontalAlignment = horizontal;
+            PropertyChanged += AlignmentDialogViewModel_PropertyChanged;
+        }
+
         public AlignmentDialogViewModel Align(VerticalAlignment vertical, HorizontalAlignment horizontal)
         {
             // Returns this so the call can be chained straight after construction.

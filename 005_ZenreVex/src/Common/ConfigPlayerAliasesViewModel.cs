@@ -19,6 +19,16 @@ namespace ZenreVex.Common
 
         public bool IsAliasesColectionChanged;
 
+        /// <summary>
+        /// Lists the stored aliases; adding or removing one marks the collection as changed.
+        /// </summary>
+        public ConfigPlayerAliasesViewModel()
+        {
+            _repository = Workflow.Get<Repository<PlayerAlias>>();
+            Aliases = _repository.ListObjects.Select(x => new PlayerAliasViewModel(x)).ToObservableCollection();
+            Aliases.CollectionChanged += AliasesOnCollectionChanged;
+        }
+
         private ObservableCollection<PlayerAliasViewModel> _aliases;
         public ObservableCollection<PlayerAliasViewModel> Aliases
         {

@@ -9,6 +9,16 @@ namespace ZenreVex.Common
         public string StackTrace { get; set; }
 
         /// <summary>
+        /// Shows the exception's message as the title and the whole exception (type, message,
+        /// stack and inner exceptions) as the text to copy.
+        /// </summary>
+        public CriticalErrorDialogViewModel(System.Exception exception)
+        {
+            ErrorTitle = exception?.Message;
+            StackTrace = exception?.ToString();
+        }
+
+        /// <summary>
         /// A new RelayCommand is built on every read of this property, so bindings each get their
         /// own instance.
         /// </summary>

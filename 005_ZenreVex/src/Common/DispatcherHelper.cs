@@ -7,8 +7,7 @@ using System.Windows.Threading;
 namespace ZenreVex.Common
 {
     /// <summary>
-    /// Runs code on the application's UI thread. Code already on that thread (or with no
-    /// application running) runs at once, so waiting on the returned task cannot deadlock.
+    /// Runs code on the application's UI thread.
     /// </summary>
     public static class DispatcherHelper
     {
@@ -20,16 +19,13 @@ namespace ZenreVex.Common
             return dispatcher == null || dispatcher.CheckAccess();
         }
 
-        public static Task Invoke(Action action, DispatcherPriority priority = DispatcherPriority.Normal)
+        /// <summary>
+        /// Queues the action on the UI thread at the given priority (also when called on that thread,
+        /// so Background/Input work runs after what is pending); Wait() on the result blocks until it has run.
+        /// </summary>
+        public static DispatcherOperation Invoke(Action action, DispatcherPriority priority = DispatcherPriority.Normal)
         {
-            var dispatcher = Dispatcher;
-            if (dispatcher == null || dispatcher.CheckAccess())
-            {
-                action();
-                return Task.FromResult(true);
-            }
-
-            return dispatcher.InvokeAsync(action, priority).Task;
+            return Dispatcher.BeginInvoke(action, priority);
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace ZenreVex.Common
 {
     /// <summary>
     /// double.TryParse sometimes (not everytime) fails on ' NaN' or ' ∞'
-    /// used in equity panel (hand2note)
+    /// used in equity panel
     /// </summary>
     public class DoubleTextBoxBehavior
     {

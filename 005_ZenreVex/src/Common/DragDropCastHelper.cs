@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows;
 
 namespace ZenreVex.Common
 {
@@ -16,7 +17,7 @@ namespace ZenreVex.Common
         /// </summary>
         public static DragInfo GetDragData(object dataContext)
         {
-            var dragInfo = new DragInfo { Datas = new Dictionary<Type, object>() };
+            var dragInfo = new DragInfo();
 
             switch (dataContext)
             {
@@ -29,6 +30,16 @@ namespace ZenreVex.Common
             }
 
             return dragInfo.Datas.Count == 0 ? null : dragInfo;
+        }
+
+        /// <summary>
+        /// The part of type T of the DragInfo being dropped; default when the drop carries no
+        /// DragInfo or no such part.
+        /// </summary>
+        public static T GetDragData<T>(this DragEventArgs e)
+        {
+            var dragInfo = e.Data.GetData(typeof(DragInfo)) as DragInfo;
+            return dragInfo == null ? default(T) : dragInfo.GetData<T>();
         }
 
         public static bool CanDrop(object dataContext, DragInfo dragInfo)

@@ -274,10 +274,7 @@ public class DragDropController
 }
 public class DragInfo
 {
-    /// <summary>
-    /// Datas has no initializer and must be assigned before any method below is called.
-    /// </summary>
-    public Dictionary<Type, object> Datas;
+    public Dictionary<Type, object> Datas = new Dictionary<Type, object>();
     public Point DropPoint;
     public T GetData<T>()
     {

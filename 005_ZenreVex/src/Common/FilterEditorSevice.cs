@@ -16,7 +16,7 @@ namespace ZenreVex.Common
 						 DataContext = viewModel
 					 };
 
-			WindowPositionHelper.SetOpenNearMouseToFitMonitor( window );
+			WindowPositionHelper.SetOpenNearMouseToFitMonitor( window, true );
 			// Activates once loaded so the non-modal editor comes to the front.
 			window.Loaded += ( s, e ) => window.Activate();
 
@@ -41,7 +41,7 @@ namespace ZenreVex.Common
 							Topmost = true,
 					 };
 
-			WindowPositionHelper.SetOpenNearMouseToFitMonitor( window );
+			WindowPositionHelper.SetOpenNearMouseToFitMonitor( window, true );
 			// Closing on DialogSuccess ends ShowDialog; DialogResult is read only after the window
 			// closes.
 			viewModel.DialogSuccess += window.Close;

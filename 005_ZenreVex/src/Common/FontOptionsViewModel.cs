@@ -100,6 +100,16 @@ namespace ZenreVex.Common
         }
 
         /// <summary>
+        /// Every edit of a value raises Changed; the colour picker starts at the model's colour.
+        /// </summary>
+        public FontOptionsViewModel(FontOptions model)
+            : base(model)
+        {
+            InitForegroundPicker();
+            PropertyChanged += model_PropertyChanged;
+        }
+
+        /// <summary>
         /// Copies the model's values into the bindable properties; a null model throws rather than
         /// leaving stale values.
         /// </summary>

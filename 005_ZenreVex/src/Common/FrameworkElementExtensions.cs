@@ -64,6 +64,20 @@ namespace ZenreVex.Common
             return el;
         }
 
+        public static T AlignToStretchCenter<T>(this T el) where T : FrameworkElement
+        {
+            return el.Align(HorizontalAlignment.Stretch, VerticalAlignment.Center);
+        }
+
+        /// <summary>
+        /// Sets the side of the parent DockPanel the element docks to.
+        /// </summary>
+        public static T WithDock<T>(this T el, Dock dock) where T : UIElement
+        {
+            DockPanel.SetDock(el, dock);
+            return el;
+        }
+
         private static T Align<T>(this T el, HorizontalAlignment horizontal, VerticalAlignment vertical) where T : FrameworkElement
         {
             el.HorizontalAlignment = horizontal;

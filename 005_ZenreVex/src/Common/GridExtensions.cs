@@ -25,6 +25,19 @@ namespace ZenreVex.Common
             return grid;
         }
 
+        /// <summary>
+        /// Default ColumnDefinition is one star, so these columns share the width equally.
+        /// </summary>
+        public static Grid AddColumns(this Grid grid, int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                grid.ColumnDefinitions.Add(new ColumnDefinition());
+            }
+
+            return grid;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Grid AddRows(this Grid grid, int count, GridLength height, double minHeight = 0)
         {
@@ -51,7 +64,7 @@ namespace ZenreVex.Common
         /// Default RowDefinition is one star, so these rows share leftover height equally.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Grid AddRows(this Grid grid, int count)
+        public static Grid AddRows(this Grid grid, int count = 1)
         {
             for (int i = 0; i < count; i++)
             {
@@ -126,7 +139,7 @@ namespace ZenreVex.Common
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static T AddChild<T>(this Grid grid, T el, int column, int row, double margin = 0, int columnSpan = 1, int rowSpan = 1) where T : UIElement
+        public static T AddChild<T>(this Grid grid, T el, int column, int row = 0, double margin = 0, int columnSpan = 1, int rowSpan = 1) where T : UIElement
         {
             grid.Add(el, column, row, margin, columnSpan, rowSpan);
             return el;

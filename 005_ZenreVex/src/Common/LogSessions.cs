@@ -52,7 +52,7 @@ namespace ZenreVex.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Enable()
         {
-            SiAuto.Si.AppName = "Hand2Note";
+            SiAuto.Si.AppName = "CalsaLia";
 
             //Put logs in proper directory
             string logDirectory = LogsDirectory;
@@ -98,7 +98,7 @@ namespace ZenreVex.Common
 
             // The path is relative to the current directory, and GetVersionInfo throws if that
             // file is not there.
-            Main.LogString("Version", FileVersionInfo.GetVersionInfo("Hand2Note.exe").FileVersion);
+            Main.LogString("Version", FileVersionInfo.GetVersionInfo("CalsaLia.exe").FileVersion);
             Main.LogObject("CurrentCulture", (object) System.Threading.Thread.CurrentThread.CurrentCulture.ToString());
             Main.LogObject("CurrentUICulture", (object) System.Threading.Thread.CurrentThread.CurrentUICulture.ToString());
             Main.LogString("Default language", LanguageHelper.GetDefaultLanguage().ToString());

@@ -37,6 +37,22 @@ namespace ZenreVex.Common
             return ids.Select(x => x.GetEntity<T>());
         }
 
+        /// <summary>
+        /// The filters with the ids, in the same order; unknown ids give null.
+        /// </summary>
+        public static IEnumerable<Filter> GetFilters(this IEnumerable<int> ids)
+        {
+            return ids.GetEntities<Filter>();
+        }
+
+        /// <summary>
+        /// The filter the container is built on; null when there is none.
+        /// </summary>
+        public static Filter GetFilter(this IFilterContainer container)
+        {
+            return container.FilterId.GetFilter();
+        }
+
         public static bool IsValidEntityId<T>(this int id) where T : MultiEntity
         {
             return id.GetEntity<T>() != null;

@@ -113,6 +113,14 @@ namespace ZenreVex.Common
             return other.Overlaps(this, deviation);
         }
 
+        /// <summary>
+        /// True when the two ranges have a point in common (widened by deviation).
+        /// </summary>
+        public bool Intersect(Range other, double deviation = 0)
+        {
+            return Left <= other.Right + deviation && other.Left <= Right + deviation;
+        }
+
         public Range Divide(double divider)
         {
             return new Range(Left / divider, Right / divider);

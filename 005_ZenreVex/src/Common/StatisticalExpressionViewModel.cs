@@ -120,9 +120,9 @@ namespace ZenreVex.Common
                 return;
             }
 
-            var result = StatisticalExpression.ParseNames(this.Value);
             try
             {
+                var result = StatisticalExpression.ParseNames(this.Value);
                 var testResult = ExpressionHelper.TestEvaluate(result);
 
                 double testResultDouble = 0;

@@ -12,24 +12,32 @@ namespace ZenreVex.Common
     /// </summary>
     public static class TextBlockExtensions
     {
-        public static TextBlock WithFontOptions(this TextBlock textBlock, FontOptions fontOptions)
+        /// <summary>
+        /// Sets size, colour, weight and underline from the options; null options leave the text
+        /// as it is. Colours come from brushCache when one is given.
+        /// </summary>
+        public static TextBlock WithFontOptions(this TextBlock textBlock, FontOptions fontOptions, BrushCache brushCache = null)
         {
-            var options = fontOptions ?? FontOptions.Default;
-            textBlock.FontSize = options.FontSize;
-            textBlock.Foreground = ToBrush(options.Foreground);
-            textBlock.FontWeight = options.IsBold ? FontWeights.Bold : FontWeights.Normal;
-            textBlock.TextDecorations = options.IsUnderlined ? TextDecorations.Underline : null;
+            if (fontOptions == null)
+                return textBlock;
+
+            textBlock.FontSize = fontOptions.FontSize;
+            textBlock.Foreground = ToBrush(fontOptions.Foreground, brushCache);
+            textBlock.FontWeight = fontOptions.IsBold ? FontWeights.Bold : FontWeights.Normal;
+            textBlock.TextDecorations = fontOptions.IsUnderlined ? TextDecorations.Underline : null;
             return textBlock;
         }
 
-        public static T WithFontOptions<T>(this T element, FontOptions fontOptions) where T : TextElement
+        public static T WithFontOptions<T>(this T element, FontOptions fontOptions, BrushCache brushCache = null) where T : TextElement
         {
-            var options = fontOptions ?? FontOptions.Default;
-            element.FontSize = options.FontSize;
-            element.Foreground = ToBrush(options.Foreground);
-            element.FontWeight = options.IsBold ? FontWeights.Bold : FontWeights.Normal;
+            if (fontOptions == null)
+                return element;
+
+            element.FontSize = fontOptions.FontSize;
+            element.Foreground = ToBrush(fontOptions.Foreground, brushCache);
+            element.FontWeight = fontOptions.IsBold ? FontWeights.Bold : FontWeights.Normal;
             if (element is Inline inline)
-                inline.TextDecorations = options.IsUnderlined ? TextDecorations.Underline : null;
+                inline.TextDecorations = fontOptions.IsUnderlined ? TextDecorations.Underline : null;
             return element;
         }
 
@@ -96,9 +104,24 @@ namespace ZenreVex.Common
             return new TextBlock { Text = text }.WithFontOptions(fontOptions);
         }
 
-        private static Brush ToBrush(string color)
+        /// <summary>
+        /// Sets the border's thickness (by its type and edge value) and colour.
+        /// </summary>
+        public static Border WithBorderOptions(this Border border, BorderOptions borderOptions)
         {
-            return (color ?? FontOptions.Default.Foreground).ToBrush();
+            if (borderOptions == null)
+                return border;
+
+            border.BorderThickness = borderOptions.BorderThickness;
+            if (!string.IsNullOrEmpty(borderOptions.Brush))
+                border.BorderBrush = borderOptions.Brush.ToBrush();
+            return border;
+        }
+
+        private static Brush ToBrush(string color, BrushCache brushCache = null)
+        {
+            var value = color ?? FontOptions.Default.Foreground;
+            return brushCache != null ? brushCache.GetBrush(value) : value.ToBrush();
         }
     }
 }

@@ -16,6 +16,12 @@ namespace ZenreVex.Config
 /// </summary>
 public class BadgeViewModel : MultiEntityViewModel<Badge>
 {
+    public BadgeViewModel()
+    {
+        BackgroundPicker = new ColorPickerViewModel(null);
+        BackgroundPicker.SelectedColorChanged += ChangeBackground;
+    }
+
     public override void SetModel(Badge model)
     {
         base.SetModel(model);
@@ -181,8 +187,8 @@ public class BadgeViewModel : MultiEntityViewModel<Badge>
 
                 // The image is copied into the Images directory under its own name, and an
                 // existing file with that name is overwritten.
-                var destFilePath = filePath.GetFilePathInAnotherDir(Directories.Images);
-                destFilePath.GetDirFromPath().CreateIfNotExists();
+                var destFilePath = FileHelper.GetFilePathInAnotherDir(filePath, Directories.Images);
+                DirectoryHelper.CreateIfNotExists(FileHelper.GetDirFromPath(destFilePath));
 
                 try
                 {
@@ -199,7 +205,7 @@ public class BadgeViewModel : MultiEntityViewModel<Badge>
                 // Set only after a successful copy, so the badge points at the copy rather than
                 // the source file.
                 ImagePath = destFilePath;
-                ImageFileName = destFilePath.GetJustFileName();
+                ImageFileName = FileHelper.GetJustFileName(destFilePath);
             });
         }
     }
@@ -212,7 +218,7 @@ public class BadgeViewModel : MultiEntityViewModel<Badge>
     public void OpenExpressionHelperExecute()
     {
         UrlHelper.OpenUrl(
-            ConfigLanguage.I.Language == LanguageType.USA
+            ConfigLanguage.I.Language == Languages.English
                 ? "http://helpdocs.example/Help/Index/ExpressionSyntax"
                 : "http://helpdocs.example/Help/Index/ExpressionSyntax",
             LogSessions.Main);

@@ -28,47 +28,47 @@ namespace ZenreVex.Config
         }
 
         [ProtoMember(1)]
-        public string BackgroundColor;
+        public string BackgroundColor = "#FF1E1E1E";
         [ProtoMember(2)]
-        public string SeparatorColor { get; set; }
+        public string SeparatorColor { get; set; } = "#FF3C3C3C";
 
         [ProtoMember(3)]
-        public string UtgColor;
+        public string UtgColor = "#FFEF9A9A";
         [ProtoMember(4)]
-        public string Utg1Color;
+        public string Utg1Color = "#FFEF9A9A";
         [ProtoMember(5)]
-        public string Utg2Color;
+        public string Utg2Color = "#FFEF9A9A";
         [ProtoMember(6)]
-        public string MpColor;
+        public string MpColor = "#FFFFCC80";
         [ProtoMember(7)]
-        public string Mp1Color;
+        public string Mp1Color = "#FFFFCC80";
         [ProtoMember(8)]
-        public string Mp2Color;
+        public string Mp2Color = "#FFFFCC80";
         [ProtoMember(9)]
-        public string COColor;
+        public string COColor = "#FFA5D6A7";
         [ProtoMember(10)]
-        public string BtnColor;
+        public string BtnColor = "#FFA5D6A7";
         [ProtoMember(11)]
-        public string SBColor;
+        public string SBColor = "#FF90CAF9";
         [ProtoMember(12)]
-        public string BBColor;
+        public string BBColor = "#FF90CAF9";
 
         [ProtoMember(13)]
-        public string HeartsColor;
+        public string HeartsColor = "#FFD32F2F";
         [ProtoMember(14)]
-        public string DiamondsColor;
+        public string DiamondsColor = "#FF1976D2";
         [ProtoMember(15)]
-        public string SpadesColor;
+        public string SpadesColor = "#FF424242";
         [ProtoMember(16)]
-        public string ClubsColor;
+        public string ClubsColor = "#FF388E3C";
         [ProtoMember(17)]
-        public string PotColor;
+        public string PotColor = "#FFFFD54F";
         [ProtoMember(18)]
-        public string InfoColor;
+        public string InfoColor = "#FF9E9E9E";
         [ProtoMember(19)]
-        public string GroupColor;
+        public string GroupColor = "#FF81D4FA";
         [ProtoMember(20)]
-        public string ActionSeparator { get; set; }
+        public string ActionSeparator { get; set; } = ", ";
         [ProtoMember(21)]
         public bool AmountInDollars;
         /// <summary>
@@ -76,7 +76,7 @@ namespace ZenreVex.Config
         /// kept apart from an absent field.
         /// </summary>
         [ProtoMember(22, IsRequired = true)]
-        public bool AmountInBB;
+        public bool AmountInBB = true;
         [ProtoMember(23)]
         public bool ToNotShowAmount;
 
@@ -84,19 +84,19 @@ namespace ZenreVex.Config
         public bool IsSpaceInAction;
 
         [ProtoMember(25)]
-        public double ActionFontSize;
+        public double ActionFontSize = 12;
         [ProtoMember(26)]
-        public double PotFontSize;
+        public double PotFontSize = 12;
         [ProtoMember(27)]
-        public double GroupFontSize;
+        public double GroupFontSize = 12;
         [ProtoMember(28)]
-        public double InfoFontSize;
+        public double InfoFontSize = 11;
         /// <summary>
         /// Written even when false, so a saved false stays distinguishable from a file that lacks
         /// the field.
         /// </summary>
         [ProtoMember(29, IsRequired = true)]
-        public bool IsAllActionInOneRow;
+        public bool IsAllActionInOneRow = true;
         [ProtoMember(30)]
         public bool IsOneActionRoundInOneRow;
         [ProtoMember(31)]
@@ -114,16 +114,16 @@ namespace ZenreVex.Config
         /// the field.
         /// </summary>
         [ProtoMember(35, IsRequired = true)]
-        public bool IsHerosActionBold;
+        public bool IsHerosActionBold = true;
 
         [ProtoMember(36)]
-        public double HerosActionFontSize;
+        public double HerosActionFontSize = 12;
         [ProtoMember(37)]
         public bool IsPotAboveBoardCards;
         [ProtoMember(38)]
         public bool IsGroupUnderBoardCards;
         [ProtoMember(39)]
-        public string CardsAbbreviationForeground;
+        public string CardsAbbreviationForeground = "#FFFFFFFF";
         [ProtoMember(40)]
         public bool ShowBlindsLevelBeforeCards;
         /// <summary>
@@ -131,7 +131,7 @@ namespace ZenreVex.Config
         /// the field.
         /// </summary>
         [ProtoMember(41, IsRequired = true)]
-        public bool ShowAnte;
+        public bool ShowAnte = true;
         /// <summary>
         /// Written even when false, so a saved false stays distinguishable from a file that lacks
         /// the field.
@@ -139,13 +139,13 @@ namespace ZenreVex.Config
         [ProtoMember(42, IsRequired = true)]
         public bool AutoReplay;
         [ProtoMember(43)]
-        public double CardsWidth;
+        public double CardsWidth = 22;
         [ProtoMember(44)]
         public bool ShowEffStacksize;
         [ProtoMember(45)]
-        public double StacksizeFontSize;
+        public double StacksizeFontSize = 11;
         [ProtoMember(46)]
-        public string StraddleColor;
+        public string StraddleColor = "#FFCE93D8";
 
         #region not saved config params
         /// <summary>
@@ -244,11 +244,11 @@ namespace ZenreVex.Config
         }
 
         [ProtoMember(1)]
-        public List<int> FlopGroups;
+        public List<int> FlopGroups = new List<int>();
         [ProtoMember(2)]
-        public List<int> TurnGroups;
+        public List<int> TurnGroups = new List<int>();
         [ProtoMember(3)]
-        public List<int> RiverGroups;
+        public List<int> RiverGroups = new List<int>();
 
         public IEnumerable<int> GetAllBoardGroupsIds()
         {

@@ -30,9 +30,9 @@ namespace ZenreVex.Config
         {
             // Each street gets its own UndoRedoManager, so undo on one street never touches the
             // others. Null entities are dropped before the lists are built.
-            FlopGroups = new SelectedFilterGroupsViewModel(model.FlopGroups.GetEntities().NotNull().ToList(), new UndoRedoManager(), x => new FilterGroupViewModel(x));
-            TurnGroups = new SelectedFilterGroupsViewModel(model.TurnGroups.GetEntities().NotNull().ToList(), new UndoRedoManager(), x => new FilterGroupViewModel(x));
-            RiverGroups = new SelectedFilterGroupsViewModel(model.RiverGroups.GetEntities().NotNull().ToList(), new UndoRedoManager(), x => new FilterGroupViewModel(x));
+            FlopGroups = new SelectedFilterGroupsViewModel(model.FlopGroups.GetEntities<FilterGroup>().NotNull().ToList(), new UndoRedoManager(), x => new FilterGroupViewModel(x));
+            TurnGroups = new SelectedFilterGroupsViewModel(model.TurnGroups.GetEntities<FilterGroup>().NotNull().ToList(), new UndoRedoManager(), x => new FilterGroupViewModel(x));
+            RiverGroups = new SelectedFilterGroupsViewModel(model.RiverGroups.GetEntities<FilterGroup>().NotNull().ToList(), new UndoRedoManager(), x => new FilterGroupViewModel(x));
         }
 
         public override ConfigBoardGroups GetModel(ConfigBoardGroups model)

@@ -34,14 +34,14 @@ public class ConfigCurrencies : SingleFileObject<ConfigCurrencies>
     {
         MainUnits = I.MainCurrency.ToAmountUnits();
 
-        Workflow.EventAggregator.GetEvent<CompositeEvents.SingletonChanged<ConfigCurrencies>>()
+        Workflow.EventAggregator.GetEvent<global::Common.CompositeEvents.SingletonChanged<ConfigCurrencies>>()
             .Subscribe(_ => MainUnits = I.MainCurrency.ToAmountUnits());
     }
 
     #endregion
 
 
-    private double _euroToUsdRatio;
+    private double _euroToUsdRatio = 1.1;
 
     [ProtoMember(1)]
     public double EuroToUsdRatio
@@ -50,7 +50,7 @@ public class ConfigCurrencies : SingleFileObject<ConfigCurrencies>
         set { _euroToUsdRatio = value; }
     }
 
-    private double _pountToUsdRatio;
+    private double _pountToUsdRatio = 1.3;
 
     [ProtoMember(2)]
     public double PountToUsdRatio
@@ -59,7 +59,7 @@ public class ConfigCurrencies : SingleFileObject<ConfigCurrencies>
         set { _pountToUsdRatio = value; }
     }
 
-    private Currencies _mainCurrency;
+    private Currencies _mainCurrency = Currencies.Dollar;
 
     [ProtoMember(3)]
     public Currencies MainCurrency
@@ -68,7 +68,7 @@ public class ConfigCurrencies : SingleFileObject<ConfigCurrencies>
         set { _mainCurrency = value; }
     }
 
-    private double _yuanToUSDRatio;
+    private double _yuanToUSDRatio = YuanToUsdRatioEmbeded;
 
     [ProtoMember(4)]
     public double YuanToUSDRatio
@@ -77,7 +77,7 @@ public class ConfigCurrencies : SingleFileObject<ConfigCurrencies>
         set { _yuanToUSDRatio = value; }
     }
 
-    private double _rupeeToUsdRatio;
+    private double _rupeeToUsdRatio = RupeeToUsdRatioEmbeded;
 
     [ProtoMember(5)]
     public double RupeeToUsdRatio

@@ -23,10 +23,10 @@ namespace ZenreVex.Config
         public static ConfigHeronames I => i ?? (i = new ConfigHeronames().Load());
 
         [ProtoMember(1)]
-        public Dictionary<Rooms, string> Heronames;
+        public Dictionary<Rooms, string> Heronames = new Dictionary<Rooms, string>();
 
         [ProtoMember(2)]
-        public HashSet<string> PokerMasterHeronames;
+        public HashSet<string> PokerMasterHeronames = new HashSet<string>();
 
         public string GetSingleHeroname(Rooms room)
         {

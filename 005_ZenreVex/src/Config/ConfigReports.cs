@@ -27,10 +27,10 @@ namespace ZenreVex.Config
         public bool IsCashReportsSelected;
 
         [ProtoMember(2)]
-        public Dictionary<ReportTypes, ReportFiltersStateInfo> CashReportFilters;
+        public Dictionary<ReportTypes, ReportFiltersStateInfo> CashReportFilters = new Dictionary<ReportTypes, ReportFiltersStateInfo>();
 
         [ProtoMember(3)]
-        public Dictionary<ReportTypes, ReportFiltersStateInfo> TournamentsReportFilters;
+        public Dictionary<ReportTypes, ReportFiltersStateInfo> TournamentsReportFilters = new Dictionary<ReportTypes, ReportFiltersStateInfo>();
 
         [ProtoMember(4)]
         public int LastSelectedAliasId;
@@ -39,13 +39,13 @@ namespace ZenreVex.Config
         public NicknameRoom? LastSelectedPlayer;
 
         [ProtoMember(6)]
-        public Dictionary<ReportTypes, ReportDateRange> CashReportDateRanges;
+        public Dictionary<ReportTypes, ReportDateRange> CashReportDateRanges = new Dictionary<ReportTypes, ReportDateRange>();
 
         [ProtoMember(7)]
-        public Dictionary<ReportTypes, ReportDateRange> TournamentsReportDateRanges;
+        public Dictionary<ReportTypes, ReportDateRange> TournamentsReportDateRanges = new Dictionary<ReportTypes, ReportDateRange>();
 
-        [ProtoMember(8)]
-        public int MaxLastFiltersCount;
+        [ProtoMember(8, IsRequired = true)]
+        public int MaxLastFiltersCount = 10;
         
         public const string ReportFilterFileExtension = ".repf";
 

@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Input;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Database;
 using ZenreVex.Model;
+using ZenreVex.Poker;
 
 namespace ZenreVex.Config
 {
@@ -14,6 +16,13 @@ namespace ZenreVex.Config
     /// </summary>
     public class ConfigViewModel : ObservableObject
     {
+        /// <summary>
+        /// The choices offered for font sizes, as ConfigAutoView offers them.
+        /// </summary>
+        private static readonly List<double> FontSizes = new List<double> { 7, 9, 10, 11, 12, 14, 16, 18, 24, 30, 36, 42 };
+
+        private static readonly List<int> CellHeights = new List<int> { 10, 12, 14, 16, 18, 20, 22, 24, 26, 28, 30 };
+
         private readonly List<Func<bool>> _saveIfChanged = new List<Func<bool>>();
 
         public ConfigViewModel()
@@ -22,7 +31,7 @@ namespace ZenreVex.Config
             Databases = new ConfigDatabasesViewModel();
             Maintainance = new ConfigMaintainanceViewModel();
             Rooms = Add(new ConfigRoomsViewModel(ConfigRooms.I), x => x.SaveIfChanged());
-            Currencies = Add(new ConfigCurrenciesViewModel(ConfigCurrencies.I), x => x.SaveIfChanged());
+            Currencies = Add(new ConfigCurrenciesViewModel(ConfigCurrencies.I) { AvailableCurrencieses = EnumHelper.GetValues<Currencies>().ToList() }, x => x.SaveIfChanged());
             Languages = Add(new ConfigLanguagesViewModel(ConfigLanguage.I), x => x.SaveIfChanged());
             Logging = Add(new ConfigLogginViewModel(ConfigLogging.I), x => x.SaveIfChanged());
             HudGeneral = Add(new ConfigHudGeneralViewModel(ConfigHudGeneral.I), x => x.SaveIfChanged());
@@ -31,14 +40,18 @@ namespace ZenreVex.Config
             StatsPopupGeneral = Add(new ConfigStatsPopupGeneralViewModel(ConfigStatsPopupGeneral.I), x => x.SaveIfChanged());
             StatsBuilding = Add(new ConfigStatsBuildingViewModel(ConfigStatsBuilding.I), x => x.SaveIfChanged());
             DataViewGeneral = Add(new ConfigDataViewGeneralViewModel(ConfigDataViewGeneral.I), x => x.SaveIfChanged());
-            HandView = Add(new ConfigHandViewViewModel(ConfigHandView.I), x => x.SaveIfChanged());
+            HandView = Add(new ConfigHandViewViewModel(ConfigHandView.I) { AvailableFontSizes = FontSizes }, x => x.SaveIfChanged());
             BetSizing = Add(new ConfigBetSizingViewModel(ConfigBetSizing.I), x => x.SaveIfChanged());
             BoardGroups = Add(new ConfigBoardGroupsViewModel(ConfigBoardGroups.I), x => x.SaveIfChanged());
             ColorMarkers = Add(new ConfigColorMarkersViewModel(ConfigColorMarkers.I), x => x.SaveIfChanged());
-            Notes = Add(new ConfigNotesViewModel(ConfigNotes.I), x => x.SaveIfChanged());
+            Notes = Add(new ConfigNotesViewModel(ConfigNotes.I) { AvailableFontSizes = FontSizes }, x => x.SaveIfChanged());
             NotesIcon = Add(new ConfigNotesIconViewModel(ConfigNotesIcon.I), x => x.SaveIfChanged());
             PreflopDiagram = Add(new ConfigPreflopDiagramViewModel(ConfigPreflopDiagram.I), x => x.SaveIfChanged());
-            PostflopDiagram = Add(new ConfigPostflopDiagramViewModel(ConfigPostflopDiagram.I), x => x.SaveIfChanged());
+            PostflopDiagram = Add(new ConfigPostflopDiagramViewModel(ConfigPostflopDiagram.I)
+            {
+                AvailableMinHeightPerCellInHud = CellHeights,
+                AvailableMinHeightPerCellInPopup = CellHeights
+            }, x => x.SaveIfChanged());
             Replayer = Add(new ConfigReplayerViewModel(ConfigReplayer.I), x => x.SaveIfChanged());
             GameTypes = Add(new ConfigGameTypesViewModel(ConfigGameTypes.I), x => x.SaveIfChanged());
             PlayerAliases = new ConfigPlayerAliasesViewModel();

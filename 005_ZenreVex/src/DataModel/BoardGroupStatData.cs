@@ -11,6 +11,15 @@ namespace ZenreVex.DataModel
         [ProtoMember(1)]
         public ushort BoardGroupId;
 
+        public BoardGroupStatData()
+        {
+        }
+
+        public BoardGroupStatData(ushort boardGroupId)
+        {
+            BoardGroupId = boardGroupId;
+        }
+
         [ProtoMember(2)]
         public int Cases;
         [ProtoMember(3)]

@@ -9,21 +9,22 @@ using ProtoBuf;
 namespace ZenreVex.DataModel
 {
     /// <summary>
-    /// Protobuf field numbers 1 and 2 define the stored form. Renumbering them breaks data that is
-    /// already serialized.
+    /// Key of a hero's statistics: the game type and the hero (0 for all heroes). Protobuf field
+    /// numbers 1 and 2 define the stored form. Renumbering them breaks data that is already
+    /// serialized.
     /// </summary>
     [ProtoContract]
-    public struct GameTypeStatDataKey
+    public struct HerosGameTypeDataKey
     {
         [ProtoMember(1)] 
         public int GameTypeOptionId;
         [ProtoMember(2)] 
-        public NicknameRoom? Hero;
+        public byte HeroId;
 
-        public GameTypeStatDataKey(int gameTypeOptionId, NicknameRoom? hero)
+        public HerosGameTypeDataKey(int gameTypeOptionId, byte heroId)
         {
             GameTypeOptionId = gameTypeOptionId;
-            Hero = hero;
+            HeroId = heroId;
         }
     
     }
@@ -34,7 +35,14 @@ namespace ZenreVex.DataModel
     /// </summary>
     public class HerosGameTypeStatDataCache : KeyValueCache<HerosGameTypeDataKey, GameTypeStatData>
     {
+        public HerosGameTypeStatDataCache()
+            : base((System.Func<HerosGameTypeDataKey, GameTypeStatData>)null)
+        {
+        }
+
         public PlayerStatisticsData Psd { get; set; }
+
+        public override GameTypeStatData LoadItem(HerosGameTypeDataKey key) => CacheCalculator(key);
 
         GameTypeStatData CacheCalculator(HerosGameTypeDataKey cacheKey) =>  CacheGameTypeStatValueCalculator(null, ConfigGameTypes.I.FindGameType(cacheKey.GameTypeOptionId), cacheKey);
 

@@ -1,15 +1,11 @@
 using System.Windows;
-using Common.Log;
-using Common.Workflow;
-using Common.Workflow.Events;
+using static Common.Workflow;
 using ZenreVex.DataModel;
 using ZenreVex.Database;
 using ZenreVex.DataView;
-using ZenreVex.Helpers.Hud;
 using ZenreVex.Hud;
 using ZenreVex.Import;
 using ZenreVex.Poker;
-using ZenreVex.Resourses;
 
 namespace ZenreVex.DataModel
 {

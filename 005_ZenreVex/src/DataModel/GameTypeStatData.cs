@@ -1,9 +1,6 @@
 using Common;
-using ZenreVex.Helpers;
 using ZenreVex.Model;
-using ZenreVex.Stats.DataModel;
 using JetBrains.Annotations;
-using Fenveren.Common.Logging;
 using ProtoBuf;
 using System.Collections.Generic;
 using System.Linq;

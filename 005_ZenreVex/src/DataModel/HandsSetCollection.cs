@@ -1,4 +1,3 @@
-using ZenreVex.Annotations;
 using ProtoBuf;
 using System;
 using System.Collections.Generic;
@@ -9,18 +8,9 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Serialization;
-using ClientServerProtocol;
-using ClientServerProtocol.Messages;
 using Common;
-using ZenreVex.Helpers;
-using ZenreVex.Stats;
 using JetBrains.Annotations;
-using Fenveren.Common.Filters;
-using Fenveren.Common.Logging;
-using Fenveren.Common.Network.Messages;
-using Fenveren.Network;
 using ZenreVex.Poker;
-using Network.Services;
 
 namespace ZenreVex.DataModel
 {
@@ -107,6 +97,13 @@ namespace ZenreVex.DataModel
 
 	public partial class GetCharStrByName : IGetCharacterticString
 	{
+		/// <summary>
+		/// The value of the object's Name property; null when it has none.
+		/// </summary>
+		public string GetCharString(object obj)
+		{
+			return obj.GetType().GetProperty("Name")?.GetValue(obj)?.ToString();
+		}
 	}
 
 	public class GetCharStrByToString : IGetCharacterticString

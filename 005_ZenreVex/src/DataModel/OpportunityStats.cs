@@ -2,7 +2,6 @@ using System;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Poker;
-using ZenreVex.Poker.Opps;
 using ProtoBuf;
 
 namespace ZenreVex.DataModel

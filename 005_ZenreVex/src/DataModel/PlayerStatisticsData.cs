@@ -7,8 +7,6 @@ using ZenreVex.Common;
 using ZenreVex.Model;
 using ZenreVex.Poker;
 using Common;
-using Common.Model;
-using ZenreVex.DataModel.Data;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
@@ -77,6 +75,16 @@ namespace ZenreVex.DataModel
 				}
 				return rangeReseachTypeModel;
 			}
+		}
+
+		public PlayerStatisticsData()
+		{
+			GameTypeDatas = new Dictionary<int, GameTypeStatData>();
+			HerosGameTypeDatas = new Dictionary<HerosGameTypeDataKey, GameTypeStatData>();
+			WinnningsSummary = new PlayerWinningsSummary();
+			TournamentSummaries = new PlayerTournamentSummaries();
+			GameTypeStatDataCache = new GameTypeStatDataCache { Psd = this };
+			HerosGameTypeStatDataCache = new HerosGameTypeStatDataCache { Psd = this };
 		}
 
 		public bool IsAlias

@@ -13,6 +13,12 @@ namespace ZenreVex.DataModel
     [ProtoContract]
     public class PlayerWinningsSummary
     {
+        public PlayerWinningsSummary()
+        {
+            CashWinData = new PlayerStatisticsWinData();
+            TournamentsWinData = new TournamentsWinData();
+        }
+
         /// <summary>
         /// Cash game winnings.
         /// </summary>

@@ -46,6 +46,42 @@ namespace ZenreVex.DataView
 		}
 
 		/// <summary>
+		/// Chance in percent that both blinds fold to a steal: the BB fold times the SB fold.
+		/// </summary>
+		private static double? CalculateFold(double? bbFold, double? sbFold)
+		{
+			if (bbFold == null || sbFold == null)
+				return null;
+
+			return bbFold.Value * sbFold.Value / 100.0;
+		}
+
+		/// <summary>
+		/// Chance in percent that the steal is called: the SB calls, or the SB folds and the BB
+		/// calls. A blind's call chance is its call stat scaled to the hands it does not fold.
+		/// </summary>
+		private static double? CalculateCall(double? bbFoldToSteal, double? sbFoldToSteal, double? bbCall, double? sbCall)
+		{
+			if (bbCall == null || sbCall == null)
+				return null;
+
+			var sbFolds = (sbFoldToSteal ?? 100 - sbCall.Value) / 100.0;
+			var bbCalls = bbFoldToSteal.HasValue ? System.Math.Min(bbCall.Value / 100.0, 1 - bbFoldToSteal.Value / 100.0) : bbCall.Value / 100.0;
+			return (sbCall.Value / 100.0 + sbFolds * bbCalls) * 100.0;
+		}
+
+		/// <summary>
+		/// Chance in percent that at least one blind re-raises the steal.
+		/// </summary>
+		private static double? CalculateRaise(double? bbRaise, double? sbRaise)
+		{
+			if (bbRaise == null || sbRaise == null)
+				return null;
+
+			return (1 - (1 - bbRaise.Value / 100.0) * (1 - sbRaise.Value / 100.0)) * 100.0;
+		}
+
+		/// <summary>
 		/// The value, followed by the smaller blind sample when it is small enough to show.
 		/// </summary>
 		public override FrameworkElement GetRootView()

@@ -21,7 +21,7 @@ namespace ZenreVex.DataView
             }
 
             // Points tournaments show only the net buy-in, with no rake.
-            if (buyInRake.Currency == Poker.Currencies.Points)
+            if (buyInRake.Currency == ZenreVex.Poker.Currencies.Points)
                 return string.Format("{0}{1}", buyInRake.Currency.ToAbbreviation(), buyInRake.BuyIn);
 
             // The net buy-in and the rake each get the currency abbreviation. BuyIn 10 and Rake 1

@@ -1,4 +1,5 @@
 using ZenreVex.DataModel;
+using ZenreVex.Poker;
 
 namespace ZenreVex.DataView
 {

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Common;
+using ZenreVex.Database;
 using ZenreVex.DataModel;
 using ZenreVex.Model;
 

@@ -111,7 +111,7 @@ namespace ZenreVex.DataView
 				if (topSeparatorAdded != 0 && Context.IsRestrictionsApplied)
 				{
 					grid.AddRows(1);
-					grid.AddChild(new Separator() { Height = 1, Background = SeparatorBrush }.WithMargin(0, 4, 0, 4), 0, rowIndex, colSpan: 5);
+					grid.AddChild(new Separator() { Height = 1, Background = SeparatorBrush }.WithMargin(0, 4, 0, 4), 0, rowIndex, columnSpan: 5);
 					rowIndex++;
 				}
 				topSeparatorAdded++;

@@ -54,10 +54,13 @@ namespace ZenreVex.DataView
             LastHoursCount = model.LastHoursCount > 0 ? model.LastHoursCount : 12;
             LastDaysCount = model.LastDaysCount > 0 ? model.LastDaysCount : 3;
 
-            DateEnds = model.DateEnds.ToString(DateFormat);
+            // An unset end (a range saved with no specific dates, e.g. the default "all time")
+            // shows today: DateTime.MinValue has no month before it.
+            DateTime modelDateEnds = model.DateEnds.Equals(default(DateTime)) ? DateTime.Today : model.DateEnds;
+            DateEnds = modelDateEnds.ToString(DateFormat);
             // An unset start becomes one month before the end. AddMonths clamps to the month's
             // length, so an end on the 31st that follows a 30-day month gives a start on the 30th.
-            DateStarts = !model.DateStarts.Equals(default(DateTime)) ? model.DateStarts.ToString(DateFormat) : model.DateEnds.AddMonths(-1).ToString(DateFormat);
+            DateStarts = !model.DateStarts.Equals(default(DateTime)) ? model.DateStarts.ToString(DateFormat) : modelDateEnds.AddMonths(-1).ToString(DateFormat);
 			
             // Runs only after every field is copied. If the model yields no range,
             // SelectedDateStart and SelectedDateEnd keep their previous values.

@@ -1,5 +1,6 @@
 using System;
 using Common;
+using ZenreVex.Common;
 using ZenreVex.Database;
 using ZenreVex.DataModel;
 using ZenreVex.Poker;

@@ -94,7 +94,7 @@ namespace ZenreVex.DataView
         /// <summary>
         /// "FourOrMore" stands for every count above three, so only three choices are offered.
         /// </summary>
-        public List<PlayersCountOnFlop?> AvailablePlayerCounts => new List<PlayersCountOnFlop?>() { PlayersCountOnFlop.Two, PlayersCountOnFlop.Three, PlayersCountOnFlop.FourOrMore };
+        public List<PlayersCountOnFlop?> AvailablePlayerCounts => new List<PlayersCountOnFlop?>() { ZenreVex.Poker.PlayersCountOnFlop.Two, ZenreVex.Poker.PlayersCountOnFlop.Three, ZenreVex.Poker.PlayersCountOnFlop.FourOrMore };
         public Streets? AllInStreet
         {
             get { return this._AllInStreet; }

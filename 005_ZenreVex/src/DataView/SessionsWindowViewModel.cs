@@ -1,4 +1,5 @@
 using ZenreVex.Common;
+using ZenreVex.Config;
 using ZenreVex.Database;
 using ZenreVex.DataModel;
 using ZenreVex.Model;
@@ -131,6 +132,7 @@ namespace ZenreVex.DataView
 				{
 					_isTourneysMode = value;
 					RaisePropertyChanged("IsTourneysMode");
+					RaisePropertyChanged("SelectedSessions");
 
 					// Any real mode change loads the newly selected view if it is stale and saves
 					// the mode; setting the same value does nothing.

@@ -4,6 +4,7 @@ using Common;
 using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.DataModel;
+using ZenreVex.Hud;
 using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
@@ -24,7 +25,7 @@ namespace ZenreVex.DataView
 			Header = statPage.Title;
 
 			foreach (var statPageItem in statPage.StatPageItems)
-				AddLogicalChild(new StatPageItemViewLogical(statPageItem, data, context, null));
+				AddLogicalChild(new StatPageItemViewLogical(statPageItem, data, context, default(HudDeltaParams)));
 		}
 
 		public StatPage StatPage { get; }

@@ -135,7 +135,7 @@ namespace ZenreVex.DataView
 			}
 
 			var contentView = GetContentLogicalView(cell, data, context);
-			var borderedView = new BorderLogical(contentView)
+			var borderedView = (BorderLogical)new BorderLogical(contentView)
 			{
 				Background = cell.Background?.Value?.Background ?? "Transparent",
 				BorderBrush = cell.BorderThickness.IsDefault() ? null : cell.Border?.Value?.Brush,

@@ -5,6 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
 using Common;
 using ZenreVex.Common;
+using ZenreVex.Config;
 using ZenreVex.DataModel;
 using ZenreVex.Properties;
 
@@ -133,7 +134,7 @@ namespace ZenreVex.DataView
 
             return new WinGraphViewModel(
                 winGraphViewData.WinGraphPoints, winGraphViewData.VerticalGridLines,
-                winGraphViewData.HorizontalGridLines, Poker.Hand,
+                winGraphViewData.HorizontalGridLines, Properties.Poker.Hand,
                 winGraphOptions.AmountUnits.ToAbbreviation(),
                 new Common.Range(0, winGraphViewData.HandsCount), amountRange, winGraphOptions);
         }

@@ -14,7 +14,7 @@ using ZenreVex.Poker;
 
 namespace ZenreVex.Database
 {
-    public class AliasHelper
+    public static class AliasHelper
     {
         // ReSharper disable once InconsistentNaming
         private static Repository<PlayerAlias> aliases;
@@ -22,7 +22,7 @@ namespace ZenreVex.Database
         /// <summary>
         /// Runs GetPlayersPsd on a thread-pool task and returns its result, which can be null.
         /// </summary>
-        public static async Task<PlayerStatisticsData> GetPlayersPsdAsync(List<NicknameRoom> players)
+        public static async Task<PlayerStatisticsData> GetPlayersPsdAsync(this List<NicknameRoom> players)
         {
             return await Task.Factory.StartNew(() => GetPlayersPsd(players));
         }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ZenreVex.ParseAndProcess;
 
 namespace ZenreVex.Database
@@ -12,5 +13,10 @@ namespace ZenreVex.Database
         void Unmark(Hand hand);
 
         bool IsHandMarked(Hand hand);
+
+        /// <summary>
+        /// The stored hands that are marked, the latest mark first.
+        /// </summary>
+        List<Hand> GetMarkedHands();
     }
 }

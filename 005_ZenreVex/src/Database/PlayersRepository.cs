@@ -44,6 +44,11 @@ namespace ZenreVex.Database
 		public bool IsLoaded;
 
 		/// <summary>
+		/// The repository registered in the workflow.
+		/// </summary>
+		public static PlayersRepository Instance => Workflow.Get<PlayersRepository>();
+
+		/// <summary>
 		/// Number of hands played in tourneys by all players.
 		/// </summary>
 		public int TourneyHandsCount;

@@ -1,5 +1,5 @@
 using Common;
-using Common.Workflow;
+using static Common.Workflow;
 using ZenreVex.Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Model;
@@ -16,6 +16,11 @@ namespace ZenreVex.FilterEditor
     public class ActionInFilterViewModel : ViewModelBase<ActionInFilter>, ISelectable
     {
         #region Public members
+
+        public ActionInFilterViewModel(ActionInFilter model, bool setModel = true, object parent = null)
+            : base(model, setModel, parent)
+        {
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetModel(ActionInFilter model)

@@ -1,7 +1,6 @@
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
-using ZenreVex.FilterEditor.UndoRedoItems;
 using ZenreVex.Model;
 using ZenreVex.Poker;
 using System;
@@ -25,6 +24,29 @@ namespace ZenreVex.FilterEditor
         #endregion Public Events
 
         #region Public Methods
+
+        /// <summary>
+        /// Selection requests and changes of the actions and rows of this tab's streets come
+        /// through the event aggregator; requests for items of another tab are ignored.
+        /// </summary>
+        public FilterActionTabViewModel(Filter model, UndoRedoManager undoRedoManager, bool setModel, object parent)
+            : base(model, false, parent)
+        {
+            UndoRedoManager = undoRedoManager;
+
+            var events = Workflow.EventAggregator;
+            events.GetEvent<ActionInFilterSelected>().Subscribe(OnActionSelectionRequested);
+            events.GetEvent<ActionRowSelected>().Subscribe(OnActionRowSelectionRequested);
+            events.GetEvent<ActionRemoved>().Subscribe(OnActionDeleted);
+            events.GetEvent<ActionRemoved>().Subscribe(OnActionRemoved);
+            events.GetEvent<ActionAdded>().Subscribe(OnActionAdded);
+            events.GetEvent<ActionRowRemoved>().Subscribe(OnActionRowDeleted);
+
+            if (setModel)
+            {
+                SetModel(model);
+            }
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetModel(Filter model)

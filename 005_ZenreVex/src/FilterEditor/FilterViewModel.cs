@@ -33,6 +33,13 @@ namespace ZenreVex.FilterEditor
         #endregion Fields
 
         #region Methods
+
+        public FilterViewModel(Filter model)
+            : base(model)
+        {
+            InitCommands();
+        }
+
         public override void SetModel(Filter model)
         {
             // On the first SetModel, name is still null, so nothing is written to the repository.

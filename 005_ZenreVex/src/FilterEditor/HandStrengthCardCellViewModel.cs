@@ -4,7 +4,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Markup;
 using Common;
-using Common.Workflow;
+using static Common.Workflow;
 using ZenreVex.Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Model;
@@ -47,6 +47,25 @@ namespace ZenreVex.FilterEditor
         #endregion
 
         #region Constructors
+
+        /// <summary>
+        /// A null model gives a cell with no condition ticked.
+        /// </summary>
+        public HandStrengthCardCellViewModel(HandStrengthCardCell model, UndoRedoManager undoRedoManager, HandStrengthCardViewModel parentCard)
+            : base(model, false, parentCard)
+        {
+            _undoRedoManager = undoRedoManager;
+            _parentCard = parentCard;
+            _isEmpty = true;
+            FlopHandValues = new Dictionary<HandValues, HandStrengthFlagViewModel>();
+            TurnHandValues = new Dictionary<HandValues, HandStrengthFlagViewModel>();
+            RiverHandValues = new Dictionary<HandValues, HandStrengthFlagViewModel>();
+            FlopBoardFlags = new Dictionary<FlopBoard, HandStrengthFlagViewModel>();
+            TurnBoardFlags = new Dictionary<TurnBoard, HandStrengthFlagViewModel>();
+            RiverBoardFlags = new Dictionary<RiverBoard, HandStrengthFlagViewModel>();
+            CreateCommands();
+            SetModel(model);
+        }
 
         #endregion
 

@@ -12,6 +12,20 @@ public class HandStrengthCardOperatorViewModel : global::Common.ViewModelBase<Ha
     private List<HandStrengthOperators> _availableOperators;
     private bool _isSelected;
 
+    public HandStrengthCardOperatorViewModel(HandStrengthCardOperator model, UndoRedoManager undoRedoManager, object parent)
+        : base(model, false, parent)
+    {
+        _undoRedoManager = undoRedoManager;
+        AvailableOperators = new List<HandStrengthOperators>
+        {
+            HandStrengthOperators.And,
+            HandStrengthOperators.Or,
+            HandStrengthOperators.AndNot,
+            HandStrengthOperators.OrNot
+        };
+        SetModel(model);
+    }
+
     public override void SetModel(HandStrengthCardOperator model)
     {
         // Goes through the property rather than the field so the interface is notified of the

@@ -30,6 +30,24 @@ namespace ZenreVex.FilterEditor
 		private RelayCommand<HandStrengthCardViewModel> _removeCardCommand;
 		#endregion
 
+		/// <summary>
+		/// Grouping, ungrouping and removing cards go to undoRedoManager.
+		/// </summary>
+		public HandStrengthExpressionPanelViewModel(HandStrengthCard model, UndoRedoManager undoRedoManager, bool setModel, object parent)
+			: base(model, false, parent)
+		{
+			_undoRedoManager = undoRedoManager;
+			_cards = new ObservableCollection<HandStrengthCardViewModel>();
+			_cards.CollectionChanged += CardsCollectionChanged;
+			_cards.CollectionChanged += CardsSubscriptionsChanged;
+			CreateCommands();
+
+			if(setModel)
+			{
+				SetModel(model);
+			}
+		}
+
 		#region Events
 		public override void SetModel(HandStrengthCard model)
 		{
@@ -437,6 +455,30 @@ namespace ZenreVex.FilterEditor
 
 			CountTreeLevel();
 			UpdateIsDefault();
+		}
+
+		/// <summary>
+		/// Follows the changes inside each card of the panel.
+		/// </summary>
+		private void CardsSubscriptionsChanged(object sender, NotifyCollectionChangedEventArgs e)
+		{
+			if(e.OldItems != null)
+			{
+				foreach(HandStrengthCardViewModel card in e.OldItems)
+				{
+					card.ChildCardAdded -= ChildCardAdded;
+					card.ChildCardRemoved -= ChildCardRemoved;
+				}
+			}
+
+			if(e.NewItems != null)
+			{
+				foreach(HandStrengthCardViewModel card in e.NewItems)
+				{
+					card.ChildCardAdded += ChildCardAdded;
+					card.ChildCardRemoved += ChildCardRemoved;
+				}
+			}
 		}
 
 		private void ChildCardRemoved(HandStrengthCardViewModel card)

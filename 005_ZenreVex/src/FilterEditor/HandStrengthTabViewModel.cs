@@ -36,6 +36,16 @@ namespace ZenreVex.FilterEditor
 
         #region Methods
 
+        public HandStrengthTabViewModel(Filter model, UndoRedoManager undoRedoManager, bool setModel, object parent)
+            : base(model, false, parent)
+        {
+            UndoRedoManager = undoRedoManager;
+            if (setModel)
+            {
+                SetModel(model);
+            }
+        }
+
         public override void SetModel(Filter model)
         {
             // A filter without a card gets an empty HandStrengthCard, so the panel always has a

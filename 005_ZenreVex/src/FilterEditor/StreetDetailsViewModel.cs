@@ -10,6 +10,21 @@ namespace ZenreVex.FilterEditor
         public event Action IsDefaultChanged;
 
 
+        /// <summary>
+        /// IsDefault is worked out from the loaded ranges.
+        /// </summary>
+        public StreetDetailsViewModel(StreetDetails model, Streets street, bool setModel)
+            : base(model, false)
+        {
+            Street = street;
+            IsDefaultChanged += delegate { };
+            if (setModel)
+            {
+                SetModel(model);
+                UpdateIsDefault();
+            }
+        }
+
         public override void SetModel(StreetDetails model)
         {
             // Player counts are bounded to 2..10 and, unlike the pot range, may not extend to

@@ -4,7 +4,7 @@ namespace ZenreVex.FilterEditor
 	using ZenreVex.Model;
 	using ZenreVex.Poker;
 	using global::Common;
-	using global::Common.Workflow;
+	using static global::Common.Workflow;
 	using System.Collections.ObjectModel;
 	using System.Linq;
 
@@ -20,6 +20,21 @@ namespace ZenreVex.FilterEditor
 		private StreetDetailsViewModel streetDetailsViewModel;
 		private ObservableCollection<ActionRowViewModel> actionRows;
 		private RelayCommand<ActionRowViewModel> removeActionRowCommand;
+
+		/// <summary>
+		/// Adding and removing rows go to undoRedoManager, the history of the actions tab.
+		/// </summary>
+		public StreetFilterOptionsViewModel(StreetFilterOptions model, Streets street, UndoRedoManager undoRedoManager)
+			: base(model, false)
+		{
+			this.undoRedoManager = undoRedoManager;
+			this.Street = street;
+			this.IsPreflopStreet = street == Streets.Preflop;
+			this.actionRows = new ObservableCollection<ActionRowViewModel>();
+			this.actionRows.CollectionChanged += this.ActionRowsOnCollectionChanged;
+			this.RemoveActionRowCommand = new RelayCommand<ActionRowViewModel>(this.RemoveActionRow);
+			this.SetModel(model);
+		}
 
 		public override void SetModel(StreetFilterOptions model)
 		{

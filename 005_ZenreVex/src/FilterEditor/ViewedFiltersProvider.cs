@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Model;
-using ZenreVex.Exceptions;
 using Microsoft.Practices.Prism.Events;
 
 namespace ZenreVex.FilterEditor

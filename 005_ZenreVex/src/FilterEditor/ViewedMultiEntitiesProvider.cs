@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Model;
-using ZenreVex.Exceptions;
 
 namespace ZenreVex.FilterEditor
 {

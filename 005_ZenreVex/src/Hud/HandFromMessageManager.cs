@@ -64,7 +64,10 @@ namespace ZenreVex.Hud
                         _handHistory.AppendLine(message.OriginalMessage.TrimEnd('\r', '\n'));
                 }
 
-                var hand = Hand.FromHandHistoryUnprocessed(new StringBuilder(_handHistory.ToString()), _room);
+                // A side software that serves several rooms leaves the format to be found in the
+                // text.
+                var hand = Hand.FromHandHistoryUnprocessed(new StringBuilder(_handHistory.ToString()),
+                    _room == Rooms.Unknown || _room == Rooms.Unrecognized ? (Rooms?)null : _room);
                 hand.TableHwnd = msg.TableHwnd;
                 hand.IsDynamic = true;
                 hand.IsPartial = msg.FirstMessage.Type != DynamicMessageTypes.HandHistory;
@@ -74,13 +77,26 @@ namespace ZenreVex.Hud
 
                 // Dynamic histories carry no hero, so the provider picks one of the seated players.
                 if (hand.Heroname == null && _heronameProvider != null)
-                    hand.Heroname = _heronameProvider.GetHeroname(_room, hand.Players.Select(x => x.Nickname).ToList());
+                    hand.Heroname = GetHeroname(hand);
 
                 var titleData = GetTitleData(msg.TableHwnd);
                 if (titleData != null && !titleData.IsOutOfLicenseLimits)
                     DynamicParseHelper.ReadTitleData(hand, titleData);
 
                 return hand;
+            }
+        }
+
+        private string GetHeroname(Hand hand)
+        {
+            try
+            {
+                return _heronameProvider.GetHeroname(hand.Room, hand.Players.Select(x => x.Nickname).ToList());
+            }
+            catch (InvalidOperationException)
+            {
+                // The provider serves another room than the hand's.
+                return null;
             }
         }
 

@@ -97,6 +97,32 @@ namespace ZenreVex.Hud
 		private readonly string Name = global::Common.Localization.Resources.Replayer;
 
 		/// <summary>
+		/// The HUD of a replayer window. hudProfile null takes the profile of each hand's game
+		/// type. The HUD follows the replayer's hand and the state of that hand.
+		/// </summary>
+		public ReplayerHudController(IntPtr tableHwnd, ReplayerViewModel replayerViewModel, HudProfile hudProfile)
+		{
+			_tableHwnd = tableHwnd;
+			_replayerViewModel = replayerViewModel;
+			HudProfile = hudProfile;
+			IRegHelper = global::Common.Workflow.Get<IRegHelper>();
+			ProfileForGametypeProvider = global::Common.Workflow.Get<IProfileForGametypeProvider>();
+			ActionHitsStatRanges = new ActionHitsRanges();
+			_sessionAdvanced = LogSessions.Replayer;
+			_tableHudManager = new TableHudManager(tableHwnd, Rooms.Unknown, true);
+
+			if (replayerViewModel != null)
+			{
+				replayerViewModel.CurrentHandChanged += OnReplayerHandChanged;
+				if (replayerViewModel.CurrentHand != null)
+				{
+					_replayerHandViewModel = replayerViewModel.CurrentHand;
+					_replayerHandViewModel.HandStateChanged += OnHandStateChanged;
+				}
+			}
+		}
+
+		/// <summary>
 		/// Shared by every handler below. Monitor locks are reentrant, so OnHandStarted can run
 		/// inside OnReplayerHandChanged's lock.
 		/// </summary>

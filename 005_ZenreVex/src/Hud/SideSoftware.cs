@@ -29,6 +29,31 @@ namespace ZenreVex.Hud
 
         TableOptimizer,
 
-        TableTamer
+        TableTamer,
+
+        // Senders of the dynamic messages the main window receives (004 MainWindow.WndProc).
+        Pt,
+
+        PtClose,
+
+        PtSnap1,
+
+        PtSnap2,
+
+        Scalable,
+
+        Winamax,
+
+        WinamaxZoom,
+
+        Holdem,
+
+        GgBall,
+
+        Unibet,
+
+        TruePoker,
+
+        PartyPoker
     }
 }

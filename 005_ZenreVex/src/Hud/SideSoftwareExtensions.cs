@@ -36,6 +36,30 @@ namespace ZenreVex.Hud
                     return "TO";
                 case SideSoftware.TableTamer:
                     return "TM";
+                case SideSoftware.Pt:
+                    return "PT";
+                case SideSoftware.PtClose:
+                    return "PTC";
+                case SideSoftware.PtSnap1:
+                    return "PTS1";
+                case SideSoftware.PtSnap2:
+                    return "PTS2";
+                case SideSoftware.Scalable:
+                    return "SCL";
+                case SideSoftware.Winamax:
+                    return "WMX";
+                case SideSoftware.WinamaxZoom:
+                    return "WMXZ";
+                case SideSoftware.Holdem:
+                    return "HM";
+                case SideSoftware.GgBall:
+                    return "GG";
+                case SideSoftware.Unibet:
+                    return "UB";
+                case SideSoftware.TruePoker:
+                    return "TP";
+                case SideSoftware.PartyPoker:
+                    return "PP";
                 default:
                     throw new System.NotImplementedException();
             }
@@ -83,6 +107,24 @@ namespace ZenreVex.Hud
                     return Rooms.WinningPokerNetwork;
                 case SideSoftware.MPNTools:
                     return Rooms.Microgaming;
+                case SideSoftware.Winamax:
+                case SideSoftware.WinamaxZoom:
+                    return Rooms.Winamax;
+                case SideSoftware.PartyPoker:
+                    return Rooms.PartyPoker;
+                case SideSoftware.TruePoker:
+                    return Rooms.WinningPokerNetwork;
+                // These send hands of whichever room their table is in; the room is read from
+                // the hand history itself.
+                case SideSoftware.Pt:
+                case SideSoftware.PtClose:
+                case SideSoftware.PtSnap1:
+                case SideSoftware.PtSnap2:
+                case SideSoftware.Scalable:
+                case SideSoftware.Holdem:
+                case SideSoftware.GgBall:
+                case SideSoftware.Unibet:
+                    return Rooms.Unknown;
                 default:
                     throw new System.NotImplementedException();
             }

@@ -109,7 +109,7 @@ namespace ZenreVex.Import
 							LogSessions.AutoImport.LogWarning("Too many files in auto import folders. Files count = " + filesInAutoImportFolder);
 							DispatcherHelper.InvokeIfNotSTA(() =>
 							{
-								System.Windows.MessageBox.Show(ConfigLanguage.I.Language == Language.English
+								System.Windows.MessageBox.Show(ConfigLanguage.I.Language == Languages.English
 									? $"Too many files ({filesInAutoImportFolder} files) in auto import folders. \nPlease clear the following folders: \n{ConfigAutoImport.I.AutoImportFolders.Where(o => !DirectoryHelper.NotExistOrEmpty(o)).AggregateToStr("\n")}"
 									: $"Слишком много файлов ({filesInAutoImportFolder} файлов) в папках авто импорта. \nПожалуйста, очистите следующие папки: \n{ConfigAutoImport.I.AutoImportFolders.Where(o => !DirectoryHelper.NotExistOrEmpty(o)).AggregateToStr("\n")}");
 							});

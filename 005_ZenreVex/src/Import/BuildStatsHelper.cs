@@ -98,6 +98,14 @@ namespace ZenreVex.Import
                     }
                 }
 
+                // The filters of the game type's HUD and popup profiles, checked for every player.
+                var filtersGraph = Workflow.Get<PreparedFiltersRepository>()?.GetFiltersGraphToImport(hand.GameType);
+                if (filtersGraph != null)
+                {
+                    var handAnalyzer = new HandAnalyzer(hand, new ActionHitsRanges());
+                    filtersGraph.BuildStats(handAnalyzer, player => PsdCache.GetPsd(player.Nickname.ToNicknameRoom(hand.Room)));
+                }
+
                 if (hand.IsTourney)
                     Workflow.Get<TournamentInfoRepository>().ImportHand(hand);
             }

@@ -1,4 +1,5 @@
 using Common;
+using Common.CompositeEvents;
 using Gurock.SmartInspect;
 using ZenreVex.Common;
 using ZenreVex.Config;
@@ -40,6 +41,22 @@ namespace ZenreVex.Import
         {
             public GameType GameType;
             public FiltersGraph Graph;
+        }
+
+        /// <summary>
+        /// Takes the profile and proxy providers from the workflow; the caches are dropped when
+        /// the game types, a filter or a profile change.
+        /// </summary>
+        public PreparedFiltersRepository()
+        {
+            profileForGametypeProvider = Workflow.Get<IProfileForGametypeProvider>();
+            filterProxyProvider = Workflow.Get<FilterCheckProxyProvider>();
+            filterGroupProxyProvider = Workflow.Get<FilterGroupProxyProvider>();
+
+            Workflow.EventAggregator.GetEvent<SingletonChanged<ConfigGameTypes>>().Subscribe(preparedFilters_OnConfigGameTypesChanged);
+            Workflow.EventAggregator.GetEvent<MultiEntitySaved<Filter>>().Subscribe(onProfileUpdated);
+            Workflow.EventAggregator.GetEvent<MultiEntitySaved<HudProfile>>().Subscribe(removePreparedFiltersForProfile);
+            Workflow.EventAggregator.GetEvent<MultiEntitySaved<PopupProfile>>().Subscribe(removePreparedFiltersForProfile);
         }
 
         private readonly List<PreparedFiltersStorage> preparedFilters = new List<PreparedFiltersStorage>();

@@ -40,7 +40,7 @@ namespace ZenreVex.Live
         }
         else if (action is CalsaLiaLive.ActionLive)
         {
-          var liveAction = (ActionLive)action;
+          var liveAction = (CalsaLiaLive.ActionLive)action;
           if (liveAction.Type == null)
             throw new InvalidOperationException("Action should have type defined");
 

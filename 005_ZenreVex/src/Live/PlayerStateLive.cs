@@ -78,8 +78,8 @@ namespace ZenreVex.Live
 			playerStateLive.BetAmount = playerFrame.BetAmount;
 			// A later frame must carry known actions. An unknown one throws instead of leaving the
 			// action null.
-			playerStateLive.LastActionOnStreet = (playerFrame.LastActionOnStreet.IsKnown ? new ActionTypes?(playerFrame.LastActionOnStreet.ActionType) : throw new InvalidOperationException("PlayerFrame.LastActionOnStreet should be defined"));
-			playerStateLive.LastAction = (playerFrame.LastAction.IsKnown ? new ActionTypes?(playerFrame.LastAction.ActionType) : throw new InvalidOperationException("PlayerFrame.LastAction should be defined"));
+			playerStateLive.LastActionOnStreet = (playerFrame.LastActionOnStreet.IsKnown ? playerFrame.LastActionOnStreet.ActionType : throw new InvalidOperationException("PlayerFrame.LastActionOnStreet should be defined"));
+			playerStateLive.LastAction = (playerFrame.LastAction.IsKnown ? playerFrame.LastAction.ActionType : throw new InvalidOperationException("PlayerFrame.LastAction should be defined"));
 			playerStateLive.PocketCards = playerFrame.PocketCards;
 			playerStateLive.PotWon = playerFrame.PotWon;
 			playerStateLive.ReturnedBet = playerFrame.ReturnedBet;

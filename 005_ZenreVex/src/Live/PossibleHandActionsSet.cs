@@ -269,14 +269,14 @@ namespace ZenreVex.Live
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public ActionLive GetDefinedAction()
+    public CalsaLiaLive.ActionLive GetDefinedAction()
     {
       if (!IsDefined)
       {
         throw new InvalidOperationException("Action is not defined");
       }
       var possibleHandAction = PossibleActions[0];
-      return new ActionLive
+      return new CalsaLiaLive.ActionLive
       {
         Type = possibleHandAction.Type.ToActionType(),
         SeatNmb = possibleHandAction.PlayerInfo.SeatNmb,

@@ -112,7 +112,7 @@ namespace ZenreVex.Live
 					// Keeps the board of the last deal seen, which the summary prints.
 					boardCards = dealLive.Board;
 				}
-				else if (liveAction is ActionLive action)
+				else if (liveAction is CalsaLiaLive.ActionLive action)
 				{
 					// Nicknames come from the seat number through startHand, not from the action
 					// itself.

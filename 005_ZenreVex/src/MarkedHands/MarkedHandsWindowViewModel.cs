@@ -16,6 +16,23 @@ namespace ZenreVex.MarkedHands
         private readonly List<Hand> _unmarkedHands = new List<Hand>();
         private HandViewCollection _markedHands;
 
+        /// <summary>
+        /// Lists the marked hands and follows marks and unmarks made anywhere while it lives.
+        /// </summary>
+        public MarkedHandsWindowViewModel()
+        {
+            _markedHandsProvider = Workflow.Get<IMarkedHandsProvider>();
+
+            MarkedHands = new HandViewCollection( _markedHandsProvider.GetMarkedHands()
+                .Select( hand => HandViewProps.Create( hand )
+                    .Player( hand.HeroPlayerByConfig?.Nickname )
+                    .IsMarkedHandsList.Build() )
+                .ToList() );
+
+            Workflow.EventAggregator.GetEvent<HandMarked>().Subscribe( HandMarked );
+            Workflow.EventAggregator.GetEvent<HandUnmarked>().Subscribe( HandUnmarked );
+        }
+
         private void HandMarked( Hand hand )
         {
             // Hands match by GameNumber and Room, so re-marking removes every undo entry for that

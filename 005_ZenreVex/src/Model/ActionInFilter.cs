@@ -101,6 +101,11 @@ namespace ZenreVex.Model
             }
         }
 
+        public ActionInFilter()
+            : this(default(ActionTypes), false)
+        {
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ActionInFilter(ActionTypes type,
             bool isPlayersAction,

@@ -25,6 +25,22 @@ using MultyEntityExtensions = ZenreVex.Common.MultyEntityExtensions;
 
 		private string _changedName;
 
+		public ExpressionBuilder()
+		{
+			_expression = string.Empty;
+			_argumentIds = new List<int>();
+		}
+
+		/// <summary>
+		/// Continues the formula of the stat, under the stat's name.
+		/// </summary>
+		public ExpressionBuilder(ExpressionStat stat)
+		{
+			_expression = stat.Expression?.Value ?? string.Empty;
+			_argumentIds = stat.Expression?.FiltersIds?.ToList() ?? new List<int>();
+			_changedName = stat.Name;
+		}
+
 		#region Static Fields and Constants
 
 		/// <summary>

@@ -91,6 +91,17 @@ namespace ZenreVex.Model
 
 		private HandOptionsParametersOverlayHelper optOverlaper;
 
+		public Filter()
+		{
+			Streets = new List<StreetFilterOptions>();
+			GroupsIds = new List<int>();
+			HandStregth = new HandStrengthFilter();
+			HandOptions = new Dictionary<HandOptionParameters, double>();
+			BoardGroupsIds = new List<int>();
+			BetSizing = new ConfigBetSizing();
+			idRepository = FilterIdRepository.I;
+		}
+
 		#region ISortedFilterDict
 
 		public ActionInFilter FirstAction => Streets.SelectMany(x => x.ActionRows).SelectMany(x => x.Actions).FirstOrDefault();

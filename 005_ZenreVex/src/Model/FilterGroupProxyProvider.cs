@@ -13,6 +13,12 @@ namespace ZenreVex.Model
     /// </summary>
     public class FilterGroupProxyProvider : MultiEntityProxyProvider<FilterGroup, FilterGroupProxy>
     {
+        public FilterGroupProxyProvider()
+            : base(new ConverterLambda<FilterGroup, FilterGroupProxy>(x => new FilterGroupProxy(x)))
+        {
+            Workflow.EventAggregator.GetEvent<MultiEntitySaved<Filter>>().Subscribe(UpdateProxies);
+        }
+
         private void UpdateProxies(Filter filter)
         {
             lock (LockObject)

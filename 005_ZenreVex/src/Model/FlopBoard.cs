@@ -11,6 +11,7 @@ namespace ZenreVex.Model
     [ProtoContract]
     public enum FlopBoard : ulong
     {
+        None = 0,
         /// <summary>
         /// Bits 0 to 10 describe pairing, suits and connectedness.
         /// </summary>

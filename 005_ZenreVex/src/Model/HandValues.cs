@@ -11,6 +11,7 @@ namespace ZenreVex.Model
     [ProtoContract]
     public enum HandValues : ulong
     {
+        None = 0,
         Air							= 1 << 0,
         Ahigh						= 1 << 1,
         Khigh						= 1 << 2,

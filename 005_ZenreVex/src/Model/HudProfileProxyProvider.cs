@@ -1,3 +1,4 @@
+using Common;
 using ZenreVex.Common;
 using Gurock.SmartInspect;
 
@@ -8,5 +9,9 @@ namespace ZenreVex.Model
     /// </summary>
     public class HudProfileProxyProvider : MultiEntityProxyProvider<HudProfile, PopupProxy>
     {
+        public HudProfileProxyProvider()
+            : base(new ConverterLambda<HudProfile, PopupProxy>(x => new PopupProxy(x.Popup)))
+        {
+        }
     }
 }

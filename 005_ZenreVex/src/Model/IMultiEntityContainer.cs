@@ -1,5 +1,3 @@
-using ZenreVex.Common;
-
 namespace ZenreVex.Model
 {
     /// <summary>

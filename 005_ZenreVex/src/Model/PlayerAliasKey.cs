@@ -101,6 +101,14 @@ namespace ZenreVex.Model
                 : AliasUncached.Contains(nickname);
         }
 
+        /// <summary>
+        /// True for default(PlayerAliasKey): neither an alias nor a player.
+        /// </summary>
+        public bool IsDefault()
+        {
+            return AliasId == 0 && Equals(SinglePlayer, default(NicknameRoom));
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static PlayerAliasKey FromAlias(int aliasId)
         {

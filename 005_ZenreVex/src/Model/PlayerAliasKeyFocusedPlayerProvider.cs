@@ -16,6 +16,12 @@ namespace ZenreVex.Model
     {
         private List<NicknameRoom> PlayersExtracted;
 
+        public PlayerAliasKeyFocusedPlayerProvider(PlayerAliasKey playerAliasKey)
+        {
+            PlayerAliasKey = playerAliasKey;
+            PlayersExtracted = playerAliasKey.PlayersEnumerated.ToList();
+        }
+
         /// <summary>
         /// Получить игрока, который будет фокусным в данной руке, если выбранный помощник-игрок будет активен здесь.
         /// Если выбранный псевдоним равен null или данного псевдонима здесь нет, будет возвращено null.

@@ -1,3 +1,4 @@
+using Common;
 using ZenreVex.Common;
 
 namespace ZenreVex.Model
@@ -7,5 +8,9 @@ namespace ZenreVex.Model
     /// </summary>
     public class PopupProfileProxyProvider : MultiEntityProxyProvider<PopupProfile, PopupProxy>
     {
+        public PopupProfileProxyProvider()
+            : base(new ConverterLambda<PopupProfile, PopupProxy>(x => new PopupProxy(x.Popup)))
+        {
+        }
     }
 }

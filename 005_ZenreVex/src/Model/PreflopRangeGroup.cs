@@ -25,6 +25,15 @@ namespace ZenreVex.Model
         [MethodImpl( MethodImplOptions.NoInlining )]
         public PreflopRangeGroup() { }
 
+        /// <summary>
+        /// A named group of the hands listed like "AA,AKs,AKo".
+        /// </summary>
+        public PreflopRangeGroup(string name, string hands)
+        {
+            Name = name;
+            PreflopRange = ZenreVex.Poker.PreflopRangeHelper.ParsePreflopRange(hands);
+        }
+
         [MethodImpl( MethodImplOptions.NoInlining )]
         public bool HitsHand(int handNumber)
         {

@@ -1,4 +1,5 @@
 using System.Linq;
+using Common;
 using ZenreVex.Common;
 using ZenreVex.Poker;
 

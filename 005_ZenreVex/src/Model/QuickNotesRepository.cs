@@ -15,5 +15,9 @@ namespace ZenreVex.Model
     /// </summary>
     public class QuickNotesRepository : KeyValueRepository<Guid, NoteGroupQuickNotes>
     {
+        public QuickNotesRepository()
+            : base(new KeyValueRepositorSaveLoad<Guid, NoteGroupQuickNotes>(PathsProvider.GetAbsoluteDir<NoteGroupQuickNotes>(), PathsProvider.GetExtension<NoteGroupQuickNotes>(), new SaveLoadObjectJson(), x => x.ToString()), x => x.GroupId)
+        {
+        }
     }
 }

@@ -11,6 +11,7 @@ namespace ZenreVex.Model
     [ProtoContract]
     public enum RiverBoard : ulong
     {
+        None = 0,
         xxyyz                       = 1 << 0, //tested
         xxxyz						= 1 << 1, //tested
         xxxyy                       = 1 << 2, //tested

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using ZenreVex.Common;
 using Common;
-using ZenreVex.Helpers;
 using ZenreVex.Model.Builders;
 using ZenreVex.Packages;
 using ZenreVex.Poker;
@@ -30,6 +29,11 @@ namespace ZenreVex.Model
         private bool _eachRow;
 
         #endregion
+
+        public StatBuilder()
+        {
+            _filter = new Filter();
+        }
 
         public static StatBuilder Create( string name = null )
         {

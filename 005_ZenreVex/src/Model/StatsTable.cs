@@ -26,6 +26,32 @@ namespace ZenreVex.Model
 		[ProtoMember(5)]
 	    public bool ShowOnHero;
 
+	    public StatsTable()
+	    {
+		    Cells = new List<StatsTableCell>();
+	    }
+
+	    public StatsTable(int columnCount, int rowCount)
+		    : this(columnCount, rowCount, Enumerable.Empty<StatsTableCell>())
+	    {
+	    }
+
+	    /// <summary>
+	    /// A table of the given size holding the given cells; every place no cell covers gets an
+	    /// empty text cell.
+	    /// </summary>
+	    public StatsTable(int columnCount, int rowCount, IEnumerable<StatsTableCell> cells)
+	    {
+		    ColumnCount = columnCount;
+		    RowCount = rowCount;
+		    Cells = cells.ToList();
+
+		    for (int row = 0; row < rowCount; row++)
+		    for (int column = 0; column < columnCount; column++)
+			    if (!Cells.Any(x => x.Intersects(column, row)))
+				    Cells.Add(new StatsTableCell { Column = column, Row = row, ColumnSpan = 1, RowSpan = 1, Content = new TextCellContent() });
+	    }
+
 	    public bool HasCellToShowIfStatisticsProhibited => Cells.Any(x => x.ShouldBeShownIfStatisticsProhibited);
 
 	    public void AddRows(int count)

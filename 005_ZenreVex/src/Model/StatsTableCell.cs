@@ -32,7 +32,7 @@ namespace ZenreVex.Model
 		public Templatable<CellBackground> Background;
 
 		[ProtoMember(6)]
-		public SerializableThickness BorderThickness;
+		public SerializableThickness BorderThickness = new SerializableThickness();
 
 		[ProtoMember(8)]
 		public ProtoObject Content;
@@ -44,7 +44,7 @@ namespace ZenreVex.Model
 		public DisplayOptions DisplayOptions;
 
 		[ProtoMember(14)]
-		public SerializableThickness Padding;
+		public SerializableThickness Padding = new SerializableThickness();
 
 		[ProtoMember(15)]
 		public HorizontalAlignment HorizontalAlignment;
@@ -57,6 +57,22 @@ namespace ZenreVex.Model
 
 		[ProtoMember(18)]
 		public bool ShowOnlyOnHero;
+
+		public StatsTableCell()
+		{
+		}
+
+		/// <summary>
+		/// A cell of one column and one row.
+		/// </summary>
+		public StatsTableCell(int column, int row, ProtoObject content)
+		{
+			Column = column;
+			Row = row;
+			ColumnSpan = 1;
+			RowSpan = 1;
+			Content = content;
+		}
 
 		public TextCellContent TextContent => Content as TextCellContent;
 

@@ -10,6 +10,7 @@ namespace ZenreVex.Model
     [Flags]
     public enum TurnBoard : ulong
     {
+        None = 0,
         xxyz                    = 1 << 0, //tested
         xxyy                    = 1 << 1, //tested
         xxxy                    = 1 << 2, //tested

@@ -18,5 +18,11 @@ namespace ZenreVex.NewsFeed
 		/// </summary>
 		[ProtoMember( 1 )]
 		public int LastViewedNewsId { get; set; }
+
+		/// <summary>
+		/// Address the news feed is read from. Empty by default, which loads no feed.
+		/// </summary>
+		[ProtoMember( 2 )]
+		public string NewsFeedUrl { get; set; } = "";
 	}
 }

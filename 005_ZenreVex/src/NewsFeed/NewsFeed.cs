@@ -54,7 +54,7 @@ namespace ZenreVex.NewsFeed
     
     public class NewsFeedService
     {
-        static string _url;
+        static string _language;
 
         /// <summary>
         /// The static constructor reads the language once, so later language changes do not alter
@@ -62,14 +62,20 @@ namespace ZenreVex.NewsFeed
         /// </summary>
         static NewsFeedService()
         {
-            _url = string.Format( "https://newsfeed.example//NewsFeedAPI//GetNews?language={0}",
-                (int)ConfigLanguage.I.Language );
+            _language = ((int)ConfigLanguage.I.Language).ToString();
         }
 
+        /// <summary>
+        /// GETs the feed as JSON from the address set in ConfigNewsFeed.NewsFeedUrl, with the
+        /// language as query, e.g. "http://127.0.0.1:8080/GetNews?language=1". With no address
+        /// set, nothing is requested and this throws.
+        /// </summary>
         public async Task<NewsFeed> DownloadAsync()
         {
+            var url = string.Format( "{0}?language={1}", ConfigNewsFeed.I.NewsFeedUrl, _language );
+
             // A non-success HTTP status makes GetStringAsync throw.
-            var downloadStr = await new HttpClient().GetStringAsync( _url );
+            var downloadStr = await new HttpClient().GetStringAsync( url );
             NewsFeed newsFeed = JsonHelper.Deserialize<NewsFeed>( downloadStr );
 
             return newsFeed;

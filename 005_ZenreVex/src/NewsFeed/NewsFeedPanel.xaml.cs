@@ -8,5 +8,9 @@ namespace ZenreVex.NewsFeed
 	/// </summary>
 	public partial class NewsFeedPanel : UserControl
 	{
+		public NewsFeedPanel()
+		{
+			InitializeComponent();
+		}
 	}
 }

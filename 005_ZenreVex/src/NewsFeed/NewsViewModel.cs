@@ -18,6 +18,26 @@ namespace ZenreVex.NewsFeed
 	/// </summary>
 	public class NewsViewModel : ObservableObject, IDisposable
 	{
+		/// <summary>
+		/// The picture is shown at the news item's size, scaled down to MaxImageWidth when wider
+		/// with its proportions kept; e.g. 600 by 400 is shown 300 by 200.
+		/// </summary>
+		public NewsViewModel(News news)
+		{
+			_news = news;
+
+			if (news.ImageWidth > MaxImageWidth)
+			{
+				ImageWidth = MaxImageWidth;
+				ImageHeight = news.ImageHeight * MaxImageWidth / news.ImageWidth;
+			}
+			else
+			{
+				ImageWidth = news.ImageWidth;
+				ImageHeight = news.ImageHeight;
+			}
+		}
+
 		private News _news;
 
 		public News News

@@ -734,6 +734,17 @@ namespace ZenreVex.Packages
 		}
 
 		/// <summary>
+		/// Gives every cell of the table the options.
+		/// </summary>
+		public PopupStatBuilder TableDisplayOptions(DisplayOptions options)
+		{
+			foreach (var cell in Cursor.Table.Cells)
+				cell.DisplayOptions = options;
+
+			return this;
+		}
+
+		/// <summary>
 		/// Chains both properties, so the first column is hidden and then the first row.
 		/// </summary>
 		public PopupStatBuilder HideFirstColumnRow()

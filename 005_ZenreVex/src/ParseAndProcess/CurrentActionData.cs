@@ -10,6 +10,7 @@ namespace ZenreVex.ParseAndProcess
         public double Stacksize;
         public double InitialStacksizeOnStreet;
         public PlayerInHand Player;
+        public bool IsHeadsup;
 
         public string Nickname => Player?.Nickname;
     }

@@ -293,7 +293,7 @@ namespace ZenreVex.ParseAndProcess {
                         actualCurrentActionDatas.ForEach(
                             kv => {
                                 kv.Value.IsHeadsup = true;
-                                kv.Value.Player.IsHeadsup = true;
+                                kv.Value.Player.WasHuOnFlop = true;
                             });
                     }
 

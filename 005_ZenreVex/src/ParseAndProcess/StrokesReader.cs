@@ -341,7 +341,7 @@ namespace ZenreVex.ParseAndProcess
         {
             // A null IsSittingOut counts as playing; players are removed from both lists so later
             // matches ignore them. BindPlayers must run first.
-            Players.ToList(x => x.IsSittingOut ?? false).ForEach(x =>
+            Players.Where(x => x.IsSittingOut ?? false).ToList().ForEach(x =>
             {
                 Players.Remove(x);
                 PlayersSorted.Remove(x);

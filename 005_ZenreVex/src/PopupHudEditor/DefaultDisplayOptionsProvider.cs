@@ -12,6 +12,14 @@ namespace ZenreVex.PopupHudEditor
         private DisplayOptionsViewModel _displayOptions;
         private bool _isDisplayOptionsHidden;
 
+        /// <summary>
+        /// Starts with default display options.
+        /// </summary>
+        public DefaultDisplayOptionsProvider()
+        {
+            _displayOptions = new DisplayOptionsViewModel(new ZenreVex.Model.DisplayOptions());
+        }
+
         public DisplayOptionsViewModel DisplayOptions
         {
             get { return _displayOptions; }

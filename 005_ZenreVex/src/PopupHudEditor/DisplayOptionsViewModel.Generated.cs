@@ -85,6 +85,17 @@ namespace ZenreVex.PopupHudEditor
         public event Action Changed;
 
         /// <summary>
+        /// Both events start with an empty handler, as SetModel and the edits raise them unchecked.
+        /// </summary>
+        public DisplayOptionsViewModel(DisplayOptions model)
+            : base(model, false)
+        {
+            ModelUpdated += delegate { };
+            Changed += delegate { };
+            SetModel(model);
+        }
+
+        /// <summary>
         /// Built once on first read and then shared by every instance, so later changes to
         /// RoomsHelper.AllRooms are not picked up here.
         /// </summary>

@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Common;
 using ZenreVex.Common;
-using ZenreVex.PopupHudEditor.Hud;
 using ObteTia;
 
 namespace ZenreVex.PopupHudEditor

@@ -15,6 +15,15 @@ namespace ZenreVex.PopupHudEditor
         List<Tuple<int, int>> _cloned;
         Repository<Filter> _repository;
 
+        /// <summary>
+        /// One helper serves one mass clone: a filter met twice is cloned once.
+        /// </summary>
+        public MassCloneHelper()
+        {
+            _cloned = new List<Tuple<int, int>>();
+            _repository = Workflow.Get<Repository<Filter>>();
+        }
+
         public void CloneSelectedCellsInserted(StatsTableViewModel vm, MassCloneDialogResult dialogResult)
         {
             var table = CloneCells(vm.SelectedCells.Select(x => x.GetModel()).ToList(), dialogResult);
@@ -283,11 +292,11 @@ namespace ZenreVex.PopupHudEditor
                     {
                         // The parameter is chosen from two flags: among-VPIPed or plain, and BB or
                         // M units. That gives four parameter pairs.
-                        heroAction.Pars.AddOrSet(isEffStackAmongVpiped ? (isEffStackInBB ? ActionParameters.EffStackOnFirstActionAmongVpipedInBBLeftBound : ActionParameters.EffStackOnFirstActionAmongVpipedInMLeftBound) : (isEffStackInBB ? ActionParameters.EffStackOnFirstActionInBBLeftBound : ActionParameters.EffStackOnFirstActionInMLeftBound), playerEffStacksize.Left);
+                        heroAction.Pars.AddOrSet(isEffStackAmongVpiped ? (isEffStackInBB ? ActionParameters.EffStacksizeAmongVpipedInBBLeft : ActionParameters.EffStacksizeAmongVpipedInMLeft) : (isEffStackInBB ? ActionParameters.EffStacksizeInBBLeft : ActionParameters.EffStacksizeInMLeft), playerEffStacksize.Left);
                     }
                     if (!double.IsPositiveInfinity(playerEffStacksize.Right))
                     {
-                        heroAction.Pars.AddOrSet(isEffStackAmongVpiped ? (isEffStackInBB ? ActionParameters.EffStackOnFirstActionAmongVpipedInBBRightBound : ActionParameters.EffStackOnFirstActionAmongVpipedInMRightBound) : (isEffStackInBB ? ActionParameters.EffStackOnFirstActionInBBRightBound : ActionParameters.EffStackOnFirstActionInMRightBound), playerEffStacksize.Right);
+                        heroAction.Pars.AddOrSet(isEffStackAmongVpiped ? (isEffStackInBB ? ActionParameters.EffStacksizeAmongVpipedInBBRight : ActionParameters.EffStacksizeAmongVpipedInMRight) : (isEffStackInBB ? ActionParameters.EffStacksizeInBBRight : ActionParameters.EffStacksizeInMRight), playerEffStacksize.Right);
                     }
                 }
             }
@@ -297,11 +306,11 @@ namespace ZenreVex.PopupHudEditor
                 {
                     if (!playerInitialStacksize.Left.IsAlmostZero(1e-05))
                     {
-                        heroAction.Pars.AddOrSet(isInitialStacksizeInBB ? ActionParameters.InitialStackSizeInBBLeftBound : ActionParameters.InitialStackSizeInMLeftdBound, playerInitialStacksize.Left);
+                        heroAction.Pars.AddOrSet(isInitialStacksizeInBB ? ActionParameters.StacksizeInBBLeft : ActionParameters.StacksizeInMLeft, playerInitialStacksize.Left);
                     }
                     if (!double.IsPositiveInfinity(playerInitialStacksize.Right))
                     {
-                        heroAction.Pars.AddOrSet(isInitialStacksizeInBB ? ActionParameters.InitialStackSizeInBBRightBound : ActionParameters.InitialStackSizeInMRightBound, playerInitialStacksize.Right);
+                        heroAction.Pars.AddOrSet(isInitialStacksizeInBB ? ActionParameters.StacksizeInBBRight : ActionParameters.StacksizeInMRight, playerInitialStacksize.Right);
                     }
                 }
             }

@@ -5,7 +5,6 @@ using ZenreVex.Common;
 using ZenreVex.DataModel;
 using ZenreVex.DataView;
 using ZenreVex.Database;
-using ZenreVex.Localization;
 using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;

@@ -288,13 +288,32 @@ namespace ZenreVex.PopupHudEditor
 
         #region Ctor
 
+        /// <summary>
+        /// Each page keeps its own undo history; adding, removing and moving tabs go to
+        /// TabsUndoRedoManager.
+        /// </summary>
+        public PopupViewModel(Popup model, object parent)
+            : base(model, false, parent)
+        {
+            TabsUndoRedoManager = new UndoRedoManager();
+            BackgroundColorPicker = new ColorPickerViewModel(model.Background);
+            BackgroundColorPicker.SelectedColorChanged += SetBackground;
+            InitializeCommands();
+            SetModel(model);
+            StatPages.ForEach(x =>
+            {
+                x.Selected += SelectTab;
+                x.Unselected += unselectTab;
+            });
+        }
+
         private void InitializeCommands()
         {
             AddNewTabCommand = new RelayCommand(() =>
             {
                 using (new UndoTransaction(TabsUndoRedoManager, "AddNewTab"))
                 {
-                    var page = new StatPageViewModel(new StatPage { Name = "New tab" }, new UndoRedoManager(), this);
+                    var page = new StatPageViewModel(new StatPage { Title = "New tab" }, new UndoRedoManager(), this);
                     AddStatPage(page);
                     page.IsSelected = true;
                 }

@@ -27,6 +27,14 @@ namespace ZenreVex.PopupHudEditor {
 		private ICommand checkAllCommand;
 		private ICommand uncheckAllCommand;
 
+		public PositionsDialogViewModel(Positions model)
+			: base(model) {
+			CheckAllCommand = new RelayCommand(checkAll);
+			UncheckAllCommand = new RelayCommand(uncheckAll);
+			PropertyChanged += onChanged;
+			onChanged(this, new PropertyChangedEventArgs(nameof(IsBB)));
+		}
+
 		public bool IsBB {
 			get => isBB;
 			set {

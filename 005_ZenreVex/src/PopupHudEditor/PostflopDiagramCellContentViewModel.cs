@@ -39,6 +39,22 @@ namespace ZenreVex.PopupHudEditor
 		private string filterName;
 
 		/// <summary>
+		/// The diagram in cell; changes go to undoRedoManager.
+		/// </summary>
+		public PostflopDiagramCellContentViewModel(PostflopDiagramCellContent model, StatsTableCellViewModel cell, UndoRedoManager undoRedoManager, bool setModel)
+			: base(model, false, cell)
+		{
+			this.undoRedoManager = undoRedoManager;
+			this.parentCell = cell;
+			this.dragObserver = new PostflopDiagramDragObserver(this);
+			this.HighlightingRectBounds = new RectViewModel(new Rect());
+			if (setModel)
+			{
+				this.SetModel(model);
+			}
+		}
+
+		/// <summary>
 		/// FilterId is set through its property so FilterName is looked up too. If the model has
 		/// both ShowPercents and ShowHandsCount set, ShowHandsCount is applied second and clears
 		/// ShowPercents.

@@ -9,6 +9,13 @@ namespace ZenreVex.PopupHudEditor
         private readonly PreflopDiagramViewModel _popupComponent;
         private readonly Common.UndoRedo.Zenmenia.UndoRedoManager _undoRedoManager;
 
+        public PreflopDiagramPageItemViewModel(Model.StatPageItem model, PreflopDiagramViewModel content, Common.UndoRedo.Zenmenia.UndoRedoManager undoRedoManager, object parent)
+            : base(model, content, undoRedoManager, parent)
+        {
+            _popupComponent = content;
+            _undoRedoManager = undoRedoManager;
+        }
+
         public override void Shift(DeltaSize delta)
         {
             base.Shift(delta);

@@ -18,6 +18,14 @@ namespace ZenreVex.PopupHudEditor
         public ICommand IncrementSizeCommand { get; set; }
         public ICommand DecrementSizeCommand { get; set; }
 
+        public PreflopDiagramViewModel(PreflopDiagramOptions model, UndoRedoManager undoRedoManager, object parent)
+            : base(model, undoRedoManager, parent)
+        {
+            _undoRedoManager = undoRedoManager;
+            IncrementSizeCommand = new RelayCommand(IncrementSizeExecute);
+            DecrementSizeCommand = new RelayCommand(DecrementSizeExecute);
+        }
+
         public override PreflopDiagramOptions GetModel(PreflopDiagramOptions model)
         {
             // The size id is written before the base call so the returned model carries both size

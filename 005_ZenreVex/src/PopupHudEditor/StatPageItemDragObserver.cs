@@ -61,6 +61,11 @@ namespace ZenreVex.PopupHudEditor
         }
 
         private readonly StatPageItemViewModel item;
+
+        public StatPageItemDragObserver(StatPageItemViewModel item)
+        {
+            this.item = item;
+        }
         private List<object> _allChildren;
         private StatPageViewModel _currentPage;
         private List<StatPageItemViewModel> _allPopups;

@@ -8,7 +8,6 @@ using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
 using ZenreVex.Common;
-using Xceed.Wpf.Toolkit;
 
 namespace ZenreVex.PopupHudEditor {
     /// <summary>

@@ -7,7 +7,6 @@ using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Model;
 using System.Windows;
 using System.Windows.Input;
-using ZenreVex.Common.RelayCommand;
 
 namespace ZenreVex.PopupHudEditor
 {
@@ -27,6 +26,20 @@ namespace ZenreVex.PopupHudEditor
         #endregion
 
         #region Properties
+
+        /// <summary>
+        /// The item's bounds, display options and border come from model; its content is already
+        /// built. Moves and resizes go to undoRedoManager.
+        /// </summary>
+        public StatPageItemViewModel(StatPageItem model, ViewModelBase content, UndoRedoManager undoRedoManager, object parent)
+            : base(model, false, parent)
+        {
+            UndoRedoManager = undoRedoManager;
+            IdInPage = model.IdInPage;
+            Content = content;
+            CopyPageItemCommand = new RelayCommand(CopyPageItem);
+            SetModel(model);
+        }
 
         public event Action<StatPageItemViewModel> Selected;
 
@@ -498,7 +511,7 @@ namespace ZenreVex.PopupHudEditor
             }
             else
             {
-                content = EditorFactory.GetViewModel(Content.GetModelBase().CloneByProto(), null, UndoRedoManager);
+                content = EditorFactory.GetViewModel(Content.GetModelBase().CloneByProto(), UndoRedoManager, null);
             }
 
             // The clone's model is built from the current view-model state, not from the last

@@ -21,7 +21,7 @@ namespace ZenreVex.PopupHudEditor
                     return new StatsTablePageItemViewModel(statPageItem, new StatsTableViewModel(model, undoRedoManager, null), undoRedoManager, parent);
                 case PreflopDiagramOptions _:
                     PreflopDiagramOptions options = statPageItem.Content.Cast<PreflopDiagramOptions>();
-                    return new PreflopDiagramPageItemViewModel(statPageItem, new PreflopDiagramViewModel(options, null, undoRedoManager), undoRedoManager, parent);
+                    return new PreflopDiagramPageItemViewModel(statPageItem, new PreflopDiagramViewModel(options, undoRedoManager, null), undoRedoManager, parent);
                 default:
                     return new StatPageItemViewModel(statPageItem, EditorFactory.GetViewModel(statPageItem.Content, undoRedoManager, parent), undoRedoManager, parent);
             }

@@ -14,8 +14,6 @@ using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Config;
 using ZenreVex.DataView;
 using ZenreVex.Model;
-using ZenreVex.Model.EntityManagers;
-using ZenreVex.PopupHudEditor;
 using Buffer = ZenreVex.Common.Buffer;
 using Key = System.Windows.Input.Key;
 
@@ -51,6 +49,25 @@ namespace ZenreVex.PopupHudEditor
 		public event Action<StatPageViewModel> Unselected;
 		
 		public static DefaultDisplayOptionsProvider DefaultDisplayOptionsProvider = new DefaultDisplayOptionsProvider();
+
+		/// <summary>
+		/// The page's items are loaded from model without undo steps; later edits go to
+		/// undoRedoManager, the page's own history.
+		/// </summary>
+		public StatPageViewModel(StatPage model, UndoRedoManager undoRedoManager, object parent)
+			: base(model, false, parent)
+		{
+			UndoRedoManager = undoRedoManager;
+			Selected += delegate { };
+			Unselected += delegate { };
+			StatPageItems = new ObservableCollection<StatPageItemViewModel>();
+			StatPageItems.CollectionChanged += OnItemsCollectionChanged;
+			_selectedElements.CollectionChanged += OnSelectedItemsCollectionChanged;
+			IsItemsCollectionEmpty = true;
+			AddTableDialog = new AddTableDialogViewModel(this);
+			CreateCommands();
+			SetModel(model);
+		}
 		
 		public override void SetModel(StatPage model)
 		{
@@ -846,7 +863,7 @@ namespace ZenreVex.PopupHudEditor
 					{
 						new StatPage
 						{
-							Name = "new tab"
+							Title = "new tab"
 						}
 					}
 				}, this);

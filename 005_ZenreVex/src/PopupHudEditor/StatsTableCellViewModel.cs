@@ -8,7 +8,6 @@ namespace ZenreVex.PopupHudEditor
 	using ZenreVex.Common;
 	using ZenreVex.Common.UndoRedo.Zenmenia;
 	using ZenreVex.Model;
-	using MaterialDesignThemes.Wpf;
 
 	/// <summary>
 	/// Editor view model for one table cell. Each public setter method pushes the inverse action
@@ -26,6 +25,18 @@ namespace ZenreVex.PopupHudEditor
 		public UndoRedoManager UndoRedoManager;
 
 		public event Action<StatsTableCellViewModel> GotFocus, LostFocus, Unselected, Selected, DisplayOptionsChanged, IsHighLightedChanged;
+
+		/// <summary>
+		/// The cell is shown in parentTable; the model's values are loaded without undo steps.
+		/// </summary>
+		public StatsTableCellViewModel(StatsTableViewModel parentTable, StatsTableCell model, UndoRedoManager undoRedoManager, bool isSelected)
+			: base(model, false, parentTable)
+		{
+			UndoRedoManager = undoRedoManager;
+			ParentTable = parentTable;
+			_isSelected = isSelected;
+			SetModel(model);
+		}
 
 		public const double MinContentWidth = 25;
 		public const double MinContentHeight = 19;
@@ -1019,5 +1030,91 @@ namespace ZenreVex.PopupHudEditor
 
 			SetModel(model);
 		}
+			#region styles, clearing, state
+
+		private readonly HashSet<StatsTableCellStyleEnum> _styles = new HashSet<StatsTableCellStyleEnum>();
+
+		private Visibility _visibility = Visibility.Visible;
+
+		public Visibility Visibility
+		{
+			get { return _visibility; }
+			set
+			{
+				_visibility = value;
+				RaisePropertyChanged(nameof(Visibility));
+			}
+		}
+
+		/// <summary>
+		/// Set on a cell about to be removed, so the focus it loses on removal changes nothing.
+		/// </summary>
+		public bool SuppressLostFocus { get; set; }
+
+		/// <summary>
+		/// Empty content, no background and no border: the cell looks like a new one.
+		/// </summary>
+		public bool IsDefault => IsEmpty()
+			&& BorderThickness.IsDefault()
+			&& (Background?.Value?.Background == null || Background.Value.Background == CellBackground.Default.Background);
+
+		public bool HasStyle(StatsTableCellStyleEnum style)
+		{
+			return _styles.Contains(style);
+		}
+
+		/// <summary>
+		/// Drag feedback is shown like a highlight.
+		/// </summary>
+		public void AddStyle(StatsTableCellStyleEnum style)
+		{
+			if (!_styles.Add(style))
+				return;
+
+			if (style == StatsTableCellStyleEnum.DragFeedback)
+				IsHighLighted = true;
+		}
+
+		public void RemoveStyle(StatsTableCellStyleEnum style)
+		{
+			if (!_styles.Remove(style))
+				return;
+
+			if (style == StatsTableCellStyleEnum.DragFeedback)
+				IsHighLighted = false;
+		}
+
+		/// <summary>
+		/// Replaces the content with an empty text; with pushUndo the old content comes back on undo.
+		/// </summary>
+		public void Clear(bool pushUndo)
+		{
+			var empty = new TextCellContentViewModel(new TextCellContent(), UndoRedoManager, this, true);
+
+			if (pushUndo)
+				SetContent(empty);
+			else
+				Content = empty;
+		}
+
+		/// <summary>
+		/// Puts the padding of a new cell back, so the cell takes the least room again.
+		/// </summary>
+		public void HeightAndWidthReset()
+		{
+			SetPadding(StatsTableCell.Default.Padding.ToThickness());
+		}
+
+		public void DecrementColumnSpan(int delta)
+		{
+			IncrementColumnSpan(-delta);
+		}
+
+		public void DecrementRowSpan(int delta)
+		{
+			IncrementRowSpan(-delta);
+		}
+
+		#endregion
 	}
 }

@@ -1,9 +1,6 @@
 using System.Linq;
 using System.Windows;
 using Common;
-using ZenreVex.Common.Graphics;
-using PokerMasterCore;
-using Common.Properties;
 using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Common;
 using System.Runtime.CompilerServices;
@@ -17,6 +14,13 @@ namespace ZenreVex.PopupHudEditor
         private readonly StatsTableViewModel grid;
         private readonly UndoRedoManager undoRedoManager;
         private UndoTransaction undoTr;
+
+        public StatsTablePageItemViewModel(ZenreVex.Model.StatPageItem model, StatsTableViewModel content, UndoRedoManager undoRedoManager, object parent)
+            : base(model, content, undoRedoManager, parent)
+        {
+            grid = content;
+            this.undoRedoManager = undoRedoManager;
+        }
 
         #endregion
 

@@ -103,48 +103,48 @@ namespace ZenreVex.PopupHudEditor
 
         private void InitCommands()
         {
-            DeleteRowCommand = new RelayCommand(DeleteRowExecute, DeleteRowCanExecute);
-            DeleteColumnCommand = new RelayCommand(DeleteColumnExecute, DeleteColumnCanExecute);
-            DeleteRowsCommand = new RelayCommand(DeleteRowsExecute, DeleteRowsCanExecute);
-            DeleteColumnsCommand = new RelayCommand(DeleteColumnsExecute, DeleteColumnsCanExecute);
-            AddColumnLeftCommand = new RelayCommand(AddColumnLeftExecute, AddColumnLeftCanExecute);
-            AddColumnRightCommand = new RelayCommand(AddColumnRightExecute, AddColumnRightCanExecute);
-            AddRowAboveCommand = new RelayCommand(AddRowAboveExecute, AddRowAboveCanExecute);
-            AddRowBelowCommand = new RelayCommand(AddRowBelowExecute, AddRowBelowCanExecute);
-            CopyCommand = new RelayCommand(CopyExecute, CopyCanExecute);
-            CutCommand = new RelayCommand(CutExecute, CutCanExecute);
-            PasteCommand = new RelayCommand(PasteExecute, PasteCanExecute);
-            MergeCellsCommand = new RelayCommand(MergeCellsExecute, MergeCellsCanExecute);
-            UnmergeCellsCommand = new RelayCommand(UnmergeCellsExecute, UnmergeCellsCanExecute);
-            CopyStyleCommand = new RelayCommand(CopyStyleExecute, CopyStyleCanExecute);
-            PasteStyleCommand = new RelayCommand(PasteStyleExecute, PasteStyleCanExecute);
-            ClearCommand = new RelayCommand(ClearExecute, ClearCanExecute);
+            DeleteRowCommand = new RelayCommand(DeleteRowExecute, CanDeleteSelectedRows);
+            DeleteColumnCommand = new RelayCommand(DeleteColumnExecute, CanDeleteSelectedColumns);
+            DeleteRowsCommand = new RelayCommand(DeleteSelectedRows, CanDeleteSelectedRows);
+            DeleteColumnsCommand = new RelayCommand(DeleteSelectedColumns, CanDeleteSelectedColumns);
+            AddColumnLeftCommand = new RelayCommand(AddColumnBeforeSelected, CanAddColumnBeforeSelected);
+            AddColumnRightCommand = new RelayCommand(AddColumnAfterSelected, CanAddColumnAfterSelected);
+            AddRowAboveCommand = new RelayCommand(AddRowBeforeSelected, CanAddRowBeforeSelected);
+            AddRowBelowCommand = new RelayCommand(AddRowAfterSelected, CanAddRowAfterSelected);
+            CopyCommand = new RelayCommand(CopySelectedCells, CanCopySelectedCells);
+            CutCommand = new RelayCommand(OnPasteSelectedCells, CanPasteSelectedCells);
+            PasteCommand = new RelayCommand(PasteExecute, CanPasteCellStyle);
+            MergeCellsCommand = new RelayCommand(MergeSelectedCells, CanUnmergeSelectedCells);
+            UnmergeCellsCommand = new RelayCommand(UnmergeSelectedCells, IsSelectedCellsHaveRectangleShape);
+            CopyStyleCommand = new RelayCommand(CopyStyleExecute, CanPasteContent);
+            PasteStyleCommand = new RelayCommand(PasteStyleExecute, CanApplySelectedCellsStyle);
+            ClearCommand = new RelayCommand(ClearCells, CanClearSelectedCells);
 
-            AddPostflopDiagramCommand = new RelayCommand(AddPostflopDiagramExecute, AddPostflopDiagramCanExecute);
+            AddPostflopDiagramCommand = new RelayCommand(AddPostflopDiagramExecute, CanCreateSpan);
 
-            CreateFilterCommand = new RelayCommand<StatsTableCellViewModel>(CreateFilterExecute, CreateFilterCanExecute);
-            CreateBadgeCommand = new RelayCommand<StatsTableCellViewModel>(CreateBadgeExecute, CreateBadgeCanExecute);
-            CreateExpressionStatCommand = new RelayCommand<StatsTableCellViewModel>(CreateExpressionStatExecute, CreateExpressionStatCanExecute);
+            CreateFilterCommand = new RelayCommand<StatsTableCellViewModel>(CreateFilterExecute, CanCreateSpan);
+            CreateBadgeCommand = new RelayCommand<StatsTableCellViewModel>(CreateBadgeExecute, CanCreateSpan);
+            CreateExpressionStatCommand = new RelayCommand<StatsTableCellViewModel>(CreateExpressionStatExecute, CanCreateSpan);
 
-            InsertFilterCommand = new RelayCommand<StatsTableCellViewModel>(InsertFilterExecute, InsertFilterCanExecute);
-            InsertBadgeCommand = new RelayCommand<StatsTableCellViewModel>(InsertBadgeExecute, InsertBadgeCanExecute);
-            InsertExpressionStatCommand = new RelayCommand<StatsTableCellViewModel>(InsertExpressionStatExecute, InsertExpressionStatCanExecute);
+            InsertFilterCommand = new RelayCommand<StatsTableCellViewModel>(InsertFilterExecute, CanCreateSpan);
+            InsertBadgeCommand = new RelayCommand<StatsTableCellViewModel>(InsertBadgeExecute, CanCreateSpan);
+            InsertExpressionStatCommand = new RelayCommand<StatsTableCellViewModel>(InsertExpressionStatExecute, CanCreateSpan);
 
             // Edit and both clone commands run on the cell's content and are enabled only by
             // contentCanExecute; a cell without content does nothing.
-            EditCommand = new RelayCommand<StatsTableCellViewModel>(c => c.Content?.EditCommand.Execute(null), contentCanExecute);
-            CloneCommand = new RelayCommand<StatsTableCellViewModel>(c => c.Content?.CloneCommand.Execute(null), contentCanExecute);
-            CloneAndReplaceCommand = new RelayCommand<StatsTableCellViewModel>(c => c.Content?.CloneAndReplaceCommand.Execute(null), contentCanExecute);
+            EditCommand = new RelayCommand<StatsTableCellViewModel>(c => (c.Content as IStatCellContentViewModel)?.EditCommand.Execute(null), contentCanExecute);
+            CloneCommand = new RelayCommand<StatsTableCellViewModel>(c => (c.Content as IStatCellContentViewModel)?.CloneCommand.Execute(null), contentCanExecute);
+            CloneAndReplaceCommand = new RelayCommand<StatsTableCellViewModel>(c => (c.Content as IStatCellContentViewModel)?.CloneAndReplaceCommand.Execute(null), contentCanExecute);
             // The notes icon command has no can-execute check, so it is always enabled and does
             // nothing for an empty cell.
-            AddNotesIconCommand = new RelayCommand<StatsTableCellViewModel>(c => c.Content?.AddNotesIconCommand.Execute(null));
-            AddNicknameCommand = new RelayCommand<StatsTableCellViewModel>(AddNicknameExecute);
-            AddCashWinRateCommand = new RelayCommand<StatsTableCellViewModel>(AddCashWinRateExecute);
-            AddStacksizeCommand = new RelayCommand<StatsTableCellViewModel>(AddStacksizeExecute);
-            AddEffStacksizeCommand = new RelayCommand<StatsTableCellViewModel>(AddEffStacksizeExecute);
-            AddEffStacksizeVsHeroCommand = new RelayCommand<StatsTableCellViewModel>(AddEffStacksizeVsHeroExecute);
+            AddNotesIconCommand = new RelayCommand<StatsTableCellViewModel>(c => c.SetContent(EditorFactory.GetViewModel(new NotesIconCellContent(), UndoRedoManager, c)));
+            AddNicknameCommand = new RelayCommand<StatsTableCellViewModel>(OnCreateNicknameFilter);
+            AddCashWinRateCommand = new RelayCommand<StatsTableCellViewModel>(OnCreateWinrateFilter);
+            AddStacksizeCommand = new RelayCommand<StatsTableCellViewModel>(OnCreateStacksizeFilter);
+            AddEffStacksizeCommand = new RelayCommand<StatsTableCellViewModel>(OnCreateEffStacksizeFilter);
+            AddEffStacksizeVsHeroCommand = new RelayCommand<StatsTableCellViewModel>(OnCreateEffStacksizeVsHeroFilter);
             // Among the player info commands, only the hands counter has a can-execute check.
-            AddHandsCounterCommand = new RelayCommand<StatsTableCellViewModel>(AddHandsCounterExecute, AddHandsCounterCanExecute);
+            AddHandsCounterCommand = new RelayCommand<StatsTableCellViewModel>(AddHandsCounterExecute, CanCreateSpan);
         }
 
         public void PasteExecute()
@@ -186,7 +186,7 @@ namespace ZenreVex.PopupHudEditor
                     copiedCells.ParentTable.UnmergeCells(cellsToMerge);
                     // Only cells that carry templatable font options are reset; the others are
                     // filtered out by OfType.
-                    cellsToMerge.Select(cmv => cmv as IHasTemplatableFontOptionsViewModel).OfType<IHasTemplatableFontOptionsViewModel>().ForEach(fovm => fovm.ResetFontOptions(false));
+                    cellsToMerge.Select(cmv => cmv.Content as IHasTemplatableFontOptionsViewModel).OfType<IHasTemplatableFontOptionsViewModel>().ForEach(fovm => fovm.ResetFontOptions(false));
                     cellsToMerge.ForEach(cell => cell.HeightAndWidthReset());
 
                     copiedCells.ToCut = false;

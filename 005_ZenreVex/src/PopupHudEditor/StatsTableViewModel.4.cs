@@ -175,6 +175,7 @@ namespace ZenreVex.PopupHudEditor {
 			//In wpf list items fire onLostFocus when we remove list items, so we need to prevent setting default states
 			//all other OnLostFocus events caused by removing of currently focused item
 			cellsToRemove.ForEach(c => c.SuppressLostFocus = true);
+			cellsToRemove.ForEach(this.RemoveCell);
 
 			// Only the new cell is added here. The overlapped cells are only flagged, so their
 			// lost-focus handling is skipped while they go.
@@ -280,20 +281,19 @@ namespace ZenreVex.PopupHudEditor {
 		}
 
 		public IEnumerable<StatsTableCellViewModel> GetWideCells() {
-			return this.Cells.Where(cell => cell.WordWrap
-				&& cell.HorizontalAlignment != HorizontalTextAlignment.Stretch);
+			return this.Cells.Where(cell => cell.IsWide());
 		}
 
 		public void SetColumnsCount(int count) {
 			// The current value is captured before assignment so that undo restores it, and in
 			// turn pushes the value it replaces.
-			int buf = this.hhf;
+			int buf = this._columnsCount;
 			this.UndoRedoManager.Push(new UndoRedoOperation<StatsTableViewModel>(viewModel => viewModel.SetColumnsCount(buf)), this, "");
 			this.ColumnsCount = count;
 		}
 
 		public void SetRowsCount(int count) {
-			int buf = this.hhe;
+			int buf = this._rowsCount;
 			this.UndoRedoManager.Push(new UndoRedoOperation<StatsTableViewModel>(viewModel => viewModel.SetRowsCount(buf)), this, "");
 			this.RowsCount = count;
 		}

@@ -135,7 +135,7 @@ namespace ZenreVex.PopupHudEditor {
             ActualHeight = 0;
             ActualWidth = 0;
 
-            Cells.ForEach(c => c.SetDefaultActualSize());
+            Cells.ForEach(c => c.SetActualSizeToDefault());
         }
 
         public Rect GetColumnBounds(int column) {
@@ -183,7 +183,7 @@ namespace ZenreVex.PopupHudEditor {
             }
         }
 
-        private void addToSelection(StatsTableCellViewModel cell) {
+        private void OnCellIsSelectedChanged(StatsTableCellViewModel cell) {
             if (cell.IsSelected) {
                 // This mirrors the cell's IsSelected flag in SelectedCells, and neither call adds
                 // a duplicate.
@@ -204,7 +204,7 @@ namespace ZenreVex.PopupHudEditor {
             UpdateDisplayOptionsMarkerOnSelection();
         }
 
-        private void onCellFocused(StatsTableCellViewModel cell) {
+        private void OnCellGotFocus(StatsTableCellViewModel cell) {
             // Only one cell stays focused at a time. The previous cell is unfocused before the new
             // one takes over.
             if (FocusedCell != null && FocusedCell.IsFocused) {
@@ -216,7 +216,7 @@ namespace ZenreVex.PopupHudEditor {
             AlignmentDialog = cell.AlignmentDialog;
         }
 
-        private void onCellUnfocused(StatsTableCellViewModel cell) {
+        private void OnCellLostFocus(StatsTableCellViewModel cell) {
             if (cell == FocusedCell) {
                 FocusedCell = null;
             }
@@ -276,7 +276,7 @@ namespace ZenreVex.PopupHudEditor {
 
         private void CreateNewDialog() {
             AlignmentDialog = new AlignmentDialogViewModel();
-            AlignmentDialog.AlignmentChanged += onDialogStatChanged;
+            AlignmentDialog.AlignmentChanged += OnAlignmentChanged;
         }
 
         private void onSelectedCellIsSelectableChanged(StatsTableCellViewModel cell) { }

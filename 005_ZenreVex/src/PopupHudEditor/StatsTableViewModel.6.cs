@@ -6,11 +6,8 @@ using System.Windows.Input;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
-using ZenreVex.Helpers;
-using ZenreVex.Hud.ViewModel;
 using ZenreVex.Model;
 using ZenreVex.Properties;
-using ZenreVex.View;
 
 namespace ZenreVex.PopupHudEditor
 {
@@ -74,7 +71,7 @@ namespace ZenreVex.PopupHudEditor
 			return false;
 		}
 
-		private void HighLightCell(StatsTableCellViewModel item)
+		private void OnCellIsHighLightedChanged(StatsTableCellViewModel item)
 		{
 			// Keeps HighlightedCells in step with the cell's flag without adding duplicates.
 			if (item.IsHighLighted)
@@ -197,7 +194,7 @@ namespace ZenreVex.PopupHudEditor
 			return Cells.FirstOrDefault(x => x != cell && x.Row > cell.Row + cell.RowSpan - 1 && x.Column == cell.Column && x.Row != cell.Row + cell.RowSpan);
 		}
 
-		private void AddCell(StatsTableCell cellModel)
+		private void LoadCell(StatsTableCell cellModel)
 		{
 			AddCell(new StatsTableCellViewModel(this, cellModel, UndoRedoManager, false), false);
 		}
@@ -246,7 +243,7 @@ namespace ZenreVex.PopupHudEditor
 		{
 			// One entry per distinct column, so a column is deleted once even if several selected
 			// cells lie in it.
-			DeleteColumns(SelectedCells.Distinct(item => item.Column).ToList());
+			DeleteColumns(SelectedCells.Select(item => item.Column).Distinct().ToList());
 		}
 
 		private bool CanMergeSelectedCells()
@@ -286,7 +283,7 @@ namespace ZenreVex.PopupHudEditor
 		void DeleteSelectedRows()
 		{
 			// One entry per distinct row, for the same reason as DeleteSelectedColumns.
-			DeleteRows(SelectedCells.Distinct(item => item.Row).ToList());
+			DeleteRows(SelectedCells.Select(item => item.Row).Distinct().ToList());
 		}
 
 		private bool HasMultipleSelectedCells()
@@ -437,11 +434,7 @@ namespace ZenreVex.PopupHudEditor
 			// Setting both alignments on every selected cell forms one undo step.
 			using (new UndoTransaction(UndoRedoManager, "Set alignment"))
 			{
-				SelectedCells.ForEach(x =>
-				{
-					x.HorizontalAlignment = (HorizontalAlignment) e.Horizontal;
-					x.VerticalAlignment = (VerticalAlignment)e.Vertical;
-				});
+				SelectedCells.ForEach(x => x.SetAlignment(e.HorizontalAlignment, e.VerticalAlignment));
             }
             hhc = false;
 		}

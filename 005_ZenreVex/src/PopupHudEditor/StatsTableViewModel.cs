@@ -49,7 +49,7 @@ namespace ZenreVex.PopupHudEditor
             model.DisplayAsTableInHud = DisplayAsTableInHud;
             // Derived rather than kept on the table: true if at least one cell shows on hero, and
             // false when there are no cells.
-            model.ShowOnHero = model.Cells.Any(x => x.ShowOnHero);
+            model.ShowOnHero = model.Cells.Any(x => x.ShowOnlyOnHero);
 
             return model;
         }

@@ -27,6 +27,16 @@ namespace ZenreVex.PopupHudEditor
         private AssignedPopupDialogViewModel m_assignedPopupDialog;
 
 
+        protected SystemStatCellContentViewModel(SystemStatCellContent model, UndoRedoManager undoRedoManager, object parent, bool setModel)
+            : base(model, false, parent)
+        {
+            m_undoRedoManager = undoRedoManager;
+            if (setModel)
+            {
+                SetModel(model);
+            }
+        }
+
         public abstract string Name { get; }
 
 

@@ -27,6 +27,19 @@ namespace ZenreVex.PopupHudEditor
 		private string _editableCharBuf;
 		private bool _isInEditMode;
 
+		/// <summary>
+		/// Text edits are recorded on undoRedoManager (none when it is null).
+		/// </summary>
+		public TextCellContentViewModel(TextCellContent model, UndoRedoManager undoRedoManager, object parent, bool setModel)
+			: base(model, false, parent)
+		{
+			_undoRedoManager = undoRedoManager;
+			if (setModel)
+			{
+				SetModel(model);
+			}
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void SetModel(TextCellContent model)
 		{

@@ -13,8 +13,7 @@ namespace ZenreVex.RangeResearch
     public class RangeReportBuildObserver : IRangeReportBuildObserver, IProgressProvider
     {
         /// <summary>
-        /// Never assigned here, so it stays 0 and the finding-players percentage divides by zero
-        /// (NaN or infinity) and details show "/0".
+        /// The players to check while finding, given at construction.
         /// </summary>
         private readonly int _totalToFind;
         private string _currentOperationDescription;
@@ -36,6 +35,14 @@ namespace ZenreVex.RangeResearch
         public int LoadedPlayers;
 
         private Stopwatch _sw;
+
+        /// <summary>
+        /// totalToFind is how many players finding goes through (the players count).
+        /// </summary>
+        public RangeReportBuildObserver(int totalToFind)
+        {
+            _totalToFind = totalToFind;
+        }
 
         public string ProgressDetails
         {

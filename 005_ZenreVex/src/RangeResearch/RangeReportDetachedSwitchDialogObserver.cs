@@ -2,6 +2,7 @@ using Common;
 using ZenreVex.Common;
 using ZenreVex.DataView;
 using ZenreVex.Model;
+using ZenreVex.Hud;
 using System;
 using System.Windows;
 

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Common;
+using Common.CompositeEvents;
 using ZenreVex.Common;
 using ZenreVex.Common.Controls.CustomControls;
 using ZenreVex.Config;
@@ -60,6 +61,41 @@ namespace ZenreVex.RangeResearch
 
 
         #region Constructor
+
+        /// <summary>
+        /// Shows the report; each change of its settings saves it. The lists of rooms, game
+        /// types, popup profiles, color markers and aliases follow their repositories.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public RangeReportViewModel(RangeReport model)
+            : base(model, false)
+        {
+            dbService = Workflow.Get<IRangeResearchDbService>();
+
+            AvailableRooms = Enum.GetValues(typeof(Rooms)).Cast<Rooms>().Distinct().ToList();
+            AvailableGameTypes = ConfigGameTypes.I.GameTypes;
+            LoadProfiles();
+            LoadAliases();
+
+            SetModel(model);
+
+            // After SetModel, so a stored marker stays selected and only an empty selection
+            // takes the "no marker" entry.
+            LoadColorMarkers();
+
+            BaseStatsRange.Changed += OnBaseStatsRangeChanged;
+            Expression.PropertyChanged += OnExpressionPropertyChanged;
+            PropertyChanged += OnReportPropertyChanged;
+
+            Workflow.EventAggregator.GetEvent<SingletonChanged<ConfigColorMarkers>>().Subscribe(OnColorMarkersChanged);
+            Workflow.EventAggregator.GetEvent<SingletonChanged<ConfigGameTypes>>().Subscribe(OnGameTypesChanged);
+            Workflow.EventAggregator.GetEvent<MultiEntityCreated<PopupProfile>>().Subscribe(OnPopupProfileAdded);
+            Workflow.EventAggregator.GetEvent<MultiEntitySaved<PopupProfile>>().Subscribe(OnPopupProfileUpdated);
+            Workflow.EventAggregator.GetEvent<MultiEntityDeleted<PopupProfile>>().Subscribe(OnPopupProfileDeleted);
+            Workflow.EventAggregator.GetEvent<MultiEntityCreated<PlayerAlias>>().Subscribe(OnAliasAdded);
+            Workflow.EventAggregator.GetEvent<MultiEntitySaved<PlayerAlias>>().Subscribe(OnAliasUpdated);
+            Workflow.EventAggregator.GetEvent<MultiEntityDeleted<PlayerAlias>>().Subscribe(OnAliasDeleted);
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetModel(RangeReport model)

@@ -5,6 +5,11 @@ namespace ZenreVex.RangeResearch
 {
     public partial class RangeResearchWindowDark : MaterialWindow
     {
+        public RangeResearchWindowDark()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Drag handlers are wired from the grid splitter in the XAML.
         /// </summary>

@@ -1,5 +1,6 @@
 using Common;
 using ZenreVex.Common;
+using ZenreVex.Common.UndoRedo.Zenmenia;
 
 namespace ZenreVex.RangeResearch
 {
@@ -13,6 +14,19 @@ namespace ZenreVex.RangeResearch
         private NavigationMenuViewModel navigationMenu;
         private ViewModelsPool<RangeReport, RangeReportViewModel> entitiesPool;
         
+        /// <summary>
+        /// The reports tree and the editor of the report selected in it.
+        /// </summary>
+        public RangeResearchWindowViewModel()
+        {
+            const string title = "Range research";
+
+            NavigationMenu = new NavigationMenuViewModel(title);
+            EntitiesPool = new ViewModelsPool<RangeReport, RangeReportViewModel>(x => new RangeReportViewModel(x));
+            ReportsTree = new MultiEntityRootFolder<RangeReport>(title, new UndoRedoManager());
+            ReportsTree.SelectedEntityChanged += EntitiesPool.SelectModel;
+        }
+
         public MultiEntityRootFolder<RangeReport> ReportsTree
         {
             get => reportsTree;

@@ -11,6 +11,7 @@ using ZenreVex.Database;
 using ZenreVex.Database.Interfaces;
 using ZenreVex.Database.Providers;
 using ZenreVex.DataView;
+using ZenreVex.MarkedHands;
 using ZenreVex.ParseAndProcess;
 
 namespace ZenreVex.Replayer
@@ -36,6 +37,38 @@ namespace ZenreVex.Replayer
         private readonly IMarkedHandsProvider markedHandsProvider;
         private List<DataView.HandIdViewProps> filteredHands;
         private ICommand handDetailsCommand;
+
+        /// <summary>
+        /// The list shows the given hands with selectedHand selected. filteredHands are the
+        /// database ids of the whole list the replayer was opened from (empty or null when there
+        /// are none): export and the hand plot use them. Marks made anywhere are followed.
+        /// </summary>
+        public ReplayerHandListViewModel(List<DataView.HandIdViewProps> filteredHands, IEnumerable<ReplayerHandListItem> hands, ReplayerHandListItem selectedHand)
+        {
+            this.filteredHands = filteredHands ?? new List<DataView.HandIdViewProps>();
+            markedHandsProvider = Workflow.Get<IMarkedHandsProvider>();
+
+            Hands = new ReplayerHandsCollection(hands.Select(x => new ReplayerHandListItemViewModel(x, markedHandsProvider != null && markedHandsProvider.IsHandMarked(x.Hand))));
+
+            // The first selection is set without raising SelectedHandChanged: the replayer shows
+            // that hand already.
+            this.selectedHand = GetViewModelByHandModel(selectedHand) ?? Hands.FirstOrDefault();
+            currentPosition = this.selectedHand == null ? -1 : Hands.IndexOf(this.selectedHand);
+
+            RemoveSelectedHandCommand = new RelayCommand(RemoveSelectedHandExecute, () => SelectedHand != null);
+            MarkSelectedHandCommand = new RelayCommand(MarkSelectedHandExecute, () => SelectedHand != null && !SelectedHand.IsMarked);
+            UnmarkSelectedHandCommand = new RelayCommand(UnmarkSelectedHandExecute, () => SelectedHand != null && SelectedHand.IsMarked);
+            ExportAllHandsCommand = new RelayCommand(ExportAllHandsExecute, () => !isHandExportInProcess && Hands.Count > 0);
+            NextHandCommand = new RelayCommand(OnNextHand, () => IsNextHandAvailable);
+            PreviousHandCommand = new RelayCommand(OnPreviousHand, () => IsPreviousHandAvailable);
+            ShowSelectedHandHistoryCommand = new RelayCommand(ShowSelectedHandHistoryExecute, () => SelectedHand != null);
+            FilterHandsByCurrentTableCommand = new RelayCommand(FilterHands, () => SelectedHand != null && Hands.Filter == null);
+            ClearFilterCommand = new RelayCommand(ClearFilter, () => Hands.Filter != null);
+            HandDetailsCommand = new RelayCommand(OpenHandPlotWindow, () => SelectedHand != null);
+
+            Workflow.EventAggregator.GetEvent<HandMarked>().Subscribe(OnHandMarked);
+            Workflow.EventAggregator.GetEvent<HandUnmarked>().Subscribe(OnHandUnmarked);
+        }
 
         public event Action<ReplayerHandListItem> SelectedHandChanged
         {

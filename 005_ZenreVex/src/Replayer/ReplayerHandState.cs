@@ -19,7 +19,7 @@ namespace ZenreVex.Replayer
     public class ReplayerHandState
     {
         public int StateIndex { get; set; }
-        public List<ReplayerSeatState> Seats;
+        public List<ReplayerSeatState> Seats = new List<ReplayerSeatState>();
         public List<Card> BoardCards { get; set; }
         public double Pot { get; set; }
         public double PotInBB { get; set; }

@@ -2,11 +2,8 @@ using Common;
 using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.DataView;
-using ZenreVex.Helpers;
 using ZenreVex.ParseAndProcess;
-using ZenreVex.Players;
 using ZenreVex.Poker;
-using ZenreVex.Poker.Enums;
 using ZenreVex.Replayer.Chips;
 using System;
 using System.Collections.Generic;
@@ -42,6 +39,22 @@ namespace ZenreVex.Replayer
         private PotOdds m_potOdds;
         private bool m_isRunningTwice;
         private ReplayerRunItTwiceBoardViewModel m_runItTwiceBoard;
+
+        /// <summary>
+        /// Builds every state of the hand (see ReplayHandStatesHelper) and shows the first one.
+        /// The look is the replayer profile chosen for the hand's room.
+        /// </summary>
+        public ReplayerHandViewModel(Hand hand, string nicknameOnPrefferedSeat, bool isMini)
+        {
+            Hand = hand;
+            NicknameOnPrefferedSeat = nicknameOnPrefferedSeat;
+            IsMini = isMini;
+            TableSize = hand.TableSize;
+            ReplayerProfile = ReplayerProfile.GetProfileForRoom(hand.Room);
+            HandStates = ReplayHandStatesHelper.GetStates(hand, nicknameOnPrefferedSeat);
+            CurrentHandStateIndex = 0;
+            SetHandState(HandStates[0], false);
+        }
 
         public Hand Hand { get; set; }
 

@@ -13,6 +13,12 @@ namespace ZenreVex.Replayer
         /// </summary>
         public const double RunItTwiceCardScaling = 1;
 
+        public ReplayerRunItTwiceBoardViewModel(ReplayerRunItTwiceBoardState state)
+        {
+            firstRunCards = state.FirstRunCards;
+            secondRunCards = state.SecondRunCards;
+        }
+
         private List<Card> firstRunCards;
         public List<Card> FirstRunCards
         {

@@ -121,6 +121,21 @@ namespace ZenreVex.Replayer
 
         #endregion
 
+        #region Constructor
+
+        /// <summary>
+        /// A seat shown from the given state with the profile's chips; Arrange lays it out once
+        /// the replayer size is known.
+        /// </summary>
+        public ReplayerSeatViewModel(ReplayerSeatState state, ReplayerProfile replayerProfile, int tableSize, ReplayerHandViewModel parentHandViewModel)
+        {
+            this.ReplayerProfile = replayerProfile;
+            this.ParentHandViewModel = parentHandViewModel;
+            this.SetState(state);
+        }
+
+        #endregion
+
         #region Instance properties
 
         public ReplayerHandViewModel ParentHandViewModel

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Common;
@@ -9,6 +10,7 @@ using ZenreVex.DataView;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.PopupHudEditor;
 using ZenreVex.Poker;
+using ZenreVex.Replayer.Helpers;
 
 
 #nullable enable
@@ -31,6 +33,57 @@ namespace ZenreVex.Replayer
 		/// GetHandViewModelRecached drops the entry to force a fresh build.
 		/// </summary>
 		private readonly Dictionary<Hand, ReplayerHandViewModel> _currentHandByHand = new Dictionary<Hand, ReplayerHandViewModel>();
+
+		/// <summary>
+		/// Opens on the hand of props with its focused player on the preferred seat. When the
+		/// hand comes from a list, the list's loaded hands are offered in the hand list.
+		/// </summary>
+		public ReplayerViewModel(ReplayerViewProps props)
+		{
+			_props = props;
+			_showHerosCards = ConfigReplayer.I.ShowHerosCards;
+			_showOpponentsCards = ConfigReplayer.I.ShowOpponentsCards;
+
+			var hand = props.CurrentHand.Hand;
+
+			AvailableProfiles = ReplayerProfile.AvailableProfiles;
+			CurrentReplayerProfile = ReplayerProfile.GetProfileForRoom(hand.Room);
+			SwitchProfileCommand = new RelayCommand<ReplayerProfile>(SwitchProfile, CanSwitchProfile);
+
+			Navigation = new ReplayerNavigationViewModel();
+			ShowNavigation = true;
+
+			var handListProvider = props.CurrentHand.Context?.ReplayerHandListProvider;
+			if (handListProvider != null)
+			{
+				Hands = handListProvider.GetReplayerHandList(hand);
+
+				// A copy, so the provider's own list is not changed; the replayed hand leads the
+				// list when the provider has not loaded it.
+				var initialHands = (handListProvider.GetReplayerInitialHands(hand) ?? new List<HandViewProps>()).ToList();
+				if (!initialHands.Any(x => x.Hand == hand))
+				{
+					initialHands.Insert(0, props.CurrentHand);
+				}
+
+				var items = initialHands.Select(x =>
+				{
+					var item = ReplayerHandListItemHelper.Convert(x.Hand, x.Hand.Heroname);
+					item.FocusedPlayer = x.Hand.FindPlayer(x.ProvidePlayerInFocus());
+					return item;
+				}).ToList();
+
+				HandList = new ReplayerHandListViewModel(Hands, items, items.First(x => x.Hand == hand));
+				HandList.SelectedHandChanged += OnHandSelected;
+				ShowHandList = true;
+
+				Navigation
+					.OnHandListNavigationObserverChanged(HandList)
+					.OnHandListNavigationStateProviderChanged(HandList);
+			}
+
+			CurrentHand = GetHandViewModel(hand, props.CurrentHand.ProvidePlayerInFocus());
+		}
 
 		private List<ReplayerProfile> _availableProfiles;
 		public List<ReplayerProfile> AvailableProfiles
@@ -189,7 +242,7 @@ namespace ZenreVex.Replayer
 		{
 			var vm = new HandHistoryDialogViewModel { HandHistory = ConfigPopupHudEditor.I.PreviewedHandHistory };
 			var view = new HandHistoryDialogView();
-			var outerView = new OkCancelDialogView(view);
+			var outerView = new OkCancelDialogView { Content = view };
 
 			// A blank result stores the blank text as the previewed history and leaves the current
 			// hand unchanged.

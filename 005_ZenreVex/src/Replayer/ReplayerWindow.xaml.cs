@@ -17,7 +17,7 @@ namespace ZenreVex.Replayer
 	public partial class ReplayerWindow : MaterialWindow
 	{
 		private readonly bool _showHud;
-		private readonly ReplayerViewModel _vm;
+		private ReplayerViewModel _vm;
 		private bool _openNearMouse;
 
 		public ReplayerHudController HudController;
@@ -25,6 +25,28 @@ namespace ZenreVex.Replayer
 		double _handAspectRatio;
 		double _yOffset;
 		double _xOffset;
+
+		/// <summary>
+		/// A window whose view model is given later as DataContext; openNearMouse centres it on
+		/// the mouse once loaded.
+		/// </summary>
+		public ReplayerWindow(bool openNearMouse)
+		{
+			_openNearMouse = openNearMouse;
+			InitializeComponent();
+
+			DataContextChanged += (s, e) => _vm = e.NewValue as ReplayerViewModel;
+		}
+
+		/// <summary>
+		/// A window on vm; showHud puts a HUD over the seats once the window is loaded.
+		/// </summary>
+		public ReplayerWindow(ReplayerViewModel vm, bool showHud, bool openNearMouse)
+			: this(openNearMouse)
+		{
+			_showHud = showHud;
+			DataContext = vm;
+		}
 
 		public static ReplayerWindow Create(ReplayerViewProps props, bool openNearMouse = true)
 		{
@@ -63,7 +85,10 @@ namespace ZenreVex.Replayer
 
 		protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
 		{
-			// Conserve aspect ratio.
+			// Conserve aspect ratio, once the proportions have been measured on load.
+			if (_handAspectRatio <= 0 || double.IsNaN(_handAspectRatio) || double.IsInfinity(_handAspectRatio))
+				return;
+
 			if (sizeInfo.WidthChanged)
 			{
 				Width = (sizeInfo.NewSize.Height - _yOffset) * _handAspectRatio + 2 * _xOffset + HandList.ActualWidth;

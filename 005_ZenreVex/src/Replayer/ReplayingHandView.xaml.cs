@@ -4,10 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 using ZenreVex.Misc;
 using ZenreVex.ParseAndProcess;
-using ZenreVex.Replayer.xaml_code;
 using ClientServerCommon;
 using System.Windows.Media.Animation;
-using MaterialDesignThemes.Wpf;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Config;
@@ -18,6 +16,10 @@ namespace ZenreVex.Replayer
 {
     public partial class ReplayingHandView : UserControl
     {
+        public ReplayingHandView()
+        {
+            InitializeComponent();
+        }
 
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e) {
             base.OnPropertyChanged(e); 

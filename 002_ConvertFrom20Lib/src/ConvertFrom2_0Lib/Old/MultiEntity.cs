@@ -1,5 +1,6 @@
 using System;
 using Common;
+using ZenreVex.Common;
 using ProtoBuf;
 
 namespace ConvertFrom2_0Lib.Old

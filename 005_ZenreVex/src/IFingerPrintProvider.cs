@@ -1,0 +1,7 @@
+namespace ZenreVex
+{
+	public interface IFingerPrintProvider
+	{
+		string GetFingerPrint();
+	}
+}

@@ -1,0 +1,14 @@
+using System.Windows;
+
+namespace ZenreVex.PopupHudEditor
+{
+    /// <summary>
+    /// Both alignments of cell content, as one command parameter.
+    /// </summary>
+    public class Alignment
+    {
+        public HorizontalAlignment Horizontal;
+
+        public VerticalAlignment Vertical;
+    }
+}
