@@ -6,8 +6,8 @@ using System.IO;
 namespace Common
 {
     /// <summary>
-    /// Yields the lines of one file; Reset must be called before the first MoveNext, or MoveNext
-    /// returns false.
+    /// Yields the lines of one file, opened (shared) on construction; Reset starts again from the
+    /// top. A missing file gives no lines.
     /// </summary>
     public class LinesFromFileEnumerator : IEnumerator<string>
     {
@@ -19,6 +19,7 @@ namespace Common
         public LinesFromFileEnumerator(string filePath)
         {
             _filePath = filePath;
+            Reset();
         }
 
         public void Dispose()

@@ -29,11 +29,11 @@ namespace Common
         }
 
         /// <summary>
-        /// Every item that is not null.
+        /// Every item that is not null; a null sequence counts as empty.
         /// </summary>
         public static IEnumerable<T> NotNull<T>(this IEnumerable<T> items)
         {
-            return items.Where(x => x != null);
+            return items?.Where(x => x != null) ?? Enumerable.Empty<T>();
         }
     }
 }

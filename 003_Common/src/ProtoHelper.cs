@@ -102,7 +102,7 @@ namespace Common
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static object DeserializeWithLengthPrefix(byte[] data, Serializer.TypeResolver resolver)
+        public static object DeserializeWithLengthPrefix(byte[] data, TypeResolver resolver)
         {
             using (var ms = new MemoryStream(data))
             {

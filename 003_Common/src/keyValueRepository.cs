@@ -48,7 +48,7 @@ namespace Common
 
         public string GetPath(TKey key, TValue value)
         {
-            return dir + "\\" + FileHelper.ReplaceRestrictedCharsInFileName(getFileName(key)) + extension;
+            return Path.Combine(dir, FileHelper.ReplaceRestrictedCharsInFileName(getFileName(key)) + extension);
         }
     }
     public class KeyValueRepository<TKey, TValue>

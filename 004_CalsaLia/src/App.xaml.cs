@@ -80,13 +80,13 @@ namespace CalsaLia
 
             if (!Environment.Is64BitOperatingSystem && !Directory.Exists(PgBundledServerHelper.PgsqlBinDirectory))
             {
-                MessageBox.Show("32bit OS is not supported by this instanse. Please, download 32bit installer of Hand2Note");
+                MessageBox.Show("32bit OS is not supported by this instanse. Please, download 32bit installer of CalsaLia");
                 ApplicationHelper.ShutDown();
             }
 
             if (ApplicationInstanceHelper.IsAnotherInstanceExisted(5000))
             {
-                MessageBox.Show("Another process of \"Hand2Note.exe\" running.");
+                MessageBox.Show("Another process of \"CalsaLia.exe\" running.");
                 Current.Shutdown();
                 return;
             }

@@ -132,7 +132,7 @@ namespace ZenreVex
             }
 
             if (!filterCheckProxy.IsPreflopFilter && player.IsCardsKnown)
-                data.HitedGroups = GetHitedGroups(player, _hand.IsOmaha ? filterCheckProxy.PostflopGroupIdsOmaha : filterCheckProxy.PostflopGroupIdsHoldem);
+                data.HitedGroups = GetHitedGroups(player, filterCheckProxy.GetPostflopGroupIds(_hand.IsOmaha));
 
             if (filterCheckProxy.BoardGroupIds.Count > 0)
                 data.HitedBoardGroups = GetHitedGroups(player, filterCheckProxy.BoardGroupIds);

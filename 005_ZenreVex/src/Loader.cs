@@ -31,7 +31,7 @@ namespace ZenreVex
 
 			if (!WindowsRolesHelper.IsAdministrator())
 			{
-				MessageBox.Show("Please, start application from Administrator. (Right click on hand2note's icon -> Run as Administrator)");
+				MessageBox.Show("Please, start application from Administrator. (Right click on CalsaLia's icon -> Run as Administrator)");
 				Telemetric.Main.TrackEvent(TeleEvents.RunNotFromAdmin);
 				
 				ApplicationHelper.ShutDown();

@@ -132,14 +132,17 @@ namespace ZenreVex.Common
 			{
 				return new RelayCommand(() =>
 				{
-					OpenWindowHelper.OpenWindowOrActivate(() =>
-						WindowPositionHelper.SetOpenInCenterMouse(new ConfigWindow()))
+					OpenWindowHelper.OpenWindowOrActivate(CreateConfigWindow)
 						.Content.Cast<FrameworkElement>()
 						.FindChild<ConfigView>().AliasesTab.IsSelected = true;
 					IsOpened = false;
 				});
 			}
 		}
+
+		// An instance method, not a static lambda: a cached Func<ConfigWindow> field would make the
+		// class unloadable where PresentationFramework is missing (tests under Mono).
+		private ConfigWindow CreateConfigWindow() => WindowPositionHelper.SetOpenInCenterMouse(new ConfigWindow());
 
 		public RelayCommand<PlayerAliasViewModel> SelectAliasCommand
 		{

@@ -205,7 +205,7 @@ namespace ZenreVex.Config
 
         public void ConnectToCustomServerExecute()
         {
-            DatabaseDialogResult dialogResult = Workflow.Get<IDatabaseDialogService>().ShowDialog(ConfigDbServer.I.CustomServerConnection, DatabaseTypes.TELVAREL3, ConfigDbServer.I.CustomServerDatabaseName ?? "Hand2Note3");
+            DatabaseDialogResult dialogResult = Workflow.Get<IDatabaseDialogService>().ShowDialog(ConfigDbServer.I.CustomServerConnection, DatabaseTypes.TELVAREL3, ConfigDbServer.I.CustomServerDatabaseName ?? "CalsaLia3");
             if (dialogResult != null)
             {
                 // Restarts only when something changed: first switch to the external server, or a

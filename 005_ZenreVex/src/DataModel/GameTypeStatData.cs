@@ -16,7 +16,7 @@ namespace ZenreVex.DataModel
     public class GameTypeStatData
     {
         [ProtoMember(1)]
-        public Dictionary<ushort, StatData> FiltersData;
+        public Dictionary<ushort, StatData> FiltersData = new Dictionary<ushort, StatData>();
         int handsCount;
         [ProtoMember(2)]
         public int HandsCount

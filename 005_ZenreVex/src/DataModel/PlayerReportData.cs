@@ -12,10 +12,16 @@ namespace ZenreVex.DataModel
         public SortedSet<ReportHandData> TourneysDatas;
 
         /// <summary>
-        /// Must be set before any method is called, because locking on null throws. It is not a
-        /// ProtoMember, so it is not restored by deserialization.
+        /// Not a ProtoMember: protobuf-net runs the constructor on load, which sets it.
         /// </summary>
         public object LockObject;
+
+        public PlayerReportData()
+        {
+            LockObject = new object();
+            CashDatas = new SortedSet<ReportHandData>();
+            TourneysDatas = new SortedSet<ReportHandData>();
+        }
 
         /// <summary>
         /// A null argument adds nothing. Only this object's lock is held, and the argument's sets

@@ -27,7 +27,9 @@ namespace ZenreVex.DataView
         private string m_Header;
         private readonly List<ReportHandData> m_ReportHandDatas;
         private HandsInTabLazyCollection m_Hands;
-        private ListCollectionView m_HandsView;
+        // Held as object: a field typed from PresentationFramework would keep the class from loading
+        // where that assembly is missing (the hands list itself needs no view).
+        private object m_HandsView;
         private bool m_IsLoaded = false;
         private bool m_IsLoading = false;
         private CancellationTokenSource m_cancellationTokenSource;
@@ -88,7 +90,7 @@ namespace ZenreVex.DataView
 
         public ListCollectionView HandsView
         {
-            get => m_HandsView;
+            get => (ListCollectionView)m_HandsView;
             set
             {
                 m_HandsView = value;

@@ -1,4 +1,3 @@
-using System.Linq;
 using ZenreVex.Common;
 
 namespace ZenreVex.DataView
@@ -20,26 +19,8 @@ namespace ZenreVex.DataView
         public static ReportsWindow OpenGraphsWindow(bool isTourney = false)
         {
             var window = OpenReportsWindow();
-            SelectGraphs(window.ViewModel, isTourney);
+            window.ViewModel.SelectGraphs(isTourney);
             return window;
-        }
-
-        /// <summary>
-        /// Switches the view model to the given list and selects its Graphs report (the report is
-        /// loaded once a player is chosen).
-        /// </summary>
-        public static void SelectGraphs(ReportsWindowViewModel viewModel, bool isTourney)
-        {
-            viewModel.IsCashReportsSelected = !isTourney;
-
-            if (isTourney)
-            {
-                viewModel.SelectedTournamentReport = viewModel.TournamentReports.First(x => x.Type == ReportTypes.Graphs);
-            }
-            else
-            {
-                viewModel.SelectedCashReport = viewModel.CashReports.First(x => x.Type == ReportTypes.Graphs);
-            }
         }
 
         public static SessionsWindow OpenSessionsWindow()

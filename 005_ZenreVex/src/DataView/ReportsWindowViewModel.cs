@@ -77,6 +77,29 @@ namespace ZenreVex.DataView
         public PlayerDialogViewModel PlayerDialog { get; set; }
 
         /// <summary>
+        /// Switches to the cash or tournament list and selects its Graphs report (loaded once a
+        /// player is chosen).
+        /// </summary>
+        public void SelectGraphs(bool isTourney)
+        {
+            IsCashReportsSelected = !isTourney;
+
+            foreach (var report in isTourney ? TournamentReports : CashReports)
+            {
+                if (report.Type != ReportTypes.Graphs)
+                    continue;
+
+                if (isTourney)
+                    SelectedTournamentReport = report;
+                else
+                    SelectedCashReport = report;
+
+                return;
+            }
+        }
+
+
+        /// <summary>
         /// Union drops duplicates, so a report held in both lists is reset only once.
         /// </summary>
         private IEnumerable<ReportViewModel> AllReports => CashReports.Union(TournamentReports);

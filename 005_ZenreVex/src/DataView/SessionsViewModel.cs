@@ -24,7 +24,9 @@ namespace ZenreVex.DataView
         private ManualResetEvent Loaded;
 
         private ObservableCollection<TViewModel> _Sessions;
-        private ListCollectionView _listCollectionView;
+        // Held as object and built on first read: a field typed from PresentationFramework would
+        // keep the class from loading where that assembly is missing, and only a view reads it.
+        private object _listCollectionView;
         private TViewModel _selectedSession;
         private bool _empty;
         private bool _loading;
@@ -49,12 +51,21 @@ namespace ZenreVex.DataView
                 RaisePropertyChanged();
             }
         }
-        public ListCollectionView SessionsView {
-            get => _listCollectionView;
+        /// <summary>
+        /// A ListCollectionView over Sessions, typed as its WindowsBase interface so the generic
+        /// class loads where PresentationFramework is missing.
+        /// </summary>
+        public System.ComponentModel.ICollectionView SessionsView {
+            get => (System.ComponentModel.ICollectionView)(_listCollectionView ?? (_listCollectionView = CreateSessionsView()));
             set {
                 _listCollectionView = value;
                 RaisePropertyChanged();
             }
+        }
+
+        private object CreateSessionsView()
+        {
+            return new ListCollectionView(Sessions);
         }
 
         public TViewModel SelectedSession {
@@ -152,7 +163,9 @@ namespace ZenreVex.DataView
                 if(ret.Count == 0)
                     IsEmpty = true;
                 Sessions = ret;
-                SessionsView = new ListCollectionView(Sessions);
+                // The view over the new list is built when it is next read.
+                _listCollectionView = null;
+                RaisePropertyChanged(nameof(SessionsView));
                 SelectedSession = Sessions.FirstOrDefault();
                 Summary = summary;
                 

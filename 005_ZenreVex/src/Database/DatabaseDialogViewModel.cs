@@ -76,7 +76,7 @@ namespace ZenreVex.Database
             if (!string.IsNullOrWhiteSpace(DatabaseName))
             {
                 // An existing database counts as a name clash only when creation is allowed and
-                // the dialog is for TELVAREL3 and the database is not a Hand2Note 3 one; in every other
+                // the dialog is for TELVAREL3 and the database is not one of this program's own; in every other
                 // case the check passes.
                 var invalidName = await System.Threading.Tasks.Task.Factory.StartNew(() =>
                 {
@@ -87,7 +87,7 @@ namespace ZenreVex.Database
                     {
                         if (PgDatabaseHelper.DatabaseExists(DatabaseName, serverConnection))
                         {
-                            return !DatabaseService.IsHand2Note3Database(serverConnection, DatabaseName);
+                            return !DatabaseService.IsCalsaLia3Database(serverConnection, DatabaseName);
                         }
                     }
 

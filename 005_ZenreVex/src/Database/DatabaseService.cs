@@ -124,14 +124,14 @@ namespace ZenreVex.Database
             sc = sc ?? ConfigDbServer.I.ServerConnection;
             dbName = dbName ?? ConfigDbServer.I.DatabaseName;
 
-            return Is\u0048and2Note3Database(sc, dbName);
+            return IsCalsaLia3Database(sc, dbName);
         }
 
         /// <summary>
         /// The connection-string form of IsCalsaLia3Database; false when the database can't be
         /// opened.
         /// </summary>
-        public static bool Is\u0048and2Note3Database(ServerConnection sc, string dbName)
+        public static bool IsCalsaLia3Database(ServerConnection sc, string dbName)
         {
             try
             {

@@ -26,6 +26,9 @@ namespace ZenreVex.Hud
             Workflow.RegisterInstance(new HudManager(findTableDynamic));
 
             Workflow.RegisterInstance(new RemoteTitleHelperPSOnce());
+
+            // Dynamic PartyPoker caption hands carry no hero (DynamicHandHelperPartyCaption).
+            Workflow.RegisterInstance<IHeronameProvider>(HeronameProviderFactory.GetHeronameProvider(Rooms.PartyPoker));
         }
     }
 }

@@ -8,7 +8,7 @@ namespace ZenreVex.Live
     public class HandStateFrame
     {
         public HandFrame HandFrame;
-        public List<ILiveAction> ExtractedActions;
+        public List<ILiveAction> ExtractedActions = new List<ILiveAction>();
         public PossibleHandActionsSet ExtractedPossibleActions;
 
 

@@ -116,17 +116,28 @@ namespace ZenreVex.Live
                 if (++extractedActionsCount > extractedActionsLimit)
                     throw new InvalidHandLiveDataException("ExtractedActions between frames limit reached");
 
+                // Every extracted live action is also kept in the frame it was extracted from.
                 if (extractLiveActionResult.DealLive != null)
                 {
                     HandleDeal(extractLiveActionResult.DealLive);
+                    FramesSet.CurrentFrame.AddExtractedAction(extractLiveActionResult.DealLive);
                 }
                 if (extractLiveActionResult.ActionLive != null)
+                {
                     HandleAction(extractLiveActionResult.ActionLive);
+                    FramesSet.CurrentFrame.AddExtractedAction(extractLiveActionResult.ActionLive);
+                }
 
                 if (extractLiveActionResult.ShowedCardsLive?.Any() == true)
+                {
                     extractLiveActionResult.ShowedCardsLive.ForEach(HandleShowedCards);
+                    extractLiveActionResult.ShowedCardsLive.ForEach(FramesSet.CurrentFrame.AddExtractedAction);
+                }
                 if (extractLiveActionResult.SummaryLive != null)
+                {
                     HandleSummary(extractLiveActionResult.SummaryLive);
+                    FramesSet.CurrentFrame.AddExtractedAction(extractLiveActionResult.SummaryLive);
+                }
 
                 // Possible actions that were stored mean the next action could not be pinned down
                 // from this frame yet, so extraction stops and waits for the next frame.

@@ -280,7 +280,8 @@ namespace ZenreVex.Live
       {
         Type = possibleHandAction.Type.ToActionType(),
         SeatNmb = possibleHandAction.PlayerInfo.SeatNmb,
-        Amount = possibleHandAction.Type == ActionTypes.Raise ? possibleHandAction.AmountToRange.Left : possibleHandAction.AmountOnRange.Left
+        Amount = possibleHandAction.Type == ActionTypes.Raise ? possibleHandAction.AmountToRange.Left : possibleHandAction.AmountOnRange.Left,
+        RaiseAmountDifference = possibleHandAction.Type == ActionTypes.Raise ? possibleHandAction.AmountOnRange.Left : (double?)null
       };
     }
 

@@ -18,6 +18,16 @@ namespace ZenreVex.Live
 	{
 		private readonly String tablePrefix;
 
+		/// <summary>
+		/// Live PokerMaster hands are written in WPN format. Their table name starts with the
+		/// room's abbreviation and "_" (e.g. "PM_77"), which is how the WPN parser reads such a
+		/// text back as a PokerMaster hand.
+		/// </summary>
+		public WPNHandToHhConverter()
+		{
+			tablePrefix = Rooms.PokerMaster.ToAbbreviation() + "_";
+		}
+
 		/// <summary>Конвертирует ZenreVex.ParseAndProcess.Hand в строку WPN Hand History.</summary>
 		/// <param name="hand">Раздача, которую нужно конвертировать.</param>
 		/// <returns>Раздача в формате WPN.</returns>

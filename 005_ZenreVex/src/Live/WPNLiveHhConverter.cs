@@ -8,6 +8,7 @@ using ZenreVex.Common;
 using CalsaLiaLive.HandHistoryConverter;
 using CalsaLiaLive.LiveActions;
 using CalsaLiaLive;
+using ZenreVex.Poker;
 
 namespace ZenreVex.Live
 {
@@ -20,6 +21,15 @@ namespace ZenreVex.Live
 		/// Prepended directly to the table name in the Game ID line.
 		/// </summary>
 		private readonly String tablePrefix;
+
+		/// <summary>
+		/// Live PokerMaster hands are written in WPN format with the table name after the room's
+		/// abbreviation and "_" (e.g. "PM_77"), as WPNHandToHhConverter does.
+		/// </summary>
+		public WPNLiveHhConverter()
+		{
+			tablePrefix = Rooms.PokerMaster.ToAbbreviation() + "_";
+		}
 
 		/// <summary>
 		/// Конвертирует EntriesData в строку WPN Hand History.

@@ -59,8 +59,6 @@ namespace ZenreVex.Model
                 ? new List<BetSizingOption>()
                 : filter.GetBetSizingOptions();
             BoardGroupIds = filter.BoardGroupsIds == null ? new List<int>() : filter.GetBoardGroupIds();
-            PostflopGroupIdsHoldem = filter.GetPostflopGroupsIdsHoldem();
-            PostflopGroupIdsOmaha = filter.GetPostflopGroupsIdsOmaha();
         }
 
         private readonly Dictionary<ActionRow, ActionInFilterRow> _preparedRows = new Dictionary<ActionRow, ActionInFilterRow>();
@@ -112,9 +110,33 @@ namespace ZenreVex.Model
 
         public List<int> BoardGroupIds { get; }
 
-        public List<int> PostflopGroupIdsHoldem { get; }
+        /// <summary>
+        /// The postflop hand groups of the filter (its own, or the configured defaults for its last
+        /// street), read when first asked for.
+        /// </summary>
+        public List<int> GetPostflopGroupIds(bool isOmaha)
+        {
+            if (isOmaha)
+                return _postflopGroupIdsOmaha ?? (_postflopGroupIdsOmaha = ReadPostflopGroupIds(true));
+            return _postflopGroupIdsHoldem ?? (_postflopGroupIdsHoldem = ReadPostflopGroupIds(false));
+        }
 
-        public List<int> PostflopGroupIdsOmaha { get; }
+        private List<int> _postflopGroupIdsHoldem;
+        private List<int> _postflopGroupIdsOmaha;
+
+        private List<int> ReadPostflopGroupIds(bool isOmaha)
+        {
+            try
+            {
+                return isOmaha ? BaseFilter.GetPostflopGroupsIdsOmaha() : BaseFilter.GetPostflopGroupsIdsHoldem();
+            }
+            catch (System.Exception e) when (e is System.TypeLoadException || e is System.BadImageFormatException)
+            {
+                // The postflop diagram settings hold WPF brushes; where PresentationCore cannot be
+                // loaded (not Windows) there are no default groups.
+                return BaseFilter.GroupsIds?.Count > 0 ? BaseFilter.GroupsIds : new List<int>();
+            }
+        }
 
         /// <summary>
         /// The hand strength card as a boolean expression over its cells: every cell gets a key

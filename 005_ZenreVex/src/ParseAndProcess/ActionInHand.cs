@@ -89,8 +89,8 @@ namespace ZenreVex.ParseAndProcess
         public bool IsInPositionToPlayersLeft { get; set; }
         public bool IsOutOfPositionToPlayersLeft { get; set; }
 
-        public Range PossibleBetAmountRange { get; set; }
-        public Range PossibleRaiseAmountRange { get; set; }
+        public Range PossibleBetAmountRange { get; set; } = new Range(0, 0);
+        public Range PossibleRaiseAmountRange { get; set; } = new Range(0, 0);
         public bool IsRaisePossible { get; set; }
         public bool IsRaiseNotAllinPossible { get; set; }
         public bool IsCallAllinPossible { get; set; }

@@ -588,7 +588,9 @@ namespace ZenreVex.ParseAndProcess
             System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public double GetInitialPot()
         {
-            return Players.Sum(p => p.IntialStacksize);
+            // What lies in the middle before the first action: the antes and dead small blinds
+            // (the posted blinds are shown as the seats' bets).
+            return Players.Sum(p => p.PostedAnteAmount + (p.PostedSmallBlindOutOfQueue ? SBAmount : 0));
         }
 
         /// <summary>

@@ -80,6 +80,10 @@ namespace ZenreVex.ParseAndProcess {
                     // posters are kept.
                     this.Players.RemoveAll(p => p.InitialStacksize.IsAlmostZero() && !p.IsSittingOut && !p.PostedBigBlindOutOfQueue);
                 }
+                // Players without a position (the parsers give none) get one from the button seat,
+                // so the sort below puts them in table order.
+                foreach (PlayerInHand player in this.Players.Where(p => p.Position == Positions.Unknown))
+                    player.Position = this.GetPositionStudIfHasnt(player);
                 this.Players.Sort(new ComparerLamda<PlayerInHand>(p => p.Position, p => p.PositionIndex, true));
 
                 if (!this.IsDynamic || this.HhFormatRoom == Rooms.PartyPoker || this.IsLive) {
@@ -499,9 +503,9 @@ namespace ZenreVex.ParseAndProcess {
                                 $"No players left except hero in hand when action on {currentStreet} {action}");
                         }
 
-                        double maxStacksizeAmongPlayersLeft = actualCurrentActionDatas.Where(kv => kv.Key != action.Nickname).Max(kv => kv.Value.Stacksize);
+                        double maxStacksizeAmongPlayersLeft = actualCurrentActionDatas.Where(kv => kv.Key != action.Nickname).Max(kv => kv.Value.InitialStacksizeOnStreet);
                         // The effective stack is the smaller of the actor's street-start stack and
-                        // the largest stack another remaining player has left, limited by the cap.
+                        // the largest street-start stack of another remaining player, limited by the cap.
                         action.EffStacksize = Math.Min(CapAmount, Math.Min(actionData.InitialStacksizeOnStreet, maxStacksizeAmongPlayersLeft));
                         if (action.EffStacksize > currentActionData.InitialStacksizeOnStreet) {
                             action.EffStacksize = currentActionData.InitialStacksizeOnStreet;

@@ -132,7 +132,8 @@ namespace ZenreVex.ParseAndProcess
 
         protected override bool ReadWinLine(PlayerParsedData player, string rest, HandParseResult result)
         {
-            if (!rest.StartsWith("wins ") || !rest.Contains(" from "))
+            // "wins $1.23 USD from the main pot with ..." at a showdown, "wins $0.45 USD" without.
+            if (!rest.StartsWith("wins ") || rest.Length < 6 || !(char.IsDigit(rest[5]) || "$€£₹".IndexOf(rest[5]) >= 0))
                 return false;
 
             player.PotWonAtSd = (player.PotWonAtSd ?? 0) + HhParseUtils.ReadAmountOrZero(rest.Substring(5));

@@ -53,8 +53,6 @@ namespace ZenreVex.ParseAndProcess
         /// </summary>
         public bool IsUser => IsHero;
 
-        public double IntialStacksize => InitialStacksize;
-
         /// <summary>
         /// Went to showdown and ended the hand with less than it started with.
         /// </summary>

@@ -63,13 +63,15 @@ namespace ZenreVex.ParseAndProcess
         }
 
         /// <summary>
-        /// Adds the amount after the given text to the pot won; a line without the text changes
-        /// nothing.
+        /// Adds the amount after the given text to the pot won and leaves the reader after that
+        /// amount (WPN then reads "Wins:"/"Loses:" with SkipAfter(':')); a line without the text
+        /// changes nothing.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public PlayerStrokeReader ReadPotWonAtSdAfter(string s)
         {
-            _reader.Contains(s, r => Player.PotWonAtSd = (Player.PotWonAtSd ?? 0) + r.ReadDouble());
+            if (_reader.ContainsNext(s))
+                Player.PotWonAtSd = (Player.PotWonAtSd ?? 0) + _reader.SkipAfter(s).ReadDouble();
             return this;
         }
     }

@@ -236,7 +236,7 @@ namespace ZenreVex.Poker
 		}
 
 		/// <summary>
-		/// Converts from the Hand2NoteLive enumeration. Any member without a matching case throws
+		/// Converts from the CalsaLiaLive enumeration. Any member without a matching case throws
 		/// NotImplementedException.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -7,12 +7,24 @@ using ProtoBuf;
 namespace ZenreVex.Poker
 {
     /// <summary>
-    /// Describes a game-type filter; a flag left false places no constraint on that attribute, so a
-    /// default instance narrows nothing but its ranges.
+    /// Describes a game-type filter; a flag left false places no constraint on that attribute. A new
+    /// instance is hold'em cash no-limit or pot-limit with every range 0 to +infinity (Empty turns
+    /// those three flags off).
     /// </summary>
     [ProtoContract]
     public class GameType : IEquatable<GameType>
     {
+        public GameType()
+        {
+            IsHoldem = true;
+            IsCash = true;
+            IsNoLimitOrPotLimit = true;
+            PlayersInHandRange = Range.ZeroToInf;
+            BBAmountRange = Range.ZeroToInf;
+            TableSizeRange = Range.ZeroToInf;
+            AnteRange = Range.ZeroToInf;
+        }
+
         /// <summary>
         /// Proto tag 8 is unused; tag numbers must stay fixed for data already stored.
         /// </summary>

@@ -214,7 +214,7 @@ namespace ZenreVex.Replayer
                     {
                         BoardCards = hand.ContainsRunItTwice ? hand.RunItTwiceBoard.BaseBoard?.GetCards() : hand.Board?.GetCards(),
                         RunItTwiceBoardState = prevHandState.RunItTwiceBoardState,
-                        InitialPot = hand.FinalPotSizeInBB / hand.BBAmount,
+                        InitialPot = hand.FinalPotSize,
                         InitialPotInBB = hand.FinalPotSizeInBB,
                         IsFinalState = true,
                         Street = prevHandState.Street,

@@ -17,7 +17,7 @@ namespace ConvertFrom2_0Lib.Old
 
 		private static RuntimeTypeModel CreateModel()
 		{
-			var model = TypeModel.Create();
+			var model = RuntimeTypeModel.Create();
 
 			// ProtoObject goes in first and without its attributes, so that its tag 107 leads to
 			// the old MultiEntity instead of the current one.

@@ -1,0 +1,32 @@
+// Test-only stand-in for the layout types of WPF's PresentationFramework (see PresentationFramework.csproj).
+namespace System.Windows
+{
+	public enum HorizontalAlignment { Left, Center, Right, Stretch }
+
+	public enum VerticalAlignment { Top, Center, Bottom, Stretch }
+
+	public enum TextAlignment { Left, Right, Center, Justify }
+
+	public struct Thickness
+	{
+		public double Left, Top, Right, Bottom;
+
+		public Thickness(double uniform)
+		{
+			Left = Top = Right = Bottom = uniform;
+		}
+
+		public Thickness(double left, double top, double right, double bottom)
+		{
+			Left = left;
+			Top = top;
+			Right = right;
+			Bottom = bottom;
+		}
+	}
+
+	public struct CornerRadius
+	{
+		public double TopLeft, TopRight, BottomRight, BottomLeft;
+	}
+}

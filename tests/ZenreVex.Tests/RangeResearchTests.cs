@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Common;
+using Xunit;
+using ZenreVex.Common;
+using ZenreVex.Database;
+using ZenreVex.DataModel;
+using ZenreVex.Import;
+using ZenreVex.Model;
+using ZenreVex.Poker;
+using ZenreVex.RangeResearch;
+
+namespace ZenreVex.Tests
+{
+	public class RangeResearchTests
+	{
+		private const int FilterId = 5001;
+
+		[Fact]
+		public void FindPlayers_PicksPlayersInStatRangesAndExpression()
+		{
+			ReplayerTests.WithDatabase("zvtest_rangeresearch_find", () =>
+			{
+				// Base stats (players table): VPIP 25, 60, 30 (of 100 hands).
+				var room = (int)Rooms.PokerStars;
+				using (var conn = ConnectionProvider.GetOpened())
+					$"INSERT INTO players (room_id, nickname, vpip_cases, vpip_opps, hands) VALUES ({room}, 'Reg', 25, 100, 100), ({room}, 'Loose', 60, 100, 100), ({room}, 'Tight', 30, 100, 100)".ExecuteNonQuery(conn);
+				// Statistics (player_pdi): Reg's rows 10/40 and 10/20 add up to 33% (the first row alone is
+				// 25%); Loose 50%, Tight 10%.
+				var shortId = FilterId.GetFilterShortId();
+				using (var save = new SavePsdCachePartialCopyIn())
+				{
+					foreach (var row in new[] { ("Reg", 60, 10, 40), ("Reg", 40, 10, 20), ("Loose", 100, 50, 100), ("Tight", 100, 10, 100) })
+					{
+						var psd = new PlayerStatisticsData { Player = row.Item1.ToNicknameRoom(Rooms.PokerStars) };
+						psd.WinnningsSummary.CashWinData.HandsCount = row.Item2;
+						psd.GameTypeDatas[1] = new GameTypeStatData();
+						psd.GameTypeDatas[1].FiltersData[shortId] = new StatData { Cases = row.Item3, Opportunities = row.Item4 };
+						save.Write(psd);
+					}
+				}
+				// Loading the players reports telemetry, which reads the version of the program's exe.
+				Microsoft.ApplicationInsights.Extensibility.TelemetryConfiguration.Active.DisableTelemetry = true;
+				File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CalsaLia.exe"), "CalsaLia.exe");
+				try
+				{
+					Workflow.Get<PlayersRepository>().Load();
+					Workflow.Get<PlayersBaseStatsRepository>().Load();
+
+					var report = new RangeReport
+					{
+						GameTypeOptionId = 1,
+						BaseStatsRange = new BaseStatsRange { VpipRange = new Range(20, 40), PfrRange = Range.ZeroTo100, VpipPfrDifference = Range.ZeroTo100, LimpRange = Range.ZeroTo100, HandsRange = Range.ZeroToInf },
+						Expression = new StatisticalExpression($"Value({FilterId}) > 30", new[] { FilterId }),
+					};
+
+					Assert.Equal(new[] { "Reg" }, RangeReportBuildHelper.FindPlayers(report, CancellationToken.None, null).Select(x => x.Nickname));
+				}
+				finally
+				{
+					// Later users of the workflow get fresh repositories.
+					Workflow.RegisterInstance<PlayersRepository>(null);
+					Workflow.RegisterInstance<PlayersBaseStatsRepository>(null);
+				}
+			});
+		}
+	}
+}
