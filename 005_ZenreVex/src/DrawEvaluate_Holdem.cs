@@ -27,13 +27,13 @@ namespace ZenreVex
             DrawEvaluationResult straightResult;
             var boardSuits = boardCards.GetSuitStr();
             var heroSuits = heroCards.GetSuitStr();
-            // Suited hole cards make a flush draw with two board cards of that suit and a backdoor
-            // draw with one, e.g. two hearts in hand and one heart on the board is a backdoor.
+            // Suited hole cards make a flush draw with two board cards of that suit and, on the flop,
+            // a backdoor draw with one, e.g. two hearts in hand and one heart on the board.
             if (heroCards.IsSuit())
             {
                 var sameSuitCount = boardSuits.CountOf(heroSuits.First());
                 if (sameSuitCount == 2) drawEvaluationResult.FlushDraw = true;
-                else if (sameSuitCount == 1) drawEvaluationResult.Backdoor = true;
+                else if (sameSuitCount == 1 && boardCards.Count == 3) drawEvaluationResult.Backdoor = true;
                 // Holding the suited ace marks the draw as ace-high.
                 drawEvaluationResult.AhighInFDro = heroCards.SingleOrDefault(c => c.Rank == 14) != null;
             }

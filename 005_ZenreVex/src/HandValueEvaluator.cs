@@ -168,10 +168,10 @@ namespace ZenreVex
                            ? (ulong)Model.HandValues.TwoPairs
                            : 0)
                     | (heroBest5CardsType == PokerHands.ThreeOfAKind && !hasAir && !hasPair
-                       && herocards[0].Rank != herocards[1].Rank
+                       && !pocketCardsInHand.IsPair()
                            ? (ulong)Model.HandValues.Trips
                            : 0)
-                    | (heroBest5CardsType == PokerHands.ThreeOfAKind && herocards[0].Rank == herocards[1].Rank
+                    | (heroBest5CardsType == PokerHands.ThreeOfAKind && pocketCardsInHand.IsPair()
                            ? (ulong)Model.HandValues.Set
                            : 0)
                     | (

@@ -48,8 +48,8 @@ public class OvercardsEvalutateOmaha
                     return overcardsEvalRes;
                 }
             }
-            // A high-card hand is judged as high cards too.
-            if (pokerHand.Type == PokerHands.HighCard)
+            // A high-card hand, or a pair made only by the board, is judged as high cards too.
+            if (pokerHand.Type == PokerHands.HighCard || pokerHand.Type == PokerHands.Pair && PairEvaluate.HasPairedCards(boardCards))
                 overcardsEvalRes.IsHighCard = true;
             overcardsEvalRes.HighCard = contributedCards.WithMaxValue(x => x.Rank);
             HightCardEvaluate.EvaluateOvercards(maxBoardValue, contributedCards, overcardsEvalRes);

@@ -34,6 +34,10 @@ public class PairEvaluateOmaha
             return res;
         }
 
+        // A pair made only by the board is not the hero's (his cards are then judged as high cards).
+        if (pokerHand.Type == PokerHands.Pair && PairEvaluate.HasPairedCards(boardCardsInHand))
+            return res;
+
         res.IsPair = true;
         if (handPair)
         {
@@ -47,9 +51,13 @@ public class PairEvaluateOmaha
         }
         else
         {
-            res.PairType = PairEvaluate.PairType(pokerHand, boardCards, handPair);
+            // Beside a board pair, the hero's own pair is judged without the board pair, as above.
+            var pairHand = hasBoardPair
+                ? PokerHandEvaluator.Evaluate(pocketCardsInHand.Union(boardCardsInHand.SelectDistictCards()).ToList())
+                : pokerHand;
+            res.PairType = PairEvaluate.PairType(pairHand, boardCards, handPair);
             // When no kicker index is found, it falls back to 14.
-            res.KickerIndex = PairEvaluate.KickerIndex(pokerHand, pocketCardsInHand) ?? 14;
+            res.KickerIndex = PairEvaluate.KickerIndex(pairHand, pocketCardsInHand) ?? 14;
         }
 
         return res;

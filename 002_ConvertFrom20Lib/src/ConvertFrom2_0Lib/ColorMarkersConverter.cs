@@ -53,7 +53,7 @@ namespace ConvertFrom2_0Lib
 
                 // File name is "nickname,room abbreviation" plus extension; restricted characters
                 // in the nickname are replaced so the name stays valid.
-                new SaveLoadObjectProto().SaveObject(PathsProvider.GetAbsoluteDir<PlayerColorMarker>()
+                new SaveLoadObjectJson().SaveObject(PathsProvider.GetAbsoluteDir<PlayerColorMarker>()
                                                     + "\\" + FileHelper.ReplaceRestrictedCharsInFileName(newMarker.Player.Nickname) + "," +
                                                     newMarker.Player.Room.ToAbbreviation()
                                                     + PathsProvider.GetExtension<PlayerColorMarker>(), newMarker);

@@ -17,12 +17,13 @@ namespace ZenreVex.Common
         private const double Tolerance = 0.0001;
 
         /// <summary>
-        /// IsRequired makes protobuf-net always write Left, even when it is 0.
+        /// IsRequired makes protobuf-net always write Left and Right, even when 0, so a stored 0
+        /// overwrites an owner's initial range when the value is merged into it on load.
         /// </summary>
         [ProtoMember(1, IsRequired = true)]
         public double Left;
 
-        [ProtoMember(2)]
+        [ProtoMember(2, IsRequired = true)]
         public double Right = double.PositiveInfinity;
 
         public string Name;

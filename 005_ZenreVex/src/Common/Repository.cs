@@ -96,27 +96,27 @@ namespace ZenreVex.Common
         }
 
         /// <summary>
-        /// Replaces target's content with source's: target keeps its id and file, source is
-        /// removed and its file deleted.
+        /// Source takes target's place: source's own file is deleted, then source gets target's id
+        /// and file and replaces target in the list (so callers holding source see the id that
+        /// stays in the repository).
         /// </summary>
         public void Overwrite(T source, T target)
         {
-            var replacement = new ObjectCopierProto().Clone(source);
-            replacement.Id = target.Id;
-            replacement.PathDirectory = target.PathDirectory;
-
             RemoveAndDeleteObject(source);
+
+            source.Id = target.Id;
+            source.PathDirectory = target.PathDirectory;
 
             lock (locker)
             {
                 var index = ListObjects.IndexOf(target);
                 if (index >= 0)
-                    ListObjects[index] = replacement;
+                    ListObjects[index] = source;
                 else
-                    ListObjects.Add(replacement);
+                    ListObjects.Add(source);
             }
 
-            SaveObject(replacement);
+            SaveObject(source);
         }
 
         /// <summary>

@@ -38,8 +38,11 @@ namespace ZenreVex.Config
         [ProtoMember(5)]
         public string SideDatabaseName;
 
+        /// <summary>
+        /// Never null, as the settings page holds it (a null one there would read as a change).
+        /// </summary>
         [ProtoMember(6)]
-        public ServerConnection SideServerConnection;
+        public ServerConnection SideServerConnection = new ServerConnection();
 
         /// <summary>
         /// Hands played within this many minutes count as fresh.

@@ -18,7 +18,7 @@ namespace ZenreVex.Config
         private static ConfigStatsPopupGeneral _i;
 
 
-        [ProtoMember(1)]
+        [ProtoMember(1, IsRequired = true)]
         public bool OpenAssignedPopupOnMouseClick = true;
         /// <summary>
         /// No initializer, so the hover delay inside the popup tab defaults to 0, while the HUD
@@ -26,9 +26,9 @@ namespace ZenreVex.Config
         /// </summary>
         [ProtoMember(2)]
         public int StatsPopupOnHoverDelayInPopup;
-        [ProtoMember(3)]
+        [ProtoMember(3, IsRequired = true)]
         public int StatsPopupOnHoverDelayInHud = 500;
-        [ProtoMember(4)]
+        [ProtoMember(4, IsRequired = true)]
         public bool HideDefaultPopupIfAssigned = true;
 
         /// <summary>

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using Common;
 using ZenreVex.Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Config;
@@ -23,9 +25,9 @@ public class GameTypesListViewModel : ListViewModel<GameTypeOption, GameTypeOpti
 
     public override GameTypeOption CreateNewItemModel()
     {
-        // New items come from ConfigGameTypes.I rather than being constructed here, so ids are
-        // assigned in one place.
-        return ConfigGameTypes.I.NewGameTypeOptionUniqueId();
+        // The id differs from every saved id and from the ids of the items of this list, so game
+        // types added in one visit, before they are saved, never share an id.
+        return new GameTypeOption { Id = IdHelper.GenerateUniqueShortId(ConfigGameTypes.I.GameTypes.Concat(Items.Select(x => x.Model)).Select(x => x.Id).ToList()) };
     }
 }
 }

@@ -27,9 +27,7 @@ namespace ZenreVex.DataView
         private string m_Header;
         private readonly List<ReportHandData> m_ReportHandDatas;
         private HandsInTabLazyCollection m_Hands;
-        // Held as object: a field typed from PresentationFramework would keep the class from loading
-        // where that assembly is missing (the hands list itself needs no view).
-        private object m_HandsView;
+        private ListCollectionView m_HandsView;
         private bool m_IsLoaded = false;
         private bool m_IsLoading = false;
         private CancellationTokenSource m_cancellationTokenSource;
@@ -90,7 +88,7 @@ namespace ZenreVex.DataView
 
         public ListCollectionView HandsView
         {
-            get => (ListCollectionView)m_HandsView;
+            get => m_HandsView;
             set
             {
                 m_HandsView = value;

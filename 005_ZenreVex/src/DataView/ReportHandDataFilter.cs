@@ -31,8 +31,8 @@ namespace ZenreVex.DataView
         [ProtoMember(19)] public bool WonHand = false;
         [ProtoMember(20)] public bool SomeonePostedBlindsOutOfQueue = false;
         [ProtoMember(21)] public ReportHandDataActionFilter ActionFilter = new ReportHandDataActionFilter();
-        [ProtoMember(22)] public Positions PlayerPositions = Positions.Undefined;
-        [ProtoMember(23)] public Positions PositionsOfFirstRaiser = Positions.Undefined;
+        [ProtoMember(22)] public Positions PlayerPositions = Positions.Unknown;
+        [ProtoMember(23)] public Positions PositionsOfFirstRaiser = Positions.Unknown;
         [ProtoMember(24)] public bool IsInPositionFlop = false;
         [ProtoMember(25)] public bool IsOutOfPositionFlop = false;
         [ProtoMember(26)] public bool IsRegularTable = false;
@@ -59,11 +59,11 @@ namespace ZenreVex.DataView
             // Each check below rejects on the first mismatch; a flag set to false or a null value
             // means that criterion is not applied.
             if (!this.ActionFilter.Hits(data) ||
-                this.PlayerPositions != Positions.Undefined &&
+                this.PlayerPositions != Positions.Unknown &&
                 !PositionExtensions.Intersect(this.PlayerPositions, data.Position))
                 return false;
 
-            if (this.PositionsOfFirstRaiser != Positions.Undefined)
+            if (this.PositionsOfFirstRaiser != Positions.Unknown)
             {
                 // A hand with no first raiser never matches a first-raiser position filter.
                 if (data.PositionOfFirstRaiser == null) return false;
@@ -152,8 +152,8 @@ namespace ZenreVex.DataView
                 this.IsInPositionFlop ||
                 this.IsOutOfPositionFlop ||
                 this.Room != null ||
-                this.PositionsOfFirstRaiser != Positions.Undefined ||
-                this.PlayerPositions != Positions.Undefined ||
+                this.PositionsOfFirstRaiser != Positions.Unknown ||
+                this.PlayerPositions != Positions.Unknown ||
                 this.FishCount.Overlaps(reportHandDataFilter.FishCount, 0.00001) == false ||
                 this.BbAmount.Overlaps(reportHandDataFilter.BbAmount, 0.00001) == false ||
                 this.PlayersInHand.Overlaps(reportHandDataFilter.PlayersInHand, 0.00001) == false ||
@@ -182,7 +182,7 @@ namespace ZenreVex.DataView
         private bool HitsByDistance(Positions candicatePosition, Positions seatPositions, int initialPlayersCount,
             int fishCount, bool hasStraddle)
         {
-            if (seatPositions == Positions.Undefined || fishCount != 1)
+            if (seatPositions == Positions.Unknown || fishCount != 1)
                 return false;
 
             // A distance beyond half the starting player count is rejected before shifting; with 6

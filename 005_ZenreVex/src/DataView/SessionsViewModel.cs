@@ -24,9 +24,7 @@ namespace ZenreVex.DataView
         private ManualResetEvent Loaded;
 
         private ObservableCollection<TViewModel> _Sessions;
-        // Held as object and built on first read: a field typed from PresentationFramework would
-        // keep the class from loading where that assembly is missing, and only a view reads it.
-        private object _listCollectionView;
+        private ListCollectionView _listCollectionView;
         private TViewModel _selectedSession;
         private bool _empty;
         private bool _loading;
@@ -51,21 +49,12 @@ namespace ZenreVex.DataView
                 RaisePropertyChanged();
             }
         }
-        /// <summary>
-        /// A ListCollectionView over Sessions, typed as its WindowsBase interface so the generic
-        /// class loads where PresentationFramework is missing.
-        /// </summary>
-        public System.ComponentModel.ICollectionView SessionsView {
-            get => (System.ComponentModel.ICollectionView)(_listCollectionView ?? (_listCollectionView = CreateSessionsView()));
+        public ListCollectionView SessionsView {
+            get => _listCollectionView;
             set {
                 _listCollectionView = value;
                 RaisePropertyChanged();
             }
-        }
-
-        private object CreateSessionsView()
-        {
-            return new ListCollectionView(Sessions);
         }
 
         public TViewModel SelectedSession {
@@ -163,9 +152,7 @@ namespace ZenreVex.DataView
                 if(ret.Count == 0)
                     IsEmpty = true;
                 Sessions = ret;
-                // The view over the new list is built when it is next read.
-                _listCollectionView = null;
-                RaisePropertyChanged(nameof(SessionsView));
+                SessionsView = new ListCollectionView(Sessions);
                 SelectedSession = Sessions.FirstOrDefault();
                 Summary = summary;
                 

@@ -10,13 +10,14 @@ namespace ZenreVex.Database
     public class ColorMarkersRepository : KeyValueRepository<NicknameRoom, PlayerColorMarker>
     {
         /// <summary>
-        /// One file per player, named by nickname and room abbreviation.
+        /// One JSON file per player, named by nickname and room abbreviation (the format the 2.0
+        /// converter writes).
         /// </summary>
         public ColorMarkersRepository()
             : base(new KeyValueRepositorSaveLoad<NicknameRoom, PlayerColorMarker>(
                     PathsProvider.GetAbsoluteDir<PlayerColorMarker>(),
                     PathsProvider.GetExtension<PlayerColorMarker>(),
-                    new SaveLoadObjectProto(),
+                    new SaveLoadObjectJson(),
                     player => player.Nickname + "," + player.Room.ToAbbreviation()),
                 marker => marker.Player)
         {

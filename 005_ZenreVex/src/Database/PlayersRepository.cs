@@ -290,9 +290,7 @@ namespace ZenreVex.Database
 						}
 					}
 
-					// This invokes without a null check, so it throws when no handler is
-					// subscribed.
-					PlayerUpdated(phd);
+					PlayerUpdated?.Invoke(phd);
 
 					if (!hand.IsTourney || hand.TournamentInfo == null)
 					{

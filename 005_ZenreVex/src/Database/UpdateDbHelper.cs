@@ -24,12 +24,12 @@ namespace ZenreVex.Database
         {
             if (!PgDatabaseHelper.TableExists("reports"))
             {
-                // data is an oid, a reference to a PostgreSQL large object, not inline bytes.
+                // The same layout as the full build makes (CreateDatabaseQueries.BuildDatabase).
                 QueryExtensions.ExecuteNonQuery(@" CREATE TABLE reports
             (
                 report_id integer PRIMARY KEY,
-                header text,
-                data oid
+                header bytea,
+                data bytea
             );");
             }
         }

@@ -1,7 +1,6 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
+using ZenreVex.Import.Providers.HandsFromFiles;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.ParseAndProcess.Helpers;
 
@@ -10,13 +9,9 @@ namespace ZenreVex.Import
     public static class HhFileFormatHelper
     {
         /// <summary>
-        /// Lines read from the start of a file to recognise its format.
-        /// </summary>
-        private const int LinesToCheck = 30;
-
-        /// <summary>
         /// True when the file has a hand history extension and its first hand (or its summary) is
-        /// in a format a parser reads.
+        /// in a format a parser reads. The first hand is split from the file as import splits it,
+        /// since a format may be told by its last line (WPN's "Game ended at").
         /// </summary>
         public static bool HasSupportedHhFileFormat(string filePath)
         {
@@ -26,29 +21,8 @@ namespace ZenreVex.Import
             if (TournamentSummaryParseHelper.IsTournamentSummary(Path.GetFileName(filePath)))
                 return true;
 
-            var strokes = new List<string>();
-            using (var reader = new StreamReader(File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-            {
-                string line;
-                while (strokes.Count < LinesToCheck && (line = reader.ReadLine()) != null)
-                {
-                    line = line.Trim().TrimStart('\uFEFF');
-                    if (line.Length == 0 && strokes.Count == 0)
-                        continue;
-                    if (UnnecessaryStrokesHelper.IsStrokeUnnecessary(line) && strokes.Count == 0)
-                        continue;
-                    strokes.Add(line);
-                }
-            }
-
-            if (strokes.Count == 0)
-                return false;
-
-            var hh = new StringBuilder(string.Join("\n", strokes));
-            if (strokes[0].StartsWith("<"))
-                return strokes.Any(x => x.Contains("<session") || x.Contains("<game"));
-
-            return ParserSelector.GetParser(hh, strokes) != null;
+            HhStrokes first = HandsFromFilesProvider.GetHandHistoriesFromFile(filePath).FirstOrDefault();
+            return first != null && ParserSelector.GetParser(first.Hh, first.Strokes) != null;
         }
     }
 }

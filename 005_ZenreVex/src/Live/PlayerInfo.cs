@@ -172,7 +172,7 @@ namespace ZenreVex.Live
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string ToString()
         {
-            return $"Seat {SeatNmb}: {Nickname} ({InitialStacksize}) {(Position == Positions.UndefinedPos ? "UndefinedPos" : Position.ToString())}";
+            return $"Seat {SeatNmb}: {Nickname} ({InitialStacksize}) {(Position == Positions.Unknown ? "UndefinedPos" : Position.ToString())}";
         }
 
         /// <summary>

@@ -215,7 +215,7 @@ namespace ZenreVex.Model {
                     new GameTypeOption(8, "Limit HU", new GameType {IsNoLimitOrPotLimit = false, IsLimit = true, PlayersInHandRange = new Range(2, 2)}, "default", "default", new FishRegOption()),
                     new GameTypeOption(9, "Omaha Cash 3-10 max", new GameType {IsOmaha = true, IsHoldem = false, PlayersInHandRange = new Range(3, 10)}, "default", "default", null),
                     new GameTypeOption(10, "Omaha Cash HU", new GameType {IsOmaha = true, IsHoldem = false, PlayersInHandRange = new Range(2, 2)}, "default", "default", null),
-                    new GameTypeOption(11, "Omaha Tourney", new GameType {IsOmaha = true, IsHoldem = false, IsTourney = true}, "default", "default", null)
+                    new GameTypeOption(11, "Omaha Tourney", new GameType {IsOmaha = true, IsHoldem = false, IsTourney = true, IsCash = false}, "default", "default", null)
                 }
             };
         }

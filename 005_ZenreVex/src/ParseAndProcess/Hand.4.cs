@@ -60,7 +60,8 @@ namespace ZenreVex.ParseAndProcess
 
 		/// <summary>
 		/// Parses the hand history (by the given room's format, or by the format found in the
-		/// text), builds the hand and processes it. isHero false leaves the hand without a hero.
+		/// text), builds the hand and processes it. The hero the text names is kept whatever isHero
+		/// says: auto import passes false, and the hands it publishes give the HUD its hero names.
 		/// Returns null when the text cannot be parsed or processed; the failure is logged unless
 		/// logErrors is false.
 		/// </summary>
@@ -72,12 +73,6 @@ namespace ZenreVex.ParseAndProcess
 			try
 			{
 				HandParseResult parseResult = parseHelper.Parse(hh, strokes ?? hh.GetStrokes(), room);
-
-				if (!isHero)
-				{
-					parseResult.HeroName = null;
-					parseResult.PlayersParseData.ForEach(x => x.IsHero = false);
-				}
 
 				Hand hand = FromParseResult(parseResult);
 				hand.Process(reg ?? Workflow.Get<IRegHelper>() ?? regHelper);

@@ -12,8 +12,6 @@ namespace ZenreVex.Poker
         /// No seat position known yet (no bit set).
         /// </summary>
         Unknown = 0,
-        UndefinedPos = Unknown,
-        Undefined = Unknown,
 
         Straddle = 1 << 10,
 

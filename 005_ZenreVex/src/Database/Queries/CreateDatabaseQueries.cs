@@ -185,7 +185,7 @@ namespace ZenreVex.Database.Queries
         /// </summary>
         public static void UpdateDatabase()
         {
-            global::Common.PgDatabaseHelper.AddColumnIfNotExists("player_pdi", "winnings_summary", "text");
+            global::Common.PgDatabaseHelper.AddColumnIfNotExists("player_pdi", "winnings_summary", "bytea");
         }
 
         [NotNull]

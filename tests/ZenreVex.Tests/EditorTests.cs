@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Common;
+using ProtoBuf;
+using Xunit;
+using ZenreVex.Common;
+using ZenreVex.Common.UndoRedo.Zenmenia;
+using ZenreVex.Config;
+using ZenreVex.FilterEditor;
+using ZenreVex.Model;
+using ZenreVex.ParseAndProcess;
+using ZenreVex.Poker;
+using ZenreVex.PopupHudEditor;
+
+namespace ZenreVex.Tests
+{
+	/// <summary>
+	/// The logic behind the filter and HUD/popup editors. The hand strength tab (and so FilterViewModel, which builds
+	/// it) can't run under Mono: its cells build a WPF Paragraph with XamlWriter; the filter is edited here through
+	/// the other tabs that FilterViewModel builds and reads back.
+	/// </summary>
+	public class EditorTests
+	{
+		private static Hand Read(string name) =>
+			Hand.FromHandHistory(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Editor", name)));
+
+		private static byte[] Bytes(Filter filter)
+		{
+			using (var stream = new MemoryStream())
+			{
+				Serializer.Serialize<MultiEntity>(stream, filter);
+				return stream.ToArray();
+			}
+		}
+
+		/// <summary>
+		/// The tabs FilterViewModel.SetModel builds (except hand strength), written back as FilterViewModel.GetModel does.
+		/// </summary>
+		private static Filter ReadBack(FilterActionTabViewModel actions, PreflopTabViewModel preflop, BetSizingTabViewModel betSizing, FilterGroupsTabViewModel groups, string name)
+		{
+			var filter = new Filter { Name = name };
+			actions.GetModel(filter);
+			preflop.GetModel(filter);
+			betSizing.GetModel(filter);
+			groups.GetModel(filter);
+			return filter;
+		}
+
+		/// <summary>
+		/// A fresh working directory as the program's root, with an empty filter repository.
+		/// </summary>
+		private sealed class Workspace : IDisposable
+		{
+			private readonly TempDirectory _dir = new TempDirectory();
+			private readonly string _root = Directories.Root;
+
+			public Workspace()
+			{
+				ModelModule.LoadProtoMetadata();
+				Directories.Root = _dir.Path;
+				Workflow.RegisterInstance(new Repository<Filter>());
+				Workflow.RegisterInstance(new Repository<FilterGroup>());
+			}
+
+			public void Dispose()
+			{
+				Workflow.RegisterInstance(new Repository<Filter>());
+				Workflow.RegisterInstance(new Repository<FilterGroup>());
+				Directories.Root = _root;
+				_dir.Dispose();
+			}
+		}
+
+		[Fact]
+		public void FilterEditedInTheTabs_ReadsBackAsSet_AndHitsTheHand()
+		{
+			using (new Workspace())
+			{
+				var empty = new Filter { Name = "CO raise, c-bet, fold to raise" };
+				var actions = new FilterActionTabViewModel(empty, new UndoRedoManager(), true, null);
+				var preflop = new PreflopTabViewModel(empty, true, null);
+
+				// Preflop: the player raises from CO; flop: the player bets, a villain raises, the player folds.
+				actions.PreflopOptions.ActionRows.Last().AddActionCommand.Execute(FilterActionTypes.PlayerRaises);
+				var raise = actions.PreflopOptions.ActionRows.First().Actions.Single();
+				raise.Positions.UncheckAllCommand.Execute(null);
+				raise.Positions.IsCO = true;
+				var flopRow = actions.FlopOptions.ActionRows.Last();
+				flopRow.AddActionCommand.Execute(FilterActionTypes.PlayerBets);
+				flopRow.AddActionCommand.Execute(FilterActionTypes.VillainRaises);
+				flopRow.AddActionCommand.Execute(FilterActionTypes.PlayerFolds);
+				Assert.Equal(2, actions.FlopOptions.ActionRows.Count); // the filled row and a new empty one
+				preflop.IsFullPreflopRange = false;
+				preflop.PreflopRange.Range = PreflopRangeHelper.ParsePreflopRange("AKo,AQs");
+
+				var built = ReadBack(actions, preflop, new BetSizingTabViewModel(empty, new UndoRedoManager(), null), new FilterGroupsTabViewModel(empty, new UndoRedoManager(), null), empty.Name);
+				Assert.Equal("Preflop Flop", string.Join(" ", built.Streets.Select(x => x.Street)));
+				Assert.Equal(Positions.CO, built.GetAllActions(Streets.Preflop).Single().Positions);
+
+				// Set into fresh tabs (with a hand group and a bet sizing of its own too) and read back: the same filter.
+				built.GroupsIds.Add(Workflow.Get<Factory<FilterGroup>>().CreateObject("Top pair").Id);
+				built.BetSizing.BetSizingOptions.Add(new BetSizingOption { IdShort = 1, ActionType = ActionTypes.Bet, HandStage = HandStage.Postflop, ToPot = true }.WithAmountRange(0.5, 0.75));
+				var again = ReadBack(new FilterActionTabViewModel(built, new UndoRedoManager(), true, null), new PreflopTabViewModel(built, true, null),
+					new BetSizingTabViewModel(built, new UndoRedoManager(), null), new FilterGroupsTabViewModel(built, new UndoRedoManager(), null), built.Name);
+				Assert.Equal(Bytes(built), Bytes(again));
+
+				// Hero (CO, AKo) raises, bets the flop and folds to Bob's raise.
+				var analyzer = new HandAnalyzer(Read("co_raise_cbet_fold.txt"), new ActionHitsRanges());
+				Assert.Equal(new List<string> { "Hero" }, analyzer.CheckCases(new FilterCheckProxy(again)));
+				again.HandStregth.PreflopRange = PreflopRangeHelper.ParsePreflopRange("AQs");
+				Assert.Null(analyzer.CheckCases(new FilterCheckProxy(again)));
+			}
+		}
+
+		// StatsTableViewModel.MassClone / MassCloneExecute hand the cells of a table to MassCloneHelper.CloneCells.
+		[Fact]
+		public void MassClone_CopiesCellsWithNarrowedFilterClonesAndDisplayOptions()
+		{
+			using (new Workspace())
+			{
+				var source = Filter.Create("Raise first").PlayerRaises.Build();
+				var existing = Filter.Create("BTN Raise first").PlayerCalls.Build();
+				var cells = new List<StatsTableCell>
+				{
+					new StatsTableCell(3, 1, new StatCellContent<Filter>(source)),
+					new StatsTableCell(4, 2, new StatCellContent<Filter>(source)),
+					new StatsTableCell(3, 2, new TextCellContent { Text = "RFI" }),
+				};
+				var dialog = new MassCloneDialogResult
+				{
+					PlayerPosition = Positions.BTN, PlayersCount = new Range(2, 6), ApplyDisplayConditions = true,
+					Prefix = "BTN ", OverwriteExistingFiltersWithSameName = true
+				};
+
+				var table = new MassCloneHelper().CloneCells(cells, dialog);
+
+				// The selection's box (columns 3-4, rows 1-2) moved to the origin; both cells share one clone, which
+				// overwrote the stored filter of the same name (that filter keeps its id).
+				Assert.Equal((2, 2), (table.ColumnCount, table.RowCount));
+				var first = (StatCellContent<Filter>)table.Cells.Single(x => x.Column == 0 && x.Row == 0).Content;
+				var second = (StatCellContent<Filter>)table.Cells.Single(x => x.Column == 1 && x.Row == 1).Content;
+				Assert.Equal("RFI", table.Cells.Single(x => x.Column == 0 && x.Row == 1).TextContent.Text);
+				Assert.Equal(existing.Id, first.EntityId);
+				Assert.Equal(existing.Id, second.EntityId);
+				var clone = Workflow.Get<Repository<Filter>>().ListObjects.Single(x => x.Name == "BTN Raise first");
+				Assert.Equal(existing.Id, clone.Id);
+				Assert.Equal(ActionTypes.Raise, clone.GetAllActions().Single().Type);
+				Assert.Equal(Positions.BTN, (Positions)(int)clone.HandOptions[HandOptionParameters.PlayersPosition]);
+				Assert.Equal(6, clone.HandOptions[HandOptionParameters.PlayersInHandRight]);
+				Assert.False(clone.HandOptions.ContainsKey(HandOptionParameters.PlayersInHandLeft));
+				Assert.Empty(source.HandOptions);
+
+				// The display conditions of the copied cells narrowed alike.
+				var options = table.Cells.Single(x => x.Column == 0 && x.Row == 0).DisplayOptions;
+				Assert.Equal(Positions.BTN, options.Position);
+				Assert.Equal(new Range(2, 6), options.InitialPlayersRange);
+			}
+		}
+
+		[Fact]
+		public void UndoThenRedo_RestoresEachState()
+		{
+			using (new Workspace())
+			{
+				// The actions tab's own history, which FilterViewModel.UndoExecute/RedoExecute run for the selected tab.
+				var tab = new FilterActionTabViewModel(new Filter(), new UndoRedoManager(), true, null);
+				Func<string> flop = () => string.Join(" ", tab.GetModel(new Filter()).GetAllActions(Streets.Flop).Select(x => (x.IsPlayersAction ? "P" : "V") + x.Type))
+					+ " / rows " + tab.FlopOptions.ActionRows.Count;
+				var row = tab.FlopOptions.ActionRows.Last();
+				row.AddActionCommand.Execute(FilterActionTypes.PlayerBets);
+				row.AddActionCommand.Execute(FilterActionTypes.VillainRaises);
+				Assert.Equal("PBet VRaise / rows 2", flop());
+
+				var undone = new List<string>();
+				for (var i = 0; i < 3; i++) { tab.UndoRedoManager.Undo(); undone.Add(flop()); }
+				var redone = new List<string>();
+				for (var i = 0; i < 3; i++) { tab.UndoRedoManager.Redo(); redone.Add(flop()); }
+				Assert.Equal(new List<string> { "PBet / rows 2", " / rows 1", " / rows 1" }, undone);
+				Assert.Equal(new List<string> { "PBet / rows 2", "PBet VRaise / rows 2", "PBet VRaise / rows 2" }, redone);
+
+				// The popup editor's mass apply of display options: one transaction, so one undo restores every cell.
+				var manager = new UndoRedoManager();
+				var cells = new[] { new DisplayOptionsViewModel(new DisplayOptions()), new DisplayOptionsViewModel(new DisplayOptions { Position = Positions.CO }) };
+				Func<string> positions = () => string.Join(" ", cells.Select(x => x.GetModel().Position == Positions.BTN ? "BTN" : x.GetModel().Position == Positions.CO ? "CO" : "other"));
+				using (new UndoTransaction(manager, "Mass apply display options"))
+				{
+					foreach (var cell in cells)
+						UndoRedoHelper.SetModel(cell, new DisplayOptions { Position = Positions.BTN }, manager, new ObjectCopierProto());
+				}
+				Assert.Equal("BTN BTN", positions());
+				manager.Undo();
+				Assert.Equal("other CO", positions());
+				manager.Redo();
+				Assert.Equal("BTN BTN", positions());
+				Assert.False(manager.HasRedoOperations);
+			}
+		}
+
+		// Badge and range report expressions must give a bool, expression stats a number (RangeReportViewModel,
+		// ExpressionStatViewModel); names are written in place of the stored filter ids.
+		[Fact]
+		public void ExpressionCheck_RefusesUnknownNamesAndResultsOfTheWrongType()
+		{
+			using (new Workspace())
+			{
+				var raise = Filter.Create("Raise (BTN)").PlayerRaises.Build();
+				var expression = new StatisticalExpressionViewModel(new StatisticalExpression()) { ShouldBeBoolean = true };
+				Func<string, string> verify = text =>
+				{
+					expression.Value = text;
+					expression.VerifyCommand.Execute(null);
+					return expression.IsVerified ? "verified" : expression.Error;
+				};
+
+				Assert.Equal("Filter \"Raise (CO)\" is not found", verify("Value(Raise (CO)) > 20"));
+				Assert.Equal(Properties.Config.ExpressionResultShouldBeBool, verify("Cases(Raise (BTN)) / Opps(Raise (BTN))"));
+				Assert.Equal("verified", verify("Value(Raise (BTN)) > 20 && Opps(Raise (BTN)) >= 1"));
+				Assert.Equal($"Value({raise.Id}) > 20 && Opps({raise.Id}) >= 1", expression.GetModel().Value);
+
+				expression.ShouldBeBoolean = false;
+				expression.ShouldBeDouble = true;
+				Assert.Equal(Properties.Config.ExpressionResultShouldBeNumeric, verify("Value(Raise (BTN)) > 20"));
+				Assert.Equal("verified", verify("Cases(Raise (BTN)) / Opps(Raise (BTN))"));
+			}
+		}
+	}
+}

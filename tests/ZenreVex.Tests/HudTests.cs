@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Common;
+using Xunit;
+using ZenreVex.Common;
+using ZenreVex.Config;
+using ZenreVex.Database;
+using ZenreVex.DataModel;
+using ZenreVex.Hud;
+using ZenreVex.Import;
+using ZenreVex.Import.Providers.HandsFromFiles;
+using ZenreVex.Model;
+using ZenreVex.ParseAndProcess;
+using ZenreVex.Poker;
+
+namespace ZenreVex.Tests
+{
+	public class HudTests
+	{
+		private static string DataPath(string name) => ParseTests.DataPath(name, "Hud");
+
+		private static Hand Read(string name) => ParseTests.Read(name, "Hud");
+
+		/// <summary>
+		/// A test database and the services the model and database modules register for it, fresh.
+		/// </summary>
+		private static void WithHudServices(string database, Action body)
+		{
+			ReplayerTests.WithDatabase(database, () =>
+			{
+				// Filters and profiles are saved under Directories.Root, which is fixed on first use.
+				var root = Directories.Root;
+				Directories.Root = Environment.CurrentDirectory;
+				Workflow.Clear();
+				new ModelModule().Initialize();
+				new DatabaseModule().Initialize();
+				Workflow.RegisterInstance<IUnbuiltHandsProvider>(new UnbuiltHandsProvider());
+				try
+				{
+					body();
+				}
+				finally
+				{
+					Workflow.Clear();
+					Directories.Root = root;
+				}
+			});
+		}
+
+		[Fact]
+		public void TableTitles_OfPokerStarsAndIPoker_GiveTheirTableData()
+		{
+			var stars = TableTitleDataHelperFactory.GeTableTitleDataHelper(Rooms.PokerStars);
+			var cash = stars.GetData("Hudtest I - $0.25/$0.50 USD - No Limit Hold'em - Logged In as Hero");
+			Assert.Equal(("Hudtest I", 50d, false, false, true), (cash.TableName, cash.BBAmount, cash.IsTourney, cash.IsLimit, cash.IsHoldem));
+			var tourney = stars.GetData("$10+$1 NL Hold'em [180 Players] - Blinds $10/$20 - Tournament 3000000001 Table 5");
+			Assert.Equal((true, 1000d), (tourney.IsTourney, tourney.BuyinInCents));
+
+			var ipoker = TableTitleDataHelperFactory.GeTableTitleDataHelper(Rooms.IPoker);
+			var speed = ipoker.GetData("Speed Bayreuth | €0.25/€0.50 | NL Hold'em");
+			Assert.Equal(("Speed Bayreuth", true, false, false), (speed.TableName, speed.IsZoom, speed.IsTourney, speed.IsOmaha));
+			var level = ipoker.GetData("Sunday Special | Level 3 | 50/100 | PL Omaha | Table 2");
+			Assert.Equal(("Sunday Special", false, true, true), (level.TableName, level.IsZoom, level.IsTourney, level.IsOmaha));
+		}
+
+		[Fact]
+		public void HeroName_IsLearntFromAnAutoImportedHandHistory()
+		{
+			WithHudServices("zvtest_hud_hero", () =>
+			{
+				var provider = HeronameProviderFactory.GetHeronameProvider(Rooms.WinningPokerNetwork);
+				var seated = new List<string> { "Dora", "Emil", "Quentin" };
+				Assert.Null(provider.GetHeroname(Rooms.WinningPokerNetwork, seated));
+
+				var folder = Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "auto")).FullName;
+				var previous = ConfigAutoImport.I.AutoImportFolders;
+				ConfigAutoImport.I.AutoImportFolders = new List<string> { folder };
+				try
+				{
+					new ImportModule().Initialize();
+					for (var i = 0; i < 100 && !AutoImportWorker.IsStarted; i++)
+						Thread.Sleep(100);
+					File.Copy(DataPath("wpn_hero.txt"), Path.Combine(folder, "wpn_hero.txt"));
+					for (var i = 0; i < 100 && provider.GetHeroname(Rooms.WinningPokerNetwork, seated) == null; i++)
+						Thread.Sleep(100);
+				}
+				finally
+				{
+					Workflow.Get<AutoImportWorker>().Stop();
+					ConfigAutoImport.I.AutoImportFolders = previous;
+				}
+
+				Assert.Equal("Quentin", provider.GetHeroname(Rooms.WinningPokerNetwork, seated));
+				Assert.Null(provider.GetHeroname(Rooms.WinningPokerNetwork, new List<string> { "Dora", "Emil" }));
+			});
+		}
+
+		[Fact]
+		public void HandAnalyzer_RaiseFromTheButtonThenFlopBetWithTopPair_HitsOnlyWhenTheFlopIsBet()
+		{
+			using (new TempDirectory())
+			{
+				var filter = new FilterCheckProxy(Filter.Create("BTN raise, flop bet TP").PlayerRaises.FromBTN.Flop.PlayerBets.FlopHand(HandValues.TopPair).Compile());
+
+				var bet = new HandAnalyzer(Read("btn_raise_flop_bet.txt"), new ActionHitsRanges());
+				Assert.Equal(new List<string> { "Hero" }, bet.CheckCases(filter));
+
+				// Hero checks the flop (with a flush draw): the opportunity, not the case.
+				var check = new HandAnalyzer(Read("btn_raise_flop_check.txt"), new ActionHitsRanges());
+				Assert.Null(check.CheckCases(filter));
+				var hero = check.CheckHitCaseOpp(filter, check.Hand.FindPlayer("Hero"));
+				Assert.Equal((false, true), (hero.Case, hero.Opp));
+			}
+		}
+
+		[Fact]
+		public void HandStrengthCell_FlushDrawOnTheFlop_HitsAndMisses()
+		{
+			using (new TempDirectory())
+			{
+				var flushDraw = new FilterCheckProxy(Filter.Create("Flush draw").HandStrength(hs => hs.FlopHand(HandValues.FlushDraw)).Compile());
+
+				var drawHand = new HandAnalyzer(Read("btn_raise_flop_check.txt"), null);
+				Assert.True(drawHand.CheckHitCaseOpp(flushDraw, drawHand.Hand.FindPlayer("Hero")).Case);
+
+				var topPairHand = new HandAnalyzer(Read("btn_raise_flop_bet.txt"), null);
+				var hero = topPairHand.CheckHitCaseOpp(flushDraw, topPairHand.Hand.FindPlayer("Hero"));
+				Assert.Equal((false, true), (hero.Case, hero.Opp));
+			}
+		}
+
+		[Fact]
+		public void BetSizing_FlopBetOf0_65Pot_HitsTheRangeThatHoldsIt()
+		{
+			using (new TempDirectory())
+			{
+				var filter = Filter.Create("Flop bet").Flop.PlayerBets.Compile();
+				BetSizingOption ToPot(int id, double left, double right) => new BetSizingOption
+				{
+					IdShort = id, ActionType = ActionTypes.Bet, HandStage = HandStage.Postflop, ToPot = true,
+					AmountRange = new Range(left, right), StacksizeToXRange = new Range()
+				};
+				filter.BetSizing.BetSizingOptions.AddRange(new[] { ToPot(1, 0.5, 0.75), ToPot(2, 0.75, 1.25) });
+
+				var analyzer = new HandAnalyzer(Read("btn_raise_flop_bet.txt"), null);
+				var data = analyzer.CheckFilter(new FilterCheckProxy(filter), analyzer.Hand.FindPlayer("Hero"));
+
+				// $2 into a flop pot of $3.25 less the estimated rake.
+				Assert.Equal(new[] { (1, true, true), (2, false, true) }, data.BetSizingData.Select(x => (x.Id, x.Case, x.Opp)));
+			}
+		}
+
+		[Fact]
+		public void HudDataOnHandStart_GivesThePlayersStatsFromTheDatabase()
+		{
+			WithHudServices("zvtest_hud_stats", () =>
+			{
+				// The HUD profile (the only one, so every game type's) shows three stats; the third is checked
+				// only where the second hits (filters graph).
+				var stats = new[]
+				{
+					Filter.Create("Calls preflop").PlayerCalls.Build(),
+					Filter.Create("Raises preflop").PlayerRaises.Build(),
+					Filter.Create("BTN raise, flop bet TP").PlayerRaises.FromBTN.Flop.PlayerBets.FlopHand(HandValues.TopPair).Build()
+				};
+				var table = new StatsTable(1, 3, stats.Select((x, i) => new StatsTableCell(0, i, new StatCellContent<Filter>(x))));
+				Workflow.Get<Factory<HudProfile>>().CreateObject(new HudProfile
+				{
+					Name = "HUD", Popup = new Popup(new[] { new StatPage { StatPageItems = { new StatPageItem { Content = table } } } })
+				});
+
+				var folder = Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "hh")).FullName;
+				foreach (var name in new[] { "btn_raise_flop_bet.txt", "btn_raise_flop_check.txt" })
+					File.Copy(DataPath(name), Path.Combine(folder, name));
+				ImportHelper.ImportLightFromFiles(HandsFromFilesProvider.GetHhFiles(folder), CancellationToken.None, new LightImportObserver(), DateTime.MinValue);
+				using (var build = new BuildStatsWorkerObserver())
+					ImportHelper.BuildStats(Workflow.Get<IUnbuiltHandsProvider>().GetUnbuiltHands(), CancellationToken.None, build);
+				// As after a restart: the statistics are read back from the database.
+				Workflow.RegisterInstance(new PsdCache());
+
+				var hand = Read("btn_raise_flop_bet.txt");
+				var hudData = HudDataHelper.GetHudDataOnHandStart(hand, HandSources.AutoImport, hand.HeroPlayer, LogSessions.Hud, new List<string>());
+
+				Assert.Equal(("HUD", "Hero"), (hudData.HudProfile.Name, hudData.PlayerOnPrefferedSeat.Nickname));
+				var shown = hudData.Hand.Players.OrderBy(p => p.SeatNmb).Select(p =>
+				{
+					var data = PsdCacheHelper.GetPsd(PlayerAliasKey.FromSinglePlayer(p.Nickname, hudData.Hand.Room)).GetGameTypeDataFull(hudData.GameTypeOption.Id);
+					return $"{p.Nickname} {data.HandsCount}: " + string.Join(" ", stats.Select(f => data.GetStatData(f.Id) is StatData x ? $"{x.Cases}/{x.Opportunities}" : "-"));
+				});
+				Assert.Equal(new[] { "Hero 2: 0/2 2/2 1/2", "Bob 2: 0/2 0/2 -", "Carol 2: 2/2 0/2 -", "Dave 2: 0/2 0/2 -" }, shown);
+			});
+		}
+	}
+}
