@@ -15,12 +15,10 @@ namespace System.Windows.Controls
 {
 	public class StackPanel { }
 
-	public class TextBlock { }
-}
-
-namespace System.Windows.Documents
-{
-	public class Inline { }
-
-	public class Run : Inline { }
+	public class TextBlock
+	{
+		// WPF adds TextBlock as an owner, which gives back the same property. Mono's AddOwner would
+		// also record metadata for TextBlock, so that overriding it afterwards would fail.
+		public static readonly DependencyProperty FontFamilyProperty = Documents.TextElement.FontFamilyProperty;
+	}
 }

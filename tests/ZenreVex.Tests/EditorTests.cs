@@ -17,9 +17,7 @@ using ZenreVex.PopupHudEditor;
 namespace ZenreVex.Tests
 {
 	/// <summary>
-	/// The logic behind the filter and HUD/popup editors. The hand strength tab (and so FilterViewModel, which builds
-	/// it) can't run under Mono: its cells build a WPF Paragraph with XamlWriter; the filter is edited here through
-	/// the other tabs that FilterViewModel builds and reads back.
+	/// The logic behind the filter and HUD/popup editors.
 	/// </summary>
 	public class EditorTests
 	{
@@ -196,6 +194,36 @@ namespace ZenreVex.Tests
 				Assert.Equal("BTN BTN", positions());
 				Assert.False(manager.HasRedoOperations);
 			}
+		}
+
+		// Two selected cards grouped with And become one card, undone in one step, and ungrouped into cards of one cell each.
+		[Fact]
+		public void HandStrengthExpression_GroupsWithAndUndoesAndUngroups()
+		{
+			var undo = new UndoRedoManager();
+			Func<HandValues, HandStrengthCard> card = flop => new HandStrengthCard { Items = { new HandStrengthCardCell { FlopHandValueMask = flop } } };
+			var panel = new HandStrengthExpressionPanelViewModel(card(HandValues.Air), undo, true, null);
+			panel.InsertCard(1, new HandStrengthCardViewModel(card(HandValues.Ahigh), undo, panel), false);
+			Func<List<HandStrengthCardViewModel>> filled = () => panel.Cards.Where(x => !x.IsEmpty).ToList();
+			Func<string> cards = () => string.Join(" | ", filled().Select(x => string.Join(" ", x.Items.Select(i => i is HandStrengthCardOperatorViewModel op
+				? op.SelectedOperator.ToString() : ((HandStrengthCardCellViewModel)i).GetModel(new HandStrengthCardCell()).FlopHandValueMask.ToString()))));
+			Assert.Equal("Air | Ahigh", cards());
+
+			filled().ForEach(x => x.IsSelected = true);
+			panel.GroupSelection(HandStrengthOperators.And);
+			Assert.Equal("Air And Ahigh", cards());
+			Assert.Equal(HandStrengthOperators.And, Assert.IsType<HandStrengthCardOperatorViewModel>(Assert.Single(filled()).Items[1]).SelectedOperator);
+
+			undo.Undo();
+			Assert.Equal("Air | Ahigh", cards());
+			Assert.All(filled(), x => Assert.True(x.ContainsSingleCell));
+
+			undo.Redo();
+			var grouped = Assert.Single(filled());
+			panel.Ungroup(new List<HandStrengthCardViewModel> { grouped });
+			Assert.DoesNotContain(grouped, panel.Cards);
+			Assert.Equal("Air | Ahigh", cards());
+			Assert.All(filled(), x => Assert.True(x.ContainsSingleCell));
 		}
 
 		// Badge and range report expressions must give a bool, expression stats a number (RangeReportViewModel,

@@ -255,6 +255,10 @@ namespace ZenreVex.Tests
 				Assert.Equal(1, new PsdFromDatabaseProvider().GetPsd("Zoe".ToNicknameRoom(Rooms.PokerStars)).TotalHandsCount);
 				// The published hands keep their heroes ("Dealt to ..."): the HUD learns hero names from them.
 				Assert.Equal(new[] { "Zoe", "Alice" }, heroes);
+				// The HUD's last hands of a player keep the hands he put money in.
+				var lastHands = Workflow.Get<ILastHandsProvider>();
+				Assert.Equal(new[] { 231000000001L }, lastHands.GetLastHands("Alice".ToPlayerAliasKey(Rooms.PokerStars)).Select(x => x.GameNumber));
+				Assert.Empty(lastHands.GetLastHands("Carol".ToPlayerAliasKey(Rooms.PokerStars)));
 			}));
 		}
 	}

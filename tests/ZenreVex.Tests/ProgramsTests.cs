@@ -27,20 +27,6 @@ namespace ZenreVex.Tests
 	{
 		private static readonly ServerConnection Pg = new ServerConnection { Host = "127.0.0.1", Port = 5432, User = "postgres", Password = "postgres" };
 
-		private static bool IsMono => Type.GetType("Mono.Runtime") != null;
-
-		/// <summary>
-		/// A test of a class that needs WPF's PresentationCore even to load: it can't run under Mono.
-		/// </summary>
-		private sealed class WpfFactAttribute : FactAttribute
-		{
-			public WpfFactAttribute()
-			{
-				if (IsMono)
-					Skip = "needs WPF's PresentationCore, which Mono lacks";
-			}
-		}
-
 		/// <summary>
 		/// A fresh program folder as the working directory: the program's exe (whose version the
 		/// program reads) and a servers.txt naming a closed port on this machine, i.e. a licence
@@ -177,15 +163,6 @@ namespace ZenreVex.Tests
 					Assert.Same(ConfigDbServer.I, ConnectionProvider.IConnectionProvider);
 					Assert.NotNull(Workflow.Get<IEncryptedMessageSender>());
 					Assert.True(ConfigUpdates.I.IsRunned("3.2.1.208"));
-					if (IsMono)
-					{
-						// No WPF under Mono: Loader stops at ZenreVexModule.OverrideMetadata
-						// (PresentationCore), the step right before the handshake.
-						var error = Assert.IsType<FileNotFoundException>(load.Exception?.InnerException);
-						Assert.Contains("PresentationCore", error.Message);
-						return;
-					}
-
 					Assert.True(observer.Lost.Task.IsCompleted);
 					Assert.False(load.IsCompleted);
 					Assert.Null(LicenseProvider.TrialInfoAnswer);
@@ -422,7 +399,7 @@ namespace ZenreVex.Tests
 			}
 		}
 
-		[WpfFact]
+		[Fact]
 		public void Update3_1_17_TurnsTheSecondDiagramSwitchesIntoAlternativeRangeOnes()
 		{
 			var cache = typeof(ConfigPreflopDiagram).GetField("_i", BindingFlags.NonPublic | BindingFlags.Static);

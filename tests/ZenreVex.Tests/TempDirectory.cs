@@ -67,15 +67,8 @@ namespace ZenreVex.Tests
 				.Where(x => x != null && x.BaseType != null && x.BaseType.IsGenericType && x.BaseType.GetGenericTypeDefinition() == typeof(SingleFileObject<>) && !x.ContainsGenericParameters))
 			{
 				typeof(SingleFileObject<>).MakeGenericType(type).GetField("_isRegistered", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-				try
-				{
-					foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Where(x => x.FieldType == type))
-						field.SetValue(null, null);
-				}
-				catch (TypeLoadException)
-				{
-					// Settings holding WPF values (colours, brushes) can't load under Mono.
-				}
+				foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Where(x => x.FieldType == type))
+					field.SetValue(null, null);
 			}
 		}
 

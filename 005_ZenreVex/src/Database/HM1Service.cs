@@ -1,9 +1,5 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using Common;
 using Npgsql;
-using ZenreVex.Config;
 
 namespace ZenreVex.Database
 {
@@ -12,74 +8,23 @@ namespace ZenreVex.Database
     /// pokerhands.handhistory, keyed by pokerhand_id and dated by handtimestamp; such a database is
     /// told by its pokerhands and players tables.
     /// </summary>
-    public class HM1Service : ISideTrackerService
+    public class HM1Service : SideTrackerServiceBase
     {
-        public string DatabaseName { get; set; }
-
-        public ServerConnection ServerConnection { get; set; }
-
-        /// <summary>
-        /// Highest hand id already handed out by GetNewHands; null before the first call.
-        /// </summary>
-        private long? _lastHandId;
+        private static readonly HandTable[] HandTables = { new HandTable("pokerhands", "pokerhand_id", "handhistory", "handtimestamp") };
 
         public HM1Service()
         {
         }
 
-        public HM1Service(string databaseName, ServerConnection sc)
+        public HM1Service(string databaseName, ServerConnection sc) : base(databaseName, sc)
         {
-            DatabaseName = databaseName;
-            ServerConnection = sc;
         }
 
-        /// <summary>
-        /// The first call returns the hands played within the auto import's fresh period; each
-        /// later call returns the hands stored since the previous one.
-        /// </summary>
-        public IEnumerable<string> GetNewHands()
+        protected override HandTable[] Tables => HandTables;
+
+        protected override bool IsDatabaseType(NpgsqlConnection conn)
         {
-            if (_lastHandId == null)
-            {
-                _lastHandId = SideTrackersHelper.Query(ServerConnection, DatabaseName,
-                    "SELECT COALESCE(MAX(pokerhand_id), 0) FROM pokerhands", dr => Convert.ToInt64(dr[0])).FirstOrDefault();
-                return GetAllHands(DateTime.Now.AddMinutes(-ConfigAutoImport.I.FreshHandsPeriodMin));
-            }
-
-            return GetHandsAfter(_lastHandId.Value);
-        }
-
-        private IEnumerable<string> GetHandsAfter(long handId)
-        {
-            foreach (var row in SideTrackersHelper.Query(ServerConnection, DatabaseName,
-                "SELECT pokerhand_id, handhistory FROM pokerhands WHERE pokerhand_id > @p0 ORDER BY pokerhand_id",
-                dr => new KeyValuePair<long, string>(Convert.ToInt64(dr[0]), dr[1].ToString()), handId))
-            {
-                _lastHandId = Math.Max(_lastHandId ?? 0, row.Key);
-                yield return row.Value;
-            }
-        }
-
-        public IEnumerable<string> GetAllHands()
-        {
-            return SideTrackersHelper.Query(ServerConnection, DatabaseName,
-                "SELECT handhistory FROM pokerhands ORDER BY pokerhand_id", dr => dr[0].ToString());
-        }
-
-        public IEnumerable<string> GetAllHands(DateTime minDatePlayed)
-        {
-            return SideTrackersHelper.Query(ServerConnection, DatabaseName,
-                "SELECT handhistory FROM pokerhands WHERE handtimestamp >= @p0 ORDER BY pokerhand_id", dr => dr[0].ToString(), minDatePlayed);
-        }
-
-        public bool VerifyDatabaseType(NpgsqlConnection conn)
-        {
-            // Uses the caller's open connection when given; otherwise opens one of its own.
-            if (conn != null)
-                return PgDatabaseHelper.TablesExists("pokerhands", "players", conn);
-
-            using (conn = ServerConnection.Open(DatabaseName))
-                return PgDatabaseHelper.TablesExists("pokerhands", "players", conn);
+            return PgDatabaseHelper.TablesExists("pokerhands", "players", conn);
         }
     }
 }

@@ -1,6 +1,3 @@
-using System;
-using Common;
-using ZenreVex.Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Config;
 using ZenreVex.Model;
@@ -11,12 +8,9 @@ namespace ZenreVex.FilterEditor
     /// Bet sizing tab of the filter editor: the filter's own bet sizings. With none, the sizings of
     /// the bet sizing settings are used for the filter's last action.
     /// </summary>
-    public class BetSizingTabViewModel : ViewModelBase<Filter>, ISelectable, IUndoRedoScope
+    public class BetSizingTabViewModel : FilterTabViewModel<BetSizingTabViewModel>, IUndoRedoScope
     {
-        private bool _isSelected;
         private BetSizingListViewModel _betSizings;
-
-        public event Action<BetSizingTabViewModel> Selected;
 
         public BetSizingTabViewModel(Filter model, UndoRedoManager undoRedoManager, object parent)
             : base(model, false, parent)
@@ -26,19 +20,6 @@ namespace ZenreVex.FilterEditor
         }
 
         public UndoRedoManager UndoRedoManager { get; }
-
-        public bool IsSelected
-        {
-            get { return _isSelected; }
-            set
-            {
-                var changed = _isSelected != value;
-                _isSelected = value;
-                if (changed && value)
-                    Selected?.Invoke(this);
-                RaisePropertyChanged(nameof(IsSelected));
-            }
-        }
 
         public BetSizingListViewModel BetSizings
         {

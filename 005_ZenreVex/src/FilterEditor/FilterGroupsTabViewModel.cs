@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Common;
 using ZenreVex.Common;
@@ -11,14 +10,11 @@ namespace ZenreVex.FilterEditor
     /// Groups tab of the filter editor: the hand groups of the filter's postflop diagram and its
     /// board groups. Empty lists mean the groups of the settings are used.
     /// </summary>
-    public class FilterGroupsTabViewModel : ViewModelBase<Filter>, ISelectable, IUndoRedoScope
+    public class FilterGroupsTabViewModel : FilterTabViewModel<FilterGroupsTabViewModel>, IUndoRedoScope
     {
-        private bool _isSelected;
         private SelectedFilterGroupsViewModel _groups;
         private SelectedFilterGroupsViewModel _boardGroups;
         private AvailableFilterGroupsViewModel _availableGroups;
-
-        public event Action<FilterGroupsTabViewModel> Selected;
 
         public FilterGroupsTabViewModel(Filter model, UndoRedoManager undoRedoManager, object parent)
             : base(model, false, parent)
@@ -33,19 +29,6 @@ namespace ZenreVex.FilterEditor
         /// Every stored group, to add from; read when the tab is shown.
         /// </summary>
         public AvailableFilterGroupsViewModel AvailableGroups => _availableGroups ?? (_availableGroups = new AvailableFilterGroupsViewModel());
-
-        public bool IsSelected
-        {
-            get { return _isSelected; }
-            set
-            {
-                var changed = _isSelected != value;
-                _isSelected = value;
-                if (changed && value)
-                    Selected?.Invoke(this);
-                RaisePropertyChanged(nameof(IsSelected));
-            }
-        }
 
         public SelectedFilterGroupsViewModel Groups
         {

@@ -1,7 +1,4 @@
-using System;
 using System.Linq;
-using Common;
-using ZenreVex.Common;
 using ZenreVex.DataView;
 using ZenreVex.Model;
 
@@ -11,30 +8,14 @@ namespace ZenreVex.FilterEditor
     /// Preflop tab of the filter editor: the player's starting hands (all of them, or the ticked
     /// hand classes of a 169-cell range).
     /// </summary>
-    public class PreflopTabViewModel : ViewModelBase<Filter>, ISelectable
+    public class PreflopTabViewModel : FilterTabViewModel<PreflopTabViewModel>
     {
-        private bool _isSelected;
         private bool _isFullPreflopRange;
         private PreflopRangeDialogViewModel _preflopRange;
-
-        public event Action<PreflopTabViewModel> Selected;
 
         public PreflopTabViewModel(Filter model, bool setModel, object parent)
             : base(model, setModel, parent)
         {
-        }
-
-        public bool IsSelected
-        {
-            get { return _isSelected; }
-            set
-            {
-                var changed = _isSelected != value;
-                _isSelected = value;
-                if (changed && value)
-                    Selected?.Invoke(this);
-                RaisePropertyChanged(nameof(IsSelected));
-            }
         }
 
         /// <summary>

@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.Threading;
-using ZenreVex.Common;
 using ZenreVex.ParseAndProcess;
 
 namespace ZenreVex.Import
@@ -10,15 +8,10 @@ namespace ZenreVex.Import
     /// Follows building statistics: hands handled and failed against the number to build, the
     /// speed, and the tournament summaries built after the hands.
     /// </summary>
-    public class BuildStatsWorkerObserver : IBuildStatsWorkerObserver, ITournamentSummariesImportObserver, IProgressProvider, IDisposable
+    public class BuildStatsWorkerObserver : ImportObserverBase, IBuildStatsWorkerObserver, ITournamentSummariesImportObserver, IDisposable
     {
-        private readonly Stopwatch _stopwatch = new Stopwatch();
         private int _handsProcessed;
-        private int _errors;
         private int _tournamentSummariesBuilt;
-
-        public event Action Started;
-        public event Action Completed;
 
         /// <summary>
         /// Raised once, when the first hand has been handled.
@@ -29,50 +22,16 @@ namespace ZenreVex.Import
 
         public int HandsProcessedCount => _handsProcessed;
 
-        public int ErrorsCount => _errors;
-
         public int TournamentSummariesBuilt => _tournamentSummariesBuilt;
-
-        public bool PerformingProgresslessOperation { get; set; }
-
-        public string CurrentOperationDescription { get; set; }
-
-        public TimeSpan ElapsedTime => _stopwatch.Elapsed;
 
         /// <summary>
         /// Hands handled per second.
         /// </summary>
-        public double Speed => _stopwatch.Elapsed.TotalSeconds > 0 ? _handsProcessed / _stopwatch.Elapsed.TotalSeconds : 0;
+        public double Speed => Stopwatch.Elapsed.TotalSeconds > 0 ? _handsProcessed / Stopwatch.Elapsed.TotalSeconds : 0;
 
-        public double ProgressPercents => HandsCountToImport > 0 ? Math.Min(100d, _handsProcessed * 100d / HandsCountToImport) : 0;
+        public override double ProgressPercents => HandsCountToImport > 0 ? Math.Min(100d, _handsProcessed * 100d / HandsCountToImport) : 0;
 
-        public string ProgressDetails => $"{_handsProcessed} / {HandsCountToImport} hands, {_errors} errors";
-
-        public void OnPreviewStarted()
-        {
-        }
-
-        public void OnStarted()
-        {
-            _stopwatch.Start();
-            Started?.Invoke();
-        }
-
-        public void OnPreviewStopped()
-        {
-        }
-
-        public void OnStopped()
-        {
-            _stopwatch.Stop();
-            Completed?.Invoke();
-        }
-
-        public void OnCompleted()
-        {
-            _stopwatch.Stop();
-            Completed?.Invoke();
-        }
+        public override string ProgressDetails => $"{_handsProcessed} / {HandsCountToImport} hands, {ErrorsCount} errors";
 
         public void OnItemHandled(Hand item)
         {
@@ -82,7 +41,7 @@ namespace ZenreVex.Import
 
         public void OnErrorInHand(Hand hand)
         {
-            Interlocked.Increment(ref _errors);
+            CountError();
         }
 
         public void OnPreviewSavePlayersCache()
@@ -107,7 +66,7 @@ namespace ZenreVex.Import
 
         public void Dispose()
         {
-            _stopwatch.Stop();
+            Stopwatch.Stop();
         }
     }
 }

@@ -14,7 +14,7 @@ namespace ZenreVex.ParseAndProcess
     /// PartyPoker): seats, blinds, actions, streets and results. The header lines differ per room
     /// and are read by the subclass.
     /// </summary>
-    public abstract class GameNoHhParserBase : IHHParser
+    public abstract class GameNoHhParserBase : HhParserBase
     {
         protected static readonly Regex SeatRegex = new Regex(@"^Seat (\d+): (.+) \( *([^)]*?) *\)\s*(.*)$", RegexOptions.Compiled);
         protected static readonly Regex BlindsRegex = new Regex(@"([^\s/]*\d[\d,\.]*)\s*/\s*([^\s/]*\d[\d,\.]*)", RegexOptions.Compiled);
@@ -53,15 +53,11 @@ namespace ZenreVex.ParseAndProcess
             return long.Parse(match.Groups[1].Value);
         }
 
-        public abstract bool CanParse(StringBuilder hh, IList<string> strokes);
-
-        public abstract IHHParser Clone();
-
         /// <summary>
-        /// Reads the header lines (game number, stakes, date, table) and gives the index of the
-        /// first line after them.
+        /// Reads the header lines after the game number's (stakes, date, table), from the given
+        /// index, and gives the index of the first line after them.
         /// </summary>
-        protected abstract int ReadHeader(IList<string> strokes, HandParseResult result);
+        protected abstract int ReadHeader(IList<string> strokes, int index, HandParseResult result);
 
         /// <summary>
         /// Reads a result line of the summary ("collected", "wins"); true when it was one.
@@ -73,15 +69,12 @@ namespace ZenreVex.ParseAndProcess
         /// </summary>
         protected virtual bool RequireResults => true;
 
-        public HandLightParseResult LightParse(StringBuilder hh, IList<string> strokes)
-        {
-            return HhParseUtils.ToLight(Parse(hh, strokes));
-        }
-
-        public HandParseResult Parse(StringBuilder hh, IList<string> strokes)
+        public override HandParseResult Parse(StringBuilder hh, IList<string> strokes)
         {
             var result = new HandParseResult(Room, hh);
-            int index = ReadHeader(strokes, result);
+            int index = HeaderIndex(strokes);
+            result.GameNumber = ReadGameNumber(strokes[index]);
+            index = ReadHeader(strokes, index + 1, result);
 
             bool smallBlindPosted = false, bigBlindPosted = false, readWinners = false;
             StreetParsedData street = null;
@@ -134,18 +127,8 @@ namespace ZenreVex.ParseAndProcess
                     continue;
                 }
 
-                if (line.StartsWith("Dealt to "))
-                {
-                    string rest = line.Substring("Dealt to ".Length);
-                    PlayerParsedData hero = HhParseUtils.FindPlayerAtStart(rest, result.PlayersParseData, out string cards);
-                    if (hero != null)
-                    {
-                        hero.IsHero = true;
-                        result.HeroName = hero.Nickname;
-                        hero.PocketCards = HhParseUtils.ReadPocketCards(cards, result.IsOmaha == true);
-                    }
+                if (ReadDealtTo(line, result))
                     continue;
-                }
 
                 PlayerParsedData actor = HhParseUtils.FindPlayerAtStart(line, result.PlayersParseData, out string text);
                 if (actor == null)
@@ -254,21 +237,10 @@ namespace ZenreVex.ParseAndProcess
         protected virtual ActionParsedData ReadAction(PlayerParsedData player, string text)
         {
             string t = text.ToLowerInvariant();
-            var action = new ActionParsedData { Nickname = player.Nickname, IsAllin = t.Contains("all-in") };
+            var action = new ActionParsedData { Nickname = player.Nickname, IsAllin = t.Contains("all-in"), Type = ReadActionType(t) };
 
-            if (t.StartsWith("folds"))
-                action.Type = ActionTypes.Fold;
-            else if (t.StartsWith("checks"))
-                action.Type = ActionTypes.Check;
-            else if (t.StartsWith("calls"))
-                action.Type = ActionTypes.Call;
-            else if (t.StartsWith("bets"))
-                action.Type = ActionTypes.Bet;
-            else if (t.StartsWith("raises"))
-                action.Type = ActionTypes.Raise;
-            else if (t.StartsWith("is all-in") || t.StartsWith("all-in"))
-                action.Type = null;
-            else
+            // "is all-In [x]" is an action whose type processing works out.
+            if (action.Type == null && !t.StartsWith("is all-in") && !t.StartsWith("all-in"))
                 return null;
 
             if (action.Type != ActionTypes.Fold && action.Type != ActionTypes.Check)

@@ -47,11 +47,8 @@ namespace ZenreVex.ParseAndProcess
             return new PacificParser();
         }
 
-        protected override int ReadHeader(IList<string> strokes, HandParseResult result)
+        protected override int ReadHeader(IList<string> strokes, int index, HandParseResult result)
         {
-            int index = HeaderIndex(strokes);
-            result.GameNumber = ReadGameNumber(strokes[index]);
-            index++;
             string stakes = strokes[index].Trim();
             ReadBlinds(stakes, result);
             ReadGameKind(stakes, result);

@@ -59,11 +59,8 @@ namespace ZenreVex.ParseAndProcess
             return new PartyPokerParser(_isDynamic);
         }
 
-        protected override int ReadHeader(IList<string> strokes, HandParseResult result)
+        protected override int ReadHeader(IList<string> strokes, int index, HandParseResult result)
         {
-            int index = HeaderIndex(strokes);
-            result.GameNumber = ReadGameNumber(strokes[index]);
-            index++;
             string game = strokes[index].Trim();
             ReadGameKind(game, result);
 

@@ -29,7 +29,7 @@ namespace ZenreVex.ParseAndProcess
     /// </code>
     /// A raise amount is the raise-to total; the pot collected includes the bet returned.
     /// </summary>
-    public class WinamaxParser : IHHParser
+    public class WinamaxParser : HhParserBase
     {
         private static readonly Regex HandIdRegex = new Regex(@"HandId: #(\d+)-(\d+)-(\d+)", RegexOptions.Compiled);
         private static readonly Regex StakesRegex = new Regex(@"\(([^()]*\d[^()]*)\)\s*-\s*(\d{4}/\d{2}/\d{2} \d{1,2}:\d{2}:\d{2})", RegexOptions.Compiled);
@@ -38,22 +38,17 @@ namespace ZenreVex.ParseAndProcess
         private static readonly Regex SeatRegex = new Regex(@"^Seat (\d+): (.+) \(([^)]*)\)\s*$", RegexOptions.Compiled);
         private static readonly Regex TournamentTableRegex = new Regex(@"\((\d+)\)#(\d+)", RegexOptions.Compiled);
 
-        public bool CanParse(StringBuilder hh, IList<string> strokes)
+        public override bool CanParse(StringBuilder hh, IList<string> strokes)
         {
             return strokes.Count > 0 && strokes[0].StartsWith("Winamax Poker");
         }
 
-        public IHHParser Clone()
+        public override IHHParser Clone()
         {
             return new WinamaxParser();
         }
 
-        public HandLightParseResult LightParse(StringBuilder hh, IList<string> strokes)
-        {
-            return HhParseUtils.ToLight(Parse(hh, strokes));
-        }
-
-        public HandParseResult Parse(StringBuilder hh, IList<string> strokes)
+        public override HandParseResult Parse(StringBuilder hh, IList<string> strokes)
         {
             var result = new HandParseResult(Rooms.Winamax, hh);
             string header = strokes[0];
@@ -189,17 +184,8 @@ namespace ZenreVex.ParseAndProcess
                     continue;
                 }
 
-                if (line.StartsWith("Dealt to "))
-                {
-                    PlayerParsedData hero = HhParseUtils.FindPlayerAtStart(line.Substring(9), result.PlayersParseData, out string cards);
-                    if (hero != null)
-                    {
-                        hero.IsHero = true;
-                        result.HeroName = hero.Nickname;
-                        hero.PocketCards = HhParseUtils.ReadPocketCards(cards, result.IsOmaha == true);
-                    }
+                if (ReadDealtTo(line, result))
                     continue;
-                }
 
                 PlayerParsedData player = HhParseUtils.FindPlayerAtStart(line, result.PlayersParseData, out string text);
                 if (player == null)
@@ -273,19 +259,8 @@ namespace ZenreVex.ParseAndProcess
 
         private static ActionParsedData ReadAction(PlayerParsedData player, string text)
         {
-            var action = new ActionParsedData { Nickname = player.Nickname, IsAllin = text.Contains("and is all-in") };
-
-            if (text.StartsWith("folds"))
-                action.Type = ActionTypes.Fold;
-            else if (text.StartsWith("checks"))
-                action.Type = ActionTypes.Check;
-            else if (text.StartsWith("calls"))
-                action.Type = ActionTypes.Call;
-            else if (text.StartsWith("bets"))
-                action.Type = ActionTypes.Bet;
-            else if (text.StartsWith("raises"))
-                action.Type = ActionTypes.Raise;
-            else
+            var action = new ActionParsedData { Nickname = player.Nickname, IsAllin = text.Contains("and is all-in"), Type = ReadActionType(text) };
+            if (action.Type == null)
                 return null;
 
             if (action.Type == ActionTypes.Raise)

@@ -1,7 +1,3 @@
-using System.Windows;
-using System.Windows.Input;
-using Common;
-using ZenreVex.Common;
 using ZenreVex.Model;
 
 namespace ZenreVex.PopupHudEditor
@@ -9,43 +5,13 @@ namespace ZenreVex.PopupHudEditor
     /// <summary>
     /// Cell showing a badge: which badge, its alignment and the popup it opens.
     /// </summary>
-    public class BadgeCellContentViewModel : ViewModelBase<BadgeCellContent>, IStatCellContentViewModel, IMultiEntityContainer<Badge>, IHasAlignment
+    public class BadgeCellContentViewModel : MultiEntityCellContentViewModel<BadgeCellContent, Badge>
     {
-        private int _entityId;
         private string _badgeName;
-        private HorizontalAlignment _horizontalAlignment;
-        private VerticalAlignment _verticalAlignment;
-        private bool _isPopupAssigned;
-        private AssignedPopupDialogViewModel _assignedPopupDialog;
 
         public BadgeCellContentViewModel(BadgeCellContent model, bool setModel = true, object parent = null)
             : base(model, setModel, parent)
         {
-            EditCommand = new RelayCommand(() => Workflow.Get<IMultiEntityEditorService<Badge>>().ShowEditor(EntityId.GetEntity<Badge>()), HasBadge);
-            CloneCommand = new RelayCommand(CloneExecute, HasBadge);
-            CloneAndReplaceCommand = new RelayCommand(CloneAndReplaceExecute, HasBadge);
-            Workflow.EventAggregator.GetEvent<MultiEntitySaved<Badge>>().Subscribe(x =>
-            {
-                if (x.Id == EntityId)
-                    BadgeName = x.Name;
-            });
-        }
-
-        public ICommand EditCommand { get; }
-
-        public ICommand CloneCommand { get; }
-
-        public ICommand CloneAndReplaceCommand { get; }
-
-        public int EntityId
-        {
-            get { return _entityId; }
-            set
-            {
-                _entityId = value;
-                BadgeName = value.GetEntity<Badge>()?.Name;
-                RaisePropertyChanged(nameof(EntityId));
-            }
         }
 
         public string BadgeName
@@ -55,48 +21,6 @@ namespace ZenreVex.PopupHudEditor
             {
                 _badgeName = value;
                 RaisePropertyChanged(nameof(BadgeName));
-            }
-        }
-
-        public HorizontalAlignment HorizontalAlignment
-        {
-            get { return _horizontalAlignment; }
-            set
-            {
-                _horizontalAlignment = value;
-                RaisePropertyChanged(nameof(HorizontalAlignment));
-            }
-        }
-
-        public VerticalAlignment VerticalAlignment
-        {
-            get { return _verticalAlignment; }
-            set
-            {
-                _verticalAlignment = value;
-                RaisePropertyChanged(nameof(VerticalAlignment));
-            }
-        }
-
-        public bool IsPopupAssigned
-        {
-            get { return _isPopupAssigned; }
-            set
-            {
-                _isPopupAssigned = value;
-                if (value && AssignedPopupDialog == null)
-                    AssignedPopupDialog = new AssignedPopupDialogViewModel(Model.AssignedPopupId);
-                RaisePropertyChanged(nameof(IsPopupAssigned));
-            }
-        }
-
-        public AssignedPopupDialogViewModel AssignedPopupDialog
-        {
-            get { return _assignedPopupDialog; }
-            set
-            {
-                _assignedPopupDialog = value;
-                RaisePropertyChanged(nameof(AssignedPopupDialog));
             }
         }
 
@@ -113,28 +37,13 @@ namespace ZenreVex.PopupHudEditor
             model.BadgeId = EntityId;
             model.HorizontalAlignment = HorizontalAlignment;
             model.VerticalAlignment = VerticalAlignment;
-            model.IsPopupAssigned = IsPopupAssigned && (AssignedPopupDialog?.AssigenPopupId ?? 0) != 0;
-            if (model.IsPopupAssigned)
-                model.AssignedPopupId = AssignedPopupDialog.AssigenPopupId;
+            GetPopupModel(model);
             return model;
         }
 
-        private bool HasBadge()
+        protected override void SetEntityName(string name)
         {
-            return EntityId.IsValidEntityId<Badge>();
-        }
-
-        private void CloneExecute()
-        {
-            var clone = Workflow.Get<Factory<Badge>>().CloneObject(EntityId.GetEntity<Badge>());
-            Workflow.Get<IMultiEntityEditorService<Badge>>().ShowEditor(clone);
-        }
-
-        private void CloneAndReplaceExecute()
-        {
-            var clone = Workflow.Get<Factory<Badge>>().CloneObject(EntityId.GetEntity<Badge>());
-            EntityId = clone.Id;
-            Workflow.Get<IMultiEntityEditorService<Badge>>().ShowEditor(clone);
+            BadgeName = name;
         }
 
         public override string ToString()

@@ -1,5 +1,3 @@
-using System;
-using System.Windows;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
@@ -11,15 +9,13 @@ namespace ZenreVex.PopupHudEditor
     /// Cell counting the hands of a filter: the filter, font and alignment. A filter dropped on it
     /// replaces the counted one.
     /// </summary>
-    public class HandsCounterCellContentViewModel : ViewModelBase<HandsCounterCellContent>, IFilterContainer, IHasTemplatableFontOptionsViewModel,
-        IHasAlignment, IDropReceiver<Filter>
+    public class HandsCounterCellContentViewModel : AlignedCellContentViewModel<HandsCounterCellContent>, IFilterContainer, IHasTemplatableFontOptionsViewModel,
+        IDropReceiver<Filter>
     {
         private readonly UndoRedoManager _undoRedoManager;
         private int _filterId;
         private string _filterName;
         private TemplatableViewModel<FontOptions, FontOptionsViewModel> _fontOptions;
-        private HorizontalAlignment _horizontalAlignment;
-        private VerticalAlignment _verticalAlignment;
 
         public HandsCounterCellContentViewModel(HandsCounterCellContent model, UndoRedoManager undoRedoManager, object parent)
             : base(model, false, parent)
@@ -59,41 +55,10 @@ namespace ZenreVex.PopupHudEditor
             }
         }
 
-        public HorizontalAlignment HorizontalAlignment
-        {
-            get { return _horizontalAlignment; }
-            set
-            {
-                _horizontalAlignment = value;
-                RaisePropertyChanged(nameof(HorizontalAlignment));
-            }
-        }
-
-        public VerticalAlignment VerticalAlignment
-        {
-            get { return _verticalAlignment; }
-            set
-            {
-                _verticalAlignment = value;
-                RaisePropertyChanged(nameof(VerticalAlignment));
-            }
-        }
-
         public override void SetModel(HandsCounterCellContent model)
         {
             FilterId = model.FilterId;
-            try
-            {
-                FontOptions = new TemplatableViewModel<FontOptions, FontOptionsViewModel>(
-                    model.TemplatableFontOptions?.IsValid() == true ? model.TemplatableFontOptions : new Templatable<FontOptions>(ZenreVex.Common.FontOptions.Default),
-                    x => new FontOptionsViewModel(x), _undoRedoManager);
-            }
-            catch (InvalidOperationException)
-            {
-                FontOptions = new TemplatableViewModel<FontOptions, FontOptionsViewModel>(new Templatable<FontOptions>(ZenreVex.Common.FontOptions.Default),
-                    x => new FontOptionsViewModel(x), _undoRedoManager);
-            }
-
+            FontOptions = CreateFontOptions(model.TemplatableFontOptions, _undoRedoManager);
             HorizontalAlignment = model.HorizontalAlignment;
             VerticalAlignment = model.VerticalAlignment;
         }

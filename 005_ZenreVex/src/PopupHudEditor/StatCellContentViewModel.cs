@@ -1,7 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Windows;
-using System.Windows.Input;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
@@ -14,20 +11,15 @@ namespace ZenreVex.PopupHudEditor
     /// which entity, its font, alignment, colour ranges and the popup it opens. The entity itself is
     /// edited in its own editor.
     /// </summary>
-    public abstract class StatCellContentViewModel<T> : ViewModelBase<StatCellContent<T>>, IStatCellContentViewModel, IMultiEntityContainer<T>,
-        IHasTemplatableFontOptionsViewModel, IHasAlignment where T : MultiEntity, new()
+    public abstract class StatCellContentViewModel<T> : MultiEntityCellContentViewModel<StatCellContent<T>, T>, IHasTemplatableFontOptionsViewModel
+        where T : MultiEntity, new()
     {
         protected readonly UndoRedoManager UndoRedoManager;
 
-        private int _entityId;
         private string _entityName;
         private TemplatableViewModel<FontOptions, FontOptionsViewModel> _fontOptions;
         private ListViewModel<ColorRange, ColorRangeViewModel> _colorRanges;
         private SelectableMultiEntityViewModel<Filter> _filterToGetColors;
-        private HorizontalAlignment _horizontalAlignment;
-        private VerticalAlignment _verticalAlignment;
-        private bool _isPopupAssigned;
-        private AssignedPopupDialogViewModel _assignedPopupDialog;
         private bool _doNotShowVsHeroStatInScopes;
         private bool _doNotSubstituteByVsHeroStat;
 
@@ -36,30 +28,6 @@ namespace ZenreVex.PopupHudEditor
         {
             UndoRedoManager = undoRedoManager;
             SetModel(model);
-
-            EditCommand = new RelayCommand(EditExecute, HasEntity);
-            CloneCommand = new RelayCommand(CloneExecute, HasEntity);
-            CloneAndReplaceCommand = new RelayCommand(CloneAndReplaceExecute, HasEntity);
-
-            // A renamed entity shows its new name.
-            Workflow.EventAggregator.GetEvent<MultiEntitySaved<T>>().Subscribe(OnEntitySaved);
-        }
-
-        public ICommand EditCommand { get; }
-
-        public ICommand CloneCommand { get; }
-
-        public ICommand CloneAndReplaceCommand { get; }
-
-        public int EntityId
-        {
-            get { return _entityId; }
-            set
-            {
-                _entityId = value;
-                EntityName = value.GetEntity<T>()?.Name;
-                RaisePropertyChanged(nameof(EntityId));
-            }
         }
 
         public string EntityName
@@ -105,48 +73,6 @@ namespace ZenreVex.PopupHudEditor
             }
         }
 
-        public HorizontalAlignment HorizontalAlignment
-        {
-            get { return _horizontalAlignment; }
-            set
-            {
-                _horizontalAlignment = value;
-                RaisePropertyChanged(nameof(HorizontalAlignment));
-            }
-        }
-
-        public VerticalAlignment VerticalAlignment
-        {
-            get { return _verticalAlignment; }
-            set
-            {
-                _verticalAlignment = value;
-                RaisePropertyChanged(nameof(VerticalAlignment));
-            }
-        }
-
-        public bool IsPopupAssigned
-        {
-            get { return _isPopupAssigned; }
-            set
-            {
-                _isPopupAssigned = value;
-                if (value && AssignedPopupDialog == null)
-                    AssignedPopupDialog = new AssignedPopupDialogViewModel(Model.AssignedPopupId);
-                RaisePropertyChanged(nameof(IsPopupAssigned));
-            }
-        }
-
-        public AssignedPopupDialogViewModel AssignedPopupDialog
-        {
-            get { return _assignedPopupDialog; }
-            set
-            {
-                _assignedPopupDialog = value;
-                RaisePropertyChanged(nameof(AssignedPopupDialog));
-            }
-        }
-
         public bool DoNotShowVsHeroStatInScopes
         {
             get { return _doNotShowVsHeroStatInScopes; }
@@ -174,18 +100,7 @@ namespace ZenreVex.PopupHudEditor
         public override void SetModel(StatCellContent<T> model)
         {
             EntityId = model.EntityId;
-            try
-            {
-                FontOptions = new TemplatableViewModel<FontOptions, FontOptionsViewModel>(
-                    model.TemplatableFontOptions?.IsValid() == true ? model.TemplatableFontOptions : new Templatable<FontOptions>(ZenreVex.Common.FontOptions.Default),
-                    x => new FontOptionsViewModel(x), UndoRedoManager);
-            }
-            catch (InvalidOperationException)
-            {
-                FontOptions = new TemplatableViewModel<FontOptions, FontOptionsViewModel>(new Templatable<FontOptions>(ZenreVex.Common.FontOptions.Default),
-                    x => new FontOptionsViewModel(x), UndoRedoManager);
-            }
-
+            FontOptions = CreateFontOptions(model.TemplatableFontOptions, UndoRedoManager);
             ColorRanges = new ListViewModel<ColorRange, ColorRangeViewModel>(model.ColorRanges ?? new List<ColorRange>(), null, null);
             FilterToGetColors = new SelectableMultiEntityViewModel<Filter>(model.ColorRangesDependancyId.GetEntity<Filter>(), true);
             HorizontalAlignment = model.HorizontalAlignment;
@@ -209,9 +124,7 @@ namespace ZenreVex.PopupHudEditor
             model.ColorRangesDependancyId = FilterToGetColors?.GetModel()?.Id ?? 0;
             model.HorizontalAlignment = HorizontalAlignment;
             model.VerticalAlignment = VerticalAlignment;
-            model.IsPopupAssigned = IsPopupAssigned && (AssignedPopupDialog?.AssigenPopupId ?? 0) != 0;
-            if (model.IsPopupAssigned)
-                model.AssignedPopupId = AssignedPopupDialog.AssigenPopupId;
+            GetPopupModel(model);
             model.DoNotShowVsHeroStatInScopes = DoNotShowVsHeroStatInScopes;
             model.DoNotSubstituteByVsHeroStat = DoNotSubstituteByVsHeroStat;
             return model;
@@ -227,39 +140,14 @@ namespace ZenreVex.PopupHudEditor
             EntityId = entityId;
         }
 
-        private bool HasEntity()
+        protected override void SetEntityName(string name)
         {
-            return EntityId.IsValidEntityId<T>();
+            EntityName = name;
         }
 
-        private void EditExecute()
+        protected override void ReplaceEntityId(int entityId)
         {
-            Workflow.Get<IMultiEntityEditorService<T>>().ShowEditor(EntityId.GetEntity<T>());
-        }
-
-        /// <summary>
-        /// The clone is stored and opened in its editor; the cell keeps the original.
-        /// </summary>
-        private void CloneExecute()
-        {
-            var clone = Workflow.Get<Factory<T>>().CloneObject(EntityId.GetEntity<T>());
-            Workflow.Get<IMultiEntityEditorService<T>>().ShowEditor(clone);
-        }
-
-        /// <summary>
-        /// The clone is stored, takes the original's place in the cell and is opened in its editor.
-        /// </summary>
-        private void CloneAndReplaceExecute()
-        {
-            var clone = Workflow.Get<Factory<T>>().CloneObject(EntityId.GetEntity<T>());
-            SetEntityId(clone.Id);
-            Workflow.Get<IMultiEntityEditorService<T>>().ShowEditor(clone);
-        }
-
-        private void OnEntitySaved(T entity)
-        {
-            if (entity.Id == EntityId)
-                EntityName = entity.Name;
+            SetEntityId(entityId);
         }
 
         public override string ToString()

@@ -1,43 +1,21 @@
-using System.Collections.Generic;
 using System.Windows;
-using System.Windows.Input;
-using Common;
-using ZenreVex.Common;
 using ZenreVex.Model;
 
 namespace ZenreVex.PopupHudEditor.AddItemsToolbar
 {
     /// <summary>
-    /// Toolbar button of the editor that adds a preflop diagram to the selected page: a click puts it in the
-    /// middle of the visible area, a drag puts it where it is dropped.
+    /// Toolbar button of the editor that adds a preflop diagram to the selected page.
     /// </summary>
-    public class AddPreflopDiagramButtonViewModel : ObservableObject, IMultipleDragSource
+    public class AddPreflopDiagramButtonViewModel : AddPageItemButtonViewModel
     {
-        private readonly EditorViewModel editor;
-
         public AddPreflopDiagramButtonViewModel(EditorViewModel editor)
+            : base(editor, page => page.AddPreflopDiagramInCenterCommand)
         {
-            this.editor = editor;
-            AddCommand = new RelayCommand(() => SelectedPage.AddPreflopDiagramInCenterCommand.Execute(null), () => SelectedPage != null);
         }
 
-        public ICommand AddCommand { get; }
-
-        private StatPageViewModel SelectedPage => editor.SelectedPopup?.SelectedStatPage;
-
-        /// <summary>
-        /// A new item for the page the drag starts from.
-        /// </summary>
-        public List<object> GetDragDatas()
+        protected override object CreateDragItem(StatPageViewModel page)
         {
-            var page = SelectedPage;
-            if (page == null)
-                return null;
-
-            return new List<object>
-            {
-                new PreflopDiagramPageItemViewModel(new StatPageItem { Bounds = new Rect(0, 0, double.NaN, double.NaN) }, new PreflopDiagramViewModel(new PreflopDiagramOptions { SizeId = Config.ConfigPreflopDiagram.I.LastCreatedDiagramSizeId }, page.UndoRedoManager, null), page.UndoRedoManager, page)
-            };
+            return new PreflopDiagramPageItemViewModel(new StatPageItem { Bounds = new Rect(0, 0, double.NaN, double.NaN) }, new PreflopDiagramViewModel(new PreflopDiagramOptions { SizeId = Config.ConfigPreflopDiagram.I.LastCreatedDiagramSizeId }, page.UndoRedoManager, null), page.UndoRedoManager, page);
         }
     }
 }

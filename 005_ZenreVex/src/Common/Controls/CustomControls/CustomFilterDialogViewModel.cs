@@ -1,5 +1,3 @@
-using System;
-using Common;
 using ZenreVex.Model;
 
 namespace ZenreVex.Common.Controls.CustomControls
@@ -9,17 +7,14 @@ namespace ZenreVex.Common.Controls.CustomControls
     /// report's own stat. EntityName is how the dialog names the entity ("Stat"). Setting another
     /// filter, or none, raises SelectedEntityChanged.
     /// </summary>
-    public class CustomFilterDialogViewModel : ObservableObject
+    public class CustomFilterDialogViewModel : CustomEntityDialogViewModel<Filter>
     {
-        private Filter _entity;
         private string _entityName;
 
         public CustomFilterDialogViewModel(Filter entity)
+            : base(entity)
         {
-            _entity = entity;
         }
-
-        public event Action<Filter> SelectedEntityChanged;
 
         public string EntityName
         {
@@ -28,20 +23,6 @@ namespace ZenreVex.Common.Controls.CustomControls
             {
                 _entityName = value;
                 RaisePropertyChanged(nameof(EntityName));
-            }
-        }
-
-        public Filter Entity
-        {
-            get => _entity;
-            set
-            {
-                if (ReferenceEquals(_entity, value))
-                    return;
-
-                _entity = value;
-                RaisePropertyChanged(nameof(Entity));
-                SelectedEntityChanged?.Invoke(value);
             }
         }
     }

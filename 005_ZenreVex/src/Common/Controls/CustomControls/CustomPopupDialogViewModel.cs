@@ -1,5 +1,3 @@
-using System;
-using Common;
 using ZenreVex.Model;
 
 namespace ZenreVex.Common.Controls.CustomControls
@@ -8,29 +6,11 @@ namespace ZenreVex.Common.Controls.CustomControls
     /// Holds a popup made for one place only (not stored among the popup profiles), such as the
     /// popup of a range report. Setting another popup, or none, raises SelectedEntityChanged.
     /// </summary>
-    public class CustomPopupDialogViewModel : ObservableObject
+    public class CustomPopupDialogViewModel : CustomEntityDialogViewModel<Popup>
     {
-        private Popup _entity;
-
         public CustomPopupDialogViewModel(Popup entity)
+            : base(entity)
         {
-            _entity = entity;
-        }
-
-        public event Action<Popup> SelectedEntityChanged;
-
-        public Popup Entity
-        {
-            get => _entity;
-            set
-            {
-                if (ReferenceEquals(_entity, value))
-                    return;
-
-                _entity = value;
-                RaisePropertyChanged(nameof(Entity));
-                SelectedEntityChanged?.Invoke(value);
-            }
         }
     }
 }
