@@ -3,6 +3,8 @@ namespace System.Windows
 {
 	public class Window { }
 
+	public class FrameworkElement { }
+
 	public static class SystemParameters
 	{
 		public static double PrimaryScreenWidth => 1920;
@@ -13,6 +15,10 @@ namespace System.Windows
 
 namespace System.Windows.Controls
 {
+	public enum Dock { Left, Top, Right, Bottom }
+
+	public class Grid { }
+
 	public class StackPanel { }
 
 	public class TextBlock

@@ -7,6 +7,8 @@ namespace System.Windows
 
 	public enum TextAlignment { Left, Right, Center, Justify }
 
+	public enum GridUnitType { Auto, Pixel, Star }
+
 	public struct Thickness
 	{
 		public double Left, Top, Right, Bottom;

@@ -10,8 +10,11 @@ using Xunit;
 using ZenreVex.Config;
 using ZenreVex.DataModel;
 using ZenreVex.DataView;
+using ZenreVex.DataView.HandList;
 using ZenreVex.DataView.Reports;
+using ZenreVex.Import;
 using ZenreVex.Import.Providers.HandsFromFiles;
+using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
 
 namespace ZenreVex.Tests
@@ -176,6 +179,35 @@ namespace ZenreVex.Tests
 				Environment.SetEnvironmentVariable("http_proxy", previousProxy);
 				proxy.Stop();
 			}
+		}
+
+		// The hand tabs of a session: selecting "All hands" lists the player's hands newest first, loaded
+		// from the database with his result, and the net won header re-sorts them by that result.
+		[Fact]
+		public void HandsTabs_ListThePlayersHandsFromTheDatabase_SortedByDateOrNetWon()
+		{
+			ReplayerTests.WithDatabase("zvtest_dataview_handtabs", () =>
+			{
+				using (var save = new SaveHandLightServiceCopyIn(0))
+					foreach (var hand in HandsFromFilesProvider.GetHandsFromFile(HeroFile))
+						save.AddHandToCache(ParseLightHelper.ParseLight(new StringBuilder(hand.HHString)));
+				var tabs = new HandsTabsViewModel(HeroPsd().ReportData.CashDatas.ToList(),
+					new FirstHitePlayerProvider("Hero".ToNicknameRoom(Rooms.PokerStars)), new BitPotPolicyByPotSize());
+				// No hand of Hero's is over 20bb: the big wins and big losses tabs are empty.
+				Assert.Equal(new[] { 3, 0, 0 }, tabs.Tabs.Select(x => x.GetReplayerHandList(null).Count));
+
+				var all = tabs.Tabs[0];
+				all.IsSelected = true;
+				Assert.True(all.IsLoaded);
+				Assert.Equal(3, all.Hands.LoadNext());
+				Assert.Equal(new[] { "3 Hero -0.1", "2 Hero -0.3", "1 Hero 0.32" },
+					all.Hands.Select(x => x.Hand.GameNumber % 10 + " " + x.Heroname + " " + Math.Round(x.NetWon, 2)));
+
+				all.NetWonSortDirection = System.ComponentModel.ListSortDirection.Descending;
+				Assert.Null(all.DatePlayerSortDirection);
+				all.Hands.LoadNext();
+				Assert.Equal(new long[] { 1, 3, 2 }, all.Hands.Select(x => x.Hand.GameNumber % 10));
+			});
 		}
 
 		/// <summary>

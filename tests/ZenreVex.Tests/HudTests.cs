@@ -9,6 +9,7 @@ using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.Database;
 using ZenreVex.DataModel;
+using ZenreVex.DataView;
 using ZenreVex.Hud;
 using ZenreVex.Import;
 using ZenreVex.Import.Providers.HandsFromFiles;
@@ -50,6 +51,21 @@ namespace ZenreVex.Tests
 			});
 		}
 
+		/// <summary>
+		/// Imports the hand histories, builds their statistics and, as after a restart, has them read
+		/// back from the database.
+		/// </summary>
+		private static void ImportAndBuildStats(params string[] names)
+		{
+			var folder = Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "hh")).FullName;
+			foreach (var name in names)
+				File.Copy(DataPath(name), Path.Combine(folder, name));
+			ImportHelper.ImportLightFromFiles(HandsFromFilesProvider.GetHhFiles(folder), CancellationToken.None, new LightImportObserver(), DateTime.MinValue);
+			using (var build = new BuildStatsWorkerObserver())
+				ImportHelper.BuildStats(Workflow.Get<IUnbuiltHandsProvider>().GetUnbuiltHands(), CancellationToken.None, build);
+			Workflow.RegisterInstance(new PsdCache());
+		}
+
 		[Fact]
 		public void TableTitles_OfPokerStarsAndIPoker_GiveTheirTableData()
 		{
@@ -71,6 +87,8 @@ namespace ZenreVex.Tests
 		{
 			WithHudServices("zvtest_hud_hero", () =>
 			{
+				// The factory keeps its providers for the process: a fresh one subscribes to this test's event bus.
+				((System.Collections.IDictionary)typeof(HeronameProviderFactory).GetField("Providers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 				var provider = HeronameProviderFactory.GetHeronameProvider(Rooms.WinningPokerNetwork);
 				var seated = new List<string> { "Dora", "Emil", "Quentin" };
 				Assert.Null(provider.GetHeroname(Rooms.WinningPokerNetwork, seated));
@@ -172,14 +190,7 @@ namespace ZenreVex.Tests
 					Name = "HUD", Popup = new Popup(new[] { new StatPage { StatPageItems = { new StatPageItem { Content = table } } } })
 				});
 
-				var folder = Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "hh")).FullName;
-				foreach (var name in new[] { "btn_raise_flop_bet.txt", "btn_raise_flop_check.txt" })
-					File.Copy(DataPath(name), Path.Combine(folder, name));
-				ImportHelper.ImportLightFromFiles(HandsFromFilesProvider.GetHhFiles(folder), CancellationToken.None, new LightImportObserver(), DateTime.MinValue);
-				using (var build = new BuildStatsWorkerObserver())
-					ImportHelper.BuildStats(Workflow.Get<IUnbuiltHandsProvider>().GetUnbuiltHands(), CancellationToken.None, build);
-				// As after a restart: the statistics are read back from the database.
-				Workflow.RegisterInstance(new PsdCache());
+				ImportAndBuildStats("btn_raise_flop_bet.txt", "btn_raise_flop_check.txt");
 
 				var hand = Read("btn_raise_flop_bet.txt");
 				var hudData = HudDataHelper.GetHudDataOnHandStart(hand, HandSources.AutoImport, hand.HeroPlayer, LogSessions.Hud, new List<string>());
@@ -192,6 +203,81 @@ namespace ZenreVex.Tests
 				});
 				Assert.Equal(new[] { "Hero 2: 0/2 2/2 1/2", "Bob 2: 0/2 0/2 -", "Carol 2: 2/2 0/2 -", "Dave 2: 0/2 0/2 -" }, shown);
 			});
+		}
+
+		[Fact]
+		public void MainPopup_ShowsThePopupProfilesRowsWithThePlayersValues()
+		{
+			WithHudServices("zvtest_hud_popup", () =>
+			{
+				// The popup profile (the only one, so every game type's) has a row per stat: caption, then value.
+				var stats = new[] { Filter.Create("Calls preflop").PlayerCalls.Build(), Filter.Create("Raises preflop").PlayerRaises.Build() };
+				var table = new StatsTable(2, 2, stats.SelectMany((x, i) => new[]
+				{
+					new StatsTableCell(0, i, new TextCellContent(x.Name)), new StatsTableCell(1, i, new StatCellContent<Filter>(x))
+				}));
+				Workflow.Get<Factory<PopupProfile>>().CreateObject(new PopupProfile
+				{
+					Name = "Popup", Popup = new Popup(new[] { new StatPage { StatPageItems = { new StatPageItem { Content = table } } } })
+				});
+				ImportAndBuildStats("btn_raise_flop_bet.txt", "btn_raise_flop_check.txt");
+
+				// The data and profile StatisticsPopupService.ShowMainPopup opens the player's popup with.
+				IEnumerable<string> Popup(string nickname)
+				{
+					var key = PlayerAliasKey.FromSinglePlayer(nickname, Rooms.PokerStars);
+					var psd = PsdCacheHelper.GetPsd(key);
+					var gameType = ConfigGameTypes.I.FindGameType(psd.GetMajorGameTypeId());
+					var data = new StatisticsViewData
+					{
+						Psd = psd, GameTypeOption = gameType, PlayerAliasKey = key,
+						HandsCount = psd.GetHandsCount(gameType.Id), GameTypeStatData = psd.GetGameTypeDataFull(gameType.Id)
+					};
+					var profile = gameType.PopupProfile ?? Workflow.Get<Repository<PopupProfile>>().ListObjects.First();
+					var cells = new MainPopupLogical(data, new StatisticsViewContext { IsMainPopup = true }, profile)
+						.GetAllChildren().OfType<StatsTableViewLogical>().Single().ShownCells;
+					return cells.GroupBy(x => x.Key.Row).OrderBy(x => x.Key).Select(row => string.Join(" ", row.OrderBy(x => x.Key.Column)
+						.Select(x => x.Value.FirstChild is FilterCellContentViewLogical value ? value.StatValueString : x.Value.FirstChild.ToString())));
+				}
+				Assert.Equal(new[] { "Calls preflop 0", "Raises preflop 100" }, Popup("Hero"));
+				Assert.Equal(new[] { "Calls preflop 100", "Raises preflop 0" }, Popup("Carol"));
+			});
+		}
+
+		[Fact]
+		public void HudManager_KeepsOneTableHudManagerPerTableWindow()
+		{
+			using (new TempDirectory())
+			{
+				Workflow.Clear();
+				try
+				{
+					new HudModule().Initialize();
+					var hud = Workflow.Get<HudManager>();
+					// Live hands come with the window of their table.
+					TableHudManager Live(string name, int window)
+					{
+						var hand = Read(name);
+						hand.TableHwnd = (IntPtr)window;
+						hud.OnLiveHandReceived(hand);
+						return hud.TableHudManagers[hand.TableHwnd];
+					}
+					var first = Live("btn_raise_flop_bet.txt", 0x101);
+					Assert.Same(first, Live("btn_raise_flop_check.txt", 0x101));
+					Assert.Equal(Rooms.WinningPokerNetwork, Live("wpn_hero.txt", 0x202).Room);
+					Assert.Equal(2, hud.TableHudManagers.Count);
+
+					// The auto-imported history of a hand seen live finds its table window by game number.
+					Assert.Equal((IntPtr)0x101, Workflow.Get<IFindTable>().FindTable(Read("btn_raise_flop_check.txt")));
+
+					hud.OnTableClosed((IntPtr)0x101);
+					Assert.Equal(new[] { (IntPtr)0x202 }, hud.TableHudManagers.Keys);
+				}
+				finally
+				{
+					Workflow.Clear();
+				}
+			}
 		}
 	}
 }

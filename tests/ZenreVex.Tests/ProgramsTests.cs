@@ -106,14 +106,21 @@ namespace ZenreVex.Tests
 				}
 				finally
 				{
-					// The worker Initialize started would go on importing into the later tests' folders.
-					for (var i = 0; i < 100 && !AutoImportWorker.IsStarted; i++)
-						System.Threading.Thread.Sleep(100);
-					ObjectRepository.Get<AutoImportWorker>()?.Stop();
+					StopAutoImport();
 					ConnectionProvider.IConnectionProvider = previous;
 					DropDatabase(db);
 				}
 			}
+		}
+
+		/// <summary>
+		/// The worker the modules started would go on importing into the later tests' folders.
+		/// </summary>
+		private static void StopAutoImport()
+		{
+			for (var i = 0; i < 100 && !AutoImportWorker.IsStarted; i++)
+				System.Threading.Thread.Sleep(100);
+			ObjectRepository.Get<AutoImportWorker>()?.Stop();
 		}
 
 		private class Observer : ILoadStatusObserver
@@ -169,6 +176,7 @@ namespace ZenreVex.Tests
 				}
 				finally
 				{
+					StopAutoImport();
 					SiAuto.Si.Enabled = logging;
 					ConfigDbServer.I.IsUsingCustomServer = false;
 					ConfigDbServer.I.CustomServerConnection = null;

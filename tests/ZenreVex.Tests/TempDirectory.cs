@@ -19,7 +19,8 @@ namespace ZenreVex.Tests
 {
 	/// <summary>
 	/// Runs a test in a fresh working directory as the program's folder (Directories.Root, where the
-	/// settings files are looked for anew) and restores the previous one afterwards.
+	/// settings files are looked for anew), with no services registered, and restores the previous
+	/// folder afterwards, dropping the services the test registered.
 	/// </summary>
 	public sealed class TempDirectory : IDisposable
 	{
@@ -47,6 +48,7 @@ namespace ZenreVex.Tests
 			Environment.CurrentDirectory = Path;
 			Directories.Root = Path;
 			ForgetSettings();
+			Workflow.Clear();
 		}
 
 		public void Dispose()
@@ -54,6 +56,7 @@ namespace ZenreVex.Tests
 			Environment.CurrentDirectory = _previous;
 			Directories.Root = _root;
 			ForgetSettings();
+			Workflow.Clear();
 			try { Directory.Delete(Path, true); } catch (IOException) { }
 		}
 

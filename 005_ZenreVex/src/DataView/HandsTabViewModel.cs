@@ -149,14 +149,14 @@ namespace ZenreVex.DataView
                 {
                     DatePlayerSortDirection = null;
                     EvNetWonSortDirection = null;
-                    if (value == ListSortDirection.Descending)
+                    if (value == ListSortDirection.Ascending)
                     {
                         SortByPlayerResult(r => r.AmountWon);
                     }
                     else
                     {
-                        // Ascending is done by negating the key, e.g. wins of 5 and -3 give keys
-                        // -5 and 3, so the loss comes first.
+                        // Descending is done by negating the key, e.g. wins of 5 and -3 give keys
+                        // -5 and 3, so the win comes first.
                         SortByPlayerResult(r => -r.AmountWon);
                     }
                 }
@@ -174,7 +174,7 @@ namespace ZenreVex.DataView
                 {
                     DatePlayerSortDirection = null;
                     NetWonSortDirection = null;
-                    if (value == ListSortDirection.Descending)
+                    if (value == ListSortDirection.Ascending)
                     {
                         // The sort key is the amount won plus the all-in EV difference, e.g. 20
                         // won with an EV difference of -8 sorts as 12.

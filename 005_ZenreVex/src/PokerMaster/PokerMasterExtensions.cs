@@ -128,7 +128,7 @@ namespace ZenreVex.PokerMaster
             // 190, ante 2, bet 8 gives 200.
             if (SCGameRoomStateChange.HandStateInfo.HandState > HandStates.NewBetting)
                 // PM returns BetAmount of player before it resets,
-                // but hand2note posts debt after blinds
+                // but CalsaLia posts debt after blinds
                 playerInfo.InitialStacksize +=
                             SCGameRoomStateChange.HandStateInfo.TableInfo.Ante + scState.BetAmount;
 
