@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using System.Windows;
 using Common;
 using Xunit;
 using ZenreVex.Common;
@@ -277,6 +279,40 @@ namespace ZenreVex.Tests
 				{
 					Workflow.Clear();
 				}
+			}
+		}
+
+		[Fact]
+		public void HudDelta_SavedForASeatIsReadBackAndPlacedOnATableWindowOfAnotherSize()
+		{
+			using (new TempDirectory())
+			{
+				// The moved item is in the HUD profile: deltas of items no profile shows are dropped on loading.
+				var item = new StatPageItem();
+				Workflow.Get<Repository<HudProfile>>().AddObject(new HudProfile { Name = "HUD", Popup = new Popup(new[] { new StatPage { StatPageItems = { item } } }) });
+				new HudModule().Initialize();
+				// The item of seat 2 of a 6-max table is dragged twice, by a share of the table; HudManager saves the sum.
+				var seat2 = new HudDeltaParams(Rooms.PokerStars, 6, new GameType { IsNoLimit = true }, 2, item.IdInPage, false);
+				var moved = new StatPageItemViewLogical(item, new StatisticsViewData(), new StatisticsViewContext(), seat2);
+				for (var i = 0; i < 2; i++)
+					Workflow.EventAggregator.GetEvent<StatPageItemMovedInHud>().Publish(new StatPageItemMovedInHudEventArgs { StatPageItemViewLogical = moved, Delta = new Point(0.05, -0.02) });
+				// As after a restart, the deltas are read back from their file.
+				typeof(ConfigHudDeltas).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+				ConfigHudGeneral.I.HudAreaGapX = 10;
+				// Where HudViewLogical puts the item in the HUD area of a table window.
+				Point At(HudDeltaParams pars, Entities.HudTableArea area) => Round(HudDeltaHelper.GetPosition(pars, area.PrescaledClientAreaSize, area.PrescaledGapX, area.PrescaledGapY));
+				Point Round(Point p) => new Point(Math.Round(p.X, 1), Math.Round(p.Y, 1));
+				// A window twice the reference table (792x546) is laid out at that size and drawn at scale 2: the item at
+				// its seat's origin (a share of the table), shifted by the gap (10) and the delta.
+				var big = HudScaleHelper.GetHudTableArea(new Rect(100, 50, 1584, 1092));
+				Assert.Equal((2d, 2d, new Rect(486, 323, 812, 546)), (big.ScaleX, big.ScaleY, big.PrescaledArea));
+				Assert.Equal(new Point(717.4, 55.3), At(seat2, big));
+				// A window a quarter of it is drawn at the minimum scale (0.5), so laid out at half the reference size.
+				var small = HudScaleHelper.GetHudTableArea(new Rect(0, 0, 198, 136.5));
+				Assert.Equal((0.5, 0.5, new Rect(-104, -68.25, 406, 273)), (small.ScaleX, small.ScaleY, small.PrescaledArea));
+				Assert.Equal(new Point(358.7, 27.6), At(seat2, small));
+				// The delta is kept for its table size: seat 2 of a 9-max table stays at its origin.
+				Assert.Equal(new Point(543.1, 28.7), At(new HudDeltaParams(Rooms.PokerStars, 9, seat2.GameType, 2, item.IdInPage, false), big));
 			}
 		}
 	}

@@ -34,7 +34,7 @@ namespace ZenreVex.Hud
 		/// </summary>
 		public bool Hits(HudDeltaParams pars)
 		{
-			bool hit = Room == pars.Room && TableSize == pars.TableSize && GameType == pars.GameType && SeatNmb == pars.SeatNmb && ElementGuid == pars.ElementGuid && IsShownCards == pars.IsShownCards;
+			bool hit = Room == pars.Room && TableSize == pars.TableSize && (GameType == pars.GameType || GameType != null && pars.GameType != null && GameType.Equals(pars.GameType)) && SeatNmb == pars.SeatNmb && ElementGuid == pars.ElementGuid && IsShownCards == pars.IsShownCards;
 			
 			// With synchronization on, only deltas saved outside the replayer match, whatever
 			// pars.IsReplayer is, so replayer and real tables share one set of offsets.
