@@ -175,6 +175,16 @@ namespace ZenreVex.Tests
 		}
 
 		[Fact]
+		public void PlayerAliasesPage_StoresANewAliasWithItsPlayers()
+		{
+			var page = new ZenreVex.Common.ConfigPlayerAliasesViewModel();
+			page.AddAliasCommand.Execute(null);
+			page.Aliases.Single().Players.Add(new Poker.NicknameRoom { Nickname = "Villain", Room = Poker.Rooms.PokerStars });
+			page.Save();
+			Assert.Equal("Villain", Workflow.Get<ZenreVex.Common.Repository<PlayerAlias>>().ListObjects.Single().Players.Single().Nickname);
+		}
+
+		[Fact]
 		public void DatabasesPage_RemovesADatabaseOnlyWhenTheUserSaysYes()
 		{
 			const string name = "zvtest_config_remove";

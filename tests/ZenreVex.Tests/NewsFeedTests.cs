@@ -32,6 +32,8 @@ namespace ZenreVex.Tests
 					context.Response.Close();
 				});
 				var previousUrl = ConfigNewsFeed.I.NewsFeedUrl;
+				// A fresh install asks the product's news service.
+				Assert.Equal("https://newsfeed.example//NewsFeedAPI//GetNews", previousUrl);
 				try
 				{
 					ConfigNewsFeed.I.NewsFeedUrl = $"http://127.0.0.1:{port}/GetNews";

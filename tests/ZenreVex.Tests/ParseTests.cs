@@ -7,6 +7,8 @@ using Common;
 using Xunit;
 using ZenreVex.Config;
 using ZenreVex.Database;
+using ZenreVex.DataModel;
+using ZenreVex.DataView;
 using ZenreVex.Import;
 using ZenreVex.Import.Providers.HandsFromFiles;
 using ZenreVex.Model;
@@ -140,6 +142,9 @@ namespace ZenreVex.Tests
 			Assert.Equal(301 * 9 / 44d, hand.FindPlayer("Zoe").AllInEvInHand.Value, 6);
 			Assert.Equal(301 * 35 / 44d, hand.FindPlayer("Walt").AllInEvInHand.Value, 6);
 			Assert.Equal(301 * 9 / 44d - 301, hand.FindPlayer("Zoe").AllInEvDiff, 6);
+			// The player statistics' all-in EV: what each put in (150) against his share of the pot, in big blinds.
+			Assert.Equal((301 * 9 / 44d - 150) / 2, PlayerWinningsSummary.FromPlayerInHand(hand.FindPlayer("Zoe"), hand).CashWinData.AllinEvInBB, 6);
+			Assert.Equal((301 * 35 / 44d - 150) / 2, PlayerWinningsSummary.FromPlayerInHand(hand.FindPlayer("Walt"), hand).CashWinData.AllinEvInBB, 6);
 		}
 
 		[Theory]
@@ -185,34 +190,72 @@ namespace ZenreVex.Tests
 		{
 			ReplayerTests.WithDatabase("zvtest_parse_import", () => WithImportServices(() =>
 			{
-				// Two files: three PokerStars hands (the second lost its first line) and a WPN hand.
+				// Three files: three PokerStars hands (the second lost its first line), a WPN hand and an
+				// iPoker session (its <general> names the <gametype>).
 				var folder = Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "hh")).FullName;
 				foreach (var file in Directory.GetFiles(DataPath("Import")))
 					File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
 				File.Copy(DataPath("wpn.txt"), Path.Combine(folder, "wpn.txt"));
+				File.Copy(DataPath("ipoker.xml"), Path.Combine(folder, "ipoker.xml"));
 				// The folder check of the import command (ImportViewModel.ImportFromDirectoryExecute) knows both formats.
 				Assert.All(Directory.GetFiles(folder), x => Assert.True(HhFileFormatHelper.HasSupportedHhFileFormat(x), x));
 
 				var light = new LightImportObserver();
-				Assert.Equal(3, ImportHelper.ImportLightFromFiles(HandsFromFilesProvider.GetHhFiles(folder), CancellationToken.None, light, DateTime.MinValue));
-				Assert.Equal((3, 1, 2), (light.HandsImportedCount, light.ErrorsCount, light.FilesProcessedCount));
+				Assert.Equal(4, ImportHelper.ImportLightFromFiles(HandsFromFilesProvider.GetHhFiles(folder), CancellationToken.None, light, DateTime.MinValue));
+				Assert.Equal((4, 1, 3), (light.HandsImportedCount, light.ErrorsCount, light.FilesProcessedCount));
 
 				var unbuilt = Workflow.Get<IUnbuiltHandsProvider>();
-				Assert.Equal(3, unbuilt.GetUnbuiltHandsCount());
+				Assert.Equal(4, unbuilt.GetUnbuiltHandsCount());
 				using (var build = new BuildStatsWorkerObserver())
 				{
 					ImportHelper.BuildStats(unbuilt.GetUnbuiltHands(), CancellationToken.None, build);
-					Assert.Equal((3, 0), (build.HandsProcessedCount, build.ErrorsCount));
+					Assert.Equal((4, 0), (build.HandsProcessedCount, build.ErrorsCount));
 				}
 
-				Assert.Equal((0, 3, 3), (unbuilt.GetUnbuiltHandsCount(), DatabaseService.GetHandsCount(), DatabaseService.GetBuiltHandsCount()));
+				Assert.Equal((0, 4, 4), (unbuilt.GetUnbuiltHandsCount(), DatabaseService.GetHandsCount(), DatabaseService.GetBuiltHandsCount()));
 				Assert.Equal(2, new PsdFromDatabaseProvider().GetPsd("Hero".ToNicknameRoom(Rooms.PokerStars)).TotalHandsCount);
 				Assert.Equal(1, new PsdFromDatabaseProvider().GetPsd("Hero".ToNicknameRoom(Rooms.WinningPokerNetwork)).TotalHandsCount);
+				Assert.Equal(1, new PsdFromDatabaseProvider().GetPsd("Hero".ToNicknameRoom(Rooms.IPoker)).TotalHandsCount);
 
 				// Importing the folder again stores nothing: every hand is already there.
 				var again = new LightImportObserver();
 				Assert.Equal(0, ImportHelper.ImportLightFromFiles(HandsFromFilesProvider.GetHhFiles(folder), CancellationToken.None, again, DateTime.MinValue));
-				Assert.Equal((3, 1), (again.DuplicatesCount, again.ErrorsCount));
+				Assert.Equal((4, 1), (again.DuplicatesCount, again.ErrorsCount));
+			}));
+		}
+
+		[Fact]
+		public void TournamentSummaries_ReachTheTournamentReports()
+		{
+			ReplayerTests.WithDatabase("zvtest_parse_summaries", () => WithImportServices(() =>
+			{
+				// Alice's hands in two $1+$0.10 tournaments and their summaries: 1st for $3, then 3rd.
+				var folder = Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "hh")).FullName;
+				foreach (var file in Directory.GetFiles(DataPath("Tournaments")))
+					File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+				// Windows paths, as the program gets them: the summary check reads the name after the last backslash.
+				var files = Directory.GetFiles(folder).Select(x => Path.GetDirectoryName(x) + "\\" + Path.GetFileName(x));
+				Assert.Equal(2, ImportHelper.ImportLightFromFiles(files, CancellationToken.None, new LightImportObserver(), DateTime.MinValue));
+				using (var build = new BuildStatsWorkerObserver())
+				{
+					// As the import screen's Build Stats: the hands, then the summaries.
+					ImportHelper.BuildStats(Workflow.Get<IUnbuiltHandsProvider>().GetUnbuiltHands(), CancellationToken.None, build);
+					TournamentSummariesImportHelper.ImportSummaries(Workflow.Get<UnbuiltTournamentSummariesProvider>().GetUnbuiltSummaries(), CancellationToken.None, build);
+					Assert.Equal(2, build.TournamentSummariesBuilt);
+				}
+
+				var psd = new PsdCache().GetPsd("Alice".ToNicknameRoom(Rooms.PokerStars));
+				Assert.Equal(new[] { (3000000001L, 1, 3d), (3000000002L, 3, 0d) }, psd.TournamentSummaries.GetAllSummariesSorted().Select(x => (x.TournamentId, x.Place, x.Prize)));
+				var reports = new ReportsWindowViewModel().TournamentReports;
+				var last = (WinningsReportViewModel)reports.Single(x => x.Type == ReportTypes.LastTournaments);
+				last.Psd = psd;
+				last.UpdateAsync().Wait();
+				Assert.Equal(new[] { -1.1, 1.9 }, last.LastTournamentsRows.Select(x => Math.Round(x.NetWon, 2)));
+				var results = (WinningsReportViewModel)reports.Single(x => x.Type == ReportTypes.TournamentsResults);
+				results.Psd = psd;
+				results.UpdateAsync().Wait();
+				var row = results.TournamentRows.Single().WinningsData;
+				Assert.Equal((2, 3d, 2.2), (row.CompletedTournamentsCount, row.Prizes, Math.Round(row.BuyIns, 2)));
 			}));
 		}
 

@@ -66,5 +66,30 @@ namespace ZenreVex.Tests
 				}
 			});
 		}
+
+		[Fact]
+		public void ReportCreatedInTheTree_SavesItsExpressionOnceEveryStatItNamesIsKnown()
+		{
+			ReplayerTests.WithDatabase("zvtest_rangeresearch_new", () =>
+			{
+				new RangeResearchModule().Init();
+				Workflow.RegisterInstance(new Repository<PlayerAlias>());
+				var window = new RangeResearchWindowViewModel();
+				window.ReportsTree.CreateEntityCommand.Execute(null);
+				var report = window.EntitiesPool.SelectedItem;
+				var stored = Workflow.Get<Repository<RangeReport>>().ListObjects.Single();
+				Assert.Same(stored, report.Model);
+
+				// An unknown stat, typed and verified: the error is shown and nothing is stored.
+				report.Expression.Value = "Value(NoSuchStat) > 20";
+				report.Expression.VerifyCommand.Execute(null);
+				Assert.Equal("Filter \"NoSuchStat\" is not found", report.Expression.Error);
+				Assert.Null(Workflow.Get<Repository<RangeReport>>().ListObjects.Single().Expression.Value);
+
+				var raise = Filter.Create("Raise").PlayerRaises.Build();
+				report.Expression.Value = "Value(Raise) > 20";
+				Assert.Equal($"Value({raise.Id}) > 20", Workflow.Get<Repository<RangeReport>>().ListObjects.Single().Expression.Value);
+			});
+		}
 	}
 }

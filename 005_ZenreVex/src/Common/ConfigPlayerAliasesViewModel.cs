@@ -2,6 +2,7 @@ using Common;
 using static Common.Workflow;
 using ZenreVex.Model;
 using ZenreVex.Poker;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
@@ -64,7 +65,8 @@ namespace ZenreVex.Common
                         var newAlias = new PlayerAlias
                         {
                             Name = "new name",
-                            Id = IdHelper.GenerateUniqueId()
+                            Id = IdHelper.GenerateUniqueId(),
+                            Players = new List<NicknameRoom>()
                         };
 
                         Aliases.Add(new PlayerAliasViewModel(newAlias)

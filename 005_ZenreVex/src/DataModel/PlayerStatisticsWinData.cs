@@ -104,11 +104,11 @@ namespace ZenreVex.DataModel
 			{
 				HandsCount = 1,
 				NetWon = wonInHand,
-				AllinEv = wonInHand - player.AllInEvDiff.ConvertCurrencies(hand.Currency,
+				AllinEv = wonInHand + player.AllInEvDiff.ConvertCurrencies(hand.Currency,
 					ConfigCurrencies.I.MainCurrency),
 				NetWonFromHero = player.AmountWonFromHero.ConvertCurrencies(hand.Currency, ConfigCurrencies.I.MainCurrency),
 				NetWonInBB = player.AmountWonInHand / hand.BBAmount,
-				AllinEvInBB = (player.AmountWonInHand - player.AllInEvDiff) / hand.BBAmount
+				AllinEvInBB = (player.AmountWonInHand + player.AllInEvDiff) / hand.BBAmount
 			};
 		}
 	}

@@ -1,5 +1,7 @@
 using System;
+using Common;
 using ZenreVex.Common;
+using ZenreVex.Database;
 using ZenreVex.DataModel;
 using ZenreVex.Import.Helpers;
 using ZenreVex.ParseAndProcess.Entities;
@@ -21,6 +23,9 @@ namespace ZenreVex.Import
 
         public void BuildTournamentSummary(TournamentSummaryParseData summary, bool markPsdAsChangedByAutoImport)
         {
+            // The reports take the buy-in, rake and field of a tournament from its summary.
+            Workflow.Get<TournamentInfoRepository>().ImportTournamentSummary(summary, out _);
+
             foreach (PlayerTournamentSummaryParseData playerData in summary.PlayerDatas)
             {
                 if (string.IsNullOrEmpty(playerData.Nickname))
@@ -37,6 +42,17 @@ namespace ZenreVex.Import
                         psd.WinnningsSummary = winnings;
                     else
                         psd.WinnningsSummary.TournamentsWinData.Add(winnings.TournamentsWinData);
+
+                    // The player's place and prize, which the tournament reports and graphs read.
+                    if (psd.TournamentSummaries.GetSummary(summary.TournamentId) == null)
+                        psd.TournamentSummaries.Summaries.Add(new PlayerTournamentSummary
+                        {
+                            TournamentId = summary.TournamentId,
+                            DateStart = summary.StartDate ?? default(DateTime),
+                            DateEnd = summary.StartDate ?? default(DateTime),
+                            Place = playerData.Place,
+                            Prize = playerData.Prize
+                        });
 
                     if (markPsdAsChangedByAutoImport)
                         psd.IsChangedByAutoImport = true;

@@ -20,9 +20,9 @@ namespace ZenreVex.NewsFeed
 		public int LastViewedNewsId { get; set; }
 
 		/// <summary>
-		/// Address the news feed is read from. Empty by default, which loads no feed.
+		/// Address the news feed is read from; by default the product's news service.
 		/// </summary>
 		[ProtoMember( 2 )]
-		public string NewsFeedUrl { get; set; } = "";
+		public string NewsFeedUrl { get; set; } = "https://newsfeed.example//NewsFeedAPI//GetNews";
 	}
 }

@@ -28,10 +28,10 @@ namespace ZenreVex.RangeResearch
         public bool IsReg;
 
         [ProtoMember(5)]
-        public BaseStatsRange BaseStatsRange;
+        public BaseStatsRange BaseStatsRange = new BaseStatsRange();
 
         [ProtoMember(6)] 
-        public StatisticalExpression Expression;
+        public StatisticalExpression Expression = new StatisticalExpression();
         
         [ProtoMember(7)] 
         public Rooms? Room;

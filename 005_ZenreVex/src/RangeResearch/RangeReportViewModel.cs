@@ -758,6 +758,20 @@ namespace ZenreVex.RangeResearch
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnExpressionPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            // Only the text is stored, and only once every stat it names is known: a text still
+            // being typed, or naming an unknown stat, is left to the verify error.
+            if (e.PropertyName != nameof(Expression.Value))
+                return;
+
+            try
+            {
+                StatisticalExpression.ParseNames(Expression.Value);
+            }
+            catch (ArgumentException)
+            {
+                return;
+            }
+
             SaveReport();
         }
 

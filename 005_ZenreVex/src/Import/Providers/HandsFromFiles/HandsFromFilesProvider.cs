@@ -82,7 +82,7 @@ namespace ZenreVex.Import.Providers.HandsFromFiles
         private static IEnumerable<HhStrokes> SplitXmlSession(string text)
         {
             int sessionEnd = text.IndexOf('>', text.IndexOf("<session", System.StringComparison.Ordinal)) + 1;
-            int firstGame = text.IndexOf("<game", System.StringComparison.Ordinal);
+            int firstGame = GameRegex.Match(text).Index;
             if (sessionEnd <= 0 || firstGame < sessionEnd)
                 yield break;
 
