@@ -1,10 +1,12 @@
 namespace CalsaLia
 {
+	using System.IO;
 	using System.Windows;
 	using System.Windows.Input;
 
 	using Common;
 
+	using ZenreVex;
 	using ZenreVex.Common;
 	using ZenreVex.Config;
 	using ZenreVex.Database;
@@ -28,6 +30,14 @@ namespace CalsaLia
 		{
 			NewsFeed = new NewsFeedViewModel();
 			Import = new ImportViewModel();
+			VersionDialog = new VersionDialogViewModel
+			{
+				Version = VersionProvider.VersionString,
+				NewestVersion = VersionProvider.NewestVersion,
+				IsUpToDate = VersionProvider.IsUpToDate,
+				IsRollbackPossible = File.Exists("installupdate.exe")
+			};
+			Subscription = new SubscriptionViewModel();
 		}
 
 		/// <summary>
@@ -39,6 +49,17 @@ namespace CalsaLia
 		/// The import that the main window's animated cards and the import screen show.
 		/// </summary>
 		public ImportViewModel Import { get; }
+
+		/// <summary>
+		/// The version, the newest one the server names, and the update and rollback that the
+		/// main window's update part offers.
+		/// </summary>
+		public VersionDialogViewModel VersionDialog { get; }
+
+		/// <summary>
+		/// The trial or subscription state that the main window's subscription part shows.
+		/// </summary>
+		public SubscriptionViewModel Subscription { get; }
 
 		public ICommand OpenImportCommand => new RelayCommand(() => ShowInWindow(new ImportView { DataContext = Import }, "Import"));
 

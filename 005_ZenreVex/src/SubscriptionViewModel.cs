@@ -27,6 +27,18 @@ namespace ZenreVex
         private bool _isAllLimitsAvailable;
         private bool _isSubscriptionEmpty;
 
+        /// <summary>
+        /// Filled from the licence answers the server sent at start (LicenseProvider). Without an
+        /// answer there is no subscription and no trial, so only the entry-level limits show.
+        /// </summary>
+        public SubscriptionViewModel()
+        {
+            InitCommands();
+            TrialInfo trialInfo = LicenseProvider.TrialInfoAnswer?.TrialInfo(LicenseProvider.Decryptor);
+            RefreshProperties(LicenseProvider.LicenseInfoAnswer?.SubscriptionInfo(LicenseProvider.Decryptor),
+                trialInfo != null && trialInfo.IsActive ? DateTime.Now.AddDays(trialInfo.DaysLeft) : DateTime.MinValue);
+        }
+
         public int DaysSubscriptionLeft
         {
             get { return _daysSubscriptionLeft; }

@@ -338,5 +338,9 @@ namespace ZenreVex
 	}
 	public partial class VersionDialogView : UserControl
 	{
+		public VersionDialogView()
+		{
+			InitializeComponent();
+		}
 	}
 }

@@ -4,5 +4,9 @@ namespace ZenreVex.Common
 {
     public partial class TableSizeSelectionGridView : UserControl
     {
+        public TableSizeSelectionGridView()
+        {
+            InitializeComponent();
+        }
     }
 }

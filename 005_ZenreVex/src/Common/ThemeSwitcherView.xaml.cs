@@ -7,5 +7,9 @@ namespace ZenreVex.Common
 	/// </summary>
 	public partial class ThemeSwitcherView : UserControl
 	{
+		public ThemeSwitcherView()
+		{
+			InitializeComponent();
+		}
 	}
 }

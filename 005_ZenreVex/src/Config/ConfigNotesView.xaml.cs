@@ -5,5 +5,9 @@ namespace ZenreVex.Config
     /// </summary>
     public partial class ConfigNotesView
     {
+        public ConfigNotesView()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -13,7 +13,10 @@ namespace ZenreVex.DataView
     /// </summary>
     public partial class HandsDataGrid : UserControl
     {
-
+        public HandsDataGrid()
+        {
+            InitializeComponent();
+        }
 
         private void DataGridParent_DataContextChanged(object sender, DataTransferEventArgs e)
         {

@@ -7,6 +7,11 @@ namespace ZenreVex.DataView
 	/// </summary>
 	public partial class ReportFilterDialogAddButtonView
 	{
+		public ReportFilterDialogAddButtonView()
+		{
+			InitializeComponent();
+		}
+
 		private void AddButton_Click(object sender, RoutedEventArgs e)
 		{
 			// Each click toggles the popup, so a second click closes it.

@@ -8,5 +8,9 @@ namespace ZenreVex.DataView
 	/// </summary>
 	public partial class ReportFilterDialogItemsView : UserControl
 	{
+		public ReportFilterDialogItemsView()
+		{
+			InitializeComponent();
+		}
 	}
 }

@@ -8,5 +8,9 @@ namespace ZenreVex.Hud
     /// </summary>
     public partial class ActionHelperIndicatorView : UserControl
     {
+        public ActionHelperIndicatorView()
+        {
+            InitializeComponent();
+        }
     }
 }
