@@ -22,6 +22,11 @@ namespace ZenreVex.FilterEditor
         /// </summary>
         private bool mbIsAnimating;
 
+        public FilterActionAddButton()
+        {
+            InitializeComponent();
+        }
+
         private new void LoadedEvent( object sender, EventArgs e )
         {
             // Buttons start invisible so the staggered fade-in has something to reveal on first

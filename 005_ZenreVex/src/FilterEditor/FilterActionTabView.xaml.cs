@@ -7,5 +7,9 @@ namespace ZenreVex.FilterEditor
     /// </summary>
     public partial class FilterActionTabView : UserControl
     {
+        public FilterActionTabView()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -3,5 +3,9 @@ namespace ZenreVex.FilterEditor
 {
     public partial class HandDetailsView: UserControl
     {
+        public HandDetailsView()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -135,9 +135,10 @@ namespace ZenreVex.FilterEditor
 			UngroupCommand = new RelayCommand(() => Ungroup(Cards.Where(x => x.IsSelected).ToList()),
 				() => Cards.Any(x => x.IsSelected && !x.ContainsSingleCell));
 
-			// The trailing empty card cannot be removed, and neither can the only card left.
+			// The trailing empty card cannot be removed, and neither can the only card left; with
+			// no card given (nothing selected) there is nothing to remove.
 			RemoveCardCommand = new RelayCommand<HandStrengthCardViewModel>(RemoveCard,
-				(a) => Cards.Count > 1 && a.IsEmpty == false);
+				(a) => a != null && Cards.Count > 1 && a.IsEmpty == false);
 		}
 
 		public ICommand AndCommand

@@ -8,5 +8,9 @@ namespace ZenreVex.FilterEditor
     /// </summary>
     public partial class StreetDetailsView : UserControl
     {
+        public StreetDetailsView()
+        {
+            InitializeComponent();
+        }
     }
 }
