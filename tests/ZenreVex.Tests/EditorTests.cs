@@ -208,6 +208,8 @@ namespace ZenreVex.Tests
 			Func<string> cards = () => string.Join(" | ", filled().Select(x => string.Join(" ", x.Items.Select(i => i is HandStrengthCardOperatorViewModel op
 				? op.SelectedOperator.ToString() : ((HandStrengthCardCellViewModel)i).GetModel(new HandStrengthCardCell()).FlopHandValueMask.ToString()))));
 			Assert.Equal("Air | Ahigh", cards());
+			// Remove card, with no card selected, is refused.
+			Assert.False(panel.RemoveCardCommand.CanExecute(null));
 
 			filled().ForEach(x => x.IsSelected = true);
 			panel.GroupSelection(HandStrengthOperators.And);

@@ -173,6 +173,10 @@ namespace ZenreVex.Tests
 					Assert.True(observer.Lost.Task.IsCompleted);
 					Assert.False(load.IsCompleted);
 					Assert.Null(LicenseProvider.TrialInfoAnswer);
+					// The main window's subscription part shows the unlicensed state: entry limits, only Purchase.
+					var subscription = new SubscriptionViewModel();
+					Assert.Equal((false, false, false, "NL25"), (subscription.IsTrialActive, subscription.IsSubscriptionActive, subscription.IsAllLimitsAvailable, subscription.NLMaxLimitString));
+					Assert.Equal((true, false, false), (subscription.PurchaseCommand.CanExecute(null), subscription.AddDaysCommand.CanExecute(null), subscription.ChangePlanCommand.CanExecute(null)));
 				}
 				finally
 				{
