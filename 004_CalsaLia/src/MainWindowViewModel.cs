@@ -82,6 +82,9 @@ namespace CalsaLia
 		public ICommand OpenHudEditorCommand => new RelayCommand(() =>
 			new EditorWindow { DataContext = new HudEditorViewModel() }.Show());
 
+		public ICommand OpenPopupEditorCommand => new RelayCommand(() =>
+			new EditorWindow { DataContext = new PopupEditorViewModel(null) }.Show());
+
 		public ICommand OpenFilterEditorCommand => new RelayCommand(() =>
 			Workflow.Get<IMultiEntityEditorService<Filter>>().ShowEditor(null));
 

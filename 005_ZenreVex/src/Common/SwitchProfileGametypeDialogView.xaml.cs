@@ -4,5 +4,9 @@ namespace ZenreVex.Common
 {
     public partial class SwitchProfileGametypeDialogView : UserControl
     {
+        public SwitchProfileGametypeDialogView()
+        {
+            InitializeComponent();
+        }
     }
 }

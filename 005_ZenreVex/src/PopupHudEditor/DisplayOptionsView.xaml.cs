@@ -8,5 +8,9 @@ namespace ZenreVex.PopupHudEditor
     /// </summary>
     public partial class DisplayOptionsView : UserControl
     {
+        public DisplayOptionsView()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -29,6 +29,9 @@ namespace ZenreVex.PopupHudEditor
             var repository = Workflow.Get<Repository<T>>();
             Profiles = new ObservableCollection<T>(repository.ListObjects);
             SaveCommand = new RelayCommand(SaveExecute, () => Profile != null && RootPopup != null);
+            CreateProfileCommand = new RelayCommand(() => AddProfile(Workflow.Get<Factory<T>>().CreateObject()));
+            CloneProfileCommand = new RelayCommand(() => AddProfile(Workflow.Get<Factory<T>>().CloneObject(SelectedProfile)), () => SelectedProfile != null);
+            DeleteProfileCommand = new RelayCommand(DeleteProfileExecute, () => SelectedProfile != null && Profiles.Count > 1);
             AllowNotesContainer = typeof(T) == typeof(PopupProfile);
             AllowProfileDialog = true;
 
@@ -63,6 +66,23 @@ namespace ZenreVex.PopupHudEditor
         public ICommand SaveCommand { get; }
 
         /// <summary>
+        /// A new profile with an empty popup, stored at once and selected; on a fresh install
+        /// this makes the first profile.
+        /// </summary>
+        public ICommand CreateProfileCommand { get; }
+
+        /// <summary>
+        /// A stored copy of the selected profile (as last saved), selected.
+        /// </summary>
+        public ICommand CloneProfileCommand { get; }
+
+        /// <summary>
+        /// Deletes the selected profile's file and selects the first one left; the last profile
+        /// is kept.
+        /// </summary>
+        public ICommand DeleteProfileCommand { get; }
+
+        /// <summary>
         /// The popup of the profile is loaded into the editor as a copy, so nothing reaches the
         /// profile before Save.
         /// </summary>
@@ -72,6 +92,20 @@ namespace ZenreVex.PopupHudEditor
             RootPopup = obj == null
                 ? null
                 : new PopupViewModel((obj.Popup ?? new Popup()).CloneByProto(), this) { IsRootPopup = true };
+        }
+
+        private void AddProfile(T profile)
+        {
+            Profiles.Add(profile);
+            SelectedProfile = profile;
+        }
+
+        private void DeleteProfileExecute()
+        {
+            var profile = SelectedProfile;
+            Workflow.Get<Repository<T>>().RemoveAndDeleteObject(profile);
+            Profiles.Remove(profile);
+            SelectedProfile = Profiles.FirstOrDefault();
         }
 
         /// <summary>

@@ -7,5 +7,9 @@ namespace ZenreVex.PopupHudEditor
     /// </summary>
     public partial class HandsContainerView : UserControl
     {
+        public HandsContainerView()
+        {
+            InitializeComponent();
+        }
     }
 }

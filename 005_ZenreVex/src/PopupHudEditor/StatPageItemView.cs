@@ -14,6 +14,10 @@ namespace ZenreVex.PopupHudEditor {
     /// Interaction logic for StatPageItemView.xaml
     /// </summary>
     public partial class StatPageItemView : UserControl {
+        public StatPageItemView() {
+            InitializeComponent();
+        }
+
         public static readonly DependencyProperty IsMouseOverThumbProperty = DependencyProperty.Register("IsMouseOverThumb",
             typeof (bool),
             typeof (StatPageItemView),
