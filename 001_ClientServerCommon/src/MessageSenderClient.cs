@@ -79,7 +79,7 @@ namespace ClientServerCommon
 			return client;
 		}
 
-		private static void Write(Stream stream, object packet)
+		public static void Write(Stream stream, object packet)
 		{
 			byte[] bytes;
 			using (var ms = new MemoryStream())
@@ -94,7 +94,7 @@ namespace ClientServerCommon
 			stream.Flush();
 		}
 
-		private static object Read(Stream stream)
+		public static object Read(Stream stream)
 		{
 			var length = BitConverter.ToInt32(ReadExactly(stream, 4), 0);
 			var bytes = ReadExactly(stream, length);

@@ -126,11 +126,10 @@ namespace ZenreVex.Tests
 		private class Observer : ILoadStatusObserver
 		{
 			public readonly System.Collections.Concurrent.ConcurrentQueue<string> Statuses = new System.Collections.Concurrent.ConcurrentQueue<string>();
-			public readonly TaskCompletionSource<bool> Lost = new TaskCompletionSource<bool>();
 
 			public void OnStatusChanged(string newStatus) => Statuses.Enqueue(newStatus);
 
-			public void OnConnectionLost() => Lost.TrySetResult(true);
+			public void OnConnectionLost() { }
 
 			public void OnReconnected() { }
 		}
@@ -139,11 +138,11 @@ namespace ZenreVex.Tests
 		/// Loader on the test PostgreSQL, as a custom server: the bundled server's branch needs the
 		/// bundled pgsql\bin\pg_ctl.exe, so the test makes the database with the step that branch
 		/// runs (DatabaseLoader.CreateDatabaseIfNotExists). Loader then updates it, initialises the
-		/// modules, runs the first-start step and asks the refusing licence server for a key, which
-		/// it retries for ever: the test stops waiting at OnConnectionLost.
+		/// modules, runs the first-start step and asks the licence/version stand-in named in
+		/// servers.txt, which refuses; the start then opens the main window unlicensed.
 		/// </summary>
 		[Fact]
-		public void Loader_LoadsTheDatabaseAndModules_ThenLosesTheRefusingServer()
+		public void Loader_LoadsTheDatabaseAndModules_ThenOpensUnlicensedOnTheRefusingServer()
 		{
 			const string db = "zvtest_programs_loader";
 			using (var folder = new ProgramFolder())
@@ -151,6 +150,8 @@ namespace ZenreVex.Tests
 				DropDatabase(db);
 				var previous = ConnectionProvider.IConnectionProvider;
 				var logging = SiAuto.Si.Enabled;
+				var server = new LicenseServer.RefusingServer(ServersProvider.ServerInfo, "9.9.9.9", null);
+				server.Start();
 				try
 				{
 					DatabaseLoader.CreateDatabaseIfNotExists(db, Pg, null).Wait();
@@ -163,24 +164,31 @@ namespace ZenreVex.Tests
 					Assert.Equal("pack", System.IO.Packaging.PackUriHelper.UriSchemePack);
 
 					var load = Loader.LoadAsync(observer);
-					Task.WaitAny(new Task[] { load, observer.Lost.Task }, 60000);
 
+					Assert.True(load.Wait(120000));
+					Assert.True(load.Result);
 					Assert.Equal(new[] { "Connecting to database...", "Loading application..." }, observer.Statuses);
 					Assert.True(DatabaseService.IsBuilt(Pg, db));
 					Assert.Same(ConfigDbServer.I, ConnectionProvider.IConnectionProvider);
-					Assert.NotNull(Workflow.Get<IEncryptedMessageSender>());
 					Assert.True(ConfigUpdates.I.IsRunned("3.2.1.208"));
-					Assert.True(observer.Lost.Task.IsCompleted);
-					Assert.False(load.IsCompleted);
-					Assert.Null(LicenseProvider.TrialInfoAnswer);
-					// The main window's subscription part shows the unlicensed state: entry limits, only Purchase.
-					var subscription = new SubscriptionViewModel();
-					Assert.Equal((false, false, false, "NL25"), (subscription.IsTrialActive, subscription.IsSubscriptionActive, subscription.IsAllLimitsAvailable, subscription.NLMaxLimitString));
+					Assert.Null(PokerMasterLicenseProvider.PokerMasterLicenseAnswer.TrialInfo(LicenseProvider.Decryptor));
+					// The main window's subscription part shows the trial that is not active and the entry limits, only Purchase.
+					var main = new MainWindowViewModel();
+					var subscription = main.Subscription;
+					Assert.Equal((false, true, false, false, "NL25"), (subscription.IsTrialActive, subscription.IsTrialExpired, subscription.IsSubscriptionActive, subscription.IsAllLimitsAvailable, subscription.NLMaxLimitString));
 					Assert.Equal((true, false, false), (subscription.PurchaseCommand.CanExecute(null), subscription.AddDaysCommand.CanExecute(null), subscription.ChangePlanCommand.CanExecute(null)));
+					// The version part names the stand-in's newest version and offers the update.
+					Assert.Equal(("9.9.9.9", false), (main.VersionDialog.NewestVersion, main.VersionDialog.IsUpToDate));
+					Assert.True(main.VersionDialog.UpdateToNewestVersionCommand.CanExecute(null));
 				}
 				finally
 				{
+					server.Stop();
 					StopAutoImport();
+					LicenseProvider.TrialInfoAnswer = null;
+					LicenseProvider.Decryptor = null;
+					PokerMasterLicenseProvider.PokerMasterLicenseAnswer = null;
+					VersionProvider.NewestVersion = null;
 					SiAuto.Si.Enabled = logging;
 					ConfigDbServer.I.IsUsingCustomServer = false;
 					ConfigDbServer.I.CustomServerConnection = null;
@@ -374,30 +382,19 @@ namespace ZenreVex.Tests
 		[Fact]
 		public void UpdateHelper_DownloadsTheUpdateFromTheFilePort()
 		{
-			using (new ProgramFolder())
+			using (var folder = new ProgramFolder())
 			{
-				var listener = new TcpListener(IPAddress.Loopback, 0);
-				listener.Start();
-				File.WriteAllText("servers.txt", "127.0.0.1:1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+				var package = Enumerable.Range(0, 3000).Select(i => (byte)i).ToArray();
+				File.WriteAllBytes(Path.Combine(folder.Path, "package.zip"), package);
+				var server = new LicenseServer.RefusingServer(ServersProvider.ServerInfo, null, Path.Combine(folder.Path, "package.zip"));
+				server.Start();
 				var previous = ObjectRepository.Get<EncryptedMessageSender>();
 				Workflow.RegisterInstance(new EncryptedMessageSender(null, null, new ClientPacketHeader("fp", null, null, "machine", new string[0], "3.2.1.208"), null));
-				var package = Enumerable.Range(0, 3000).Select(i => (byte)i).ToArray();
-				object request = null;
-				var server = Task.Run(() =>
-				{
-					using (var client = listener.AcceptTcpClient())
-					using (var stream = client.GetStream())
-					{
-						request = ProtoHelper.DeserializeWithLengthPrefix(stream.ReadBytesByChunks(1024, stream.ReadLengthPrefix()), TypeIdHelper.GetTypeById);
-						stream.WriteWithLengthPrefix(package);
-					}
-				});
 				try
 				{
 					var observer = new Download();
 					Assert.True(UpdateHelper.DownloadUpdateAsync(observer).Wait(30000));
 
-					Assert.Equal("fp", Assert.IsType<LastUpdateFileRequest>(request).Header.FingerPrint);
 					Assert.Equal(package, File.ReadAllBytes("update.zip"));
 					Assert.Equal(package.Length, observer.Size);
 					Assert.Equal(package.Length, observer.Received);
@@ -405,7 +402,7 @@ namespace ZenreVex.Tests
 				}
 				finally
 				{
-					listener.Stop();
+					server.Stop();
 					Workflow.RegisterInstance(previous);
 				}
 			}

@@ -64,9 +64,9 @@ namespace ZenreVex.Telemetry
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static TelemetryClient SetContextProperty(string property, object value)
         {
-            // Overwrites any earlier value under the same name. The value must be non-null, since
-            // ToString is called on it.
-            Main.Context.Properties[property] = value.ToString();
+            // Overwrites any earlier value under the same name. A null value (an answer without
+            // that part) is stored as null.
+            Main.Context.Properties[property] = value?.ToString();
             return Main;
         }
 
