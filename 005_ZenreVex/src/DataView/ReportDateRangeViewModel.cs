@@ -479,6 +479,10 @@ namespace ZenreVex.DataView
 
         public ReportDateRangeViewModel()
         {
+            // The counts offered for the last-hours and last-days modes (the defaults 12 and 3
+            // among them).
+            AvailableHours = new List<int> { 1, 2, 3, 4, 6, 8, 12, 24, 48 };
+            AvailableDays = new List<int> { 1, 2, 3, 5, 7, 14, 30, 60, 90 };
             PropertyChanged += HandlePropertyChanged;
         }
 

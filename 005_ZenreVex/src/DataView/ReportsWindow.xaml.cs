@@ -5,8 +5,9 @@ using ObteTia;
 namespace ZenreVex.DataView
 {
     /// <summary>
-    /// The reports window: the player choice, the cash and tournament report lists and the chosen
-    /// report (a table, or a win graph for the Graphs report).
+    /// The reports window: the player or alias choice, the cash and tournament report lists, the
+    /// chosen report's date range and report filter (with its saved and recent filters), and the
+    /// chosen report (a table, or a win graph with its options and summary for the Graphs report).
     /// </summary>
     public partial class ReportsWindow : MaterialWindow
     {

@@ -4,8 +4,8 @@ using ObteTia;
 namespace ZenreVex.DataView
 {
     /// <summary>
-    /// The sessions window: the player choice, the cash/tournament switch, the sessions list and
-    /// the win graph of the selected session.
+    /// The sessions window: the player or alias choice, the date range, the cash/tournament switch,
+    /// the sessions list, and the win graph and the hands of the selected session.
     /// </summary>
     public partial class SessionsWindow : MaterialWindow
     {

@@ -3,7 +3,8 @@ using System.Windows.Controls;
 namespace ZenreVex.DataView
 {
     /// <summary>
-    /// Shows a TournamentsWinGraphViewModel's graph.
+    /// Shows a GraphViewModel: its grid lines and its GraphLines (the graph of a
+    /// TournamentsWinGraphViewModel).
     /// </summary>
     public partial class TournamentsWinGraphView : UserControl
     {

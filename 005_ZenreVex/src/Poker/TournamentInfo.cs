@@ -63,7 +63,7 @@ namespace ZenreVex.Poker
         public bool IsLimit;
 
         [ProtoMember(14)]
-        public string UniqueTournamentName;
+        public string UniqueTournamentName { get; set; }
 
         /// <summary>
         /// Starting stack in chips; 0 when unknown.
