@@ -13,6 +13,11 @@ namespace ZenreVex.Common
 	/// </summary>
 	public class MultiEntityEditorWindow<T> : MultiEntityEditorWindow where T : MultiEntity
 	{
+		public MultiEntityEditorWindow()
+		{
+			Loaded += MultiEntityEditorWindow_OnLoaded;
+		}
+
 		#region Controls
 
 		public Thumb EntitiesTreeThumb

@@ -9,5 +9,9 @@ namespace ZenreVex.Common
     /// </summary>
     public partial class SearchMultiEntityDialogWindow
     {
+        public SearchMultiEntityDialogWindow()
+        {
+            InitializeComponent();
+        }
     }
 }

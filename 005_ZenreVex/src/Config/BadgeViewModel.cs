@@ -38,7 +38,8 @@ public class BadgeViewModel : MultiEntityViewModel<Badge>
 
         Text = model.Text;
         Border = new BorderOptionsViewModel(model.Border);
-        FontOptions = new FontOptionsViewModel(model.FontOptions);
+        // A new badge has no font options yet; it starts with the default font.
+        FontOptions = new FontOptionsViewModel(model.FontOptions ?? ZenreVex.Common.FontOptions.Default);
 
         // BackgroundPicker is not created here, so it must already be set before SetModel runs.
         BackgroundPicker.SelectedColor = model.Background;
