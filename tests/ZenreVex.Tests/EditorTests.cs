@@ -255,5 +255,15 @@ namespace ZenreVex.Tests
 				Assert.Equal("verified", verify("Cases(Raise (BTN)) / Opps(Raise (BTN))"));
 			}
 		}
+
+		// "Add preflop diagram" makes the diagram at the size last created, which on a fresh install is the
+		// settings' default (StatPageViewModel, AddPreflopDiagramButtonViewModel).
+		[Fact]
+		public void PreflopDiagram_AddedOnAFreshInstall_HasAnAllowedSize()
+		{
+			var sizeId = new ConfigPreflopDiagram().Default().LastCreatedDiagramSizeId;
+			var diagram = new PreflopDiagramViewModel(new PreflopDiagramOptions { SizeId = sizeId }, new UndoRedoManager(), null);
+			Assert.Equal(DataView.PreflopDiagramAllowedSizes.GetPreflopDiagramSize(sizeId).Edge, diagram.Edge);
+		}
 	}
 }

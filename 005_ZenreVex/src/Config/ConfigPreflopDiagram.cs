@@ -123,11 +123,13 @@ namespace ZenreVex.Config
 
         public ConfigPreflopDiagram Default()
         {
-            // Only the colour scales and action groups get values here. Colour strings, flags and
-            // LastCreatedDiagramSizeId keep their type defaults: null, false and 0.
+            // The colour scales, action groups and the size of the first diagram created get values
+            // here; colour strings and flags keep their type defaults, null and false. The size must
+            // be one of PreflopDiagramAllowedSizes (ids 1 to 9): 4 is the 156 wide diagram.
             return
                 new ConfigPreflopDiagram
                 {
+                    LastCreatedDiagramSizeId = 4,
                     RaiseColorRanges = new List<ColorRange>
                     {
                         new ColorRange(0, 0.1, "#FF024A02"),

@@ -28,6 +28,10 @@ namespace System.Windows
 
 	public static class FontWeights
 	{
+		public static FontWeight Normal => FontWeight.FromOpenTypeWeight(400);
+
+		public static FontWeight SemiBold => FontWeight.FromOpenTypeWeight(600);
+
 		public static FontWeight Bold => FontWeight.FromOpenTypeWeight(700);
 	}
 }
