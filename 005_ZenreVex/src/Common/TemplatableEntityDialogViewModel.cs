@@ -15,7 +15,7 @@ namespace ZenreVex.Common
     /// </summary>
     public class TemplatableEntityDialogViewModel<T, TViewModel> : ObservableObject
         where T : class, new()
-        where TViewModel : ViewModelBase<T>
+        where TViewModel : ViewModelBase<T>, IHasChangedEvent<TViewModel>
     {
         private readonly ITemplatedEntityDialogObserver<T> _observer;
         private readonly Func<T, TViewModel> _viewModelConstructor;
@@ -74,8 +74,15 @@ namespace ZenreVex.Common
             {
                 _selectedTemplate = value;
                 RaisePropertyChanged(nameof(SelectedTemplate));
+                SelectedTemplateEditor = value == null ? null : new TemplateViewModel<T, TViewModel>(value, _viewModelConstructor);
+                RaisePropertyChanged(nameof(SelectedTemplateEditor));
             }
         }
+
+        /// <summary>
+        /// The selected template, renamed in place (its EnableEditModeCommand); null with none.
+        /// </summary>
+        public TemplateViewModel<T, TViewModel> SelectedTemplateEditor { get; private set; }
 
         /// <summary>
         /// True when Apply applies the selected template, false when it applies the custom value.

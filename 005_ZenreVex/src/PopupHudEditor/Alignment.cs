@@ -7,8 +7,8 @@ namespace ZenreVex.PopupHudEditor
     /// </summary>
     public class Alignment
     {
-        public HorizontalAlignment Horizontal;
+        public HorizontalAlignment Horizontal { get; set; }
 
-        public VerticalAlignment Vertical;
+        public VerticalAlignment Vertical { get; set; }
     }
 }

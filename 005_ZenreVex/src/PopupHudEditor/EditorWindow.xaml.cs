@@ -30,6 +30,19 @@ namespace ZenreVex.PopupHudEditor
 		{
 		}
 
+		/// <summary>
+		/// Ctrl+click adds a cell to the selection or takes it out, through the selection of the
+		/// root tab (which owns the selection of every table in it); the cell's own toggle is skipped.
+		/// </summary>
+		private void Cell_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+		{
+			if (Keyboard.Modifiers != ModifierKeys.Control || !(((FrameworkElement)sender).DataContext is StatsTableCellViewModel cell))
+				return;
+
+			cell.FindRootParent<StatPageViewModel>()?.OnSelectionInitiated(new SelectionInitiatedArgs(cell, true, false, false));
+			e.Handled = true;
+		}
+
 		private void newTableButton_Click(object sender, RoutedEventArgs e)
 		{
 			newTablePopup.IsOpen = true;

@@ -119,6 +119,12 @@ namespace ZenreVex.PopupHudEditor
             CopyStyleCommand = new RelayCommand(CopyStyleExecute, CanPasteContent);
             PasteStyleCommand = new RelayCommand(PasteStyleExecute, CanApplySelectedCellsStyle);
             ClearCommand = new RelayCommand(ClearCells, CanClearSelectedCells);
+            // Aligns every selected cell, as one undo step.
+            SetAlignmentCommand = new RelayCommand<Alignment>(alignment =>
+            {
+                using (new UndoTransaction(UndoRedoManager, "Set alignment"))
+                    SelectedCells.ForEach(x => x.SetAlignment(alignment.Horizontal, alignment.Vertical));
+            }, alignment => alignment != null && SelectedCells.Count > 0);
 
             AddPostflopDiagramCommand = new RelayCommand(AddPostflopDiagramExecute, CanCreateSpan);
 
