@@ -11,12 +11,7 @@ namespace System.Windows
 
 	public struct Thickness
 	{
-		public double Left, Top, Right, Bottom;
-
-		public Thickness(double uniform)
-		{
-			Left = Top = Right = Bottom = uniform;
-		}
+		public Thickness(double uniform) : this(uniform, uniform, uniform, uniform) { }
 
 		public Thickness(double left, double top, double right, double bottom)
 		{
@@ -25,6 +20,14 @@ namespace System.Windows
 			Right = right;
 			Bottom = bottom;
 		}
+
+		public double Left { get; set; }
+
+		public double Top { get; set; }
+
+		public double Right { get; set; }
+
+		public double Bottom { get; set; }
 	}
 
 	public struct CornerRadius

@@ -265,5 +265,32 @@ namespace ZenreVex.Tests
 			var diagram = new PreflopDiagramViewModel(new PreflopDiagramOptions { SizeId = sizeId }, new UndoRedoManager(), null);
 			Assert.Equal(DataView.PreflopDiagramAllowedSizes.GetPreflopDiagramSize(sizeId).Edge, diagram.Edge);
 		}
+
+		// Clicks as EditorWindow.xaml.cs hands them to the root page: a click, then a Ctrl+click puts both cells in the
+		// table's selection, so Merge cells spans them (one Undo restores), and a plain click selects one cell again.
+		[Fact]
+		public void CtrlClickedCells_AreSelectedTogether_AndMerge()
+		{
+			// A page of the edited popup as PopupViewModel.SetModel makes it (the popup's own constructor isn't needed).
+			var popup = (PopupViewModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(PopupViewModel));
+			var page = new StatPageViewModel(new StatPage { StatPageItems = { new StatPageItem { Content = new StatsTable(3, 2) } } }, new UndoRedoManager(), popup);
+			var table = (StatsTableViewModel)page.StatPageItems[0].Content;
+			void Click(int column, int row, bool control = false) => page.OnSelectionInitiated(new SelectionInitiatedArgs(
+				table.Cells.Single(x => x.Column == column && x.Row == row && x.Visibility == System.Windows.Visibility.Visible), control, false, false));
+			Func<string> selected = () => string.Join(" ", table.SelectedCells.Select(x => $"{x.Column},{x.Row}"));
+
+			Click(0, 0);
+			Click(1, 0, control: true);
+			Assert.Equal("0,0 1,0", selected());
+			Assert.True(table.MergeCellsCommand.CanExecute(null));
+
+			table.MergeCellsCommand.Execute(null);
+			Assert.Equal(new[] { 2, 1, 1, 1, 1 }, table.Cells.Where(x => x.Visibility == System.Windows.Visibility.Visible).Select(x => x.ColumnSpan));
+			table.UndoRedoManager.Undo();
+			Assert.Equal(6, table.Cells.Count(x => x.Visibility == System.Windows.Visibility.Visible && x.ColumnSpan == 1));
+
+			Click(2, 1);
+			Assert.Equal("2,1", selected());
+		}
 	}
 }

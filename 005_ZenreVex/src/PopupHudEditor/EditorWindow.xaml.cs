@@ -31,15 +31,18 @@ namespace ZenreVex.PopupHudEditor
 		}
 
 		/// <summary>
-		/// Ctrl+click adds a cell to the selection or takes it out, through the selection of the
-		/// root tab (which owns the selection of every table in it); the cell's own toggle is skipped.
+		/// A click selects a cell through the selection of the root tab (which owns the selection of
+		/// every table in it): Ctrl+click adds it to the selection or takes it out, Shift+click selects
+		/// the rectangle from the last clicked cell; the cell's own toggle is skipped.
 		/// </summary>
 		private void Cell_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
-			if (Keyboard.Modifiers != ModifierKeys.Control || !(((FrameworkElement)sender).DataContext is StatsTableCellViewModel cell))
+			if (!(((FrameworkElement)sender).DataContext is StatsTableCellViewModel cell))
 				return;
 
-			cell.FindRootParent<StatPageViewModel>()?.OnSelectionInitiated(new SelectionInitiatedArgs(cell, true, false, false));
+			var modifiers = Keyboard.Modifiers;
+			cell.FindRootParent<StatPageViewModel>()?.OnSelectionInitiated(
+				new SelectionInitiatedArgs(cell, modifiers == ModifierKeys.Control, modifiers == ModifierKeys.Shift, false));
 			e.Handled = true;
 		}
 

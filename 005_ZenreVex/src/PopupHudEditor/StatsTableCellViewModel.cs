@@ -131,9 +131,11 @@ namespace ZenreVex.PopupHudEditor
 			get { return _isSelected; }
 			set
 			{
-				// Selected or Unselected fires, and the editor is told of the selection, on every
-				// assignment, even one that repeats the current value. Only the stored flag and
-				// the change notification are skipped on a repeat.
+				// The new value is stored first; Selected or Unselected then fires, and the editor is
+				// told of the selection, on every assignment, even one that repeats the current value.
+				// Only the change notification is skipped on a repeat.
+				var changed = _isSelected != value;
+				_isSelected = value;
 				if (value)
 				{
 					Selected?.Invoke(this);
@@ -145,9 +147,7 @@ namespace ZenreVex.PopupHudEditor
 				{
 					Unselected?.Invoke(this);
 				}
-				if (IsSelected == value) return;
-
-				_isSelected = value;
+				if (!changed) return;
 
 				// The display options marker stays only while the cell is still selected or
 				// focused.
