@@ -30,7 +30,7 @@ namespace ZenreVex.Tests
 		/// <summary>
 		/// A test database and the services the model and database modules register for it, fresh.
 		/// </summary>
-		private static void WithHudServices(string database, Action body)
+		internal static void WithHudServices(string database, Action body)
 		{
 			ReplayerTests.WithDatabase(database, () =>
 			{
@@ -57,7 +57,7 @@ namespace ZenreVex.Tests
 		/// Imports the hand histories, builds their statistics and, as after a restart, has them read
 		/// back from the database.
 		/// </summary>
-		private static void ImportAndBuildStats(params string[] names)
+		internal static void ImportAndBuildStats(params string[] names)
 		{
 			var folder = Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "hh")).FullName;
 			foreach (var name in names)

@@ -91,5 +91,49 @@ namespace ZenreVex.Tests
 				Assert.Equal($"Value({raise.Id}) > 20", Workflow.Get<Repository<RangeReport>>().ListObjects.Single().Expression.Value);
 			});
 		}
+
+		// A report's own stat is not built with the hands: the range research builder counts it over the
+		// stored hands, for the players of the report's range only.
+		[Fact]
+		public void ReportWithItsOwnStat_BuildsThatStatForThePlayersInItsRange()
+		{
+			var baseStats = default(PlayersBaseStatsRepository);
+			HudTests.WithHudServices("zvtest_rangeresearch_own_stat", () =>
+			{
+				baseStats = Workflow.Get<PlayersBaseStatsRepository>();
+				// The popup profile's stat is built with the hands: Hero raises both hands, the others none.
+				var raise = Filter.Create("Raise").PlayerRaises.Build();
+				var table = new StatsTable(1, 1, new[] { new StatsTableCell(0, 0, new StatCellContent<Filter>(raise)) });
+				Workflow.Get<Factory<PopupProfile>>().CreateObject(new PopupProfile
+				{
+					Name = "Popup", Popup = new Popup(new[] { new StatPage { StatPageItems = { new StatPageItem { Content = table } } } })
+				});
+				HudTests.ImportAndBuildStats("btn_raise_flop_bet.txt", "btn_raise_flop_check.txt");
+				Workflow.Get<PlayersRepository>().Reload();
+
+				new RangeResearchModule().Init();
+				Workflow.RegisterInstance(new Repository<PlayerAlias>());
+				var window = new RangeResearchWindowViewModel();
+				window.ReportsTree.CreateEntityCommand.Execute(null);
+				var report = window.EntitiesPool.SelectedItem;
+				report.GameType = ParseTests.Read("btn_raise_flop_bet.txt", "Hud").GameTypeOption;
+				// The range: players who raise under half the time (Bob, Carol, Dave); the own stat: calls preflop.
+				report.Expression.Value = "Value(Raise) < 50";
+				var call = Filter.Create("Call").PlayerCalls.Build();
+				report.CustomFilterDialog.Entity = call;
+
+				// The report as stored, built as the report's Build does.
+				var observer = new RangeReportBuildObserver(Workflow.Get<PlayersRepository>().PlayersCount);
+				var data = new RangeReportBuilder(observer).BuildReport(Workflow.Get<Repository<RangeReport>>().ListObjects.Single(), CancellationToken.None);
+
+				Assert.Equal(new[] { "Bob", "Carol", "Dave" }, data.Players.Select(x => x.Nickname).OrderBy(x => x));
+				// Carol called both hands, Bob and Dave none; Hero's hands are left out.
+				var stat = data.Stats.GetStatData(call.Id);
+				Assert.Equal((2, 6, 6), (stat.Cases, stat.Opportunities, data.Stats.HandsCount));
+				Assert.Equal((3, 2), (observer.FoundPlayers, observer.HandsProcessed));
+			});
+			// RangeReportBuildHelper keeps the base stats repository of its first use: later tests get that one.
+			Workflow.RegisterInstance(baseStats);
+		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Input;
 using Common;
 
 namespace ZenreVex.Common.Controls.CustomControls
@@ -31,5 +32,7 @@ namespace ZenreVex.Common.Controls.CustomControls
                 SelectedEntityChanged?.Invoke(value);
             }
         }
+
+        public ICommand RemoveCommand => new RelayCommand(() => Entity = null, () => Entity != null);
     }
 }

@@ -1,3 +1,5 @@
+using System.Windows.Input;
+using Common;
 using ZenreVex.Model;
 
 namespace ZenreVex.Common.Controls.CustomControls
@@ -24,6 +26,21 @@ namespace ZenreVex.Common.Controls.CustomControls
                 _entityName = value;
                 RaisePropertyChanged(nameof(EntityName));
             }
+        }
+
+        public ICommand EditCommand => new RelayCommand(Edit);
+
+        /// <summary>
+        /// Opens the filter editor in dialog mode (as the mass clone dialog does) on a copy of the
+        /// filter, or on a new one; the filter chosen there becomes the entity, and closing the
+        /// editor without one keeps the current filter.
+        /// </summary>
+        private void Edit()
+        {
+            var filter = Workflow.Get<IMultiEntityEditorService<Filter>>().ShowEditorDialog(Entity.CloneByProto() ?? new Filter());
+
+            if (filter != null)
+                Entity = filter;
         }
     }
 }

@@ -1,3 +1,5 @@
+using System.Windows.Input;
+using Common;
 using ZenreVex.Model;
 
 namespace ZenreVex.Common.Controls.CustomControls
@@ -12,5 +14,10 @@ namespace ZenreVex.Common.Controls.CustomControls
             : base(entity)
         {
         }
+
+        /// <summary>
+        /// Takes a copy of the profile's popup, so later edits of the profile leave it unchanged.
+        /// </summary>
+        public ICommand TakeCommand => new RelayCommand<PopupProfile>(profile => Entity = profile.Popup.CloneByProto(), profile => profile != null);
     }
 }
