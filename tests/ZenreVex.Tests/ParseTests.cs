@@ -224,38 +224,72 @@ namespace ZenreVex.Tests
 			}));
 		}
 
+		/// <summary>
+		/// Alice's hands in two $1+$0.10 tournaments and their summaries: 1st for $3, then 3rd.
+		/// </summary>
+		private static void ImportTournaments()
+		{
+			var folder = Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "hh")).FullName;
+			foreach (var file in Directory.GetFiles(DataPath("Tournaments")))
+				File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+			// Windows paths, as the program gets them: the summary check reads the name after the last backslash.
+			var files = Directory.GetFiles(folder).Select(x => Path.GetDirectoryName(x) + "\\" + Path.GetFileName(x));
+			Assert.Equal(2, ImportHelper.ImportLightFromFiles(files, CancellationToken.None, new LightImportObserver(), DateTime.MinValue));
+		}
+
+		/// <summary>
+		/// As the import screen's Build Stats: the hands, then the summaries. Returns the summaries built.
+		/// </summary>
+		private static int BuildStats()
+		{
+			using (var build = new BuildStatsWorkerObserver())
+			{
+				ImportHelper.BuildStats(Workflow.Get<IUnbuiltHandsProvider>().GetUnbuiltHands(), CancellationToken.None, build);
+				TournamentSummariesImportHelper.ImportSummaries(Workflow.Get<UnbuiltTournamentSummariesProvider>().GetUnbuiltSummaries(), CancellationToken.None, build);
+				return build.TournamentSummariesBuilt;
+			}
+		}
+
+		private static (int, double, double) TournamentResults(PlayerStatisticsData psd)
+		{
+			var results = (WinningsReportViewModel)new ReportsWindowViewModel().TournamentReports.Single(x => x.Type == ReportTypes.TournamentsResults);
+			results.Psd = psd;
+			results.UpdateAsync().Wait();
+			var row = results.TournamentRows.Single().WinningsData;
+			return (row.CompletedTournamentsCount, row.Prizes, Math.Round(row.BuyIns, 2));
+		}
+
 		[Fact]
 		public void TournamentSummaries_ReachTheTournamentReports()
 		{
 			ReplayerTests.WithDatabase("zvtest_parse_summaries", () => WithImportServices(() =>
 			{
-				// Alice's hands in two $1+$0.10 tournaments and their summaries: 1st for $3, then 3rd.
-				var folder = Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "hh")).FullName;
-				foreach (var file in Directory.GetFiles(DataPath("Tournaments")))
-					File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
-				// Windows paths, as the program gets them: the summary check reads the name after the last backslash.
-				var files = Directory.GetFiles(folder).Select(x => Path.GetDirectoryName(x) + "\\" + Path.GetFileName(x));
-				Assert.Equal(2, ImportHelper.ImportLightFromFiles(files, CancellationToken.None, new LightImportObserver(), DateTime.MinValue));
-				using (var build = new BuildStatsWorkerObserver())
-				{
-					// As the import screen's Build Stats: the hands, then the summaries.
-					ImportHelper.BuildStats(Workflow.Get<IUnbuiltHandsProvider>().GetUnbuiltHands(), CancellationToken.None, build);
-					TournamentSummariesImportHelper.ImportSummaries(Workflow.Get<UnbuiltTournamentSummariesProvider>().GetUnbuiltSummaries(), CancellationToken.None, build);
-					Assert.Equal(2, build.TournamentSummariesBuilt);
-				}
+				ImportTournaments();
+				Assert.Equal(2, BuildStats());
 
 				var psd = new PsdCache().GetPsd("Alice".ToNicknameRoom(Rooms.PokerStars));
 				Assert.Equal(new[] { (3000000001L, 1, 3d), (3000000002L, 3, 0d) }, psd.TournamentSummaries.GetAllSummariesSorted().Select(x => (x.TournamentId, x.Place, x.Prize)));
-				var reports = new ReportsWindowViewModel().TournamentReports;
-				var last = (WinningsReportViewModel)reports.Single(x => x.Type == ReportTypes.LastTournaments);
+				var last = (WinningsReportViewModel)new ReportsWindowViewModel().TournamentReports.Single(x => x.Type == ReportTypes.LastTournaments);
 				last.Psd = psd;
 				last.UpdateAsync().Wait();
 				Assert.Equal(new[] { -1.1, 1.9 }, last.LastTournamentsRows.Select(x => Math.Round(x.NetWon, 2)));
-				var results = (WinningsReportViewModel)reports.Single(x => x.Type == ReportTypes.TournamentsResults);
-				results.Psd = psd;
-				results.UpdateAsync().Wait();
-				var row = results.TournamentRows.Single().WinningsData;
-				Assert.Equal((2, 3d, 2.2), (row.CompletedTournamentsCount, row.Prizes, Math.Round(row.BuyIns, 2)));
+				Assert.Equal((2, 3d, 2.2), TournamentResults(psd));
+			}));
+		}
+
+		// Clear stats (answered Yes, ImportViewModel.ClearStatsCommandExecute), then Build stats: the summaries are built again.
+		[Fact]
+		public void ClearStatsThenBuildStats_KeepsTheTournamentResults()
+		{
+			ReplayerTests.WithDatabase("zvtest_parse_clear_stats", () => WithImportServices(() =>
+			{
+				ImportTournaments();
+				BuildStats();
+
+				UnbuiltHandsProvider.ClearAllStatistics();
+				Assert.Equal(2, BuildStats());
+
+				Assert.Equal((2, 3d, 2.2), TournamentResults(new PsdCache().GetPsd("Alice".ToNicknameRoom(Rooms.PokerStars))));
 			}));
 		}
 

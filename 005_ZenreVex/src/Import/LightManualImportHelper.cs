@@ -159,7 +159,8 @@ namespace ZenreVex.Import
         }
 
         /// <summary>
-        /// Commits the stored hands, the players' base counts and the range of dates played.
+        /// Commits the stored hands, the players' base counts and the range of dates played, then
+        /// ends the observer: stopped when the import was cancelled, completed otherwise.
         /// </summary>
         public void Dispose()
         {
@@ -170,6 +171,11 @@ namespace ZenreVex.Import
                 DatabaseService.MinDatePlayed = _minDateImported;
             if (_maxDateImported != DateTime.MinValue && DatabaseService.MaxDatePlayed < _maxDateImported)
                 DatabaseService.MaxDatePlayed = _maxDateImported;
+
+            if (_cancellationToken.IsCancellationRequested)
+                _observer.OnStopped();
+            else
+                _observer.OnCompleted();
         }
     }
 }

@@ -180,6 +180,9 @@ $@"
 UPDATE key_value SET value = 0 where key = 'built_hands_count';
 UPDATE key_value SET value = 0 where key = 'hh_id_of_last_built_hand';
 UPDATE key_value SET value ={DatabaseService.GetIntValue("import_nmb")}+1 where key = 'import_nmb';".ExecuteNonQuery();
+                // The tournament summaries are built again as well.
+                DatabaseService.SetValue(UnbuiltTournamentSummariesProvider.MaxImportedSummaryIdKey, 0);
+                DatabaseService.SetValue(UnbuiltTournamentSummariesProvider.SummariesBuiltCountKey, 0);
 
                 // The event is published only if every earlier step succeeded.
                 Workflow.EventAggregator.GetEvent<StatisticsCleared>().Publish(null);
