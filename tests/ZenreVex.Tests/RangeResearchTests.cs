@@ -18,6 +18,9 @@ namespace ZenreVex.Tests
 	{
 		private const int FilterId = 5001;
 
+		// RangeReportBuildHelper keeps the base stats repository of its first use, so every test here hands it this one.
+		private static readonly PlayersBaseStatsRepository BaseStats = new PlayersBaseStatsRepository();
+
 		[Fact]
 		public void FindPlayers_PicksPlayersInStatRangesAndExpression()
 		{
@@ -47,7 +50,8 @@ namespace ZenreVex.Tests
 				try
 				{
 					Workflow.Get<PlayersRepository>().Load();
-					Workflow.Get<PlayersBaseStatsRepository>().Load();
+					Workflow.RegisterInstance(BaseStats);
+					BaseStats.Load();
 
 					var report = new RangeReport
 					{
@@ -97,10 +101,10 @@ namespace ZenreVex.Tests
 		[Fact]
 		public void ReportWithItsOwnStat_BuildsThatStatForThePlayersInItsRange()
 		{
-			var baseStats = default(PlayersBaseStatsRepository);
 			HudTests.WithHudServices("zvtest_rangeresearch_own_stat", () =>
 			{
-				baseStats = Workflow.Get<PlayersBaseStatsRepository>();
+				Workflow.RegisterInstance(BaseStats);
+				BaseStats.Load();
 				// The popup profile's stat is built with the hands: Hero raises both hands, the others none.
 				var raise = Filter.Create("Raise").PlayerRaises.Build();
 				var table = new StatsTable(1, 1, new[] { new StatsTableCell(0, 0, new StatCellContent<Filter>(raise)) });
@@ -132,8 +136,6 @@ namespace ZenreVex.Tests
 				Assert.Equal((2, 6, 6), (stat.Cases, stat.Opportunities, data.Stats.HandsCount));
 				Assert.Equal((3, 2), (observer.FoundPlayers, observer.HandsProcessed));
 			});
-			// RangeReportBuildHelper keeps the base stats repository of its first use: later tests get that one.
-			Workflow.RegisterInstance(baseStats);
 		}
 	}
 }
