@@ -137,5 +137,45 @@ namespace ZenreVex.Tests
 				Assert.Equal((3, 2), (observer.FoundPlayers, observer.HandsProcessed));
 			});
 		}
+
+		// A built report's statistics popup shows the report's own popup, and a popup taken after the build once the
+		// result loads again; with no own popup, the profile of the report's "Popup profile" combo.
+		[Fact]
+		public void ResultOfReportWithItsOwnPopup_OpensItsStatisticsWithThatPopup()
+		{
+			ReplayerTests.WithDatabase("zvtest_rangeresearch_own_popup", () =>
+			{
+				new RangeResearchModule().Init();
+				Workflow.RegisterInstance(new Repository<PlayerAlias>());
+				var table = new StatsTable(1, 1, new[] { new StatsTableCell(0, 0, new StatCellContent<Filter>(Filter.Create("Raise").PlayerRaises.Build())) });
+				var withStat = Workflow.Get<Factory<PopupProfile>>().CreateObject(new PopupProfile
+				{
+					Name = "With stat", Popup = new Popup(new[] { new StatPage { StatPageItems = { new StatPageItem { Content = table } } } })
+				});
+				var empty = Workflow.Get<Factory<PopupProfile>>().CreateObject(new PopupProfile { Name = "Empty" });
+				var window = new RangeResearchWindowViewModel();
+				window.ReportsTree.CreateEntityCommand.Execute(null);
+				var report = window.EntitiesPool.SelectedItem;
+				report.PopupProfile = empty;
+				report.SaveReport();
+				var stored = Workflow.Get<Repository<RangeReport>>().ListObjects.Single();
+				RangeReportResultViewModel Built() => new RangeReportResultViewModel(new RangeReportResult
+				{
+					Header = new RangeReportResultHeader(stored, 0, 0, 0, 0, DateTime.Now), Data = new RangeReportData()
+				});
+				Assert.Equal(empty.Id, Built().StatisticsViewContext.PopupProfile.Id);
+
+				report.CustomPopupDialog.TakeCommand.Execute(withStat);
+				report.Result = Built();
+				Assert.Same(stored.CustomPopup, report.Result.StatisticsViewContext.PopupProfile.Popup);
+				Assert.Single(report.Result.StatisticsViewContext.PopupProfile.Popup.GetAllCells());
+
+				// Another popup taken for the stored result is shown once the result loads again.
+				Workflow.Get<IRangeResearchDbService>().SaveReport(report.Result.Result);
+				report.CustomPopupDialog.TakeCommand.Execute(empty);
+				report.Result.Load();
+				Assert.Same(report.CustomPopupDialog.Entity, report.Result.StatisticsViewContext.PopupProfile.Popup);
+			});
+		}
 	}
 }

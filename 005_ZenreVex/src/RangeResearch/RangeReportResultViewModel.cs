@@ -28,9 +28,17 @@ namespace ZenreVex.RangeResearch
             {
                 IsRangeResearchReport = true,
                 RangeReseachReport = report,
-                PopupProfile = report.PopupProfileId.GetEntity<PopupProfile>() ?? ConfigRangeResearch.I.ReportPopupProfileId.GetEntity<PopupProfile>()
+                PopupProfile = GetPopupProfile(report)
             };
         }
+
+        /// <summary>
+        /// The report's own popup when it has one, else the report's popup profile, else the
+        /// default one of range research.
+        /// </summary>
+        private static PopupProfile GetPopupProfile(RangeReport report) => report.CustomPopup != null
+            ? new PopupProfile { Name = report.Name, Popup = report.CustomPopup }
+            : report.PopupProfileId.GetEntity<PopupProfile>() ?? ConfigRangeResearch.I.ReportPopupProfileId.GetEntity<PopupProfile>();
 
         public RangeReportResult Result { get; }
 
@@ -72,6 +80,8 @@ namespace ZenreVex.RangeResearch
                 return;
 
             Result.Data = Workflow.Get<IRangeResearchDbService>().GetReportData(Result.Header.Report.Id);
+            // The report's own popup may have changed since the popup was last opened.
+            StatisticsViewContext.PopupProfile = GetPopupProfile(Result.Header.Report);
             IsLoaded = true;
         }
 
