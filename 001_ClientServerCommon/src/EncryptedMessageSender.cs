@@ -128,48 +128,52 @@ namespace ClientServerCommon
 		public async Task<TAnswer> RequestUntilConnectedAsync<TAnswer>(IRequestClientPacket<TAnswer> packet, IConnectionObserver observer)
 		{
 			var result = default(TAnswer);
-			try
+			while (true)
 			{
-				result = await RequestAsync(packet);
-			}
-			catch (Exception e)
-			{
-				_session?.LogException($"in RequestUntilConnectedAsync<{typeof(TAnswer)}", e);
-			}
+				try
+				{
+					result = await RequestAsync(packet);
+				}
+				catch (Exception e)
+				{
+					_session?.LogException($"in RequestUntilConnectedAsync<{typeof(TAnswer)}", e);
+				}
 
-			if (result != null)
-			{
-				return result;
-			}
+				if (result != null)
+				{
+					return result;
+				}
 
-			observer?.OnConnectionLost();
-			await RequestKeyUntilConnectedAsync(observer);
-			observer?.OnReconnected();
-			return await RequestUntilConnectedAsync(packet, observer);
+				observer?.OnConnectionLost();
+				await RequestKeyUntilConnectedAsync(observer);
+				observer?.OnReconnected();
+			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public TAnswer RequestUntilConnected<TAnswer>(IRequestClientPacket<TAnswer> packet, IConnectionObserver observer)
 		{
 			var result = default(TAnswer);
-			try
+			while (true)
 			{
-				result = Request(packet);
-			}
-			catch (Exception e)
-			{
-				_session?.LogException($"in RequestUntilConnected<{typeof(TAnswer)}", e);
-			}
+				try
+				{
+					result = Request(packet);
+				}
+				catch (Exception e)
+				{
+					_session?.LogException($"in RequestUntilConnected<{typeof(TAnswer)}", e);
+				}
 
-			if (result != null)
-			{
-				return result;
-			}
+				if (result != null)
+				{
+					return result;
+				}
 
-			observer?.OnConnectionLost();
-			RequestKeyUntilConnected(observer);
-			observer?.OnReconnected();
-			return RequestUntilConnected(packet, observer);
+				observer?.OnConnectionLost();
+				RequestKeyUntilConnected(observer);
+				observer?.OnReconnected();
+			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
