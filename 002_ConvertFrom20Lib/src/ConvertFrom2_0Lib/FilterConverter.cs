@@ -29,9 +29,9 @@ namespace ConvertFrom2_0Lib
             RefactoredObjectConverter.ConvertAll<Old.Filter>(Environment.CurrentDirectory + @"\Config\Filters\", ".filter", oldFilter =>
             {
                 Filter newFilter = ConvertFilter(oldFilter);
-                // The first marker path that contains "<name>.f" decides the target folder. If
+                // The first marker whose file name is "<name>.f" decides the target folder. If
                 // there is none, the filter is saved in the root filter directory.
-                string filterTreeMarker = filterTreeMarkers.FirstOrDefault(x => x.Contains(oldFilter.Name + ".f"));
+                string filterTreeMarker = filterTreeMarkers.FirstOrDefault(x => Path.GetFileName(x) == oldFilter.Name + ".f");
                 string newdDir = PathsProvider.GetAbsoluteDir<Filter>();
 
                 if (filterTreeMarker != null)
@@ -404,10 +404,10 @@ namespace ConvertFrom2_0Lib
                 if (newStr[i] == '|')
                 {
                     newStr = newStr.Insert(i + 1, "(");
-                    newStr = newStr.Insert(i - 1, ")");
+                    newStr = newStr.Insert(i, ")");
                     bool closeScopeAdded = false;
 
-                    for (int y = i + 2; y < newStr.Length; y++)
+                    for (int y = i + 3; y < newStr.Length; y++)
                     {
                         if (newStr[y] == '(')
                         {
@@ -426,7 +426,7 @@ namespace ConvertFrom2_0Lib
 
                         if (y == newStr.Length - 1)
                         {
-                            newStr = newStr.Insert(y, ")");
+                            newStr = newStr.Insert(y + 1, ")");
                             break;
                         }
                     }
