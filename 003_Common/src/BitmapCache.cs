@@ -23,7 +23,7 @@ namespace Common
 
             if (File.Exists(filePath))
             {
-                img = new BitmapImage(new Uri(filePath));
+                img = new BitmapImage(new Uri(Path.GetFullPath(filePath)));
                 // The dictionary is not locked, so concurrent calls for a new path can both reach
                 // Add and the second throws.
                 Bitmaps.Add(filePath, img);
