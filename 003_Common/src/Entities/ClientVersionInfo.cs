@@ -62,7 +62,7 @@ namespace Common.Entities
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static long Calculate(int a, int b, int c, int d)
         {
-            return d + c * 10000 + b * 100 * 10000 + a * 10 * 100 * 10000;
+            return d + c * 10000L + b * 10000L * 10000L + a * 10000L * 10000L * 10000L;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
