@@ -134,8 +134,8 @@ namespace Common
 
         private static void ExecCommand(ICommand cmd, object parameter)
         {
-            // A command that cannot execute is skipped silently; cmd must be non-null here.
-            if (cmd.CanExecute(parameter))
+            // A command that cannot execute is skipped silently, as is a missing command.
+            if (cmd != null && cmd.CanExecute(parameter))
             {
                 cmd.Execute(parameter);
             }
