@@ -152,10 +152,11 @@ namespace Common
 
                 if (value)
                 {
-                    // Every true setting with scanning on creates another timer without disposing
-                    // the previous one, so earlier timers keep firing.
+                    // Every true setting with scanning on disposes any previous timer and creates
+                    // a new one.
                     if (EnableScanByTimer)
                     {
+                        _timer?.Dispose();
                         _timer = new System.Timers.Timer(ScanFilesIntervalMs);
                         _timer.Elapsed += OnScanTimerEllapsed;
                         _timer.Start();
