@@ -8,8 +8,8 @@ namespace Common
 	public class ListBoxItemHelper
 	{
 		/// <summary>
-		/// Each change of the value adds another GotFocus handler, so replacing the observer makes
-		/// it fire once per earlier assignment.
+		/// Setting the value attaches a single GotFocus handler, and clearing it detaches that
+		/// handler.
 		/// </summary>
 		public static readonly DependencyProperty ItemFocusedObserverProperty = DependencyProperty.RegisterAttached(
 			"ItemFocusedObserver",
@@ -18,14 +18,18 @@ namespace Common
 			new PropertyMetadata(null, (a, b) =>
 			{
 				var el = a as FrameworkElement;
-				el.GotFocus += (s, e1) =>
-				{
-					// The observer is read at event time, so it is null after the value is cleared
-					// and the call throws.
-					var observer = GetItemFocusedObserver(el);
-					observer.OnItemFocused(el.DataContext);
-				};
+				el.GotFocus -= OnItemGotFocus;
+				if (b.NewValue != null)
+					el.GotFocus += OnItemGotFocus;
 			}));
+
+		private static void OnItemGotFocus(object sender, RoutedEventArgs e1)
+		{
+			// The observer is read at event time; the handler is attached only while it is set.
+			var el = (FrameworkElement) sender;
+			var observer = GetItemFocusedObserver(el);
+			observer.OnItemFocused(el.DataContext);
+		}
 
 		public static IItemFocusedObserver GetItemFocusedObserver(DependencyObject obj)
 		{
@@ -53,7 +57,8 @@ namespace Common
 				el.PreviewMouseLeftButtonDown += (s, e1) =>
 				{
 					var observer = GetMouseClickOnItemObserver(el);
-					observer.OnMouseClickOnItem(el.DataContext);
+					if (observer != null)
+						observer.OnMouseClickOnItem(el.DataContext);
 				};
 			}));
 
