@@ -18,10 +18,22 @@ namespace Common
 				// An element that is already loaded gets OnLoaded at once, because its Loaded
 				// event has already been raised.
 				if (!el.IsLoaded)
-					el.Loaded += (s, e) => GetObserver(el).OnLoaded();
+				{
+					el.Loaded -= OnElementLoaded;
+					el.Loaded += OnElementLoaded;
+				}
 				else
 					GetObserver(el).OnLoaded();
 			}));
+
+		private static void OnElementLoaded(object sender, RoutedEventArgs e)
+		{
+			var el = (FrameworkElement) sender;
+			el.Loaded -= OnElementLoaded;
+			var observer = GetObserver(el);
+			if (observer != null)
+				observer.OnLoaded();
+		}
 
 		public static ILoadedObserver GetObserver(DependencyObject obj)
 		{
