@@ -76,10 +76,10 @@ namespace Common
             {
                 OnMemoryLimitReached(curUsedMemory, curAvailableMemory);
 
-                // Clearing the stored reading lets the next tick evaluate afresh instead of being
-                // suppressed by the first branch.
-                _unavailableMemory = null;
-                _usedMemory = null;
+                // Storing the over-limit reading lets the first branch suppress the following ticks
+                // while memory stays over the limit.
+                _unavailableMemory = curAvailableMemory;
+                _usedMemory = curUsedMemory;
                 return;
             }
 
@@ -91,7 +91,7 @@ namespace Common
         {
             _session?.LogWarning($"Memory limit reached. Used ={curUsedMemory}, Available={curAvailableMemory}");
 
-            // OverpassMemoryLimit is read before the fields are cleared, so it reflects whether a
+            // OverpassMemoryLimit is read before the fields are updated, so it reflects whether a
             // prior reading existed.
             MemoryLimitReached?.Invoke(new MemoryEventArgs()
             {
