@@ -19,8 +19,8 @@ namespace Common
 				{
 					var el = a as UIElement;
 					// The observer is read on each MouseLeave, so it is null after the value is
-					// cleared and the call throws.
-					el.MouseLeave += (s, e1) => { GetMouseLeaveObserver(el).OnMouseLeave(); };
+					// cleared and no call is made then.
+					el.MouseLeave += (s, e1) => { var o = GetMouseLeaveObserver(el); if (o != null) o.OnMouseLeave(); };
 				}
 			}));
 
