@@ -6,7 +6,7 @@ namespace Common
     public static class MouseMoveMonitor
     {
         /// <summary>
-        /// Attaches the move handler whenever the value changes, including to false; the start
+        /// Attaches the move handler when set to true and detaches it when set to false; the start
         /// position is taken when the element is loaded.
         /// </summary>
         public static readonly DependencyProperty EnableProperty =
@@ -22,10 +22,11 @@ namespace Common
                                     new PropertyMetadata(2D));
 
         /// <summary>
-        /// One start position shared by every monitored element; the last element enabled or loaded
-        /// sets it.
+        /// Each monitored element stores its own start position.
         /// </summary>
-        private static Point initPos;
+        private static readonly DependencyProperty InitPosProperty =
+            DependencyProperty.RegisterAttached("InitPos", typeof(Point), typeof(MouseMoveMonitor),
+                                    new PropertyMetadata(default(Point)));
 
         public static bool GetEnable(DependencyObject obj) => (bool)obj.GetValue(EnableProperty);
 
@@ -44,12 +45,15 @@ namespace Common
         {
             if(d is FrameworkElement el)
             {
+                el.PreviewMouseMove -= MonitorPositionMove;
+                if(!(bool)e.NewValue)
+                    return;
                 el.PreviewMouseMove += MonitorPositionMove;
 
                 if(el.IsLoaded)
-                    initPos = Mouse.GetPosition(el);
+                    el.SetValue(InitPosProperty, Mouse.GetPosition(el));
                 else
-                    el.Loaded += (s, e1) => { initPos = Mouse.GetPosition(el); };
+                    el.Loaded += (s, e1) => { el.SetValue(InitPosProperty, Mouse.GetPosition(el)); };
             }
         }
 
@@ -63,7 +67,7 @@ namespace Common
 
                 // Distance is in device-independent units relative to the element; the default
                 // limit of 2 ignores small jitter.
-                if(pos.DistanceTo(initPos) > GetMaxDelta(elem))
+                if(pos.DistanceTo((Point)elem.GetValue(InitPosProperty)) > GetMaxDelta(elem))
                 {
                     SetMouseMovedOnce(elem, true);
                     // Unhooked after the first qualifying move, so MouseMovedOnce stays true and
