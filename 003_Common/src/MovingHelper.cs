@@ -365,12 +365,16 @@ namespace Common
 					// raw screen pixels.
 					var shift = scale.HasValue ? new Point(diffX / scale.Value.X, diffY / scale.Value.Y) : new Point(diffX, diffY);
 
+                    // Applied after each step, so the margin is pulled back to zero before the
+                    // next step and a clamped drag does not carry a hidden negative offset.
+                    var marginBefore = el.Margin;
+                    CheckRestrictions(el);
+                    shift.X += el.Margin.Left - marginBefore.Left;
+                    shift.Y += el.Margin.Top - marginBefore.Top;
+
 					// Running total since mouse down, reported once on mouse up when events are
 					// not published continuously.
 					shiftDelta = shiftDelta.Shift(shift);
-                    // Applied after each step, so the margin is pulled back to zero before the
-                    // next step and a clamped drag does not carry a hidden negative offset.
-                    CheckRestrictions(el);
 
                     // In continuous mode each step is raised with its own delta; otherwise one
                     // event carries the total on mouse up.
