@@ -21,8 +21,8 @@ namespace Common.ObjectCopier
                 return (T)default(T);
             }
 
-            // Round-trips through the file buf.cg in the current directory.
-            TextWriter w = new StreamWriter("buf.cg");
+            // Round-trips through an in-memory buffer owned by this call.
+            TextWriter w = new StringWriter();
 
             // A registered serializer is preferred. A new XmlSerializer is the fallback.
             var serializer = XmlDynamicSerializers.Get<T>() ?? new XmlSerializer(typeof(T));
@@ -31,7 +31,7 @@ namespace Common.ObjectCopier
             w.Close();
 
             // DTD is prohibited, so XML carrying a DTD is rejected.
-            XmlReader reader = new XmlTextReader(new FileStream("buf.cg", FileMode.Open)) { DtdProcessing = DtdProcessing.Prohibit };
+            XmlReader reader = new XmlTextReader(new StringReader(w.ToString())) { DtdProcessing = DtdProcessing.Prohibit };
             T res = (T)serializer.Deserialize(reader);
             reader.Close();
             return res;
