@@ -71,8 +71,8 @@ namespace Common
     public static class Workflow
     {
         /// <summary>
-        /// Save and SaveIfNotDefault publish through this property, while GetEvent resolves the
-        /// aggregator registered in the repository, so the two can differ.
+        /// Save and SaveIfNotDefault publish through this property, and GetEvent and Subscribe
+        /// resolve events through it as well.
         /// </summary>
         static IEventAggregator mEventAggregator = new EventAggregator();
         static object mLockForObjectGet = new object();
@@ -92,7 +92,7 @@ namespace Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static TEventType GetEvent<TEventType>() where TEventType : EventBase, new()
         {
-            return Workflow.Get<IEventAggregator>().GetEvent<TEventType>();
+            return EventAggregator.GetEvent<TEventType>();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
