@@ -47,6 +47,7 @@ namespace Common
             {
                 // Window lookup is deferred to Loaded because before that the element may not yet
                 // sit inside a window.
+                element.Loaded -= TaskStatusIndicatorControlLoaded;
                 element.Loaded += TaskStatusIndicatorControlLoaded;
             }
         }
