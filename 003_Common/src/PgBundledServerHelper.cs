@@ -113,6 +113,7 @@ namespace Common
             // work_mem.
             Pgctl("pg_ctl",
                 @"start -w  " +
+                (string.IsNullOrEmpty(logFileName) ? "" : @"-l """ + logFileName + @""" ") +
                 @"-D """ + dataDirectory + @""" -m fast -o ""-B 512MB -p " + port + @" -c temp_buffers=32MB -c work_mem=32MB""");
         }
 
