@@ -141,10 +141,12 @@ namespace Common
                 try
                 {                   
                     Logger.Main.LogMessage("SAVE OBJECT : " + path + "\n"+Environment.StackTrace);
+                    var ms = new MemoryStream();
+                    Serializer.Serialize(ms, obj);
                     if (File.Exists(path))
                     {
-                        // Deleting the file first means a failed serialize leaves no file, and the
-                        // old data is lost.
+                        // The object is serialized in memory first, so a failed serialize leaves
+                        // the old file as it was.
                         File.Delete(path);                        
                     }
                     DirectoryHelper.CreateIfNotExists(DirectoryHelper.GetDirectoryAbsolutePath(path));                    
@@ -155,7 +157,7 @@ namespace Common
                     }
                     using (var fs = new FileStream(path, FileMode.Truncate))
                     {
-                        Serializer.Serialize(fs, obj);
+                        ms.WriteTo(fs);
                     }                            
                 }
                 catch (Exception e)
@@ -182,18 +184,22 @@ namespace Common
 
         public override void SaveObject<T>(string path, T obj)
         {
-            if (File.Exists(path))
-            {
-                File.Delete(path);
-            }
-            DirectoryHelper.CreateIfNotExists(DirectoryHelper.GetDirectoryAbsolutePath(path));
-            using (TextWriter textWriter = new StreamWriter(path, false))
+            // The object is serialized in memory first, so a failed serialize leaves the old file
+            // as it was.
+            var ms = new MemoryStream();
+            using (TextWriter textWriter = new StreamWriter(ms))
             {
                 // This uses the runtime type, not T, so a derived object is written with its own
                 // type's root. Loading it as the base type may then fail.
                 XmlSerializer xmlSerializer = new XmlSerializer(obj.GetType());
                 xmlSerializer.Serialize(textWriter, obj);
             }
+            if (File.Exists(path))
+            {
+                File.Delete(path);
+            }
+            DirectoryHelper.CreateIfNotExists(DirectoryHelper.GetDirectoryAbsolutePath(path));
+            File.WriteAllBytes(path, ms.ToArray());
         }
     }
 }
