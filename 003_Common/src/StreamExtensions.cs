@@ -83,9 +83,10 @@ namespace Common
 		public static int ReadInt(this Stream stream)
 		{
 			var bytes = new byte[4];
-			// The count returned by Read is ignored, so a short read leaves trailing zero bytes in
-			// the value.
-			stream.Read(bytes, 0, 4);
+			// Reads repeat until four bytes arrive; if the stream ends first, the missing bytes stay
+			// zero in the value.
+			var read = stream.ReadBytesByChunks(4, 4);
+			Array.Copy(read, bytes, read.Length);
 			return BitConverter.ToInt32(bytes, 0);
 		}
 
@@ -93,7 +94,8 @@ namespace Common
 		public static ushort ReadUshort(this Stream stream)
 		{
 			var bytes = new byte[2];
-			stream.Read(bytes, 0, 2);
+			var read = stream.ReadBytesByChunks(2, 2);
+			Array.Copy(read, bytes, read.Length);
 			return BitConverter.ToUInt16(bytes, 0);
 		}
 	}
