@@ -24,6 +24,11 @@ namespace Common
         {
             // The search is ordinal, so the match is exact and not affected by culture.
             var n = str.IndexOf(before, StringComparison.Ordinal);
+            if (n == -1)
+            {
+                return str;
+            }
+
             str = str.Remove(n, before.Length);
             return str.Insert(n, after);
         }
@@ -67,7 +72,26 @@ namespace Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool IsInScopes(this string str)
         {
-            return str.Trim().StartsWith("(") && str.Trim().EndsWith(")");
+            var trimmed = str.Trim();
+            if (!trimmed.StartsWith("(") || !trimmed.EndsWith(")"))
+            {
+                return false;
+            }
+
+            var depth = 0;
+            for (var i = 0; i < trimmed.Length - 1; i++)
+            {
+                if (trimmed[i] == '(')
+                {
+                    depth++;
+                }
+                else if (trimmed[i] == ')' && --depth == 0)
+                {
+                    return false;
+                }
+            }
+
+            return true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -282,10 +306,12 @@ namespace Common
 
                     // The result is refreshed after every digit. The returned value is the last
                     // prefix that parsed successfully.
-                    if (!double.TryParse(num, NumberStyles.Number, CultureInfo.InvariantCulture, out result))
+                    if (!double.TryParse(num, NumberStyles.Number, CultureInfo.InvariantCulture, out var parsed))
                     {
                         return result;
                     }
+
+                    result = parsed;
                 }
                 else if (dotUsed)
                 {
@@ -378,6 +404,11 @@ namespace Common
             {
                 // Opacity must be set before Freeze, because a frozen brush is read-only. Freezing
                 // also lets the brush be used from threads other than the one that created it.
+                if (brush.IsFrozen)
+                {
+                    brush = brush.Clone();
+                }
+
                 brush.Opacity = opacity;
                 brush.Freeze();
             }
@@ -445,7 +476,7 @@ namespace Common
         {
             if (str.Length < 2)
             {
-                return str;
+                return str == "\r" ? string.Empty : str;
             }
 
             var lastChar = str[str.Length - 1];
