@@ -28,29 +28,33 @@ namespace Common
                 new PropertyMetadata(false, (a, b) =>
                 {
                     Window wnd = (Window) a;
-                    // Each time the property changes, another handler is added, and nothing ever
-                    // removes one.
-                    wnd.SizeChanged +=
-                        (s, e1) =>
-                        {
-                            // Before load, ActualWidth and ActualHeight are not final, so clamping
-                            // then would use the wrong size.
-                            if (!wnd.IsLoaded)
-                                return;
-
-                            // The monitor is picked from the window's current top-left corner, and
-                            // the window is moved to the nearest point that keeps it whole.
-                            var nearestPoint =
-                                GetPossibleTopLeftCornerArea(
-                                        WorkingAreaProvider.GetMonitorArea(new Point(wnd.Left, wnd.Top)),
-                                        wnd.ActualWidth,
-                                        wnd.ActualHeight)
-                                    .GetNearestPointTo(new Point(wnd.Left, wnd.Top));
-
-                            wnd.Left = nearestPoint.X;
-                            wnd.Top = nearestPoint.Y;
-                        };
+                    // Each time the property changes, the handler is removed and added again only
+                    // while the property is true, so at most one is attached.
+                    wnd.SizeChanged -= OnSizeChangedAdjustPosition;
+                    if ((bool) b.NewValue)
+                        wnd.SizeChanged += OnSizeChangedAdjustPosition;
                 }));
+
+        private static void OnSizeChangedAdjustPosition(object s, SizeChangedEventArgs e1)
+        {
+            Window wnd = (Window) s;
+            // Before load, ActualWidth and ActualHeight are not final, so clamping
+            // then would use the wrong size.
+            if (!wnd.IsLoaded)
+                return;
+
+            // The monitor is picked from the window's current top-left corner, and
+            // the window is moved to the nearest point that keeps it whole.
+            var nearestPoint =
+                GetPossibleTopLeftCornerArea(
+                        WorkingAreaProvider.GetMonitorArea(new Point(wnd.Left, wnd.Top)),
+                        wnd.ActualWidth,
+                        wnd.ActualHeight)
+                    .GetNearestPointTo(new Point(wnd.Left, wnd.Top));
+
+            wnd.Left = nearestPoint.X;
+            wnd.Top = nearestPoint.Y;
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Rect GetPossibleTopLeftCornerArea(Rect workingArea, double wndWidth, double wndHeight)
