@@ -261,18 +261,26 @@ namespace ZenreVex.Common
                 var dpd = DependencyPropertyDescriptor
                     .FromProperty(ItemsControl.ItemsSourceProperty, typeof(ItemsControl));
 
-                dpd?.AddValueChanged(dataGrid, (sender2, eventArgs) =>
+                dpd?.AddValueChanged(dataGrid, OnItemsSourceChanged);
+                dataGrid.Loaded += (sender3, e3) =>
                 {
-                    DataGrid grid2 = (DataGrid)sender2;
-                    if (GetSortingColumnId(grid2) != null)
-                        SetSorting(grid2, GetSortingColumnId(grid2));
-                });
+                    dpd?.RemoveValueChanged(dataGrid, OnItemsSourceChanged);
+                    dpd?.AddValueChanged(dataGrid, OnItemsSourceChanged);
+                };
+                dataGrid.Unloaded += (sender3, e3) => dpd?.RemoveValueChanged(dataGrid, OnItemsSourceChanged);
 
                 SetSubscribedOnItemsChanged(dataGrid, true);
             }
 
             if (args.OldValue != args.NewValue)
                 SetSorting(dataGrid, (string)args.NewValue);
+        }
+
+        private static void OnItemsSourceChanged(object sender2, EventArgs eventArgs)
+        {
+            DataGrid grid2 = (DataGrid)sender2;
+            if (GetSortingColumnId(grid2) != null)
+                SetSorting(grid2, GetSortingColumnId(grid2));
         }
 
         private static void SetSorting(DataGrid dataGrid, string newId)
