@@ -68,7 +68,7 @@ namespace ZenreVex.Common
 		{
 			int day = BitHelper.GetBits(date, 3, 0);
 			int year = 2010 + (date >> 3);
-			return new DateTime(year) + new TimeSpan(day, 0, 0, 0);
+			return new DateTime(year, 1, 1) + new TimeSpan(day, 0, 0, 0);
 		}
 
 		/// <summary>
