@@ -17,7 +17,9 @@ namespace ZenreVex.Common
                 // Existing blocks are cleared first, so the document shows only the most recently
                 // bound paragraph.
                 document.Blocks.Clear();
-                document.Blocks.Add(GetParagraph(a));
+                var paragraph = GetParagraph(a);
+                if (paragraph != null)
+                    document.Blocks.Add(paragraph);
             }));
 
         public static Paragraph GetParagraph(DependencyObject obj)
