@@ -235,8 +235,9 @@ namespace ZenreVex.Common
             if(TreeHelper.GetRootFolder(this) != TreeHelper.GetRootFolder(items.First()))
                 return false;
 
-            // Paste is refused if any item is this folder, is already a direct child, or is a
-            // folder whose name matches a subfolder here, case-insensitively.
+            // Paste is refused if any item is this folder, is already a direct child, is an
+            // ancestor of this folder, or is a folder whose name matches a subfolder here,
+            // case-insensitively.
             if (items.Any(IsParentToCheck))
                 return false;
 
@@ -477,9 +478,10 @@ namespace ZenreVex.Common
         {
             if (item is FolderTreeItem)
             {
-                // A folder cannot receive itself, a folder it already holds directly, or a folder
-                // whose name matches an existing subfolder case-insensitively.
-                if (item == this || Contains(item, false))
+                // A folder cannot receive itself, a folder it already holds directly, one of its
+                // own ancestors, or a folder whose name matches an existing subfolder
+                // case-insensitively.
+                if (item == this || Contains(item, false) || ((FolderTreeItem) item).Contains(this))
                     return false;
 
                 return GetChildFolders().All(x => !string.Equals(x.FolderName, 
@@ -652,7 +654,7 @@ namespace ZenreVex.Common
 
         private bool IsParentToCheck(ITreeItem item)
         {
-            if (item.ParentFolder == this || item == this)
+            if (item.ParentFolder == this || item == this || (item as FolderTreeItem)?.Contains(this) == true)
                 return true;
 
             if (item is FolderTreeItem)
