@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows;
 using Common;
 
@@ -49,6 +50,8 @@ namespace ZenreVex.Common
         /// </summary>
         public static readonly DependencyProperty ValueProperty =
             DependencyProperty.RegisterAttached("Value", typeof(FontOptionsViewModel), typeof(FontOptions), new PropertyMetadata(null, ValueChanged));
+        private static readonly DependencyProperty HandlerProperty =
+            DependencyProperty.RegisterAttached("Handler", typeof(PropertyChangedEventHandler), typeof(FontOptions), new PropertyMetadata(null));
         public static FontOptionsViewModel GetValue(DependencyObject obj)
         {
             return (FontOptionsViewModel) obj.GetValue(ValueProperty);
@@ -61,6 +64,10 @@ namespace ZenreVex.Common
 
         private static void ValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
+            var oldOptions = e.OldValue as FontOptionsViewModel;
+            var oldHandler = d.GetValue(HandlerProperty) as PropertyChangedEventHandler;
+            if (oldOptions != null && oldHandler != null) oldOptions.PropertyChanged -= oldHandler;
+            d.ClearValue(HandlerProperty);
             var fontOptions = e.NewValue as FontOptionsViewModel;
             // Clearing the value leaves the last applied font in place.
             if (fontOptions == null) return;
@@ -70,7 +77,9 @@ namespace ZenreVex.Common
             {
                 SetFont(fontOptions, control);
                 // A change to any property of the view model reapplies all settings.
-                fontOptions.PropertyChanged += (s, e1) => { SetFont(fontOptions, control); };
+                PropertyChangedEventHandler handler = (s, e1) => { SetFont(fontOptions, control); };
+                fontOptions.PropertyChanged += handler;
+                d.SetValue(HandlerProperty, handler);
             }   
 
             //text box setup
@@ -78,7 +87,9 @@ namespace ZenreVex.Common
             if(textBox != null)
             {
                 textBox.SetFontOptions(fontOptions);
-                fontOptions.PropertyChanged += (s, e1) => { textBox.SetFontOptions(fontOptions); };
+                PropertyChangedEventHandler handler = (s, e1) => { textBox.SetFontOptions(fontOptions); };
+                fontOptions.PropertyChanged += handler;
+                d.SetValue(HandlerProperty, handler);
             }
         }
 
