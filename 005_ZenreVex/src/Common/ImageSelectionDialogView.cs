@@ -8,10 +8,10 @@ namespace ZenreVex.Common
     public partial class ImageSelectionDialogView
     {
         /// <summary>
-        /// The registered name is "ImageFileName", not "ImagePath", so XAML bindings and
-        /// property-changed metadata use that name while C# code uses ImagePath.
+        /// The registered name matches the CLR property name, so XAML bindings and
+        /// property-changed metadata use ImagePath as C# code does.
         /// </summary>
-        public static readonly DependencyProperty ImagePathProperty = DependencyProperty.Register("ImageFileName", typeof(string),
+        public static readonly DependencyProperty ImagePathProperty = DependencyProperty.Register("ImagePath", typeof(string),
             typeof(ImageSelectionDialogView), new PropertyMetadata(null));
 
         public string ImagePath
