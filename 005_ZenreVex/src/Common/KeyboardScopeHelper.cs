@@ -34,7 +34,8 @@ namespace ZenreVex.Common {
                         if (e1.OriginalSource is TextBox) return;
                         // The scope is read at key time, so a replaced value applies at once. The
                         // key is marked handled only when the scope returns true.
-                        if (GetKeyboardScope(el).OnKeyPressed(e1))
+                        var scope = GetKeyboardScope(el);
+                        if (scope != null && scope.OnKeyPressed(e1))
                             e1.Handled = true;
                     };
                 })
