@@ -82,13 +82,17 @@ namespace ZenreVex.Common
             Hud.Active = ConfigLogging.I.EnableHudLogging;
             // Per-table, per-window and per-player sessions follow the same switch as Hud, so HUD
             // logging turns on or off as a whole.
-            _tables.Values.ForEach(x => x.Active = ConfigLogging.I.EnableHudLogging);
-            _handsToTableSessions.Values.ForEach(x => x.Active = ConfigLogging.I.EnableHudLogging);
-            _nicknameTableSessions.Values.ForEach(x => x.Active = ConfigLogging.I.EnableHudLogging);
+            lock (SessionsLock)
+            {
+                _tables.Values.ForEach(x => x.Active = ConfigLogging.I.EnableHudLogging);
+                _handsToTableSessions.Values.ForEach(x => x.Active = ConfigLogging.I.EnableHudLogging);
+                _nicknameTableSessions.Values.ForEach(x => x.Active = ConfigLogging.I.EnableHudLogging);
+            }
             AutoImport.Active = ConfigLogging.I.EnableAutoImportLogging;
             Database.Active = ConfigLogging.I.EnableDatabaseLogging;
             PokerMaster.Active = ConfigLogging.I.IsPokerMasterLoggingEnabled;
-            _pokerMasterSessions?.Values.ForEach(x => x.Active = ConfigLogging.I.IsPokerMasterLoggingEnabled);
+            lock (_pokerMasterSessions)
+                _pokerMasterSessions.Values.ForEach(x => x.Active = ConfigLogging.I.IsPokerMasterLoggingEnabled);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -110,17 +114,20 @@ namespace ZenreVex.Common
         {
             var input = new NicknameTableKey { Player = player, TableName = tableName };
 
-            // The key compares both fields, so the same nickname at another table gets its own
-            // session, named "nickname,table".
-            if (_nicknameTableSessions.TryGetValue(input, out var result))
-                return result;
-
-            result = new SessionAdvanced(SiAuto.Si, player.Nickname + "," + tableName)
+            lock(SessionsLock)
             {
-                Active = ConfigLogging.I.EnableHudLogging,
-            };
-            _nicknameTableSessions.Add(input, result);
-            return result;
+                // The key compares both fields, so the same nickname at another table gets its own
+                // session, named "nickname,table".
+                if (_nicknameTableSessions.TryGetValue(input, out var result))
+                    return result;
+
+                result = new SessionAdvanced(SiAuto.Si, player.Nickname + "," + tableName)
+                {
+                    Active = ConfigLogging.I.EnableHudLogging,
+                };
+                _nicknameTableSessions.Add(input, result);
+                return result;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
