@@ -20,14 +20,14 @@ namespace ZenreVex.Common
         public override int Add(UIElement element)
         {
             var result = base.Add(element);
-            ItemAdded(element);
+            ItemAdded?.Invoke(element);
             return result;
         }
 
         public override void Remove(UIElement element)
         {
             base.Remove(element);
-            ItemRemoved(element);
+            ItemRemoved?.Invoke(element);
         }
 
         public override void RemoveAt(int index)
