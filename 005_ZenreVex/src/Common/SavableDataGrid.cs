@@ -149,8 +149,8 @@ namespace ZenreVex.Common
                 if (col == null)
                     continue;
 
-                // Items.SortDescriptions is passed but the shown Apply sets only each column's
-                // SortDirection.
+                // Items.SortDescriptions is passed so Apply can add a sort for each sorted
+                // column as well as setting its SortDirection.
                 column.Apply(col, Columns.Count, Items.SortDescriptions);
             }
         }
@@ -200,7 +200,11 @@ namespace ZenreVex.Common
             if (column.CanUserResize)
                 column.Width = new DataGridLength(WidthValue, WidthType);
             if (column.CanUserSort)
+            {
                 column.SortDirection = SortDirection;
+                if (SortDirection.HasValue)
+                    sortDescriptions.Add(new SortDescription(column.SortMemberPath, SortDirection.Value));
+            }
             if (column.DisplayIndex != DisplayIndex && column.CanUserReorder)
             {
                 // Clamps a stored index that is past the end: a saved index of 7 on a 5-column
