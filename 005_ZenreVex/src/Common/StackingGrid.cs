@@ -34,6 +34,10 @@ namespace ZenreVex.Common
                 child.Measure(infinity);
                 int num = GetRow(child);
                 int num2 = GetColumn(child);
+                if (RowDefinitions.Count == 0 || ColumnDefinitions.Count == 0)
+                {
+                    continue;
+                }
                 // A row or column index past the last definition is clamped onto the last one, so
                 // the child shares that cell instead of being dropped.
                 if (num >= RowDefinitions.Count)
