@@ -51,7 +51,8 @@ namespace ZenreVex.Common
             new PropertyMetadata(false));
 
         /// <summary>
-        /// Button handlers are attached on the element's next Loaded event, not at once.
+        /// Button handlers are attached on the element's next Loaded event, or at once if it is
+        /// already loaded.
         /// </summary>
         public static readonly DependencyProperty EnabledProperty = DependencyProperty.RegisterAttached(
             "Enabled",
@@ -167,21 +168,52 @@ namespace ZenreVex.Common
         {
             var el = a as FrameworkElement;
 
-            el.Loaded += (s, e1) =>
+            el.Loaded -= OnElementLoaded;
+            DetachButtonHandlers(el);
+            StopMouseMoveEvent(el);
+
+            if ((bool)c.NewValue)
+            {
+                el.Loaded += OnElementLoaded;
+
+                if (el.IsLoaded)
                 {
-                    if (GetDragByRightMouse(el))
-                    {
-                        el.MouseRightButtonDown += MouseRightButtonDown;
-                        el.PreviewMouseRightButtonDown += PreviewMouseRightButtonDown;
-                        el.PreviewMouseRightButtonUp += PreviewMouseRightButtonUp;
-                    }
-                    else
-                    {
-                        el.MouseLeftButtonDown += MouseLeftButtonDown;
-                        el.PreviewMouseLeftButtonDown += PreviewMouseLeftButtonDown;
-                        el.PreviewMouseLeftButtonUp += PreviewMouseLeftButtonUp;
-                    }
-                };
+                    AttachButtonHandlers(el);
+                }
+            }
+        }
+
+        private static void OnElementLoaded(object s, RoutedEventArgs e1)
+        {
+            AttachButtonHandlers((FrameworkElement)s);
+        }
+
+        private static void AttachButtonHandlers(FrameworkElement el)
+        {
+            DetachButtonHandlers(el);
+
+            if (GetDragByRightMouse(el))
+            {
+                el.MouseRightButtonDown += MouseRightButtonDown;
+                el.PreviewMouseRightButtonDown += PreviewMouseRightButtonDown;
+                el.PreviewMouseRightButtonUp += PreviewMouseRightButtonUp;
+            }
+            else
+            {
+                el.MouseLeftButtonDown += MouseLeftButtonDown;
+                el.PreviewMouseLeftButtonDown += PreviewMouseLeftButtonDown;
+                el.PreviewMouseLeftButtonUp += PreviewMouseLeftButtonUp;
+            }
+        }
+
+        private static void DetachButtonHandlers(FrameworkElement el)
+        {
+            el.MouseRightButtonDown -= MouseRightButtonDown;
+            el.PreviewMouseRightButtonDown -= PreviewMouseRightButtonDown;
+            el.PreviewMouseRightButtonUp -= PreviewMouseRightButtonUp;
+            el.MouseLeftButtonDown -= MouseLeftButtonDown;
+            el.PreviewMouseLeftButtonDown -= PreviewMouseLeftButtonDown;
+            el.PreviewMouseLeftButtonUp -= PreviewMouseLeftButtonUp;
         }
 
         /// <summary>
