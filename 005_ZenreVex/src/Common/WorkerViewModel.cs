@@ -192,7 +192,7 @@ namespace ZenreVex.Common
             // Hours come from TotalHours, so spans over a day are not wrapped back to zero.
             // Minutes and seconds are components without zero padding, so 5 minutes 3 seconds ends
             // in ":5:3".
-            this.ElapsedTimeString = string.Format("{0}:{1}:{2}", ts.TotalHours.Rounded(0), ts.Minutes, ts.Seconds);
+            this.ElapsedTimeString = string.Format("{0}:{1}:{2}", (long)ts.TotalHours, ts.Minutes, ts.Seconds);
         }
 
         //============================================================================================================
