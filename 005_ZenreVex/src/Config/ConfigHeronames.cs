@@ -81,13 +81,16 @@ namespace ZenreVex.Config
         }
 
         /// <summary>
-        /// Runs without the lock; a hero is matched by either the room setting or the learned name.
+        /// Reads the PokerMaster set under the lock; a hero is matched by either the room setting or the learned name.
         /// </summary>
         public bool IsHero(string nickname, Rooms room)
         {
             if (room == Rooms.PokerMaster)
             {
-                return PokerMasterHeronames.Contains(nickname);
+                lock (Heronames)
+                {
+                    return PokerMasterHeronames.Contains(nickname);
+                }
             }
             return ConfigRooms.I.GetHeroname(room) == nickname || GetSingleHeroname(room) == nickname;
         }
