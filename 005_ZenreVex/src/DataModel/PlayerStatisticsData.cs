@@ -431,7 +431,7 @@ namespace ZenreVex.DataModel
 			if (key.HeroId == 0)
 				return ((IEnumerable<GameTypeOption>)g.ToIEnumerableWithSingleItem()).Union((IEnumerable<GameTypeOption>)subtypes).Sum(x => HerosGameTypeDatas.Where(kv => kv.Key.GameTypeOptionId == x.Id).Sum(kv => kv.Value.HandsCount));
 			else
-				return ((IEnumerable<GameTypeOption>)g.ToIEnumerableWithSingleItem()).Union((IEnumerable<GameTypeOption>)subtypes).Sum(x => GetHerosGameTypeData(key)?.HandsCount ?? 0);
+				return ((IEnumerable<GameTypeOption>)g.ToIEnumerableWithSingleItem()).Union((IEnumerable<GameTypeOption>)subtypes).Sum(x => GetHerosGameTypeData(new HerosGameTypeDataKey() { GameTypeOptionId = x.Id, HeroId = key.HeroId })?.HandsCount ?? 0);
 		}
 
 
