@@ -112,9 +112,10 @@ namespace ZenreVex.DataModel
         public static PlayerWinningsSummary FromTournamentSummary(ParseAndProcess.Entities.PlayerTournamentSummaryParseData playerSummary, ParseAndProcess.Entities.TournamentSummaryParseData tournamentSummary)
         {
             PlayerWinningsSummary winData = new PlayerWinningsSummary();
-            // The buy-in is converted from the tournament's currency into the currency held by
-            // TournamentsWinData. The prize is passed through without conversion.
-            winData.TournamentsWinData.OnFinishedTournament(playerSummary.Prize, tournamentSummary.BuyInWithRake.ConvertCurrencies(
+            // The prize and buy-in are converted from the tournament's currency into the currency held by
+            // TournamentsWinData.
+            winData.TournamentsWinData.OnFinishedTournament(playerSummary.Prize.ConvertCurrencies(
+                tournamentSummary.Currency, winData.TournamentsWinData.Currency), tournamentSummary.BuyInWithRake.ConvertCurrencies(
                 tournamentSummary.Currency, winData.TournamentsWinData.Currency));
 
             return winData;
