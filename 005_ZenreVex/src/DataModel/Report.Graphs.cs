@@ -71,6 +71,10 @@ namespace ZenreVex.DataModel
                 HandsCount = vector.HandsCount + 1,
                 AmountWon = vector.AmountWon + winAmount,
                 AmountWonInBB = vector.AmountWonInBB + bbWinAmount,
+                AmountWonAtSD = vector.AmountWonAtSD,
+                AmountWonWithoutSD = vector.AmountWonWithoutSD,
+                AmountWonAtSDInBB = vector.AmountWonAtSDInBB,
+                AmountWonWithoutSDInBB = vector.AmountWonWithoutSDInBB,
                 AllinEV = vector.AllinEV + winAmount + data.AllInEvDiff.InMainCurrency(data.Currency),
                 AllinEVInBB = vector.AllinEVInBB + bbWinAmount + (double)data.AllInEvDiff / data.BBAmount,
             };
