@@ -101,6 +101,7 @@ namespace ZenreVex.DataModel
             ActionProfit += statData.ActionProfit;
             AmountWon += statData.AmountWon;
 
+            if (statData.Cases + Cases > 0)
             {
                 // https://math.stackexchange.com/questions/231187/find-mean-and-standard-deviation-for-two-groups-together
                 // https://stats.stackexchange.com/questions/55999/is-it-possible-to-find-the-combined-standard-deviation
