@@ -51,7 +51,7 @@ namespace ZenreVex.DataView
 
 					// Negating Ticks gives a descending sort, so the latest start comes first.
 					return SessionsHelper.GetSessions(psd.ReportData.CashDatas
-														.Where(a => ReportDateRange.Hits(a.Date)),
+														.Where(a => ReportDateRange == null || ReportDateRange.Hits(a.Date)),
 													  out summary)
 											.Select(x => CreateSessionViewModel(x))
 											.ToList()
