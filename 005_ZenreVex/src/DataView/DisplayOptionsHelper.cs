@@ -171,7 +171,7 @@ namespace ZenreVex.DataView
                     return false;
                 }
 
-                if (displayOptions.HeroPostedStraddle && hand.PlayerOnStraddle != null && hand.PlayerOnStraddle.IsHero)
+                if (displayOptions.HeroNotPostedStraddle && hand.PlayerOnStraddle != null && hand.PlayerOnStraddle.IsHero)
                 {
                     return false;
                 }
@@ -446,7 +446,7 @@ namespace ZenreVex.DataView
                 }
             }
 
-            if (displayOptions.HeroPostedStraddle && hand.PlayerOnStraddle != null && hand.PlayerOnStraddle.IsHero)
+            if (displayOptions.HeroNotPostedStraddle && hand.PlayerOnStraddle != null && hand.PlayerOnStraddle.IsHero)
             {
                 return false;
             }
