@@ -96,11 +96,15 @@ namespace ZenreVex.DataView
                 }
                 else
                 {
-                    // Opacity is only lowered here and never reset in this method. A small sample,
-                    // for example below the configured threshold, is drawn faded.
+                    // Opacity is set on every update here. A small sample, for example below the
+                    // configured threshold, is drawn faded.
                     if (statData.Opportunities < ConfigDataViewGeneral.I.MaxOppsToEnableStatOpacity)
                     {
                         _opacity = ConfigDataViewGeneral.I.StatOpacityInCaseOfSmallSample;
+                    }
+                    else
+                    {
+                        _opacity = 1.0;
                     }
 
                     StatValue statFreqValue = StatValueHelper.GetStatValue(statData.Cases, statData.Opportunities);
@@ -127,6 +131,10 @@ namespace ZenreVex.DataView
                     if (OpportunitiesVsHero < ConfigDataViewGeneral.I.MaxOppsToEnableStatOpacity)
                     {
                         _opacityVsHero = ConfigDataViewGeneral.I.StatOpacityInCaseOfSmallSample;
+                    }
+                    else
+                    {
+                        _opacityVsHero = 1.0;
                     }
 
                     // Substitution never happens in hero-statistics mode. It needs its own
