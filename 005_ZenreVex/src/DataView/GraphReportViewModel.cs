@@ -38,7 +38,9 @@ namespace ZenreVex.DataView
                 IsUpdated = false;
                 IsUpdating = true;
 
+                CancellationTokenSource?.Cancel();
                 CancellationTokenSource = new CancellationTokenSource();
+                CancellationToken token = CancellationTokenSource.Token;
 
                 
                 // Filter and date range are captured on the calling thread before the work starts,
@@ -51,7 +53,7 @@ namespace ZenreVex.DataView
                 
                 ReportDateRange dateRange = DateRangeDialog.GetModel();
                 
-                WinGraph = await Task<WinGraphReportViewModel>.Factory.StartNew(() =>
+                WinGraphReportViewModel graph = await Task<WinGraphReportViewModel>.Factory.StartNew(() =>
                 {
                     List<ReportHandData> handDatas;
                     PlayerStatisticsData data = Psd;
@@ -68,6 +70,13 @@ namespace ZenreVex.DataView
                     winGraphReportViewModel.Load();
                     return winGraphReportViewModel;
                 });
+
+                if (token.IsCancellationRequested)
+                {
+                    return;
+                }
+
+                WinGraph = graph;
 
                 IsUpdating = false;
                 IsUpdated = true;
