@@ -50,9 +50,8 @@ namespace ZenreVex.DataView
 				return;
 			}
 
-			// Only the most recent hand id is queued; Last throws if the present list is empty
-			// rather than returning null.
-			int? s = filter.IsPreflopFilter() ? statisticsData.StatData?.PreflopDiagramData?.PreflopCellDatas?.Last().HandId : statisticsData.StatData?.PostflopDiagramData?.HandsIds?.Last().HandId;
+			// Only the most recent hand id is queued; an empty present list gives null.
+			int? s = filter.IsPreflopFilter() ? statisticsData.StatData?.PreflopDiagramData?.PreflopCellDatas?.Select(x => (int?) x.HandId).LastOrDefault() : statisticsData.StatData?.PostflopDiagramData?.HandsIds?.Select(x => (int?) x.HandId).LastOrDefault();
 
 			if (s == null)
 			{
