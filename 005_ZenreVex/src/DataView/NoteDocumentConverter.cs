@@ -39,7 +39,7 @@ namespace ZenreVex.DataView
 
         public NoteBoxData Convert(FlowDocument doc)
         {
-            var waitRemove = new List<Tuple<Paragraph, Inline>>();
+            var waitRemove = new List<Tuple<Paragraph, Inline, Inline>>();
             var reuslt = new NoteBoxData();
             foreach (var par in doc.Blocks.OfType<Paragraph>())
             foreach (var ui in par.Inlines.OfType<InlineUIContainer>())
@@ -51,7 +51,7 @@ namespace ZenreVex.DataView
                         Hh = ((HandView)ui.Child).Hand.HH.ToString(),
                         OffsetIndex = doc.ContentStart.GetOffsetToPosition(ui.ContentStart)
                     });
-                    waitRemove.Add(new Tuple<Paragraph, Inline>(par, ui));
+                    waitRemove.Add(new Tuple<Paragraph, Inline, Inline>(par, ui, ui.PreviousInline));
                 }
             }
 
@@ -61,6 +61,16 @@ namespace ZenreVex.DataView
             }
 
             reuslt.DocumentsXaml = XamlWriter.Save(doc);
+
+            foreach (var tuple in waitRemove)
+            {
+                if (tuple.Item3 != null)
+                    tuple.Item1.Inlines.InsertAfter(tuple.Item3, tuple.Item2);
+                else if (tuple.Item1.Inlines.FirstInline != null)
+                    tuple.Item1.Inlines.InsertBefore(tuple.Item1.Inlines.FirstInline, tuple.Item2);
+                else
+                    tuple.Item1.Inlines.Add(tuple.Item2);
+            }
 
             return reuslt;
         }
