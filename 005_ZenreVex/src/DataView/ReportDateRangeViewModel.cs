@@ -431,13 +431,13 @@ namespace ZenreVex.DataView
         private bool SelectedDatesAreCorrect()
         {
             DateTime selectedStart;
-            if (!DateTime.TryParseExact(DateStarts, DateFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out selectedStart))
+            if (!DateTime.TryParseExact(DateStarts?.Trim(), DateFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out selectedStart))
             {
                 return false;
             }
 
             DateTime selectedEnd;
-            if (!DateTime.TryParseExact(DateEnds, DateFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out selectedEnd))
+            if (!DateTime.TryParseExact(DateEnds?.Trim(), DateFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out selectedEnd))
             {
                 return false;
             }
