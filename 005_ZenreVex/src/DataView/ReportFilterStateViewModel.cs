@@ -402,7 +402,7 @@ namespace ZenreVex.DataView
 		{
 			if (mCurrentFilter == null)
 			{
-				return !current.HitsAllHands();
+				return current != null && !current.HitsAllHands();
 			}
 
 			if (current == null)
