@@ -240,7 +240,7 @@ namespace ZenreVex.DataView
                 prevReport.CancelUpdating();
             }
 
-            if (!report.IsUpdated)
+            if (report != null && !report.IsUpdated)
             {
                 report.Update();
             }
@@ -309,8 +309,8 @@ namespace ZenreVex.DataView
         {
             // New hands only flag a refresh, and only when one of the selected players sat in that
             // hand at that room. No reload happens here.
-            if (PlayerDialog.SelectedPlayersProvider.GetPlayers().Any(x => x.Room == hand.Room
-                && hand.FindPlayer(x.Nickname) != null))
+            if (PlayerDialog.SelectedPlayersProvider?.GetPlayers().Any(x => x.Room == hand.Room
+                && hand.FindPlayer(x.Nickname) != null) == true)
             {
                 IsRefreshRequired = true;
             }
