@@ -14,8 +14,8 @@ namespace ZenreVex.DataView
     {
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            StatisticsViewData statisticsViewData = (StatisticsViewData)values[0];
-            StatisticsViewContext statisticsViewContext = (StatisticsViewContext)values[1];
+            StatisticsViewData statisticsViewData = values[0] as StatisticsViewData;
+            StatisticsViewContext statisticsViewContext = values[1] as StatisticsViewContext;
 
             // If either input is still unset, the result is null and nothing is shown.
             if (statisticsViewData == null || statisticsViewContext == null)
