@@ -78,21 +78,30 @@ namespace ZenreVex.Database
                 // An existing database counts as a name clash only when creation is allowed and
                 // the dialog is for TELVAREL3 and the database is not one of this program's own; in every other
                 // case the check passes.
-                var invalidName = await System.Threading.Tasks.Task.Factory.StartNew(() =>
+                bool invalidName;
+                try
                 {
-                    if (!_allowDatabaseCreation)
-                        return false;
-
-                    if (_databaseType == DatabaseTypes.TELVAREL3)
+                    invalidName = await System.Threading.Tasks.Task.Factory.StartNew(() =>
                     {
-                        if (PgDatabaseHelper.DatabaseExists(DatabaseName, serverConnection))
-                        {
-                            return !DatabaseService.IsCalsaLia3Database(serverConnection, DatabaseName);
-                        }
-                    }
+                        if (!_allowDatabaseCreation)
+                            return false;
 
-                    return false;
-                });
+                        if (_databaseType == DatabaseTypes.TELVAREL3)
+                        {
+                            if (PgDatabaseHelper.DatabaseExists(DatabaseName, serverConnection))
+                            {
+                                return !DatabaseService.IsCalsaLia3Database(serverConnection, DatabaseName);
+                            }
+                        }
+
+                        return false;
+                    });
+                }
+                catch (Exception ex)
+                {
+                    ErrorMessage = ex.Message;
+                    return;
+                }
 
                 if (invalidName)
                 {
@@ -104,7 +113,16 @@ namespace ZenreVex.Database
             {
                 // The database is checked again after the name check, so creation runs only for a
                 // name the server does not have yet; an existing name is accepted as it is.
-                bool databaseExist = await System.Threading.Tasks.Task<bool>.Factory.StartNew(() => PgDatabaseHelper.DatabaseExists(DatabaseName, serverConnection));
+                bool databaseExist;
+                try
+                {
+                    databaseExist = await System.Threading.Tasks.Task<bool>.Factory.StartNew(() => PgDatabaseHelper.DatabaseExists(DatabaseName, serverConnection));
+                }
+                catch (Exception ex)
+                {
+                    ErrorMessage = ex.Message;
+                    return;
+                }
                 
                 if (!databaseExist)
                 {
@@ -159,18 +177,30 @@ namespace ZenreVex.Database
             // Database names are loaded off the UI thread, and each one is then checked against
             // the server for the required type and the optional filter, so the list holds only
             // matching databases.
-            var allDatabases = await System.Threading.Tasks.Task<List<string>>.Factory.StartNew(() =>
+            List<string> allDatabases;
+            List<string> databases;
+            try
             {
-                var dbs = PgDatabaseHelper.GetAllDatabases(serverConnection).ToList();
+                allDatabases = await System.Threading.Tasks.Task<List<string>>.Factory.StartNew(() =>
+                {
+                    var dbs = PgDatabaseHelper.GetAllDatabases(serverConnection).ToList();
 
-                return dbs;
-            });
+                    return dbs;
+                });
 
-            var databases = await System.Threading.Tasks.Task<List<string>>.Factory.StartNew(() =>
+                databases = await System.Threading.Tasks.Task<List<string>>.Factory.StartNew(() =>
+                {
+                    return allDatabases.Where(x => DatabaseTypesHelper.VerifyAnyOfType(serverConnection, x, _databaseType) &&
+                                                   (_databaseFilter == null || _databaseFilter.HitsFilter(serverConnection, x))).ToList();
+                });
+            }
+            catch (Exception ex)
             {
-                return allDatabases.Where(x => DatabaseTypesHelper.VerifyAnyOfType(serverConnection, x, _databaseType) &&
-                                               (_databaseFilter == null || _databaseFilter.HitsFilter(serverConnection, x))).ToList();
-            });
+                ErrorMessage = ex.Message;
+                IsLoadingDatabases = false;
+                CommandManager.InvalidateRequerySuggested();
+                return;
+            }
 
             Databases = databases.ToObservableCollection();
 
