@@ -554,8 +554,8 @@ namespace ZenreVex.Database
 			{
 				throw new InvalidOperationException("no data on the player");
 			}
-			// Prefers the major game type of the mode that is not shown, falling back to the shown
-			// one when there is none.
+			// Prefers the major game type of the mode that is shown (the argument is isTourney),
+			// falling back to the other one when there is none.
 			var gameTypeOption = statisticsData.GetMajorGameType(!IsInCashMode) ?? statisticsData.GetMajorGameType(IsInCashMode);
 			var context = new StatisticsViewContext
 			{
