@@ -131,6 +131,8 @@ namespace ZenreVex.Database.Providers
                 // blocks until the Set below.
                 this.loadingFinishedEvent.Reset();
                 this.IsLoading = true;
+                try
+                {
                 var count = 0;
                 var summaryTime = System.Diagnostics.Stopwatch.StartNew();
                 foreach (
@@ -146,9 +148,13 @@ namespace ZenreVex.Database.Providers
                 LogSessions.Database.LogMessage($"Loaded {count} summaries for {summaryTime.Elapsed}.");
                 // The flags are updated before the event is set, so released waiters already see
                 // IsLoaded as true.
-                this.IsLoading = false;
                 this.IsLoaded = true;
-                this.loadingFinishedEvent.Set();
+                }
+                finally
+                {
+                    this.IsLoading = false;
+                    this.loadingFinishedEvent.Set();
+                }
 
                 LogSessions.Database.LeaveMethod("TournamentSummaryRepository.Load");
             }
