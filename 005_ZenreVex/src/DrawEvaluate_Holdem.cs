@@ -181,7 +181,7 @@ namespace ZenreVex
                 // Four ranks in a row that end at ace or start at 1 can only be completed on one
                 // side, e.g. J-Q-K-A needs a 10, so they count as one out.
                 if (max != 14 && min != 1) return 2;
-                gutShoutOut = max == 14 ? 14 : 1;
+                gutShoutOut = max == 14 ? min - 1 : max + 1;
                 return 1;
             }
 
