@@ -258,6 +258,7 @@ namespace ZenreVex.FilterEditor
             AddRangeViewModel(EffStacksizeToInitialPotRange, ActionParameters.EffStacksizeToInitPotLeft, ActionParameters.EffStacksizeToInitPotRight);
 
             AddRangeViewModel(PlayersLeftInHand, ActionParameters.PlayersLeftInHandLeft, ActionParameters.PlayersLeftInHandRight);
+            AddRangeViewModel(PotBeforeActionRange, ActionParameters.PotBeforeActionLeft, ActionParameters.PotBeforeActionRight);
 
             AddBool(OnlyAllin, ActionParameters.OnlyAllin);
             AddBool(ExcludeAllIn, ActionParameters.ExcludeAllin);
