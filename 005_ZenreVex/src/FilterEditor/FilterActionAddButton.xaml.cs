@@ -129,6 +129,7 @@ namespace ZenreVex.FilterEditor
                     // The tenth button starts last and uses the same duration as the others, so it
                     // finishes last and marks the end of the sequence.
                     d.Completed += delegate { mbIsAnimating = false; };
+                    AddButton10.BeginAnimation( UIElement.OpacityProperty, d );
                 };
 
                 moveTransform.BeginAnimation( TranslateTransform.YProperty, moveAnimation );
