@@ -18,6 +18,8 @@ namespace System.Windows.Documents
 			get => (FontWeight)GetValue(FontWeightProperty);
 			set => SetValue(FontWeightProperty, value);
 		}
+
+		public Brush Foreground { get; set; }
 	}
 
 	public abstract class Inline : TextElement { }

@@ -246,6 +246,10 @@ namespace ZenreVex.FilterEditor
 
             Paragraph = new Paragraph();
 
+            string leftScopes = this.GenerateScopesString(LeftScopesCount, "(");
+            if (leftScopes != null)
+                Paragraph.Inlines.Add(new Run(leftScopes) { Foreground = ScopesForegroundBrush.ToBrush() });
+
             bool any = false;
 
             // The first group gets no leading line break; later groups break only when an earlier
@@ -256,6 +260,10 @@ namespace ZenreVex.FilterEditor
             any = this.GenerateInlines(FlopBoardFlags, HandStrengths.FlopBoard, any) || any;
             any = this.GenerateInlines(TurnBoardFlags, HandStrengths.TurnBoard, any) || any;
             any = this.GenerateInlines(RiverBoardFlags, HandStrengths.RiverBoard, any) || any;
+
+            string rightScopes = this.GenerateScopesString(RightScopesCount, ")");
+            if (rightScopes != null)
+                Paragraph.Inlines.Add(new Run(rightScopes) { Foreground = ScopesForegroundBrush.ToBrush() });
 
             // Reset to null before appending; if nothing is selected FormattedText stays null
             // rather than an empty string.

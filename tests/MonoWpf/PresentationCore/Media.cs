@@ -18,7 +18,24 @@ namespace System.Windows.Media
 		public override string ToString() => $"#{A:X2}{R:X2}{G:X2}{B:X2}";
 	}
 
-	public abstract class Brush { }
+	public abstract class Brush
+	{
+		public void Freeze() { }
+	}
+
+	public sealed class BrushConverter
+	{
+		/// <summary>
+		/// Reads "#RRGGBB" and "#AARRGGBB".
+		/// </summary>
+		public object ConvertFromString(string value)
+		{
+			var argb = Convert.ToUInt32(value.TrimStart('#'), 16);
+			if (value.Length == 7)
+				argb |= 0xFF000000;
+			return new SolidColorBrush(Color.FromArgb((byte)(argb >> 24), (byte)(argb >> 16), (byte)(argb >> 8), (byte)argb));
+		}
+	}
 
 	public sealed class SolidColorBrush : Brush
 	{
