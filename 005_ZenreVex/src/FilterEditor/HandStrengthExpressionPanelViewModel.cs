@@ -306,7 +306,8 @@ namespace ZenreVex.FilterEditor
 		#region Private Methods
 		public void AddCard(HandStrengthCardViewModel card, bool toPushUndo = true)
 		{
-			InsertCard(Cards.Count, card, toPushUndo);
+			var index = Cards.Count > 0 && Cards.Last().IsEmpty ? Cards.Count - 1 : Cards.Count;
+			InsertCard(index, card, toPushUndo);
 		}
 
 		/// <summary>
