@@ -42,9 +42,9 @@ namespace ZenreVex
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool HitsCase(HandStrengthProxy hsProxy, string nickname)
         {
-            // An unknown nickname counts as a hit only when the filter has a non-empty expression;
-            // an empty expression with no mask gives false here, while HitCase would return true.
-            if (!handMasks.TryGetValue(nickname, out _)) return hsProxy.Exression != string.Empty;
+            // An unknown nickname counts as a hit only when the filter has an empty expression,
+            // matching HitCase; any hand-strength expression gives false with no mask.
+            if (!handMasks.TryGetValue(nickname, out _)) return string.IsNullOrEmpty(hsProxy.Exression);
             var handMask = handMasks[nickname];
             return HitCase(hsProxy, handMask);
         }
