@@ -45,14 +45,11 @@ namespace ZenreVex
             {
                 bool value;
 
-                if (LongCache.TryGetValue(expression, out value))
-                    return value;
-
                 lock (LongCache)
                 {
-                    // Checked again under the lock because Dictionary.Add throws on a duplicate
-                    // key if another thread added it first.
-                    if (!LongCache.ContainsKey(expression))
+                    // Read and written only under the lock; a Dictionary is not safe for a read
+                    // during another thread's Add.
+                    if (!LongCache.TryGetValue(expression, out value))
                     {
                         // Keys keep their original case but evaluation uses lower case, so
                         // differently cased inputs get separate entries. NCalc's own cache is off
@@ -69,12 +66,9 @@ namespace ZenreVex
             {
                 bool value;
 
-                if (ShortCache.TryGetValue(expression, out value))
-                    return value;
-
                 lock (ShortCache)
                 {
-                    if (!ShortCache.ContainsKey(expression))
+                    if (!ShortCache.TryGetValue(expression, out value))
                     {
                         value = System.Convert.ToBoolean(new Expression(expression.ToLower(), ExpressionOptions.NoCache).Evaluate());
                         ShortCache.Add(expression, value);
