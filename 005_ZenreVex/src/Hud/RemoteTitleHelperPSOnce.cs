@@ -150,7 +150,7 @@ namespace ZenreVex.Hud
 
             };
             if(data.IsTourney)
-                data.BuyinInCents = tableTitle.ParseDouble() / (tableTitle.Contains("¢") ? 100 : 1);
+                data.BuyinInCents = tableTitle.ParseDouble() * (tableTitle.Contains("¢") ? 1 : 100);
             return data;
         }
     }
