@@ -477,6 +477,7 @@ namespace ZenreVex.Hud
                 // The view must be built on the UI dispatcher. Wait() blocks the caller, which
                 // holds _lockKey, until creation finishes, so later updates never see a half-built
                 // view.
+                var hudCreated = true;
                 DispatcherHelper.Invoke(() =>
                 {
                     try
@@ -486,12 +487,12 @@ namespace ZenreVex.Hud
                     catch (Exception e)
                     {
                         Log.LogExceptionUnique("Failed to create HDD in  _tableHudViewManager.Create", e, level: Level.Warning);
-                        IsHudCreated = false;
+                        hudCreated = false;
                     }
                 }).Wait();
 
 
-                this.IsHudCreated = true;
+                this.IsHudCreated = hudCreated;
             }
             finally
             {
