@@ -50,12 +50,12 @@ namespace ZenreVex.Import
 		}
 
 		/// <summary>
-		/// Requires Filter to be set; unlike ToString, there is no null check here.
+		/// Returns false when Filter is not set, as on the root.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool IsNodeFor(string filterName)
 		{
-			return Filter.Name == filterName;
+			return Filter != null && Filter.Name == filterName;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -130,7 +130,7 @@ namespace ZenreVex.Import
 			if (isCase != null)
 				sb.AppendLine($"{prefix}{(isCase.Value ? "[case]" : "[opp]")} {Filter.Name} -> {ChildNodesCase.Count}, {ChildNodesOpp.Count}");
 			else
-				sb.AppendLine(prefix + Filter.Name + $" -> {ChildNodesCase.Count}, {ChildNodesOpp.Count}");
+				sb.AppendLine(prefix + Filter?.Name + $" -> {ChildNodesCase.Count}, {ChildNodesOpp.Count}");
 
 			foreach (var childNodesCase in ChildNodesCase)
 				childNodesCase.Print(sb, "\t" + prefix, true);
