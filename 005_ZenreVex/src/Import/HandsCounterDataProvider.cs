@@ -67,7 +67,7 @@ namespace ZenreVex.Import
                 // Distinct drops a hand stored under more than one player of the same alias, so it
                 // is returned once.
                 return 
-                    playerAliasKey.PlayersEnumerated.SelectMany( x => counters.GetValue( new HandToCounterDependenceKey( counterFilterId, x ) )?.Hands ?? new List<Hand>() ).Distinct();
+                    playerAliasKey.PlayersEnumerated.SelectMany( x => counters.GetValue( new HandToCounterDependenceKey( counterFilterId, x ) )?.Hands ?? new List<Hand>() ).Distinct().ToList();
             }
         }
 
@@ -180,7 +180,7 @@ namespace ZenreVex.Import
         [MethodImpl( MethodImplOptions.NoInlining )]
         private int TryIncreaseCounters( int counterFilterId, string nickname, Hand hand )
         {
-            lock( this.counters )
+            lock( this.syncObj )
             {
                 CounterData target;
                 // Hits are stored per nickname and room, so an alias with several players spreads
