@@ -67,7 +67,8 @@ namespace ZenreVex.Import
 		{
 			lock (_lock)
 			{
-				return _lastHandsOnTable.GetValue(tableHwnd);
+				List<Hand> hands = _lastHandsOnTable.GetValue(tableHwnd);
+				return hands == null ? null : new List<Hand>(hands);
 			}
 		}
 
