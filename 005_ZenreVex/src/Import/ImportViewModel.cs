@@ -799,17 +799,17 @@ namespace ZenreVex.Import
 		//condition methods
 		private bool ImportFromDirectoryCanExecute()
 		{
-			return !_importImportInProgress;
+			return !_importImportInProgress && !IsImporting;
 		}
 
 		private bool ImportFromFilesCanExecute()
 		{
-			return !_importImportInProgress;
+			return !_importImportInProgress && !IsImporting;
 		}
 
 		private bool ImportFromSideDatabaseCanExecute()
 		{
-			return !_importImportInProgress;
+			return !_importImportInProgress && !IsImporting;
 		}
 
 		private bool BuildStatsCommandCanExecute()
