@@ -98,7 +98,7 @@ namespace ZenreVex.Import
         public IEnumerable<FilterCheckProxy> GetFiltersToImport(GameType gameType)
         {
             var capturedGameType = gameType;
-            lock (lockObject)
+            lock (preparedFilters)
             {
                 var filters = preparedFilters.Where(x => x.GameType.Equals(capturedGameType)).Select(x => x.Filters).FirstOrDefault();
                 // Returns a lazy projection over the cached references, so Value is read at
@@ -211,7 +211,7 @@ namespace ZenreVex.Import
                 preparedFilters.Clear();
             lock (preparedFilterGroups)
                 preparedFilterGroups.Clear();
-            lock (preparedFiltersGraph)
+            lock (lockObject)
                 preparedFiltersGraph.Clear();
         }
 
