@@ -96,10 +96,10 @@ WHERE key = 'hh_id_of_last_built_hand'".ExecuteInt();
             var builtCount = DatabaseService.GetBuiltHandsCount();
             var totalCount = DatabaseService.GetHandsCount();
             var maxIdForBuild = DatabaseService.GetIntValue(DatabaseService.HhIdOfLastBuiltHandKey);
-            // The total count is compared with the last built hh_id. For example, 10000 hands with
-            // last built id 10000 gives 0, while 12000 hands, 9000 built and last id 9500 gives
+            // The total count is compared with the built count. For example, 10000 hands with
+            // 10000 built gives 0, while 12000 hands, 9000 built and last id 9500 gives
             // 12000 - 9000 = 3000.
-            if (totalCount <= maxIdForBuild)
+            if (totalCount <= builtCount)
                 return 0;
 
             return totalCount - builtCount;
