@@ -86,7 +86,7 @@ namespace ZenreVex.Live
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int GetHashCode()
         {
-            return ((Player != null ? Player.GetHashCode() : 0) * 397 ^ Amount.GetHashCode()) * 397 ^ (int) Type;
+            return ((Player != null ? Player.GetHashCode() : 0) * 397 ^ Amount.Rounded(2).GetHashCode()) * 397 ^ (int) Type;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
