@@ -48,9 +48,9 @@ namespace ZenreVex.Live
 			{
 				foreach (var player in hand.Players)
 				{
-					// The ante is passed to String.Format without ToStringInv, so its decimal
-					// separator follows the current culture, unlike the blinds.
-					sb.AppendLine(String.Format("Player {0} ante ({1})", player.Nickname, hand.Ante));
+					// The ante is formatted with ToStringInv, so its decimal separator matches
+					// the blinds.
+					sb.AppendLine(String.Format("Player {0} ante ({1})", player.Nickname, hand.Ante.ToStringInv()));
 				}
 			}
 
@@ -194,11 +194,11 @@ namespace ZenreVex.Live
 				{
 					// Losses print as a positive number after "Loses", e.g. -12.5 becomes "Loses:
 					// 12.5".
-					showCards += String.Format(" Bets: {0}. Collects: {1}. Loses: {2}", player.InvestmentInHand, player.PotWonAtSd, Math.Abs(player.AmountWonInHand));
+					showCards += String.Format(" Bets: {0}. Collects: {1}. Loses: {2}", player.InvestmentInHand.ToStringInv(), player.PotWonAtSd.ToStringInv(), Math.Abs(player.AmountWonInHand).ToStringInv());
 				}
 				else
 				{
-					showCards += String.Format(" Bets: {0}. Collects: {1}. Wins: {2}", player.InvestmentInHand, player.PotWonAtSd, player.AmountWonInHand);
+					showCards += String.Format(" Bets: {0}. Collects: {1}. Wins: {2}", player.InvestmentInHand.ToStringInv(), player.PotWonAtSd.ToStringInv(), player.AmountWonInHand.ToStringInv());
 				}
 
 				sb.AppendLine(showCards);
