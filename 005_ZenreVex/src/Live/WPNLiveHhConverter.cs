@@ -53,8 +53,8 @@ namespace ZenreVex.Live
 			{
 				foreach (var foo in startHand.Seats)
 				{
-					// The ante uses the current culture here, while the blinds use ToStringInv.
-					sb.AppendLine(String.Format("Player {0} ante ({1})", foo.Nickname, startHand.Ante));
+					// The ante is written with the invariant culture, like the blinds.
+					sb.AppendLine(String.Format("Player {0} ante ({1})", foo.Nickname, startHand.Ante.ToString(CultureInfo.InvariantCulture)));
 				}
 			}
 			sb.AppendLine(String.Format("Player {0} has small blind ({1})", startHand.GetSmallBlind().Nickname, startHand.SBAmount.ToStringInv()));
@@ -189,7 +189,7 @@ namespace ZenreVex.Live
 						var playerInfo = summary.FindPlayerInfo(seat.SeatNmb);
 						// Only the collected pot is real; Bets and Wins are always 0, and a seat
 						// with no summary entry collects 0.
-						showCards += String.Format(" Bets: 0. Collects: {0}. Wins: 0", playerInfo?.PotWon ?? 0d);
+						showCards += String.Format(" Bets: 0. Collects: {0}. Wins: 0", (playerInfo?.PotWon ?? 0d).ToString(CultureInfo.InvariantCulture));
 
 						sb.AppendLine(showCards);
 					}
