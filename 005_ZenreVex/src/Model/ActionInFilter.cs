@@ -171,11 +171,11 @@ namespace ZenreVex.Model
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsDefault()
         {
-            // Position is judged by PositionsUpdated alone, which is null both when unset and when
-            // set to AllPositions.
+            // Position is judged by the Positions getter, so a restricted legacy seat set also
+            // counts as a restriction.
             return StatRanges.Count == 0
                 && Pars.Count == 0
-                && !PositionsUpdated.HasValue
+                && Positions == AllPositions
                 && PlayerId == 0;
         }
 
