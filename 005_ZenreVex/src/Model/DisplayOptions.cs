@@ -412,27 +412,27 @@ namespace ZenreVex.Model
 
             if (options.HandHasStraddle)
             {
-                options.HandHasNotStraddle = false;
+                this.HandHasNotStraddle = false;
             }
             if (options.PlayerPostedStraddle)
             {
-                options.PlayerNotPostedStraddle = false;
+                this.PlayerNotPostedStraddle = false;
             }
             if (options.HeroPostedStraddle)
             {
-                options.HeroNotPostedStraddle = false;
+                this.HeroNotPostedStraddle = false;
             }
             if (options.HandHasNotStraddle)
             {
-                options.HandHasStraddle = false;
+                this.HandHasStraddle = false;
             }
             if (options.PlayerNotPostedStraddle)
             {
-                options.PlayerPostedStraddle = false;
+                this.PlayerPostedStraddle = false;
             }
             if (options.HeroNotPostedStraddle)
             {
-                options.HeroPostedStraddle = false;
+                this.HeroPostedStraddle = false;
             }
 
             return this;
