@@ -462,7 +462,7 @@ using MultyEntityExtensions = ZenreVex.Common.MultyEntityExtensions;
 
 				// Every textual occurrence of the old id is replaced, including repeats of the
 				// same filter.
-				_expression = _expression.Replace(String.Format("{0}", f.Id), String.Format("{0}", newFilter.Id));
+				_expression = _expression.Replace(String.Format("({0})", f.Id), String.Format("({0})", newFilter.Id));
 			}
 
 			// The list now holds one id per distinct filter, so earlier duplicates are dropped.
@@ -487,7 +487,7 @@ using MultyEntityExtensions = ZenreVex.Common.MultyEntityExtensions;
 
 				idToCheck.Add(newFilter.Id);
 
-				_expression = _expression.Replace(String.Format("{0}", f.Id), String.Format("{0}", newFilter.Id));
+				_expression = _expression.Replace(String.Format("({0})", f.Id), String.Format("({0})", newFilter.Id));
 			}
 
 			_argumentIds = idToCheck;
