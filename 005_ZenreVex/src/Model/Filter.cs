@@ -692,8 +692,8 @@ namespace ZenreVex.Model
 
 		public Filter AddActionsRow(Streets street, params ActionInFilter[] actions)
 		{
-			// The street argument is ignored; rows are always added to preflop.
-			GetOrCreateStreetOptions(ZenreVex.Poker.Streets.Preflop).AddActionRow(actions);
+			// The row is added to the given street, creating its options when missing.
+			GetOrCreateStreetOptions(street).AddActionRow(actions);
 
 			return this;
 		}
@@ -793,14 +793,17 @@ namespace ZenreVex.Model
 				}
 				else if (otherStreetO is null)
 				{
-					// Each later street reassigns requiresHitCase (here to true, in Overlaps
-					// through the out parameter), so the value left after the loop comes from the
-					// last street visited.
+					// requiresHitCase is only ever raised while visiting streets, so a street that
+					// needs the hit case keeps it set for the rest of the loop.
 					requiresHitCase = true;
 				}
-				else if (!otherStreetO.Overlaps(streetOption, out requiresHitCase))
+				else if (!otherStreetO.Overlaps(streetOption, out bool streetHitCase))
 				{
 					return false;
+				}
+				else
+				{
+					requiresHitCase |= streetHitCase;
 				}
 			}
 
