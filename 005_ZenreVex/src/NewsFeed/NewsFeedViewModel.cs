@@ -55,8 +55,8 @@ namespace ZenreVex.NewsFeed
 			{
 				_isExpanded = value;
 				// Collapsing the panel marks the first item as seen, so the feed is taken to be
-				// ordered newest first. An empty list saves nothing; a null list throws here.
-				if (!value && News.Count > 0)
+				// ordered newest first. An empty or null list saves nothing.
+				if (!value && News?.Count > 0)
 				{
 					ConfigNewsFeed.I.LastViewedNewsId = News.First().News.Id;
 					ConfigNewsFeed.I.Save();
