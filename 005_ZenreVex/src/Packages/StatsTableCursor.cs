@@ -220,11 +220,12 @@ namespace ZenreVex.Packages
 			// to row 0.
 			for (int y = Y - 1; y >= 0; y--)
 			{
-				cell = Table.GetCell(X, y);
-				if (cell == null)
+				StatsTableCell found = Table.GetCell(X, y);
+				if (found == null)
 				{
 					continue;
 				}
+				cell = found;
 
 				if (cell.IsTextual)
 				{
