@@ -396,7 +396,7 @@ namespace ZenreVex.ParseAndProcess
             // This loop collects board cards from the flop through the given street. It depends on
             // the Streets enum placing the streets in order from the flop.
             for (var i = (int) Streets.Flop; i <= (int) street; i++)
-                result.AddRange(GetCardsOnStreet((Streets) i));
+                result.AddRange(GetCardsOnStreet((Streets) i) ?? Enumerable.Empty<Card>());
 
             return result;
         }
