@@ -450,7 +450,7 @@ namespace ZenreVex.ParseAndProcess {
                         if (this.HhFormatRoom == Rooms.WinningPokerNetwork) {
                             if (IsCap == true) {
                                 if (!action.ParsedData.Type.HasValue && action.ParsedData.IsCapped == true) {
-                                    action.Type = currentStreetIsPreflop ? ActionTypes.Bet : ActionTypes.Raise;
+                                    action.Type = currentStreetIsPreflop ? ActionTypes.Raise : ActionTypes.Bet;
                                 }
                             }
                         }
@@ -529,8 +529,8 @@ namespace ZenreVex.ParseAndProcess {
                         action.EffStacksizeAmongVpipedInBB = (action.EffStacksizeAmongVpiped / this.BBAmount).RoundDeviation();
                         action.EffStacksizeAmongVpipedInM = (action.EffStacksizeAmongVpiped / this.M).RoundDeviation();
                         if (currentStreet == Streets.Preflop && currentActionDatasVpipedVillains.Count > 0) {
-                            action.IsInPositionToPlayersVpiped = currentActionDatasVpipedVillains.All(cad => playerData.Position > cad.Player.Position);
-                            action.IsOutOfPositionToPlayersVpiped = !action.IsInPositionToPlayersVpiped && currentActionDatasVpipedVillains.All(cad => playerData.Position < cad.Player.Position);
+                            action.IsInPositionToPlayersVpiped = currentActionDatasVpipedVillains.All(cad => playerData.Position.IsInPosition(cad.Player.Position, this.ActivePlayersCount, HasStraddle));
+                            action.IsOutOfPositionToPlayersVpiped = !action.IsInPositionToPlayersVpiped && currentActionDatasVpipedVillains.All(cad => cad.Player.Position.IsInPosition(playerData.Position, this.ActivePlayersCount, HasStraddle));
                         }
                         action.AmountEff = action.Amount;
                         // AmountEff never exceeds the effective stack, so amounts nobody can match
@@ -805,10 +805,10 @@ namespace ZenreVex.ParseAndProcess {
                             }
                         }
 
-                        // Position values are compared as numbers: a higher value than every
-                        // remaining opponent counts as in position.
-                        action.IsInPositionToPlayersLeft = positions.NotEqual(playerData.Position).All(p => p > playerData.Position);
-                        action.IsOutOfPositionToPlayersLeft = positions.NotEqual(playerData.Position).All(p => p < playerData.Position);
+                        // Preflop the acting order is compared (a lower value acts later); after
+                        // the flop the blinds act first, so the postflop order is used.
+                        action.IsInPositionToPlayersLeft = positions.NotEqual(playerData.Position).All(p => currentStreet == Streets.Preflop ? playerData.Position.IsInPositionPreflop(p, HasStraddle) : playerData.Position.IsInPosition(p, this.ActivePlayersCount, HasStraddle));
+                        action.IsOutOfPositionToPlayersLeft = positions.NotEqual(playerData.Position).All(p => currentStreet == Streets.Preflop ? p.IsInPositionPreflop(playerData.Position, HasStraddle) : p.IsInPosition(playerData.Position, this.ActivePlayersCount, HasStraddle));
 
                         if (this.IsDynamic) {
                             action.NextPlayerToAct = this.Players
