@@ -96,7 +96,7 @@ namespace ZenreVex.ParseAndProcess
                 if (foundParser != null)
                 {
                     LastParser = foundParser;
-                    return foundParser.LightParse(hh, strokes);
+                    return foundParser.Clone().LightParse(hh, strokes);
                 }
             }
             catch (Exception ex)
