@@ -186,7 +186,7 @@ namespace ZenreVex.ParseAndProcess.Parsers
             {
                 // LastIndexOf searches backward from and including Index itself. The cursor lands
                 // one past the match, or at 0 when the char is absent.
-                var index = Stroke.LastIndexOf(c, Index);
+                var index = Stroke.LastIndexOf(c, Math.Min(Index, Stroke.Length - 1));
                 Index = (index == -1) ? 0 : index + 1;
             }
 
@@ -742,12 +742,12 @@ namespace ZenreVex.ParseAndProcess.Parsers
         {
             Card card;
             // In this form a ten is written as "10", so the suit is two chars ahead. The cursor
-            // then advances only 2, leaving it on the suit char.
+            // then advances 3, past the suit char.
             if (Current == '1')
             {
                 if (Card.TryParse('T', NextNext, out card))
                 {
-                    Index += 2;
+                    Index += 3;
                     return card;
                 }
             }
