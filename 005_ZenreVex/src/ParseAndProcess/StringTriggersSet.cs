@@ -88,6 +88,8 @@ namespace ZenreVex.ParseAndProcess
                 _currentTrigger.HitLength = 0;
                 _currentTrigger = null;
                 _triggersWasRemoved = true;
+                Check(c, currentIndex);
+                return;
             }
 
             CheckLength(currentIndex);
