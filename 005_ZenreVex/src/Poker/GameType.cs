@@ -101,7 +101,8 @@ namespace ZenreVex.Poker
                 IsNoLimit != other.IsNoLimit || IsPotLimit != other.IsPotLimit || IsLimit != other.IsLimit)
                 return false;
 
-            if (IsZoom != other.IsZoom || !BBAmountRange.Equals(other.BBAmountRange) || HasStraddlePoster != other.HasStraddlePoster)
+            if (IsZoom != other.IsZoom || !BBAmountRange.Equals(other.BBAmountRange) || HasStraddlePoster != other.HasStraddlePoster ||
+                IsNoLimitOrPotLimit != other.IsNoLimitOrPotLimit)
                 return false;
 
             if (!AnteRange.Equals(other.AnteRange))
