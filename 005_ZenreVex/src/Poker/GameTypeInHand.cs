@@ -65,7 +65,7 @@ namespace ZenreVex.Poker
                 IsTourney = hand.IsTourney,
                 IsOmaha = hand.IsOmaha,
                 IsZoom = hand.IsZoom,
-                IsPotLimit = hand.IsPotLimit || hand.IsOmaha,
+                IsPotLimit = hand.IsPotLimit,
                 IsHoldem = !hand.IsOmaha,
                 IsNoLimit = !hand.IsPotLimit && !hand.IsLimit,
                 PlayersInHand = hand.ActivePlayersCount,
@@ -121,7 +121,7 @@ namespace ZenreVex.Poker
                 PlayersInHand != hand.Players.Count ||
                 TableSize != hand.TableSize ||
                 (!BBAmount.IsAlmostZero() && !BBAmount.IsAlmostEqual(hand.BBAmount)) ||
-                (!(BuyIn ?? 0d).IsAlmostEqual(hand.TournamentInfo?.BuyInWithRake ?? 0d) && !((BuyIn ?? 0d).IsAlmostZero() && hand.TournamentInfo?.Currency == Currencies.Points)) ||
+                (!(BuyIn ?? 0d).IsAlmostEqual(hand.TournamentInfo?.BuyIn ?? 0d) && !((BuyIn ?? 0d).IsAlmostZero() && hand.TournamentInfo?.Currency == Currencies.Points)) ||
                 (HasStraddle && !(hand.HasStraddle && hand.Straddle.IsAlmostEqual(Straddle.Value))))
             {
                 return false;
