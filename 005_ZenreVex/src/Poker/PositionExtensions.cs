@@ -116,7 +116,7 @@ namespace ZenreVex.Poker
                         return Positions.Straddle;
                     else return (Positions)(1 << (playerCount - 1));
                 case Positions.Straddle:
-                    return (Positions)(1 << (playerCount - 1));
+                    return (Positions)(1 << (playerCount - 2));
                 default:
                     return (Positions)((int)pos / 2);
             }
