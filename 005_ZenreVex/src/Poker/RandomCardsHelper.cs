@@ -11,9 +11,8 @@ namespace ZenreVex.Poker
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Card RandomUnfilledCard()
         {
-            // The upper bound is exclusive, so rnd is 1..51 and one of the 52 cards can never come
-            // out.
-            var rnd = Random.Next(1, 52);
+            // The upper bound is exclusive, so rnd is 1..52, one value for each of the 52 cards.
+            var rnd = Random.Next(1, 53);
             // Rank is rnd % 13 + 2, giving 2..14; suit is (rnd - 1) / 13, giving 0..3.
             return Card.UnfilledCard((rnd % 13) + 2, (Suits)(((rnd - 1) / 13)));
         }
