@@ -40,7 +40,7 @@ namespace ZenreVex.PokerMaster
 
             // The id must end the command line or be followed by a space, so Nox_1 does not match
             // Nox_12. The starting process itself is skipped.
-            Process process = Process.GetProcesses().FirstOrDefault(x => x.ProcessName.Contains("Nox") && x.Id != id && (x.GetCommandLine().EndsWith(noxIdString) || x.GetCommandLine().Contains(noxIdString + " ")));
+            Process process = Process.GetProcesses().FirstOrDefault(x => x.ProcessName.Contains("Nox") && x.Id != id && (x.GetCommandLine()?.EndsWith(noxIdString) == true || x.GetCommandLine()?.Contains(noxIdString + " ") == true));
 
             if (process == null)
             {
