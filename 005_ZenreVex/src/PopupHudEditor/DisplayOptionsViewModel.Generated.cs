@@ -124,55 +124,65 @@ namespace ZenreVex.PopupHudEditor
             {
                 StacksizeRange = new RangeViewModel(model.InitialStacksizeInBBRange, Range.ZeroToInfInstance);
                 IsStacksizeInBB = true;
+                IsStacksizeInM = false;
             }
             else
             {
                 StacksizeRange = new RangeViewModel(model.InitialStacksizeInMRange, Range.ZeroToInfInstance);
                 IsStacksizeInM = true;
+                IsStacksizeInBB = false;
             }
 
             if (model.EffInitialStacksizeInMRange.Equals(Range.ZeroToInf))
             {
                 EffStacksizeRange = new RangeViewModel(model.EffInitialStacksizeInBBRange, Range.ZeroToInfInstance);
                 IsInitialEffStacksizeInBB = true;
+                IsInitialEffStacksizeInM = false;
             }
             else
             {
                 EffStacksizeRange = new RangeViewModel(model.EffInitialStacksizeInMRange, Range.ZeroToInfInstance);
                 IsInitialEffStacksizeInM = true;
+                IsInitialEffStacksizeInBB = false;
             }
 
             if (model.EffInitialStackVsHeroInM.Equals(Range.ZeroToInf))
             {
                 EffStackVsHeroRange = new RangeViewModel(model.EffInitialStackVsHeroInBB, Range.ZeroToInfInstance);
                 IsEffStackVsHeroInBB = true;
+                IsEffStackVsHeroInM = false;
             }
             else
             {
                 EffStackVsHeroRange = new RangeViewModel(model.EffInitialStackVsHeroInM, Range.ZeroToInfInstance);
                 IsEffStackVsHeroInM = true;
+                IsEffStackVsHeroInBB = false;
             }
 
             if (model.HerosInitialStacksizeInMRange.Equals(Range.ZeroToInf))
             {
                 HerosStacksizeRange = new RangeViewModel(model.HerosInitialStacksizeInBBRange, Range.ZeroToInfInstance);
                 IsHerosStacksizeInBB = true;
+                IsHerosStacksizeInM = false;
             }
             else
             {
                 HerosStacksizeRange = new RangeViewModel(model.HerosInitialStacksizeInMRange, Range.ZeroToInfInstance);
                 IsHerosStacksizeInM = true;
+                IsHerosStacksizeInBB = false;
             }
 
             if (model.EffInitialStackAmongNextPlayersInM.Equals(Range.ZeroToInf))
             {
                 EffStackAmongNextPlayersRange = new RangeViewModel(model.EffInitialStackAmongNextPlayersInBB, Range.ZeroToInfInstance);
                 IsEffStackAmongNextPlayersInBB = true;
+                IsEffStackAmongNextPlayersInM = false;
             }
             else
             {
                 EffStackAmongNextPlayersRange = new RangeViewModel(model.EffInitialStackAmongNextPlayersInM, Range.ZeroToInfInstance);
                 IsEffStackAmongNextPlayersInM = true;
+                IsEffStackAmongNextPlayersInBB = false;
             }
 
             // These two ranges keep an explicit BB flag instead of a pair. M mode is always the
