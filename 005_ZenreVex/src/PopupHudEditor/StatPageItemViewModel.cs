@@ -73,6 +73,7 @@ namespace ZenreVex.PopupHudEditor
             m.Border = Border.GetModel();
             m.Bounds = Bounds.GetModel().Rounded(0);
             m.DisplayOptions = DisplayOptions.GetModel();
+            m.IsDisplayOptionsHidden = IsDisplayOptionsHidden;
             // Default display options are saved as null, to match the null check in SetModel.
             if (m.DisplayOptions.IsDefault())
                 m.DisplayOptions = null;
@@ -267,12 +268,13 @@ namespace ZenreVex.PopupHudEditor
         {
             DragObserver.OnDragCompleted();
 
-            // IsBoundsNan is set only in OnDragStarted and is never cleared here, so it stays true
-            // for later drags of the same item.
+            // IsBoundsNan is set only in OnDragStarted and is cleared here once the auto size is
+            // restored, so later drags of the same item start fresh.
             if (IsBoundsNan)
             {
                 Bounds.Width = double.NaN;
                 Bounds.Height = double.NaN;
+                IsBoundsNan = false;
             }
 
             UndoRedoManager.EndTransaction(transaction);
@@ -385,6 +387,10 @@ namespace ZenreVex.PopupHudEditor
             // The size is clamped to the minimum after adding the delta, so a corner thumb can't
             // shrink the item below MinWidth or MinHeight. Example: width 50, delta -30, MinWidth
             // 40 gives 40.
+            if (delta.X != 0 && delta.Width != 0 && Bounds.Width < MinWidth)
+                Bounds.X -= MinWidth - Bounds.Width;
+            if (delta.Y != 0 && delta.Height != 0 && Bounds.Height < MinHeight)
+                Bounds.Y -= MinHeight - Bounds.Height;
             Bounds.Width = Math.Max(Bounds.Width, MinWidth).RoundDeviation();
             Bounds.Height = Math.Max(Bounds.Height, MinHeight).RoundDeviation();
 
