@@ -58,11 +58,12 @@ namespace ZenreVex.PopupHudEditor
 			this.UpdateRootBorder();
 			base.MinWidth = this.GetViewModel().MinWidth;
 			base.MinHeight = this.GetViewModel().MinHeight;
-			// These subscriptions are undone in OnUnloaded; a cell that is reloaded after
-			// unloading is not subscribed again, because OnInitialized runs once.
+			// These subscriptions are undone in OnUnloaded and made again in OnLoaded when a
+			// cell is reloaded after unloading.
 			this.GetViewModel().PropertyChanged += this.OnViewModelPropertyChanged;
 			this.GetViewModel().Background.ValueChanged += this.OnBackgroundChanged;
 			base.Unloaded += this.OnUnloaded;
+			base.Loaded += this.OnLoaded;
 			DragDropController.SetIsDropTarget(this, true);
 			base.AllowDrop = true;
 			this.contentPresenter = new ContentPresenter();
@@ -142,7 +143,10 @@ namespace ZenreVex.PopupHudEditor
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void UpdatePadding()
 		{
-			this.contentPresenter.Margin = this.GetViewModel().Padding;
+			if (this.contentPresenter != null)
+			{
+				this.contentPresenter.Margin = this.GetViewModel().Padding;
+			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -379,6 +383,15 @@ namespace ZenreVex.PopupHudEditor
 		{
 			this.GetViewModel().PropertyChanged -= this.OnViewModelPropertyChanged;
 			this.GetViewModel().Background.ValueChanged -= this.OnBackgroundChanged;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void OnLoaded(object sender, RoutedEventArgs e)
+		{
+			this.GetViewModel().PropertyChanged -= this.OnViewModelPropertyChanged;
+			this.GetViewModel().PropertyChanged += this.OnViewModelPropertyChanged;
+			this.GetViewModel().Background.ValueChanged -= this.OnBackgroundChanged;
+			this.GetViewModel().Background.ValueChanged += this.OnBackgroundChanged;
 		}
 	}
 }
