@@ -814,6 +814,7 @@ namespace ZenreVex.PopupHudEditor
 			model.BorderThickness = BorderThickness.ToSerializableThickness();
 
 			model.ShowOnlyOnHero = ShowOnlyOnHero;
+			model.IsDisplayOptionsHidden = IsDisplayOptionsHidden;
 
 			return model;
 		}
