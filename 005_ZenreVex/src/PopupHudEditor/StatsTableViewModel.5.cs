@@ -270,8 +270,8 @@ namespace ZenreVex.PopupHudEditor {
                 }
             }
 
-            // After the fill check, each cell must also touch the bounding box edge.
-            return cells.All(c => c.Column == minColumn || c.Column == maxColumn || c.Row == minRow || c.Row == maxRow);
+            // After the fill check, each cell must also lie inside the bounding box.
+            return cells.All(c => c.Column >= minColumn && c.Column <= maxColumn && c.Row >= minRow && c.Row <= maxRow);
         }
 
         private void CreateNewDialog() {
