@@ -54,6 +54,7 @@ namespace ZenreVex.PopupHudEditor
         {
             base.OnInitialized(e1);
             Unloaded += OnUnloaded;
+            Loaded += OnLoaded;
             // A transparent brush keeps the border hit-testable even when it has no child.
             Background = Brushes.Transparent;
             // DataContext must already be a TextCellContentViewModel here, or this dereference
@@ -97,6 +98,14 @@ namespace ZenreVex.PopupHudEditor
                     if (e.OldValue is TextCellContentViewModel && e.NewValue is TextCellContentViewModel)
                     {
                         ((TextCellContentViewModel)e.OldValue).PropertyChanged -= OnTextCellPropertyChanged;
+                        TextBox oldTb = Child as TextBox;
+                        if (oldTb != null)
+                        {
+                            // Edits belong to the old view model, so they are committed there.
+                            oldTb.LostFocus -= InitEditableTextBoxOnLostFocus;
+                            ((TextCellContentViewModel)e.OldValue).Text = oldTb.Text;
+                            Child = null;
+                        }
                         // The cache is set before re-initialising so the getter returns the new
                         // view model.
                         _textCellContentVM = e.NewValue as TextCellContentViewModel;
@@ -120,11 +129,23 @@ namespace ZenreVex.PopupHudEditor
             {
                 OnEditModeChanged(TextCellContentVM.IsInEditMode);
             }
+            else if (e.PropertyName == "Text" && !(Child is TextBox))
+            {
+                InitNotInEdit();
+            }
         }
 
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
             TextCellContentVM.PropertyChanged -= OnTextCellPropertyChanged;
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            TextCellContentVM.PropertyChanged -= OnTextCellPropertyChanged;
+            TextCellContentVM.PropertyChanged += OnTextCellPropertyChanged;
+            VerticalAlignment = TextCellContentVM.VerticalAlignment;
+            HorizontalAlignment = TextCellContentVM.HorizontalAlignment;
         }
 
         private void OnEditModeChanged(bool isEditMode)
@@ -234,8 +255,9 @@ namespace ZenreVex.PopupHudEditor
                 {
                     if (e.Key == Key.Return)
                     {
-                        tb.Text += "\n";
-                        tb.CaretIndex = tb.Text.Length + 1;
+                        int caret = tb.CaretIndex;
+                        tb.Text = tb.Text.Insert(caret, "\n");
+                        tb.CaretIndex = caret + 1;
                         return;
                     }
                 }
