@@ -749,9 +749,9 @@ namespace ZenreVex.Replayer
                             }
                         };
 
-                // Shown cards need two pocket cards for Hold'em and four for Omaha. Both are read
-                // by index with no count check.
-                this.VisibleCards = !(this.PocketCards?.Count > 0)
+                // Shown cards need two pocket cards for Hold'em and four for Omaha. With fewer,
+                // no cards are shown.
+                this.VisibleCards = !(this.PocketCards?.Count >= (isOmaha ? 4 : 2))
                     ? null
                     : !isOmaha
                         ? new List<ReplayerCardViewModel>
