@@ -93,6 +93,7 @@ namespace ZenreVex.Replayer
                 for (int i = 0; i < 3; i++)
                 {
                     UIElement container = ObjectExtentions.Cast<UIElement>(BoardCardsItemsControl.ItemContainerGenerator.ContainerFromIndex(i));
+                    if (container == null) continue;
                     // Each flop card clears the whole board once it has slid back.
                     container.AnimateTranslate(0, 0, -ViewModel.BoardCardWidth * 0.75 * i, 0, EasingMode.EaseOut, EasingMode.EaseOut, 0, () => ViewModel.BoardCards = null, 200, delay: 50);
                 }
