@@ -46,7 +46,7 @@ namespace ZenreVex
 								observer.OnBytesReceived(read);
 							}
 							else
-								break;
+								throw new IOException("Connection closed before the update package was fully received.");
 						}
 
 					observer.OnDownloadCompleted();
