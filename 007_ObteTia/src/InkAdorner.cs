@@ -48,6 +48,8 @@ namespace ObteTia
             {
                 Background = inkBrush,
                 CornerRadius = new CornerRadius(999),
+                Width = initialInk,
+                Height = initialInk,
                 HorizontalAlignment = HorizontalAlignment.Left,
                 VerticalAlignment = VerticalAlignment.Top
             };
