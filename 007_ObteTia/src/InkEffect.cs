@@ -138,20 +138,27 @@ namespace ObteTia
             obj.SetValue(FollowMouseClickProperty, value);
         }
 
+        private static readonly DependencyProperty InkHandlersAttachedProperty = DependencyProperty.RegisterAttached("InkHandlersAttached", typeof(bool), typeof(InkEffect), new PropertyMetadata(false));
+
         /// <summary>
-        /// Runs on every change of Enabled, whatever the new value, and each run attaches the
-        /// handlers below.
+        /// Runs on every change of Enabled; the first enabling attaches the handlers below, and the
+        /// press handler does nothing while Enabled is false.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static void RegisterEnabled(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            // The target must be a FrameworkElement; for anything else the cast gives null and the
-            // next line throws. Preview events tunnel, so presses still register when the element
+            // The target must be a FrameworkElement; for anything else the cast gives null and
+            // enabling throws. Preview events tunnel, so presses still register when the element
             // or a child marks the bubbling mouse events handled, as Button does.
             var element = d as FrameworkElement;
+            if (!(bool)e.NewValue || (bool)element.GetValue(InkHandlersAttachedProperty))
+                return;
+            element.SetValue(InkHandlersAttachedProperty, true);
             // 显示波纹
             element.PreviewMouseLeftButtonDown += (s, e1) =>
             {
+                if (!GetEnabled(d))
+                    return;
                 int initialInk = GetInialInkSize(d);
                 double scale = GetAnimationScale(d);
                 // Derived so that initialInk times scale comes near ratio times the longer side.
