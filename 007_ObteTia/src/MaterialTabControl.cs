@@ -194,11 +194,14 @@ namespace ObteTia
                 // switches without animation.
                 if (prevSelectedIndex != -1)
                 {
-                    // A selection cleared to -1 returns without calling the base method and
+                    // A selection cleared to -1 calls the base method at once and returns
                     // without updating prevSelectedIndex. The next change is then compared with
                     // the last real index.
                     if (SelectedIndex == -1)
+                    {
+                        base.OnSelectionChanged(e);
                         return;
+                    }
 
                     // Moving to a higher index gives +50, lower gives -50. From index 1 to 3,
                     // shiftX is 50: old content slides 0 → -50, then new content enters from 100 →
@@ -272,6 +275,9 @@ namespace ObteTia
                 return;
 
             // Without a template marker, the marker writes below would throw.
+            if (selectionMarker == null)
+                return;
+
             var bounds = LayoutInformation.GetLayoutSlot(selectedTabItem);
 
             if (TabStripPlacement == Dock.Top || TabStripPlacement == Dock.Bottom)
@@ -383,10 +389,13 @@ namespace ObteTia
 
         private AnimationTimeline AnimateTabAppearance(TabItem tabItem, Action completedAction = null)
         {
-            // When the animation is disabled this returns null without running completedAction.
-            // The caller's marker animation is then not started from here.
+            // When the animation is disabled this runs completedAction at once and returns null.
             if (!EnableTabCreationAnimation)
+            {
+                if (completedAction != null)
+                    completedAction.Invoke();
                 return null;
+            }
 
             var t = new TranslateTransform();
             tabItem.RenderTransform = t;
