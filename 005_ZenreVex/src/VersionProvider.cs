@@ -40,7 +40,7 @@ namespace ZenreVex
 
 		static long ConvertVersionToInt(int a, int b, int c, int d)
 		{
-			return d + c * 10000 + b * 100 * 10000 + a * 10 * 100 * 10000;
+			return d + c * 10000L + b * 10000L * 10000L + a * 10000L * 10000L * 10000L;
 		}
 
 		public static string GetUserFriendlyVersion(string version)
