@@ -132,6 +132,7 @@ namespace ZenreVex.DataView
             IsUpdated = false;
             IsUpdating = true;
 
+            CancellationTokenSource?.Cancel();
             var cancellationTokenSource = new CancellationTokenSource();
             CancellationTokenSource = cancellationTokenSource;
             var cancellationToken = cancellationTokenSource.Token;
@@ -308,7 +309,7 @@ namespace ZenreVex.DataView
                 }
 
                 row.TounamentsIds.Add(summary.TournamentId);
-                row.WinningsData.OnFinishedTournament(summary.Prize,
+                row.WinningsData.OnFinishedTournament(summary.Prize.ConvertCurrencies(info.Currency, row.Currency),
                     ((double)(info.BuyInWithRake ?? 0)).ConvertCurrencies(info.Currency, row.Currency));
                 if (summary.Place > 0)
                     row.PlacesData.AddPlace(summary.Place);
