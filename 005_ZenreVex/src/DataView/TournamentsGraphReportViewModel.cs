@@ -46,7 +46,9 @@ namespace ZenreVex.DataView
 				IsUpdated = false;
 				IsUpdating = true;
 
+				CancellationTokenSource?.Cancel();
 				CancellationTokenSource = new CancellationTokenSource();
+				CancellationToken token = CancellationTokenSource.Token;
 
 				ReportFilter filter = FilterState.ActiveFilter;
 				// A null filter counts as hitting every tournament, so the summaries are then
@@ -55,7 +57,7 @@ namespace ZenreVex.DataView
 				ReportDateRange dateRange = DateRangeDialog.GetModel();
 				bool isAllTime = dateRange.AllTime;
 
-                Graph = await Task<TournamentsWinGraphViewModel>
+                TournamentsWinGraphViewModel newGraph = await Task<TournamentsWinGraphViewModel>
 					.Factory
 					.StartNew(() =>
 					{
@@ -90,6 +92,13 @@ namespace ZenreVex.DataView
 
 						return graphViewModel;
 					});
+
+				if (token.IsCancellationRequested)
+				{
+					return;
+				}
+
+				Graph = newGraph;
 					
 				// The hand filter is shown only for big-blind or chip units, and the handler below
 				// repeats this check whenever the graph options change.
