@@ -43,7 +43,7 @@ namespace ZenreVex.DataView
                 .Where(x => dateRange.Hits(x.Date)))
             {
                 // On cancellation the method returns null, not partial rows.
-                if (CancellationTokenSource.IsCancellationRequested)
+                if (cancellationToken.IsCancellationRequested)
                     return null;
 
                 // The same hand id can appear more than once; only its first occurrence counts.
