@@ -14,8 +14,11 @@ namespace ZenreVex.DataView
         {
             // Values must arrive in MultiBinding order: the hand info first, then the options.
             // Each call builds a new view.
-            var handPlotViewModel = (HandPlotInfo) values[0];
-            var options = (HandPlotOptions) values[1];
+            var handPlotViewModel = values[0] as HandPlotInfo;
+            var options = values[1] as HandPlotOptions;
+            // Until both bindings resolve (e.g. before the DataContext is set) nothing is shown.
+            if (handPlotViewModel == null || options == null)
+                return null;
 
             return new HandPlotView(handPlotViewModel, options);
         }
