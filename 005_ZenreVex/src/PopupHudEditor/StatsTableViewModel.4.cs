@@ -17,7 +17,7 @@ namespace ZenreVex.PopupHudEditor {
 			// position.
 			int index = this.Cells.IndexOf(cell);
 
-			this.hgw(cell);
+			this.OnPreviewCellDeleted(cell);
 
 			cell.IsSelected = false;
 
@@ -31,13 +31,13 @@ namespace ZenreVex.PopupHudEditor {
 			cell.IsHighLightedChanged -= this.OnCellIsHighLightedChanged;
 
 			ListExtensions.RemoveIfExists(this.HighlightedCells, cell);
-			ListExtensions.RemoveIfExists(this.hhb, cell);
+			ListExtensions.RemoveIfExists(this.dragFeedbackCells, cell);
 
 			// A single undo entry re-inserts the cell. InsertCell then resubscribes the handlers
 			// that were dropped above.
 			this.UndoRedoManager.Push(new UndoRedoOperation<StatsTableViewModel>(viewModel => viewModel.InsertCell(index, cell)), this, "");
 
-			this.hha(cell);
+			this.OnCellAddedOrRemoved(cell);
 		}
 
 		/// <summary>
@@ -162,7 +162,7 @@ namespace ZenreVex.PopupHudEditor {
 				this.Cells.Insert(index, cell);
 				cell.Parent = this;
 
-				this.hha(cell);
+				this.OnCellAddedOrRemoved(cell);
 			}
 			return cell;
 		}

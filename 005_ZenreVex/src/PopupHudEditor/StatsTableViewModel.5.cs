@@ -287,8 +287,8 @@ namespace ZenreVex.PopupHudEditor {
             cellsToHighlight.ForEach(c => c.AddStyle(StatsTableCellStyleEnum.DragFeedback));
             // Only cells that leave the highlighted area lose the feedback style, so cells still
             // under the drag keep it between calls.
-            hhb.Where(c => !cellsToHighlight.Contains(c)).ForEach(c => c.RemoveStyle(StatsTableCellStyleEnum.DragFeedback));
-            hhb = cellsToHighlight;
+            dragFeedbackCells.Where(c => !cellsToHighlight.Contains(c)).ForEach(c => c.RemoveStyle(StatsTableCellStyleEnum.DragFeedback));
+            dragFeedbackCells = cellsToHighlight;
 
             return true;
         }
@@ -308,7 +308,7 @@ namespace ZenreVex.PopupHudEditor {
                 cell.SetContent(new PostflopDiagramCellContentViewModel(dragInfo.Diagram, cell, this.UndoRedoManager, true));
                 // Clears the drag highlight left by OnDragOver, because a drop ends the drag with
                 // no further drag-over call.
-                hhb.ForEach(c => c.RemoveStyle(StatsTableCellStyleEnum.DragFeedback));
+                dragFeedbackCells.ForEach(c => c.RemoveStyle(StatsTableCellStyleEnum.DragFeedback));
 
                 cell.SetAlignment(System.Windows.HorizontalAlignment.Stretch, System.Windows.VerticalAlignment.Stretch);
                 cell.SetPadding(new System.Windows.Thickness());

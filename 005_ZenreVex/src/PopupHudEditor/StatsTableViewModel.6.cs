@@ -429,14 +429,14 @@ namespace ZenreVex.PopupHudEditor
 		    // This re-entry guard stops alignment changes from recursing while they are being
 		    // applied. The flag is reset only after a normal return, so if an exception escapes it
 		    // stays true and further alignment changes are ignored.
-		    if (hhc) return;
-			hhc = true;
+		    if (isApplyingAlignment) return;
+			isApplyingAlignment = true;
 			// Setting both alignments on every selected cell forms one undo step.
 			using (new UndoTransaction(UndoRedoManager, "Set alignment"))
 			{
 				SelectedCells.ForEach(x => x.SetAlignment(e.HorizontalAlignment, e.VerticalAlignment));
             }
-            hhc = false;
+            isApplyingAlignment = false;
 		}
 	}
 }

@@ -15,12 +15,12 @@ namespace ZenreVex.PopupHudEditor
         /// <summary>
         /// Cells showing the drag feedback of a postflop diagram dragged over the table.
         /// </summary>
-        private List<StatsTableCellViewModel> hhb = new List<StatsTableCellViewModel>();
+        private List<StatsTableCellViewModel> dragFeedbackCells = new List<StatsTableCellViewModel>();
 
         /// <summary>
         /// Set while an alignment change is applied to the selected cells.
         /// </summary>
-        private bool hhc;
+        private bool isApplyingAlignment;
 
         /// <summary>
         /// The cells are loaded from the model without undo steps; every change made afterwards
@@ -45,7 +45,7 @@ namespace ZenreVex.PopupHudEditor
         /// <summary>
         /// Told before a cell leaves the table.
         /// </summary>
-        private void hgw(StatsTableCellViewModel cell)
+        private void OnPreviewCellDeleted(StatsTableCellViewModel cell)
         {
             PreviewCellDeleted?.Invoke(cell);
         }
@@ -53,7 +53,7 @@ namespace ZenreVex.PopupHudEditor
         /// <summary>
         /// Told after a cell was put into the table or taken out of it.
         /// </summary>
-        private void hha(StatsTableCellViewModel cell)
+        private void OnCellAddedOrRemoved(StatsTableCellViewModel cell)
         {
             if (Cells.Contains(cell))
                 CellAdded?.Invoke(cell);
