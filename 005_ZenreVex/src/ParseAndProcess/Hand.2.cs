@@ -24,10 +24,10 @@ namespace ZenreVex.ParseAndProcess
 			this.HH = r.Hh;
 			this.DatePlayed = r.DatePlayed ?? DateTime.Now;
 			this.GameNumber = r.GameNumber;
-			this.jsy();
-			// When jsz() is true, none of the stakes, flags or table fields below are copied, and
-			// the run-it-twice board is still built.
-			bool skipSettings = this.jsz();
+			this.InitCollections();
+			// When KeepsSettingsOnInitialize() is true, none of the stakes, flags or table fields
+			// below are copied, and the run-it-twice board is still built.
+			bool skipSettings = this.KeepsSettingsOnInitialize();
 			if (!skipSettings)
 			{
 				this.SBAmount = r.SBAmount ?? 0.0;

@@ -24,13 +24,13 @@ namespace ZenreVex.ParseAndProcess
 
 		public Hand()
 		{
-			jsy();
+			InitCollections();
 		}
 
 		/// <summary>
 		/// Starts the per-hand collections that processing fills.
 		/// </summary>
-		private void jsy()
+		private void InitCollections()
 		{
 			FoldedPlayers = new List<PlayerInHand>();
 			DicNickname_IsReg = new Dictionary<string, bool>();
@@ -43,7 +43,7 @@ namespace ZenreVex.ParseAndProcess
 		/// <summary>
 		/// A processed hand keeps its stakes and table settings when it is initialized again.
 		/// </summary>
-		private bool jsz()
+		private bool KeepsSettingsOnInitialize()
 		{
 			return IsProcessed;
 		}
