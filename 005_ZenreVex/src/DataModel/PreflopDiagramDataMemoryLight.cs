@@ -35,7 +35,7 @@ namespace ZenreVex.DataModel
         /// Guards the cell list only; the counters are updated outside this lock and are not
         /// protected by it.
         /// </summary>
-        private readonly object rod = new object();
+        private readonly object cellsLock = new object();
 
         public StatValue RaiseStatValue
         {
@@ -62,7 +62,7 @@ namespace ZenreVex.DataModel
         {
             var cellDataHand = new PreflopCellHandData((byte)cards.GetPreflopCellNmb(), handId, isVsHeroHand, datePlayed, isRaise, betSizingId, actionProfit, facedRaiseOrBet, heroId);
             bool handExists = false;
-            lock (rod)
+            lock (cellsLock)
             {
                 if (PreflopCellDatas == null)
                     PreflopCellDatas = new List<PreflopCellHandData>();
@@ -109,7 +109,7 @@ namespace ZenreVex.DataModel
             if (PreflopCellDatas == null)
                 return new List<int>();
 
-            lock (rod)
+            lock (cellsLock)
             {
                 // Newest first: sorting on the negated date puts the largest DatePlayed at the
                 // front, and Distinct keeps each hand id once.
@@ -129,7 +129,7 @@ namespace ZenreVex.DataModel
             if (PreflopCellDatas == null)
                 return preflopDiagramDataProxy;
 
-            lock (rod)
+            lock (cellsLock)
             {
                 IEnumerable<PreflopCellHandData> enumerableCells;
                 // The vs-hero filter ignores betSizingId; a zero heroId matches any hero, and a
@@ -160,7 +160,7 @@ namespace ZenreVex.DataModel
         public Dictionary<PreflopRangeGroup, ActionProfitHandCount> GetActionProfitGroupData(List<PreflopRangeGroup> groups, bool? isRaiseFilter)
         {
             var modelGrouDatas = new Dictionary<PreflopRangeGroup, ActionProfitHandCount>();
-            lock (rod)
+            lock (cellsLock)
             {
                 if (PreflopCellDatas != null)
                 {
@@ -188,7 +188,7 @@ namespace ZenreVex.DataModel
         public Dictionary<int, ActionProfitHandCount> GetBetSizingActionProfitData()
         {
             var modelGrouDatas = new Dictionary<int, ActionProfitHandCount>();
-            lock (rod)
+            lock (cellsLock)
             {
                 if (PreflopCellDatas != null)
                 {
@@ -220,7 +220,7 @@ namespace ZenreVex.DataModel
             RaiseOpps += data.RaiseOpps;
             CallCases += data.CallCases;
             CallOpps += data.CallOpps;
-            lock (rod)
+            lock (cellsLock)
             {
                 if (data.PreflopCellDatas != null)
                 {

@@ -823,7 +823,7 @@ namespace ZenreVex.ParseAndProcess {
                         // first action's stamp gives what the player faced.
                         streetData.Actions.Last(a => a.Nickname == playerNickname).IsLastPlayersActionOnStreet = true;
                         ActionInHand firstAction =
-                            streetData.Actions.First(pgl => pgl.Nickname == playerNickname);
+                            streetData.Actions.First(a => a.Nickname == playerNickname);
                         firstAction.IsFirstPlayersActionOnStreet = true;
 
                         if (streetData.Street == Streets.Preflop) {
@@ -943,21 +943,21 @@ namespace ZenreVex.ParseAndProcess {
                     } else {
                         // For cash games, the next stack is estimated against a reference stack:
                         // the cap, or the nearest strategy stack size.
-                        double nnoi = IsCap ? this.CapAmount : this.GetNearestStackStrategyStacksize(playerInHand.InitialStacksize);
+                        double referenceStack = IsCap ? this.CapAmount : this.GetNearestStackStrategyStacksize(playerInHand.InitialStacksize);
 
                         if (playerInHand.StacksizeOnHandsEnd.IsAlmostZero()) {
                             // A busted player is assumed to return with the reference stack.
-                            playerInHand.EstimatedInitialStackInNextHand = nnoi;
+                            playerInHand.EstimatedInitialStackInNextHand = referenceStack;
                         } else {
-                            if (playerInHand.InitialStacksize < nnoi) {
+                            if (playerInHand.InitialStacksize < referenceStack) {
                                 playerInHand.EstimatedInitialStackInNextHand = playerInHand.StacksizeOnHandsEnd;
-                            } else if (playerInHand.StacksizeOnHandsEnd >= nnoi) {
+                            } else if (playerInHand.StacksizeOnHandsEnd >= referenceStack) {
                                 playerInHand.EstimatedInitialStackInNextHand = playerInHand.StacksizeOnHandsEnd;
-                            } else if (playerInHand.StacksizeOnHandsEnd < nnoi && playerInHand.InitialStacksize >= nnoi) {
+                            } else if (playerInHand.StacksizeOnHandsEnd < referenceStack && playerInHand.InitialStacksize >= referenceStack) {
                                 // A player who started at or above the reference stack and ended
                                 // below it is assumed to top back up. With a reference of 100,
                                 // starting at 100 and ending at 60 gives 100.
-                                playerInHand.EstimatedInitialStackInNextHand = nnoi;
+                                playerInHand.EstimatedInitialStackInNextHand = referenceStack;
                             }
                         }
                     }
@@ -1082,19 +1082,19 @@ namespace ZenreVex.ParseAndProcess {
                             // With 3 survivors and 2 busted, the places are 4 and 5.
                             for (int i = 0; i < busted.Count; i++) {
                                 int pl = stackedPlayers.Count() + i + 1;
-                                PlayerInHand pgl = busted[i];
-                                pgl.TournamentInfo.Place = pl;
-                                if (pgl.TournamentInfo.Prize.IsAlmostZero()) {
+                                PlayerInHand bustedPlayer = busted[i];
+                                bustedPlayer.TournamentInfo.Place = pl;
+                                if (bustedPlayer.TournamentInfo.Prize.IsAlmostZero()) {
                                     // A prize already set is kept. Otherwise prize = payout share
                                     // for the place × table size × buy-in without bounty.
-                                    pgl.TournamentInfo.Prize =
+                                    bustedPlayer.TournamentInfo.Prize =
                                         (TournamentStructureProvider.GetPrizePercentage(this.Room, this.TournamentInfo, pl) *
                                          this.TableSize * this.TournamentInfo.BuyInWithoutBounty).Rounded(2);
                                 }
 
-                                pgl.TournamentInfo.LeftTournament = true;
+                                bustedPlayer.TournamentInfo.LeftTournament = true;
                                 if (pl == 2 && this.TournamentInfo.HasBounty) {
-                                    pgl.TournamentInfo.Bounty += this.TournamentInfo.Bounty.Value;
+                                    bustedPlayer.TournamentInfo.Bounty += this.TournamentInfo.Bounty.Value;
                                 }
                             }
                         }
