@@ -49,7 +49,7 @@ namespace ZenreVex.Hud
         }
     }
 
-    public class TTPrs : ITableTitleDataHelper
+    public class TableTitleParserPS : ITableTitleDataHelper
     {
         public TableTitleData GetData(string tableTitle)
         {

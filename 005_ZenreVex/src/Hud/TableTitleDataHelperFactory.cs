@@ -21,7 +21,7 @@ namespace ZenreVex.Hud
                     var remoteHelper = Workflow.Get<RemoteTitleHelperPSOnce>();
                     if (remoteHelper != null && LicenseProvider.LicenseInfoAnswer != null)
                         return remoteHelper;
-                    return new TTPrs();
+                    return new TableTitleParserPS();
                 case Rooms.IPoker:
                     return new TableTitleParserIPoker();
                 case Rooms.Pacific:
