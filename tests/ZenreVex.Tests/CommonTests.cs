@@ -29,6 +29,14 @@ namespace ZenreVex.Tests
 				config.ServerConnection = new ServerConnection { Host = "127.0.0.1", Port = 5432, User = "postgres", Password = "postgres" };
 				config.Save();
 
+				// A save whose serialization fails leaves the saved file as it was, with either saver.
+				var path = System.IO.Path.Combine("Config", "ConfigDatabaseConnection.cg");
+				var saved = System.IO.File.ReadAllBytes(path);
+				Assert.ThrowsAny<Exception>(() => new SaveLoadObjectProto().SaveObject(path, new System.Collections.Hashtable { { 1, 2 } }));
+				Assert.Equal(saved, System.IO.File.ReadAllBytes(path));
+				Assert.ThrowsAny<Exception>(() => new SaveLoadObjectXML().SaveObject(path, new System.Collections.Hashtable { { 1, 2 } }));
+				Assert.Equal(saved, System.IO.File.ReadAllBytes(path));
+
 				ConfigDatabaseConnection.I = null;
 				var loaded = ConfigDatabaseConnection.I;
 
