@@ -190,6 +190,9 @@ namespace ZenreVex.Tests
 				: string.Join("/", new object[] { ((HandStrengthCardCell)item).FlopBoardMask, ((HandStrengthCardCell)item).TurnBoardMask, ((HandStrengthCardCell)item).RiverBoardMask });
 			Assert.Equal("[[HighCardA/None/None AndNot None/TurnCardK, TurnCardQ, TurnCardJ/None] Or None/None/RiverCardA]", Describe(converted.Card));
 			Assert.False(converted.IsFullPreflopRange);
+			// Operands without brackets of their own are scoped whole on both sides of "|".
+			Assert.Equal("(1&2)|(3)", FilterConverter.AddScopesForOr("1&2|3"));
+			Assert.Equal("((1)|(2))&3", FilterConverter.AddScopesForOr("(1|2)&3"));
 		}
 
 		[Fact]
