@@ -98,6 +98,8 @@ namespace ZenreVex.Tests
 			var pairs = new Old.Filter { Id = 102, Name = "Pairs", IsPostflopDiagramGroupsDefault = true, GroupsIds = new List<int> { 5 } };
 			pairs.BetSizing.BetSizingOptions.Add(new BetSizingOption { IdShort = 3, Description = "small", ActionType = ActionTypes.Bet });
 			WriteOld(@"Config\Filters\Pairs.filter", pairs);
+			// A filter whose name ends the marked one's has no marker and stays in the root folder.
+			WriteOld(@"Config\Filters\bet.filter", new Old.Filter { Id = 103, Name = "bet" });
 			WriteOld(@"Config\FilterGroups\Pairs.fgroup", new Old.FilterGroup { Id = 7, Name = "Pairs", FilterId = 102, Abbreviation = "P", Color = "#FF112233", IsWeak = true });
 
 			// Settings: bet sizing (protobuf) and colour markers (XML).
@@ -120,7 +122,7 @@ namespace ZenreVex.Tests
 			new MainConverter().Convert();
 
 			var filters = new Repository<Filter>().ListObjects;
-			Assert.Equal(2, filters.Count);
+			Assert.Equal(3, filters.Count);
 			var newThreeBet = filters.Single(x => x.Id == 101);
 			Assert.Equal("3bet", newThreeBet.Name);
 			Assert.Equal("Mine", Path.GetFileName(newThreeBet.PathDirectory));
@@ -143,6 +145,7 @@ namespace ZenreVex.Tests
 			Assert.Empty(newPairs.GroupsIds);
 			Assert.Equal("small", newPairs.BetSizing.BetSizingOptions.Single().Description);
 			Assert.True(newPairs.BuildSecondDiagram);
+			Assert.Equal("Filters", Path.GetFileName(filters.Single(x => x.Id == 103).PathDirectory));
 
 			var group = new Repository<FilterGroup>().ListObjects.Single();
 			Assert.Equal(new object[] { 7, "Pairs", 102, "P", "#FF112233", true }, new object[] { group.Id, group.Name, group.FilterId, group.Abbreviation, group.Color, group.IsWeak });
