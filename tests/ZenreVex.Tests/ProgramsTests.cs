@@ -409,6 +409,42 @@ namespace ZenreVex.Tests
 		}
 
 		[Fact]
+		public void UpdateHelper_ADownloadCutShort_Fails()
+		{
+			using (new ProgramFolder())
+			{
+				// The file port announces 3000 bytes, sends 1000 and closes.
+				var listener = new TcpListener(IPAddress.Loopback, ServersProvider.ServerInfo.FileRequestPort);
+				listener.Start();
+				Task.Run(() =>
+				{
+					using (var client = listener.AcceptTcpClient())
+					using (var stream = client.GetStream())
+					{
+						MessageSenderClient.Read(stream);
+						stream.Write(BitConverter.GetBytes(3000), 0, 4);
+						stream.Write(new byte[1000], 0, 1000);
+					}
+				});
+				var previous = ObjectRepository.Get<EncryptedMessageSender>();
+				Workflow.RegisterInstance(new EncryptedMessageSender(null, null, new ClientPacketHeader("fp", null, null, "machine", new string[0], "3.2.1.208"), null));
+				try
+				{
+					var observer = new Download();
+					var download = UpdateHelper.DownloadUpdateAsync(observer);
+
+					Assert.IsType<IOException>(Assert.Throws<AggregateException>(() => download.Wait(30000)).InnerException);
+					Assert.False(observer.Completed);
+				}
+				finally
+				{
+					listener.Stop();
+					Workflow.RegisterInstance(previous);
+				}
+			}
+		}
+
+		[Fact]
 		public void Update3_1_17_TurnsTheSecondDiagramSwitchesIntoAlternativeRangeOnes()
 		{
 			var cache = typeof(ConfigPreflopDiagram).GetField("_i", BindingFlags.NonPublic | BindingFlags.Static);
