@@ -11,6 +11,7 @@ using Xunit;
 using ZenreVex.Config;
 using ZenreVex.DataModel;
 using ZenreVex.Database;
+using ZenreVex.Database.Providers;
 using ZenreVex.Database.Queries;
 using ZenreVex.Import;
 using ZenreVex.Model;
@@ -135,9 +136,16 @@ Seat 3: Villain2 (big blind) folded before Flop";
 					ALTER TABLE player_pdi DROP COLUMN winnings_summary;
 					DELETE FROM key_value WHERE key IN ('max_imported_summary_id', 'tournament_summaries_count', 'tournament_summaries_built_count')");
 
+				// The summaries can't be read before the update; the failed load leaves the repository free to load again.
+				var summaries = new TournamentSummaryRepository();
+				Assert.ThrowsAny<Exception>(() => summaries.Load());
+				Assert.False(summaries.IsLoading);
+
 				DatabaseService.UpdateDatabase();
 
 				Assert.Equal(Layout(fresh.Name), Layout(db.Name));
+				summaries.LoadIfNotLoaded();
+				Assert.True(summaries.IsLoaded);
 			}
 		}
 
