@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using CalsaLia.PokerMasterCore.Packets;
 using CalsaLia.PokerMasterCore.Services;
 using CalsaLiaLive.LiveActions;
@@ -110,6 +112,30 @@ namespace ZenreVex.Tests
 			Assert.Equal(Players(hand), Players(back));
 			Assert.Equal(ExpectedActions, Actions(back));
 			Assert.Equal("Kd7c2s", back.StreetDatas.Last().BoardCards.ToCardsString());
+
+			// Under a culture with a decimal comma both converters still write an ante of 0.5 and Bob's
+			// 12.5 collected with a point, as they write the blinds, and the text reads back the same
+			// (the reader would take a comma too, so the written text is what tells).
+			var culture = Thread.CurrentThread.CurrentCulture;
+			try
+			{
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				start.Ante = 0.5;
+				liveActions.Actions.OfType<CalsaLiaLive.SummaryLive>().Single().FindPlayerInfo(2).PotWon = 12.5;
+				Hand ReadChecked(string wpn)
+				{
+					Assert.Contains("Player Bob ante (0.5)", wpn);
+					Assert.Contains("Collects: 12.5.", wpn);
+					Hand read = Hand.FromHandHistory(wpn);
+					Assert.Equal((0.5, 12.5), (read.Ante, read.FindPlayer("Bob").PotWonAtSd));
+					return read;
+				}
+				ReadChecked(new WPNHandToHhConverter().Convert(ReadChecked(new WPNLiveHhConverter().Convert(liveActions).ToString())));
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]
