@@ -145,6 +145,10 @@ namespace ZenreVex.Tests
 			// The player statistics' all-in EV: what each put in (150) against his share of the pot, in big blinds.
 			Assert.Equal((301 * 9 / 44d - 150) / 2, PlayerWinningsSummary.FromPlayerInHand(hand.FindPlayer("Zoe"), hand).CashWinData.AllinEvInBB, 6);
 			Assert.Equal((301 * 35 / 44d - 150) / 2, PlayerWinningsSummary.FromPlayerInHand(hand.FindPlayer("Walt"), hand).CashWinData.AllinEvInBB, 6);
+			// Position to the players left: preflop Zoe's BB acts after Walt's CO, after the flop before him.
+			string InPosition(ActionInHand a) => $"{a.Street} {a.Nickname} {a.Type} {(a.IsInPositionToPlayersLeft ? "IP" : "")}{(a.IsOutOfPositionToPlayersLeft ? "OOP" : "")}";
+			Assert.Equal("Preflop Walt Raise OOP, Preflop Zoe Call IP, Flop Zoe Check OOP, Flop Walt Bet IP, Flop Zoe Call OOP, Turn Zoe Bet OOP, Turn Walt Call IP",
+				string.Join(", ", hand.StreetDatas.SelectMany(s => s.Actions).Where(a => a.Nickname == "Walt" || a.Nickname == "Zoe").Select(InPosition)));
 		}
 
 		[Theory]
