@@ -5,6 +5,7 @@ using Common;
 using ProtoBuf;
 using Xunit;
 using ZenreVex.Common;
+using ZenreVex.DataModel;
 using ZenreVex.Model;
 using ZenreVex.Poker;
 
@@ -36,6 +37,19 @@ namespace ZenreVex.Tests
 			Assert.True(Range.ZeroToInf.Contains(1e9));
 			Assert.Equal(new Range(2, 6.00001), range);
 			Assert.Equal(new Range(2, 6.00001).GetHashCode(), range.GetHashCode());
+		}
+
+		// All heroes' statistics are the union of each record: records whose filter had chances but no
+		// case merge without an average (no NaN), so a later record's 2 cases averaging 10 give 10.
+		[Fact]
+		public void GameTypeStatDataUnion_RecordsWithoutCasesLeaveTheProfitAverage()
+		{
+			GameTypeStatData Record(int opps, int cases, float average) => new GameTypeStatData
+			{
+				FiltersData = { [7] = new StatData { Opportunities = opps, Cases = cases, ActionProfit = cases * average, ActionProfitAverage = average } }
+			};
+			StatData merged = GameTypeStatData.Union(new[] { Record(3, 0, 0), Record(2, 0, 0), Record(4, 2, 10) }).GetStatData((ushort)7);
+			Assert.Equal((9, 2, 20f, 10f, 0f), (merged.Opportunities, merged.Cases, merged.ActionProfit, merged.ActionProfitAverage, merged.ActionProfitDispersion));
 		}
 
 		[Fact]
