@@ -90,6 +90,31 @@ namespace ZenreVex.Tests
 			}
 		}
 
+		// The popup's hero hands of a game type add those of its subtypes, each key's hands once.
+		[Fact]
+		public void HerosHandsCount_AddsEachSubtypeOnce()
+		{
+			using (new TempDirectory())
+			{
+				try
+				{
+					ConfigGameTypes.I = null;
+					var sixMax = ConfigGameTypes.I.NewGameTypeOptionUniqueId();
+					sixMax.GameType = new GameType { PlayersInHandRange = new Range(3, 6) };
+					ConfigGameTypes.I.GameTypes.Add(sixMax);
+					var psd = new PlayerStatisticsData();
+					psd.GetHerosGameTypeDateOrCreate(1, 1).HandsCount = 10;
+					psd.GetHerosGameTypeDateOrCreate(sixMax.Id, 1).HandsCount = 4;
+					psd.GetHerosGameTypeDateOrCreate(1, 2).HandsCount = 7;
+					Assert.Equal((14, 7, 4), (psd.GetHerosHandsCount(1, 1), psd.GetHerosHandsCount(1, 2), psd.GetHerosHandsCount(sixMax.Id, 1)));
+				}
+				finally
+				{
+					ConfigGameTypes.I = null;
+				}
+			}
+		}
+
 		[Fact]
 		public void LoadProtoMetadata_FilterWithSubtypedMembersRoundTrips()
 		{
