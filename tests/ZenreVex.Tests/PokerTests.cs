@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Xunit;
+using ZenreVex.Live;
 using ZenreVex.Model;
 using ZenreVex.Poker;
 
@@ -82,6 +83,16 @@ namespace ZenreVex.Tests
 			Assert.Equal("Unknown", default(Positions).ToString());
 			Assert.Equal("UTG-MP,CO,BTN", (Positions.UTG | Positions.UTG1 | Positions.UTG2 | Positions.MP | Positions.CO | Positions.BTN).ToStringRepresentation());
 			Assert.Equal(Positions.CO, "co".ToPosition());
+		}
+
+		// A live hand's seats get their positions from the button on: with a straddle at six seats the
+		// seat after the straddle is MP2 and the last before the button the CO.
+		[Fact]
+		public void FillPositions_WithAStraddleAtSixSeatsEndsWithTheCO()
+		{
+			var seats = Enumerable.Range(1, 6).Select(n => new PlayerStateLive { PlayerInfo = new PlayerInfo { SeatNmb = n } }).ToList();
+			seats.FillPositions(1, true, 6);
+			Assert.Equal("BTN, SB, BB, Straddle, MP2, CO", string.Join(", ", seats.Select(s => s.Position)));
 		}
 	}
 }
