@@ -292,5 +292,22 @@ namespace ZenreVex.Tests
 			Click(2, 1);
 			Assert.Equal("2,1", selected());
 		}
+
+		// A click and a Shift+click select the range between: all nine cells of a 3x3 table, the middle one
+		// touching no edge, merge into one cell spanning three columns and three rows.
+		[Fact]
+		public void ShiftClickedRangeOfAllCells_MergesIntoOne()
+		{
+			var popup = (PopupViewModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(PopupViewModel));
+			var page = new StatPageViewModel(new StatPage { StatPageItems = { new StatPageItem { Content = new StatsTable(3, 3) } } }, new UndoRedoManager(), popup);
+			var table = (StatsTableViewModel)page.StatPageItems[0].Content;
+			page.OnSelectionInitiated(new SelectionInitiatedArgs(table.Cells.Single(x => x.Column == 0 && x.Row == 0), false, false, false));
+			page.OnSelectionInitiated(new SelectionInitiatedArgs(table.Cells.Single(x => x.Column == 2 && x.Row == 2), false, true, false));
+			Assert.Equal(9, table.SelectedCells.Count);
+			Assert.True(table.MergeCellsCommand.CanExecute(null));
+
+			table.MergeCellsCommand.Execute(null);
+			Assert.Equal((3, 3), table.Cells.Where(x => x.Visibility == System.Windows.Visibility.Visible).Select(x => (x.ColumnSpan, x.RowSpan)).Single());
+		}
 	}
 }
