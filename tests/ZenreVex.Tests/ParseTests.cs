@@ -149,6 +149,11 @@ namespace ZenreVex.Tests
 			string InPosition(ActionInHand a) => $"{a.Street} {a.Nickname} {a.Type} {(a.IsInPositionToPlayersLeft ? "IP" : "")}{(a.IsOutOfPositionToPlayersLeft ? "OOP" : "")}";
 			Assert.Equal("Preflop Walt Raise OOP, Preflop Zoe Call IP, Flop Zoe Check OOP, Flop Walt Bet IP, Flop Zoe Call OOP, Turn Zoe Bet OOP, Turn Walt Call IP",
 				string.Join(", ", hand.StreetDatas.SelectMany(s => s.Actions).Where(a => a.Nickname == "Walt" || a.Nickname == "Zoe").Select(InPosition)));
+			// Position after the flop to all who put money in: Xena's button call is in position to Walt's CO and Zoe's BB.
+			var text = File.ReadAllText(DataPath("allin_turn.txt", "Parse")).Replace("Xena: folds", "Xena: calls $6").Replace("Walt: bets $8", "Walt: bets $8\nXena: folds")
+				.Replace("$301", "$307").Replace("(button) folded before Flop (didn't bet)", "(button) folded on the Flop");
+			var call = Hand.FromHandHistory(text).GetPlayersFirstAction("Xena");
+			Assert.True(call.IsInPositionToPlayersVpiped && !call.IsOutOfPositionToPlayersVpiped);
 		}
 
 		[Theory]
