@@ -203,12 +203,14 @@ namespace ZenreVex.Tests
 		{
 			File.WriteAllText(OldFile(@"Config\Filters\bad.filter"), "not protobuf");
 			File.WriteAllText(OldFile(@"Config\betSizing.cg"), "not protobuf");
+			File.WriteAllText(OldFile(@"Notes\Bob.h2nnote"), "not xml");
 
 			new MainConverter().Convert();
 
 			// Each broken file is logged and left for another try; nothing is written in its place.
 			Assert.True(File.Exists(OldFile(@"Config\Filters\bad.filter")));
 			Assert.True(File.Exists(OldFile(@"Config\betSizing.cg")));
+			Assert.True(File.Exists(OldFile(@"Notes\Bob.h2nnote")));
 			Assert.Empty(new Repository<Filter>().ListObjects);
 			Assert.False(File.Exists(OldFile(@"Config\ConfigBetSizing.cg")));
 		}

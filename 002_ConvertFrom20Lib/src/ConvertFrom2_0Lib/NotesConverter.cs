@@ -22,14 +22,13 @@ namespace ConvertFrom2_0Lib
             for (var i = 0; i < notesArr.Length; i++)
             {
                 var playerNotes = new SaveLoadObjectXML().TryLoadObject<PlayerNotes>(notesArr[i]);
-                // Files that fail to load yield null and are skipped without saving.
+                // Files that fail to load yield null and are kept, unsaved, for another try; a
+                // file is deleted only once its notes are saved.
                 if (playerNotes != null)
                 {
                     new PlayerNotesSaveLoad().SaveNotes(playerNotes);
+                    File.Delete(notesArr[i]);
                 }
-                // Each file is deleted whether or not it loaded, so unreadable notes are lost
-                // rather than retried.
-                File.Delete(notesArr[i]);
             }
         }
     }
