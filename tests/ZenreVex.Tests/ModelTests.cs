@@ -90,7 +90,8 @@ namespace ZenreVex.Tests
 			}
 		}
 
-		// The popup's hero hands of a game type add those of its subtypes, each key's hands once.
+		// The popup's hero hands and hero data of a game type add those of its subtypes (nested ones too), each
+		// key's once; hero 0 (all heroes) adds every hero's of that type.
 		[Fact]
 		public void HerosHandsCount_AddsEachSubtypeOnce()
 		{
@@ -107,6 +108,14 @@ namespace ZenreVex.Tests
 					psd.GetHerosGameTypeDateOrCreate(sixMax.Id, 1).HandsCount = 4;
 					psd.GetHerosGameTypeDateOrCreate(1, 2).HandsCount = 7;
 					Assert.Equal((14, 7, 4), (psd.GetHerosHandsCount(1, 1), psd.GetHerosHandsCount(1, 2), psd.GetHerosHandsCount(sixMax.Id, 1)));
+
+					var fiveSix = ConfigGameTypes.I.NewGameTypeOptionUniqueId();
+					fiveSix.GameType = new GameType { PlayersInHandRange = new Range(5, 6) };
+					ConfigGameTypes.I.GameTypes.Add(fiveSix);
+					psd.GetHerosGameTypeDateOrCreate(fiveSix.Id, 1).HandsCount = 2;
+					psd.GetHerosGameTypeDateOrCreate(sixMax.Id, 2).HandsCount = 3;
+					Assert.Equal((16, 6, 2, 9), (psd.GetHerosGameTypeDataFull(1, 1).HandsCount, psd.GetHerosGameTypeDataFull(sixMax.Id, 1).HandsCount,
+						psd.GetHerosGameTypeDataFull(fiveSix.Id, 1).HandsCount, psd.GetHerosGameTypeDataFull(sixMax.Id, 0).HandsCount));
 				}
 				finally
 				{

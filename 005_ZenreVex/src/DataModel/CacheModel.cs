@@ -68,8 +68,11 @@ namespace ZenreVex.DataModel
             
             foreach (GameTypeOption subGameType in subGameTypes)
             {
-                // Recursion adds into the shared prevResult. The returned value is not used.
-                CacheGameTypeStatValueCalculator(prevResult, subGameType, cacheKey);
+                // GetSubtypes lists the nested subtypes too, so each subtype's own data is added
+                // once, read under the subtype's id.
+                var subResult = Psd.GetHerosGameTypeData(new HerosGameTypeDataKey(subGameType.Id, cacheKey.HeroId));
+                if (subResult != null)
+                    prevResult.CombineWith(subResult);
             }
 
             return prevResult;

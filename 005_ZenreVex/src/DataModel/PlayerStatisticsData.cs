@@ -192,10 +192,10 @@ namespace ZenreVex.DataModel
 
 		public virtual GameTypeStatData GetHerosGameTypeData(HerosGameTypeDataKey key)
 		{
-			// Hero id 0 means all heroes: it returns a union over every hero entry, ignoring the
-			// key's game type option.
+			// Hero id 0 means all heroes: it returns a union over every hero's entry of the key's
+			// game type option, as GetHerosHandsCount counts them.
 			if (key.HeroId == 0)
-				return GameTypeStatData.Union(HerosGameTypeDatas.Values);
+				return GameTypeStatData.Union(HerosGameTypeDatas.Where(x => x.Key.GameTypeOptionId == key.GameTypeOptionId).Select(x => x.Value));
 
 			GameTypeStatData statData = null;
 			HerosGameTypeDatas.TryGetValue(key, out statData);
