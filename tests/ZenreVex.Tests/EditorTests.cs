@@ -309,5 +309,53 @@ namespace ZenreVex.Tests
 			table.MergeCellsCommand.Execute(null);
 			Assert.Equal((3, 3), table.Cells.Where(x => x.Visibility == System.Windows.Visibility.Visible).Select(x => (x.ColumnSpan, x.RowSpan)).Single());
 		}
+
+		// Ctrl+C of two cells away from the top-left corner, then the popup's model taken (as a save does), then Ctrl+V at
+		// the first cell: the copies land there, and the table's own cells stay where they were.
+		[Fact]
+		public void CopiedCellsAwayFromTheCorner_PasteAtTheFocusedCell()
+		{
+			ModelModule.LoadProtoMetadata();
+			var texts = "a b c d e f".Split(' ');
+			var popup = (PopupViewModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(PopupViewModel));
+			var page = new StatPageViewModel(new StatPage { StatPageItems = { new StatPageItem { Content = new StatsTable(3, 2,
+				texts.Select((t, i) => new StatsTableCell { Column = i % 3, Row = i / 3, ColumnSpan = 1, RowSpan = 1, Content = new TextCellContent { Text = t } })) } } }, new UndoRedoManager(), popup);
+			var table = (StatsTableViewModel)page.StatPageItems[0].Content;
+			void Click(int column, int row, bool shift = false) => page.OnSelectionInitiated(new SelectionInitiatedArgs(table.Cells.Single(x => x.Column == column && x.Row == row), false, shift, false));
+			Func<string> layout = () => string.Join(" ", table.GetModel().Cells.OrderBy(x => x.Row).ThenBy(x => x.Column).Select(x => $"{x.Column},{x.Row}:{((TextCellContent)x.Content).Text}"));
+
+			Click(1, 1);
+			Click(2, 1, shift: true);
+			table.CopyCommand.Execute(null);
+			Assert.Equal("0,0:a 1,0:b 2,0:c 0,1:d 1,1:e 2,1:f", layout());
+
+			Click(0, 0);
+			table.PasteCommand.Execute(null);
+			Assert.Equal("0,0:e 1,0:f 2,0:c 0,1:d 1,1:e 2,1:f", layout());
+		}
+
+		// Delete columns of two selected cells (and likewise rows): both columns go with their cells, the others close up,
+		// and a cell spanning both shrinks by two.
+		[Fact]
+		public void DeleteTwoColumns_RemovesBothAndClosesUp()
+		{
+			// Cells c0..c4 in a line and beside it one cell spanning the first three places; across, or (rows) down.
+			StatsTableCell Cell(bool rows, int along, int across, int span, string text) => rows
+				? new StatsTableCell { Column = across, Row = along, ColumnSpan = 1, RowSpan = span, Content = new TextCellContent { Text = text } }
+				: new StatsTableCell { Column = along, Row = across, ColumnSpan = span, RowSpan = 1, Content = new TextCellContent { Text = text } };
+			StatsTableViewModel Table(bool rows) => new StatsTableViewModel(new StatsTable(rows ? 2 : 5, rows ? 5 : 2,
+				Enumerable.Range(0, 5).Select(i => Cell(rows, i, 0, 1, "c" + i)).Concat(new[] { Cell(rows, 0, 1, 3, "wide") })), new UndoRedoManager(), null);
+			StatsTableViewModel table = null;
+			Func<string> layout = () => string.Join(" ", table.Cells.OrderBy(x => x.Row).ThenBy(x => x.Column)
+				.Select(x => $"{x.Column},{x.Row}:{(x.GetModel().Content as TextCellContent)?.Text}{(x.ColumnSpan > 1 || x.RowSpan > 1 ? $"/{x.ColumnSpan}x{x.RowSpan}" : "")}"));
+
+			table = Table(rows: false);
+			table.DeleteColumns(new List<int> { 1, 2 });
+			Assert.Equal("0,0:c0 1,0:c3 2,0:c4 0,1:wide 1,1: 2,1:", layout());
+
+			table = Table(rows: true);
+			table.DeleteRows(new List<int> { 3, 1 });
+			Assert.Equal("0,0:c0 1,0:wide/1x2 0,1:c2 0,2:c4 1,2:", layout());
+		}
 	}
 }

@@ -102,12 +102,12 @@ namespace ZenreVex.PopupHudEditor
         public void CopyCells(IList<StatsTableCellViewModel> cells, bool toCut = false)
         {
             // Cells are stored relative to the top-left corner of the selection, with the origin
-            // kept, so a paste can place them relative to the focused cell. The models are edited
-            // in place.
+            // kept, so a paste can place them relative to the focused cell. Copies of the models
+            // are moved, so the table's own cells keep their places.
             var minColumn = cells.Min(x => x.Column);
             var minRow = cells.Min(x => x.Row);
 
-            var tableCells = cells.Select(x => x.Model).ToList();
+            var tableCells = cells.Select(x => x.Model.CloneByProto()).ToList();
             tableCells.ForEach(x => x.Column -= minColumn);
             tableCells.ForEach(x => x.Row -= minRow);
 
@@ -258,15 +258,15 @@ namespace ZenreVex.PopupHudEditor
             {
                 SetColumnsCount(ColumnsCount - count);
 
-                // Only cells in the largest index are removed here; cells in the other deleted
-                // columns are not removed in this method.
-                Cells.Where(x => x.Column == entity.maxColumn)
+                // The cells of every deleted column are removed.
+                Cells.Where(x => entity.indexes.Contains(x.Column))
                     .ToList()
                     .ForEach(RemoveCell);
 
-                // Ascending order matters to the shifts below: each ShiftCells call uses the
-                // original index, with no adjustment for earlier removals.
-                entity.indexes.SortBy(x => x);
+                // Descending order matters to the spans and shifts below: each uses the original
+                // index, so a later column goes first and its shift leaves the earlier indexes
+                // in place.
+                entity.indexes.SortBy(x => -x);
 
                 var wideCells = GetWideCells();
 
@@ -362,12 +362,13 @@ namespace ZenreVex.PopupHudEditor
             {
                 SetRowsCount(RowsCount - count);
 
-                // As in DeleteColumns, only the largest row index has its cells removed directly.
-                Cells.Where(x => x.Row == entity.maxRow)
+                // As in DeleteColumns, the cells of every deleted row are removed, and the rows
+                // go from the last.
+                Cells.Where(x => entity.indexes.Contains(x.Row))
                     .ToList()
                     .ForEach(RemoveCell);
 
-                entity.indexes.SortBy(x => x);
+                entity.indexes.SortBy(x => -x);
 
                 var wideCells = GetWideCells();
 
