@@ -93,14 +93,15 @@ public class DragDropController
             }
         }
 
-        DragMoveAdorner(e.GetPosition(_currentWindow));
         var target = sender as FrameworkElement;
 
+        // A drag from outside (no drag of ours running) has no preview to move.
         if (_dragData == null)
         {
             return;
         }
 
+        DragMoveAdorner(e.GetPosition(_currentWindow));
         SetCanDropped(target, _dragData);
     }
     private static void Drop(object sender, DragEventArgs e)
