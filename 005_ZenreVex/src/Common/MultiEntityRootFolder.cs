@@ -192,7 +192,7 @@ namespace ZenreVex.Common
 				Directory.CreateDirectory( item.GetAbsolutePath() );
 			}
 
-			foreach ( var item in GetAllChildren().OfType<MultiEntityTreeItem<Filter>>() )
+			foreach ( var item in GetAllChildren().OfType<MultiEntityTreeItem<T>>() )
 			{
 				item.Entity.PathDirectory = item.ParentFolder.GetAbsolutePath();
 				item.Entity.SaveEntity();
