@@ -29,14 +29,13 @@ namespace ZenreVex.Common
             if ((bool)e.NewValue)
             {
                 TextBox textBox = (TextBox)d;
-                // The parent item is looked up once, when the property turns true, and the click
-                // handler keeps using that captured item.
-                ListBoxItem parentListBoxItem = textBox.FindParent<ListBoxItem>();
 
                 // The preview event reaches this handler before the text box handles the mouse
-                // down, so the list item is still selected on click.
+                // down, so the list item is still selected on click. The parent item is looked up
+                // at each click, as the property may be set before the box is in the visual tree.
                 textBox.PreviewMouseLeftButtonDown += (s, e1) =>
                 {
+                    ListBoxItem parentListBoxItem = textBox.FindParent<ListBoxItem>();
                     if (parentListBoxItem != null)
                         parentListBoxItem.IsSelected = true;
                 };
