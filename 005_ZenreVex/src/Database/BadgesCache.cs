@@ -66,10 +66,10 @@ namespace ZenreVex.Database
 				case false:
 					UpdateActiveBadges(e.PlayerAliasKey, e.ChangedFiltersIds, e.GameTypeOption, e.Psd.GetGameTypeDataFull(e.GameTypeOption.Id));
 					// Each integrated alias containing this player is re-evaluated with the same
-					// changed filter ids.
+					// changed filter ids, on the alias's own data.
 					foreach (PlayerAlias item in AliasHelper.IntegratedAliasesContaining(e.PlayerAliasKey.SinglePlayer))
 					{
-						UpdateActiveBadges(PlayerAliasKey.FromAlias(item.Id), e.ChangedFiltersIds, e.GameTypeOption, e.Psd.GetGameTypeDataFull(e.GameTypeOption.Id));
+						UpdateActiveBadges(PlayerAliasKey.FromAlias(item.Id), e.ChangedFiltersIds, e.GameTypeOption, Workflow.Get<AliasPsdCache>().GetAliasPsd(item.Id)?.GetGameTypeDataFull(e.GameTypeOption.Id));
 					}
 					break;
 			}
