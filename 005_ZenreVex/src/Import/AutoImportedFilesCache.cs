@@ -45,10 +45,10 @@ namespace ZenreVex.Import
 				// the table at the next Flush.
 				foreach (var rec in "SELECT * FROM autoimported_files".ExecuteQuery(dr => new ImportedRecord { File = dr[0].ToString(), Hash = dr[1].ToString() }).Where(x=>File.Exists(x.File)))
 				{
-					// The hash is stored as text and turned back into UTF-16 bytes, mirroring the
-					// decoding in Flush. Entries already in memory take precedence over stored
+					// The hash is stored as base64 text and turned back into its bytes, mirroring
+					// the encoding in Flush. Entries already in memory take precedence over stored
 					// ones.
-					Hashes.AddIfNotExists(rec.File, Encoding.Unicode.GetBytes(rec.Hash));
+					Hashes.AddIfNotExists(rec.File, System.Convert.FromBase64String(rec.Hash));
 				}
 			}
 		}
@@ -74,7 +74,7 @@ namespace ZenreVex.Import
 		            int index = parameters.Count / 2;
                     query.Append(string.Format("INSERT INTO autoimported_files VALUES (@file{0},@hash{0});", index));
 		            parameters.Add(new NpgsqlParameter("file" + index, pair.Key));
-		            parameters.Add(new NpgsqlParameter("hash" + index, System.Text.Encoding.Unicode.GetString(pair.Value)));
+		            parameters.Add(new NpgsqlParameter("hash" + index, System.Convert.ToBase64String(pair.Value)));
 		        }
 		    }
 		    // With an empty cache, no insert is sent and the table stays cleared.
