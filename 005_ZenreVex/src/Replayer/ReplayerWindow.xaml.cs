@@ -89,13 +89,14 @@ namespace ZenreVex.Replayer
 			if (_handAspectRatio <= 0 || double.IsNaN(_handAspectRatio) || double.IsInfinity(_handAspectRatio))
 				return;
 
+			// The side the user changed stays, and the other follows it.
 			if (sizeInfo.WidthChanged)
 			{
-				Width = (sizeInfo.NewSize.Height - _yOffset) * _handAspectRatio + 2 * _xOffset + HandList.ActualWidth;
+				Height = _yOffset + (sizeInfo.NewSize.Width - 2 * _xOffset - HandList.ActualWidth) / _handAspectRatio;
 			}
 			else
 			{
-				Height = _yOffset + (sizeInfo.NewSize.Width - 2 * _xOffset - HandList.ActualWidth) / _handAspectRatio;
+				Width = (sizeInfo.NewSize.Height - _yOffset) * _handAspectRatio + 2 * _xOffset + HandList.ActualWidth;
 			}
 		}
 
