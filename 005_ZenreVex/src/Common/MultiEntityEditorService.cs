@@ -48,7 +48,11 @@ namespace ZenreVex.Common
         /// </summary>
         public T ShowEditorDialog(T entityToEdit)
         {
-            var viewModel = new MultiEntityEditorViewModel<T, TViewModel>(entityToEdit, viewModelConstructor);
+            // Dialog mode enables Ok, which reports the choice through DialogSuccess and DialogResult.
+            var viewModel = new MultiEntityEditorViewModel<T, TViewModel>(entityToEdit, viewModelConstructor)
+            {
+                IsInDialogMode = true
+            };
 
             var wnd = new MultiEntityEditorWindow<T>
             {
