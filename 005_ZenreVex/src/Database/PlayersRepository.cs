@@ -174,10 +174,10 @@ namespace ZenreVex.Database
 		{
 			lock (_sync)
 			{
-				// Sorts the shared list in place under the lock. Take is lazy, so callers
-				// enumerate it after the lock has been released.
+				// Sorts the shared list in place under the lock, and copies the first players
+				// before the lock is released, so later changes to the list don't reach callers.
 				Players.SortBy(x => -x.HandsCount);
-				return Players.Take(count);
+				return Players.Take(count).ToList();
 			}
 		}
 
