@@ -335,7 +335,7 @@ namespace ZenreVex.Tests
 		}
 
 		// Delete columns of two selected cells (and likewise rows): both columns go with their cells, the others close up,
-		// and a cell spanning both shrinks by two.
+		// and a cell spanning deleted places shrinks by one for each.
 		[Fact]
 		public void DeleteTwoColumns_RemovesBothAndClosesUp()
 		{
