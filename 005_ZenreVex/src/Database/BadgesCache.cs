@@ -69,7 +69,8 @@ namespace ZenreVex.Database
 					// changed filter ids, on the alias's own data.
 					foreach (PlayerAlias item in AliasHelper.IntegratedAliasesContaining(e.PlayerAliasKey.SinglePlayer))
 					{
-						UpdateActiveBadges(PlayerAliasKey.FromAlias(item.Id), e.ChangedFiltersIds, e.GameTypeOption, Workflow.Get<AliasPsdCache>().GetAliasPsd(item.Id)?.GetGameTypeDataFull(e.GameTypeOption.Id));
+						PlayerAliasKey aliasKey = PlayerAliasKey.FromAlias(item.Id);
+						UpdateActiveBadges(aliasKey, e.ChangedFiltersIds, e.GameTypeOption, PsdCacheHelper.GetPsd(aliasKey)?.GetGameTypeDataFull(e.GameTypeOption.Id));
 					}
 					break;
 			}
