@@ -28,6 +28,8 @@ namespace System.Windows
 		public double Right { get; set; }
 
 		public double Bottom { get; set; }
+
+		public bool Equals(Thickness other) => Left == other.Left && Top == other.Top && Right == other.Right && Bottom == other.Bottom;
 	}
 
 	public struct CornerRadius

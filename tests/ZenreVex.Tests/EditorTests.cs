@@ -311,7 +311,8 @@ namespace ZenreVex.Tests
 		}
 
 		// Ctrl+C of two cells away from the top-left corner, then the popup's model taken (as a save does), then Ctrl+V at
-		// the first cell: the copies land there, and the table's own cells stay where they were.
+		// the first cell: the copies land in a row put in there, and the table's own cells move down whole. A paste at the
+		// right edge widens the table to hold it, and a copied style pastes onto the one focused cell.
 		[Fact]
 		public void CopiedCellsAwayFromTheCorner_PasteAtTheFocusedCell()
 		{
@@ -331,11 +332,23 @@ namespace ZenreVex.Tests
 
 			Click(0, 0);
 			table.PasteCommand.Execute(null);
-			Assert.Equal("0,0:e 1,0:f 2,0:c 0,1:d 1,1:e 2,1:f", layout());
+			Assert.Equal("0,0:e 1,0:f 2,0: 0,1:a 1,1:b 2,1:c 0,2:d 1,2:e 2,2:f", layout());
+
+			Click(2, 0);
+			table.PasteCommand.Execute(null);
+			Assert.Equal((4, "0,0:e 1,0:f 2,0:e 3,0:f"), (table.ColumnsCount, string.Join(" ", layout().Split(' ').Take(4))));
+
+			table.Cells.Single(x => x.Column == 0 && x.Row == 1).AlignmentDialog.Align(System.Windows.VerticalAlignment.Top, System.Windows.HorizontalAlignment.Right);
+			Click(0, 1);
+			table.CopyStyleCommand.Execute(null);
+			Click(1, 1);
+			table.PasteStyleCommand.Execute(null);
+			Assert.Equal(System.Windows.HorizontalAlignment.Right, table.Cells.Single(x => x.Column == 1 && x.Row == 1).GetStyle().HorizontalAlignment);
 		}
 
 		// Delete columns of two selected cells (and likewise rows): both columns go with their cells, the others close up,
-		// and a cell spanning deleted places shrinks by one for each.
+		// and a cell spanning deleted places shrinks by one for each. Undoing the delete of the column (row) where a merged
+		// cell starts gives it back its own span; an inserted column (row) is empty, and a merged cell across it widens.
 		[Fact]
 		public void DeleteTwoColumns_RemovesBothAndClosesUp()
 		{
@@ -356,6 +369,20 @@ namespace ZenreVex.Tests
 			table = Table(rows: true);
 			table.DeleteRows(new List<int> { 3, 1 });
 			Assert.Equal("0,0:c0 1,0:wide/1x2 0,1:c2 0,2:c4 1,2:", layout());
+
+			table = Table(rows: false);
+			table.DeleteColumn(0);
+			table.UndoRedoManager.Undo();
+			Assert.Equal("0,1:wide/3x1", layout().Split(' ')[5]);
+			table.AddColumn(1);
+			Assert.Equal("0,0:c0 1,0: 2,0:c1 3,0:c2 4,0:c3 5,0:c4 0,1:wide/4x1 4,1: 5,1:", layout());
+
+			table = Table(rows: true);
+			table.DeleteRow(0);
+			table.UndoRedoManager.Undo();
+			Assert.Equal("1,0:wide/1x3", layout().Split(' ')[1]);
+			table.AddRow(1);
+			Assert.Equal("0,0:c0 1,0:wide/1x4 0,1: 0,2:c1 0,3:c2 0,4:c3 1,4: 0,5:c4 1,5:", layout());
 		}
 	}
 }

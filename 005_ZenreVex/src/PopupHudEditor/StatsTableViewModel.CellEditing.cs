@@ -22,8 +22,8 @@ namespace ZenreVex.PopupHudEditor
                 var style = Buffer.GetData<CellStyle>();
                 if (style != null)
                 {
-                    // The focused cell is left out because it is the style source.
-                    foreach (var cell in SelectedCells.Where(x => x != FocusedCell))
+                    // The buffer is the style source, so the focused cell takes the style too.
+                    foreach (var cell in SelectedCells)
                     {
                         cell.ApplyStyle(style.CloneByProto());
                     }
@@ -119,14 +119,14 @@ namespace ZenreVex.PopupHudEditor
         {
             using (new UndoTransaction(this.UndoRedoManager, "Paste cells"))
             {
-                var cellsWidth = cells.Max(x => x.Column);
-                var cellsHeight = cells.Max(x => x.Row);
+                var cellsWidth = cells.Max(x => x.Column + x.ColumnSpan);
+                var cellsHeight = cells.Max(x => x.Row + x.RowSpan);
 
                 var focusedCellColumn = this.FocusedCell.Column;
                 var focusedCellRow = this.FocusedCell.Row;
 
-                // cellsWidth is the largest relative Column, not a count. With cells at relative
-                // columns 0..2 and focus at column 5, right is 6.
+                // cellsWidth is a count of columns, spans included. With cells at relative columns
+                // 0..2 and focus at column 5, right is 7.
                 var right = focusedCellColumn + cellsWidth - 1;
                 var bottom = focusedCellRow + cellsHeight - 1;
 
@@ -193,9 +193,9 @@ namespace ZenreVex.PopupHudEditor
             {
                 SetColumnsCount(this.ColumnsCount + 1);
                 ShiftCells(entity.index, 0, 1, 0);
-                // Same pattern as AddRow: cells ending just left of the new column widen once, and
+                // Same pattern as AddRow: cells spanning across the new column widen once, and
                 // gaps get new empty text cells.
-                var leftCells = this.Cells.Where(x => x.Column + x.ColumnSpan == entity.index).ToList();
+                var leftCells = this.Cells.Where(x => x.Column < entity.index && entity.index < x.Column + x.ColumnSpan).ToList();
                 var mergedCells = new List<StatsTableCellViewModel>();
                 for (entity.i = 0; entity.i < this.RowsCount; ++entity.i)
                 {
@@ -231,9 +231,9 @@ namespace ZenreVex.PopupHudEditor
                     .ForEach(x => x.DecrementColumnSpan(1));
 
                 // Registered after the span shrink so that undo, running in reverse, restores the
-                // removed cells first and then widens spans. The undo test uses Column <= index
-                // because after the re-shift a restored span again covers the deleted column.
-                this.UndoRedoManager.Push(tableViewModel => tableViewModel.GetWideCells().Where(x => x.Column <= entity.index && entity.index < x.Column + x.ColumnSpan)
+                // removed cells first and then widens spans. The undo test uses Column < index,
+                // as a restored cell starting at the column comes back with its own span.
+                this.UndoRedoManager.Push(tableViewModel => tableViewModel.GetWideCells().Where(x => x.Column < entity.index && entity.index < x.Column + x.ColumnSpan)
                     .ForEach(x => x.IncrementColumnSpan(1)), this, "");
 
                 this.Cells.Where(x => x.Column == entity.index)
@@ -302,9 +302,9 @@ namespace ZenreVex.PopupHudEditor
                 // Cells at or below index move down before neighbours are checked, so the row left
                 // at index is empty.
                 ShiftCells(0, entity.index, 0, 1);
-                // Cells whose span ends just above the new row grow into it. Each merged cell
-                // grows only once, even when it covers several columns of the row.
-                var lowerCells = this.Cells.Where(x => x.Row + x.RowSpan == entity.index).ToList();
+                // Cells whose span crosses the new row grow by it. Each merged cell grows only once,
+                // even when it covers several columns of the row.
+                var lowerCells = this.Cells.Where(x => x.Row < entity.index && entity.index < x.Row + x.RowSpan).ToList();
                 var mergedCells = new List<StatsTableCellViewModel>();
                 for (entity.i = 0; entity.i < this.ColumnsCount; ++entity.i)
                 {
@@ -337,9 +337,9 @@ namespace ZenreVex.PopupHudEditor
                 GetWideCells().Where(x => x.Row < entity.index && entity.index < x.Row + x.RowSpan)
                     .ForEach(x => x.DecrementRowSpan(1));
 
-                // Undo widens spans with Row <= index, matching DeleteColumn: after the restore
-                // shift a span covering the row starts at or above it.
-                this.UndoRedoManager.Push(tableViewModel => tableViewModel.GetWideCells().Where(x => x.Row <= entity.index && entity.index < x.Row + x.RowSpan)
+                // Undo widens spans with Row < index, matching DeleteColumn: a restored cell
+                // starting at the row comes back with its own span.
+                this.UndoRedoManager.Push(tableViewModel => tableViewModel.GetWideCells().Where(x => x.Row < entity.index && entity.index < x.Row + x.RowSpan)
                     .ForEach(x => x.IncrementRowSpan(1)), this, "");
 
                 this.Cells.Where(x => x.Row == entity.index)
