@@ -142,6 +142,8 @@ namespace ZenreVex.Tests
 			Assert.Equal(301 * 9 / 44d, hand.FindPlayer("Zoe").AllInEvInHand.Value, 6);
 			Assert.Equal(301 * 35 / 44d, hand.FindPlayer("Walt").AllInEvInHand.Value, 6);
 			Assert.Equal(301 * 9 / 44d - 301, hand.FindPlayer("Zoe").AllInEvDiff, 6);
+			// Zoe's next hand starts with 301, covered by the others' 200 at most: effectively 200, 100 big blinds.
+			Assert.Equal((200, 100), (hand.FindPlayer("Zoe").EstimatedEffInitialStackInNextHand, hand.FindPlayer("Zoe").EstimatedEffInitialStackInNextHandInBB));
 			// The player statistics' all-in EV: what each put in (150) against his share of the pot, in big blinds.
 			Assert.Equal((301 * 9 / 44d - 150) / 2, PlayerWinningsSummary.FromPlayerInHand(hand.FindPlayer("Zoe"), hand).CashWinData.AllinEvInBB, 6);
 			Assert.Equal((301 * 35 / 44d - 150) / 2, PlayerWinningsSummary.FromPlayerInHand(hand.FindPlayer("Walt"), hand).CashWinData.AllinEvInBB, 6);

@@ -1023,11 +1023,11 @@ namespace ZenreVex.ParseAndProcess {
                         playerInHand.EffStackAmongNextPlayersInM = (playerInHand.EffStackAmongNextPlayers / this.M).RoundDeviation();
                     }
 
-                    // This value has the ante taken out, but the BB and M figures below are taken
-                    // from the plain estimated stack.
+                    // This value has the ante taken out, and the BB and M figures below are taken
+                    // from it.
                     playerInHand.EstimatedEffInitialStackInNextHand = Math.Min(playerInHand.EstimatedInitialStackInNextHand, this.Players.NotEqual(playerInHand).Max(p => p.EstimatedInitialStackInNextHand)) - Ante;
-                    playerInHand.EstimatedEffInitialStackInNextHandInBB = (playerInHand.EstimatedInitialStackInNextHand / this.BBAmount).RoundDeviation();
-                    playerInHand.EstimatedEffInitialStackInNextHandInM = (playerInHand.EstimatedInitialStackInNextHand / this.M).RoundDeviation();
+                    playerInHand.EstimatedEffInitialStackInNextHandInBB = (playerInHand.EstimatedEffInitialStackInNextHand / this.BBAmount).RoundDeviation();
+                    playerInHand.EstimatedEffInitialStackInNextHandInM = (playerInHand.EstimatedEffInitialStackInNextHand / this.M).RoundDeviation();
 
                     totalMainPotWon += playerInHand.PotWonAtSd;
                     totalInvested += playerInHand.InvestmentInHand - playerInHand.UncalledBet;
