@@ -104,10 +104,9 @@ namespace Common
             {
                 // int.Parse throws OverflowException for digit runs above int.MaxValue.
                 numbers.Add(int.Parse(numeric));
-                // Every occurrence of the match is removed, not only the first. Repeats are
-                // reported once, and later numbers that contain the digits are shortened: "12 3
-                // 12" gives [12, 3], and "1 12" gives [1, 2].
-                str = str.Replace(numeric, "");
+                // Only the text up to the end of this match is dropped, so repeats and later numbers
+                // that contain its digits stay whole: "12 3 12" gives [12, 3, 12], "1 12" [1, 12].
+                str = str.Substring(str.IndexOf(numeric, StringComparison.Ordinal) + numeric.Length);
                 numeric = Regex.Match(str, @"\d+").Value;
             }
 

@@ -87,5 +87,14 @@ namespace ZenreVex.Tests
 			System.Threading.Thread.Sleep(200);
 			Assert.False(set.Contains(1));
 		}
+
+		// Numbers read out of a text keep repeats and digits that an earlier number shares; a packed date (year since
+		// 2010 above nine bits of day) moved on past the year's end gives the next year's day.
+		[Fact]
+		public void NumbersInText_AndPackedDates_KeepEveryValue()
+		{
+			Assert.Equal(new[] { 1, 12, 1 }, "1 of 12, 1".GetOnlyNumeric());
+			Assert.Equal(new DateTime(2022, 1, 6), ZenreVex.Common.DateExtensions.ToDateTime(ZenreVex.Common.DateExtensions.IncrementDays((11 << 9) | 360, 10)));
+		}
 	}
 }

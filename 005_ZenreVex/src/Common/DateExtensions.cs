@@ -52,22 +52,22 @@ namespace ZenreVex.Common
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static ushort IncrementDays(this ushort date, ushort daysToincrement)
 		{
-			int bits = BitHelper.GetBits(date, 3, 0);
-			int year = date >> 3;
+			int bits = BitHelper.GetBits(date, 9, 0);
+			int year = date >> 9;
 			bits += daysToincrement;
 			if (bits > 365)
 			{
 				bits -= 365;
 				year++;
 			}
-			return (ushort)BitHelper.PushBits(year, bits, 3);
+			return (ushort)BitHelper.PushBits(year, bits, 9);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static DateTime ToDateTime(this ushort date)
 		{
-			int day = BitHelper.GetBits(date, 3, 0);
-			int year = 2010 + (date >> 3);
+			int day = BitHelper.GetBits(date, 9, 0);
+			int year = 2010 + (date >> 9);
 			return new DateTime(year, 1, 1) + new TimeSpan(day, 0, 0, 0);
 		}
 
