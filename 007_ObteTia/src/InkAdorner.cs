@@ -76,9 +76,11 @@ namespace ObteTia
             border.RenderTransformOrigin = new Point(0, 0);
             border.RenderTransform = tg;
 
-            // The clip keeps the growing ink inside the element's bounds. Size and clip are
-            // captured once here, so a later resize of the element is not followed.
+            // The clip keeps the growing ink inside the element's bounds, and the clip brush, when
+            // given, shapes it to an ellipse. Size and clip are captured once here, so a later
+            // resize of the element is not followed.
             Clip = new RectangleGeometry(new Rect(0, 0, adornedElement.RenderSize.Width, adornedElement.RenderSize.Height));
+            OpacityMask = clipBrush;
             Width = adornedElement.RenderSize.Width;
             Height = adornedElement.RenderSize.Height;
 

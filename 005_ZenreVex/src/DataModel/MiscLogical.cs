@@ -35,11 +35,11 @@ namespace ZenreVex.DataModel
 
         public int HandsCount;
 
-        public double WeightedHandsCount => _weightedHandsCount;
+        public double WeightedHandsCount { get => _weightedHandsCount; set => _weightedHandsCount = value; }
 
         public PreflopRangeCellHoldem Cell;
 
-        private readonly double _weightedHandsCount;
+        private double _weightedHandsCount;
 
         public override string ToString() => string.Format("{0}: {1}", Cell, HandsCount);
     }
